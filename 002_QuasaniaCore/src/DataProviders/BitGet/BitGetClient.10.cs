@@ -1,0 +1,129 @@
+using Newtonsoft.Json;
+using Quasania.Core.Classes;
+using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.BitGet.ExtensionMethods;
+using Quasania.Core.DataProviders.BitGet.Models;
+using Quasania.Core.DataProviders.BitGet.Models.Request;
+using Quasania.Core.DataProviders.BitGet.Models.Response;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.UI.Windows;
+using Quasania.Core.Utils;
+using Quasania.DB.DAL.Repositories.Instruments;
+
+namespace Quasania.Core.DataProviders.BitGet
+{
+    public partial class BitGetClient : CommonClient
+    {
+        /// <summary>
+        /// Returns true only when syncing and both streams started without an exception; every
+        /// failure shows the same message, and only the log text differs by exception type.
+        /// </summary>
+        public async Task<bool> ConnectAsync()
+        {
+            try
+            {
+                var instrumentLists = new List<Quasania.Model.Model.InstrumentList>();
+
+                using (var context = Session.Instance.DbContextFactory.GetContext())
+                {
+                    // The list is materialized while the context is still open, since the context
+                    // is disposed at the end of this block.
+                    instrumentLists = new InstrumentListRepository(context).GetAll().Result.ToList();
+                }
+
+                // First throws when no list satisfies IsOwnInstrumentList; the general catch below
+                // turns that into a false return.
+                var instruments = instrumentLists.First(this.IsOwnInstrumentList).InstrumentInstrumentLists.Select(il => il.Instrument.Name).ToList();
+
+                // Open orders are synced into local transactions before the live streams are
+                // opened.
+                await this.TransactionsGetAsync(instruments);
+                await this.GetExchangeInstrumentsListAsync();
+                await this.GetAllCurrenciesAsync();
+
+                // One timestamp is taken so the value sent to each stream matches the one signed
+                // into its signature; both streams share it.
+                var seconds = DateTimeOffset.UtcNow;
+
+                this.websocketApi.ConnectToPositionsWebSocket(this.ApiKey, this.ApiSecret, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty));
+                this.websocketApi.ConnectToSpotMarginOrdersWebSocket(this.ApiKey, this.ApiSecret, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty), instruments);
+
+                return true;
+            }
+            catch (BitGetException)
+            {
+                MessageBoxWindow.Show("Could not connect to the exchange", "");
+                LogController.Print("Could not connect to the exchange", true);
+
+                return false;
+            }
+            catch (Exception ex)
+            {
+                MessageBoxWindow.Show("Could not connect to the exchange", "");
+                LogController.Print($"Failed to connect to Bitget. Error message: {ex.Message}", true);
+
+                return false;
+            }
+        }
+
+        public async Task TransactionsGetAsync(List<string> instruments)
+        {
+            BitGetResponseWrapper<List<GetSpotOrdersResponseItem>> spotOrders = await this.SpotOrdersGetAsync();
+            BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper> spotPriceTriggeredOrders = await this.SpotPriceTriggeredOrdersGetAsync();
+            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>> futuresOrders = await this.FuturesOrdersGetAsync();
+            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>> futuresPriceTriggeredOrders = await this.FuturesPriceTriggeredOrdersGetAsync();
+            List<SpotMarginOrderResponseItem> spotMarginOrders = await this.SpotMarginOrdersGetAsync(instruments);
+
+            if (spotOrders is not null && spotOrders.Data.Any())
+            {
+                foreach (var transaction in spotOrders.Data)
+                {
+                    // Spot orders are synced when the client order id carries the isolated trigger
+                    // marker or is not a GUID, so orders whose id is a plain GUID are skipped.
+                    if (transaction.ClientOid.Contains("isolated_priceTriggerOrder") || !Guid.TryParse(transaction.ClientOid, out _))
+                    {
+                        await this.TransactionUpdateAsync(transaction, "spot");
+                    }
+                }
+            }
+
+            if (spotPriceTriggeredOrders is not null && spotPriceTriggeredOrders.Data.OrderList.Any())
+            {
+                foreach (var transaction in spotPriceTriggeredOrders.Data.OrderList)
+                {
+                    await this.TransactionUpdateAsync(transaction, "spot");
+                }
+            }
+
+            // Futures responses can carry a null EntrustedList, so it is checked before
+            // enumeration.
+            if (futuresOrders is not null && futuresOrders.Data.EntrustedList is not null && futuresOrders.Data.EntrustedList.Any())
+            {
+                foreach (var transaction in futuresOrders.Data.EntrustedList)
+                {
+                    await this.TransactionUpdateAsync(transaction, "float-contract");
+                }
+            }
+
+            if (futuresPriceTriggeredOrders is not null && futuresPriceTriggeredOrders.Data.EntrustedList is not null && futuresPriceTriggeredOrders.Data.EntrustedList.Any())
+            {
+                foreach (var transaction in futuresPriceTriggeredOrders.Data.EntrustedList)
+                {
+                    await this.TransactionUpdateAsync(transaction, "float-contract");
+                }
+            }
+
+            // The margin list is enumerated with no null check, so SpotMarginOrdersGetAsync must
+            // return a list.
+            foreach (var transaction in spotMarginOrders)
+            {
+                // Margin orders need both conditions: the isolated trigger marker and an id that
+                // is not a GUID.
+                if (transaction.ClientOid.Contains("isolated_priceTriggerOrder") && !Guid.TryParse(transaction.ClientOid, out _))
+                {
+                    await this.TransactionUpdateAsync(transaction, "spot");
+                }
+            }
+        }
+    }
+}

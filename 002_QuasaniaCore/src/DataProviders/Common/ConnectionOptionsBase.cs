@@ -1,0 +1,32 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+
+namespace Quasania.Core.DataProviders.Common
+{
+    public class ConnectionOptionsBase : ICloneable
+    {
+
+        [Display(Name = "Name", GroupName = "Main", Order = 1)]
+        public virtual string Name { get; set; }
+
+        /// <summary>
+        /// Order 0 puts the read-only provider name ahead of Name in the Main group.
+        /// </summary>
+        [Display(Name = "DataProvider", GroupName = "Main", Order = 0)]
+        [ReadOnly(true)]
+        public virtual string DataProvider { get; set; }
+
+        [Browsable(false)]
+        public virtual int DataProviderId { get; set; }
+
+        /// <summary>
+        /// MemberwiseClone copies fields shallowly, so a derived class holding mutable references
+        /// shares them with the clone.
+        /// </summary>
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
+    }
+}

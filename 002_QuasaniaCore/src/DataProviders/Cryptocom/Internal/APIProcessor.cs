@@ -1,0 +1,403 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Caching;
+using Quasania.Core.DataProviders.Enums;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Cryptocom.Models.Response.Error;
+
+namespace Quasania.Core.DataProviders.Cryptocom.Internal
+{
+    /// <summary>
+    /// Sends exchange requests through RequestClient, signing them only for Trade endpoints. It
+    /// turns JSON replies into T, optionally caching them, and raises QuasaniaException carrying the
+    /// exchange error code and message.
+    /// </summary>
+    internal class APIProcessor : IAPIProcessor
+    {
+
+        #region Constructors
+
+        public APIProcessor(string apiKey,
+                            string secretKey,
+                            IAPICacheManager cacheManager)
+        {
+            _key = apiKey;
+            _secret = secretKey;
+
+            // With no cache manager, caching stays off for the object's lifetime and _cacheManager
+            // stays null. Every use of it is behind _useCache.
+            if (cacheManager != null)
+            {
+                _cacheManager = cacheManager;
+                _useCache = true;
+            }
+        }
+
+        #endregion
+
+        #region Public Method
+
+        /// <inheritdoc />
+        public void SetCacheTime(TimeSpan cacheTime)
+        {
+            // The time applies to entries added after this call. Until it is set, entries are
+            // added with a zero TimeSpan.
+            _cacheTime = cacheTime;
+        }
+
+        #region ProcessGetRequest
+
+        /// <inheritdoc />
+        public async Task<T> ProcessGetRequest<T>(EndpointData data,
+                                                  int timeout = 5000,
+                                                  string format = "json",
+                                                  object[] paramsForSignature = null)
+            where T : class
+        {
+            // The key joins the result type name and the full URI with query, so one URI read as
+            // two different types gets two entries. For example, type Ticker and a URI ending in
+            // ?instrument=A gives the key "Ticker_" followed by that URI.
+            var cacheKey = typeof(T).Name + "_" + data.Uri.AbsoluteUri;
+            // The cache is read only when a cache manager was supplied and the endpoint opts in. A
+            // hit returns before any network call, so a cached result is never signed or
+            // refreshed.
+            if (_useCache && data.UseCache && CacheContains<T>(cacheKey, out var cacheResult))
+                return cacheResult;
+
+            HttpResponseMessage response;
+            switch (data.SecurityType)
+            {
+                // None and Private both go out unsigned. Only Trade sends the key and secret.
+                case EndpointSecurityType.None:
+                case EndpointSecurityType.Private:
+                    response = await _requestClient.GetRequest(data.Uri);
+                    break;
+                case EndpointSecurityType.Trade:
+                    // The URI query string is the payload passed for signing, and the timeout
+                    // reaches only signed calls. Unsigned calls never receive it.
+                    response = await _requestClient.SignedGetRequest(data.Uri,
+                                                                     _key,
+                                                                     _secret,
+                                                                     data.Uri.Query,
+                                                                     timeout);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+
+            var result = await ProcessResponse<T>(response,
+                                                  data.ToString(),
+                                                  cacheKey);
+
+            return result;
+        }
+
+        #endregion ProcessGetRequest
+
+        #region ProcessResponse
+
+        private async Task<T> ProcessResponse<T>(HttpResponseMessage response,
+                                                 string requestMessage,
+                                                 string cacheKey,
+                                                 string format = "json")
+            where T : class
+        {
+            // Callers never pass a format, so it is always "json" here. A 2xx status is therefore
+            // the only condition for the success path.
+            if (response.IsSuccessStatusCode && format == "json")
+            {
+                var result = await ProcessSuccessResponse<T>(response,
+                                                             requestMessage,
+                                                             cacheKey);
+                return result;
+            }
+
+            if (format == "json")
+            {
+                CryptocomError error;
+                try
+                {
+                    var content = await response.Content.ReadAsStringAsync();
+                    error = JsonConvert.DeserializeObject<CryptocomError>(content);
+                }
+                catch (Exception exception)
+                {
+                    // A body that is not JSON ends up here, and the status and reason phrase are
+                    // not included.
+                    throw new QuasaniaException("Can't deserialize response", new QuasaniaError
+                    {
+                        Message = exception.Message
+                    });
+                }
+                // An empty body or a literal "null" deserializes to null. An empty error stands in
+                // so reading Message and Code below cannot throw.
+                if (error == null)
+                {
+                     error = new CryptocomError();
+                }
+                // The HTTP reason phrase becomes the exception message. The exchange's own code
+                // and message, plus the request text, travel in the QuasaniaError.
+                throw new QuasaniaException(response.ReasonPhrase, new QuasaniaError
+                {
+                    Message = error.Message,
+                    Code = error.Code.ToString(),
+                    RequestMessage = requestMessage
+                });
+            }
+            throw new QuasaniaException("Unknown format", new QuasaniaError());
+        }
+
+        #endregion ProcessResponse
+
+        #region ProcessPostRequest
+
+        /// <inheritdoc />
+        public async Task<T> ProcessPostRequest<T>(EndpointData data,
+                                                   int timeout = 5000,
+                                                   HttpContent requestContentData = null,
+                                                   object[] paramsForSignature = null)
+            where T : class
+        {
+            var cacheKey = typeof(T).Name + "_" + data.Uri.AbsoluteUri;
+            if (_useCache && data.UseCache && CacheContains<T>(cacheKey, out var cacheResult))
+                return cacheResult;
+
+            HttpResponseMessage response;
+            switch (data.SecurityType)
+            {
+                case EndpointSecurityType.None:
+                case EndpointSecurityType.Private:
+                    // Body content is sent only on unsigned posts. The signed branch passes the
+                    // query string alone.
+                    response = await _requestClient.PostRequest(data.Uri, requestContentData);
+                    break;
+                case EndpointSecurityType.Trade:
+                    response = await _requestClient.SignedPostRequest(data.Uri,
+                                                                      _key,
+                                                                      _secret,
+                                                                      data.Uri.Query,
+                                                                      timeout);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+
+            var result = await ProcessResponse<T>(response,
+                                                  data.ToString(),
+                                                  cacheKey);
+
+            return result;
+        }
+
+        #endregion ProcessPostRequest
+
+        #region ProcessDeleteRequest
+
+        /// <inheritdoc />
+        public async Task<T> ProcessDeleteRequest<T>(EndpointData data,
+                                                     int timeout = 5000,
+                                                     object[] paramsForSignature = null)
+            where T : class
+        {
+            var cacheKey = typeof(T).Name + "_" + data.Uri.AbsoluteUri;
+            if (_useCache && data.UseCache && CacheContains<T>(cacheKey, out var cacheResult))
+                return cacheResult;
+
+            HttpResponseMessage response;
+
+            switch (data.SecurityType)
+            {
+                case EndpointSecurityType.None:
+                case EndpointSecurityType.Private:
+                    response = await _requestClient.DeleteRequest(data.Uri);
+                    break;
+                case EndpointSecurityType.Trade:
+                    response = await _requestClient.SignedDeleteRequest(data.Uri,
+                                                                        _key,
+                                                                        _secret,
+                                                                        data.Uri.Query,
+                                                                        timeout);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+
+            var result = await ProcessResponse<T>(response,
+                                                  data.ToString(),
+                                                  cacheKey);
+
+            return result;
+        }
+
+        #endregion ProcessDeleteRequest
+
+        #region ProcessPutRequest
+
+        /// <inheritdoc />
+        public async Task<T> ProcessPutRequest<T>(EndpointData data,
+                                                  HttpContent requestContentData = null,
+                                                  int timeout = 5000,
+                                                  object[] paramsForSignature = null)
+            where T : class
+        {
+            var cacheKey = typeof(T).Name + "_" + data.Uri.AbsoluteUri;
+            if (_useCache && data.UseCache && CacheContains<T>(cacheKey, out var cacheResult))
+                return cacheResult;
+
+            HttpResponseMessage response;
+
+            switch (data.SecurityType)
+            {
+                case EndpointSecurityType.None:
+                case EndpointSecurityType.Private:
+                    response = await _requestClient.PutRequest(data.Uri);
+                    break;
+                case EndpointSecurityType.Trade:
+                    // Signed put calls go through the signed post request with the same key,
+                    // secret, query and timeout as ProcessPostRequest.
+                    response = await _requestClient.SignedPostRequest(data.Uri,
+                                                                      _key,
+                                                                      _secret,
+                                                                      data.Uri.Query,
+                                                                      timeout);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+
+            var result = await ProcessResponse<T>(response,
+                                                  data.ToString(),
+                                                  cacheKey);
+
+            return result;
+        }
+
+        #endregion ProcessPutRequest
+
+        #region ProcessPatchRequest
+
+        /// <inheritdoc />
+        public async Task<T> ProcessPatchRequest<T>(EndpointData data,
+                                                    int timeout = 5000,
+                                                    HttpContent requestContentData = null,
+                                                    object[] paramsForSignature = null)
+            where T : class
+        {
+            // Always throws, whatever the endpoint or arguments.
+            throw new NotImplementedException("Not supported");
+        }
+
+        #endregion ProcessPatchRequest
+
+        #region ProcessSuccessResponse
+
+        private async Task<T> ProcessSuccessResponse<T>(HttpResponseMessage response,
+                                                string    requestMessage,
+                                                string    cacheKey)
+            where T : class
+        {
+            var msg = await response.Content.ReadAsStringAsync();
+            T result;
+
+            try
+            {
+                // The whole body is mapped onto T. Fields missing from the reply keep their
+                // defaults instead of failing.
+                result = JsonConvert.DeserializeObject<T>(msg);
+            }
+            catch (Exception ex)
+            {
+                throw new QuasaniaException("Can't deserialize response for " + requestMessage + ". Response = " + ex.Message, new QuasaniaError
+                {
+                    RequestMessage = requestMessage,
+                    Message = ex.Message
+                });
+            }
+
+            // A body of "null" deserializes without error to null and is rejected here, before
+            // anything is cached.
+            if (result == null)
+                throw new Exception("Result is null");
+
+            // Storing depends only on the processor having a cache manager, not on data.UseCache.
+            // Results from endpoints that never read the cache are still written to it.
+            if (_useCache)
+            {
+                // The old entry is removed first so the new result replaces it and its expiry
+                // starts again from now.
+                if (_cacheManager.Contains(cacheKey))
+                    _cacheManager.Remove(cacheKey);
+                _cacheManager.Add(result, cacheKey, _cacheTime);
+            }
+
+            return result;
+        }
+
+        #endregion
+
+        #endregion Public Method
+
+        #region Private Method
+
+        #region CacheContains
+        /// <summary>
+        /// Returns false with a null result when the key is absent. When the key is present it
+        /// returns true with whatever the cache manager holds for it.
+        /// </summary>
+        private bool CacheContains<Т>(string key, out Т result)
+            where Т : class
+        {
+            result = default(Т);
+            var containsInCache = _cacheManager.Contains(key);
+            if (!containsInCache)
+                return containsInCache;
+
+            result = _cacheManager.Get<Т>(key);
+            return containsInCache;
+        }
+        #endregion CacheContains
+
+        #endregion Private Method
+
+        #region Fields
+
+        readonly string _key;
+
+        readonly string _secret;
+
+        private IAPICacheManager _cacheManager;
+
+        private bool _useCache;
+
+        private TimeSpan _cacheTime;
+
+        RequestClient _requestClient;
+
+        #endregion Fields
+
+        #region RequestClient
+
+        /// <summary>
+        /// This must be assigned before any request is processed. Every non-cached path calls
+        /// through it.
+        /// </summary>
+        public RequestClient RequestClient
+        {
+            get
+            {
+                return _requestClient;
+            }
+
+            set
+            {
+                _requestClient = value;
+            }
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets;
+using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
+
+namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response
+{
+    /// <summary>
+    /// Has no members yet, so any account update deserializes to an empty object.
+    /// </summary>
+    public class CryptocomAccountUpdateData : IWebSocketResponse
+    {
+        
+    }
+}

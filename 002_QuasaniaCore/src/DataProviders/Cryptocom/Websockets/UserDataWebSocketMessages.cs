@@ -1,0 +1,37 @@
+using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response;
+using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
+using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
+
+namespace Quasania.Core.DataProviders.Cryptocom.Websockets
+{
+    /// <summary>
+    /// Groups one handler per stream kind so a caller can wire only the streams it uses; any
+    /// handler left unset stays null.
+    /// </summary>
+    public class UserDataWebSocketMessages
+    {
+        public CryptocomWebSocketMessageHandler<CryptocomAccountUpdateData> AccountUpdateMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomTradeOrderData> OrderUpdateMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomTradeOrderData> TradeUpdateMessageHandler { get; set; }
+        /// <summary>
+        /// Candles share the trade item type here, so kline and trade messages deserialize into the
+        /// same shape.
+        /// </summary>
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> KlineMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> TradeMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookSnapshotResponse>>> BookSnapshotMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>> BookUpdateMessageHandler { get; set; }
+        /// <summary>
+        /// Balance, position and order streams reuse the instrument result wrapper, so each payload
+        /// arrives as a list under its data property.
+        /// </summary>
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.BalanceResponse>>> BalanceMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomPositionResponse>>> PositionsMessageHandler { get; set; }
+        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.OpenOrder>>> OrdersMessageHandler { get; set; }
+
+        /// <summary>
+        /// Carries connection state changes rather than market or account data.
+        /// </summary>
+        public CryptocomWebSocketMessageHandler<CryptocomConnectionStatusResponse> ConnectionStatusHandler { get; set; }
+    }
+}

@@ -1,0 +1,185 @@
+using AutoMapper;
+using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Crypto.Paddings;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Gateio;
+using Quasania.Core.DataProviders.GateIo.Models.CrossMargin.WebSocketRequest;
+using Quasania.Core.DataProviders.GateIo.Models.Futures;
+using Quasania.Core.DataProviders.GateIo.Models.Futures.WebSocketRequest;
+using Quasania.Core.DataProviders.GateIo.Models.General;
+using Quasania.Core.DataProviders.GateIo.Models.Request;
+using Quasania.Core.DataProviders.GateIo.Models.Request.FuturesRequests;
+using Quasania.Core.DataProviders.GateIo.Models.Response;
+using Quasania.Core.DataProviders.GateIo.Models.Response.Error;
+using Quasania.Core.DataProviders.GateIo.Models.Response.FuturesResponse;
+using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
+using Quasania.Core.DataProviders.GateIo.Models.Response.SpotResponses;
+using Quasania.Core.DataProviders.GateIo.Models.Spot.WebSocketRequest;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.Enums;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
+using Quasania.Model.Model.RequestModel;
+
+namespace Quasania.Core.DataProviders.GateIo;
+
+public partial class GateIoClient : CommonClient
+{
+    #region Change Order/Position
+    public async Task CheckProcessRequest(IRequest request)
+    {
+        try
+        {
+            switch (request)
+            {
+                case ChangeOrderRequest changeOrderRequest:
+                    switch (changeOrderRequest.Order.Instrument.Type)
+                    {
+                        case MModel.Futures:
+                            // The clone is taken before the original is passed on, so the
+                            // replacement keeps the order's state from this point and only its
+                            // Guid differs.
+                            var newFuturesOrder = (Market.Order)changeOrderRequest.Order.Clone();
+                            await CreateFuturesPriceTriggeredOrder(changeOrderRequest.Order);
+
+                            // The copy goes out under a fresh id; the original Guid stays with the
+                            // order handed to the trigger call.
+                            newFuturesOrder.Guid = GetOrderId();
+                            await SendOrderRequest(newFuturesOrder);
+                            break;
+                        case MModel.Spot:
+                            var newSpotOrder = (Market.Order)changeOrderRequest.Order.Clone();
+                            await CreateSpotPriceTriggeredOrder(changeOrderRequest.Order);
+
+                            newSpotOrder.Guid = GetOrderId();
+                            await SendOrderRequest(newSpotOrder);
+                            break;
+                    }
+                    break;
+            }
+        }
+        catch (GateIoException ex)
+        {
+            // Error details are appended to the message because the rethrown plain Exception does
+            // not carry the GateIoException itself.
+            throw new Exception(ex.Message + Environment.NewLine + ex.ErrorDetails?.ToString());
+        }
+    }
+
+    private async Task CancelSpotOrder(Market.Order order)
+    {
+        if (order.OrderType == OrderType.Limit)
+        {
+            var spotOrders = await GetSpotOpenOrders();
+            // Spot open orders come grouped per response; the order is matched by its Text field
+            // against the local Guid, and the first match wins.
+            var spotOrder = spotOrders.SelectMany(response => response.Orders).ToList().FirstOrDefault(o => o.Text == order.Guid);
+            if (spotOrder == null)
+                throw new InvalidOperationException("Order " + order.Guid + " was not found.");
+
+            await CancelSpotOrderById(spotOrder.Id, spotOrder.CurrencyPair);
+        }
+        else if (order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.StopMarket)
+        {
+            var triggeredOrders = await GetSpotPriceTriggeredOrders();
+            // A Guid already holding "t-" is used whole; otherwise only its first 28 characters
+            // follow the prefix. A Guid shorter than 28 characters throws
+            // ArgumentOutOfRangeException here.
+            var text = order.Guid.Contains("t-") ? order.Guid : "t-" + order.Guid.Substring(0, 28);
+            var triggeredOrder = triggeredOrders.FirstOrDefault(o => o.Put?.Text == text);
+            if (triggeredOrder == null)
+                throw new InvalidOperationException("Order " + order.Guid + " was not found.");
+
+            await CancelSpotPriceTriggeredOrder(triggeredOrder.Id);
+        }
+        else
+        {
+            throw new InvalidOperationException($"Order type {order.OrderType} cannot be cancelled.");
+        }
+    }
+
+    private async Task<SpotOrder> DeleteSpotOrder(string currencyPair, long orderId)
+    {
+        EndpointData endpointData;
+        long unixTimeSeconds;
+        string signHash;
+
+        endpointData = GateIoEndpoints.DeleteSpotOrder(currencyPair, orderId, IsTestMode);
+
+        unixTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        // Query[1..] drops the leading "?" so the signed string holds only the parameters; an
+        // empty query would throw here.
+        signHash = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath ?? "", unixTimeSeconds, endpointData.Uri.Query[1..]);
+        return await _apiProcessor.ProcessDeleteRequest<SpotOrder>(endpointData, (int)EApiTypes.GateIo, args: [unixTimeSeconds.ToString(), signHash]);
+    }
+
+    private async Task<bool> ChangeLeverage(Instrument instrument, double leverage)
+    {
+        EndpointData endpointData;
+        long unixTimeSeconds;
+        string signHash;
+        FuturesPositionInformationResponse response;
+
+        try
+        {
+            // The third argument is passed as false rather than IsTestMode, unlike the spot delete
+            // endpoint.
+            endpointData = GateIoEndpoints.UpdateFuturesLeverage(instrument.Symbol, leverage, false);
+
+            unixTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            signHash = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, unixTimeSeconds, endpointData.Uri.Query[1..]);
+            response = await _apiProcessor.ProcessPostRequest<FuturesPositionInformationResponse>(endpointData, (int)EApiTypes.GateIo, args: [unixTimeSeconds.ToString(), signHash]);
+        }
+        catch
+        {
+            return false;
+        }
+        return true;
+    }
+    #endregion
+
+    #region WebSocket
+    public async Task<bool> ConnectToUserDataWebSocket()
+    {
+        try
+        {
+            // Collections are replaced on every connect so data from an earlier session is not
+            // mixed into the new streams.
+            _orderCollection = new();
+            _positionCollection = new();
+            _assetCollection = new();
+
+            // The socket client is created once and reused on later connects.
+            if (_gateIoWebSocketClient == null)
+                _gateIoWebSocketClient = new DisposableGateIoWebSocketClient(this, _secretKey, _apiKey);
+
+            // Without an API key no stream is opened, yet the method still returns true.
+            if (!string.IsNullOrEmpty(_apiKey))
+            {
+                _spotUserDataConnectionId = await ConnectToSpotUserDataWebSocket();
+                _futuresUserDataConnectionId = await ConnectToFuturesUserDataWebSocket();
+            }
+            return true;
+        }
+        catch (Exception ex)
+        {
+            // The error text is kept in Message for the caller, who only sees false.
+            Message = ex.Message;
+            return false;
+        }
+    }
+
+    public async Task<Guid> ConnectToFuturesUserDataWebSocket()
+    {
+        // The call is synchronous; the async wrapper only returns its connection id.
+        return _gateIoWebSocketClient.ConnectToFuturesUserDataWebSocket(_userId, IsTestMode);
+    }
+
+    public async Task<Guid> ConnectToSpotUserDataWebSocket()
+    {
+        return _gateIoWebSocketClient.ConnectToSpotUserDataWebSocket(_userId, IsTestMode);
+    }
+
+    #endregion
+}

@@ -1,0 +1,614 @@
+using System.Collections.Concurrent;
+using System.Text.Json;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Htx.Enums;
+using Quasania.Core.DataProviders.Htx.Models;
+using Quasania.Core.DataProviders.Htx.Models.Response;
+using Quasania.Core.DataProviders.Htx.Models.WebSockets;
+using Quasania.Core.DataProviders.Htx.WebSockets;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.Market;
+using HtxDepthApiResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxDepthTick>;
+using OrderBook = Quasania.Core.DataProviders.Common.OrderBooks.OrderBook;
+using OrderBookResult = Quasania.Core.DataProviders.Common.OrderBooks.OrderBookResult;
+using HtxOrderBookLevel = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxOrderBookLevel;
+using HtxDepthTick = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxDepthTick;
+using HtxSpotAccountUpdate = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxSpotAccountUpdate;
+using HtxSpotOrderUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxSpotOrderUpdate>;
+using HtxPositionUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxPositionUpdate>;
+using HtxFutureAccountUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxFutureAccountUpdate>;
+using HtxFutureOrderUpdate = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxFutureOrderUpdate;
+using HtxFutureTriggerOrderUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.Response.HtxFutureTriggerOrderUpdate>;
+using Quasania.Core.DataProviders.Htx.Models.Request;
+
+namespace Quasania.Core.DataProviders.Htx
+{
+    public partial class HtxClient : CommonClient
+    {
+        public string ApiKey => _apiKey;
+        public string SecretKey => _secretKey;
+        private DisposableHtxWebSocketClient? _htxPrivateSocketClient;
+        private readonly UserDataWebSocketMessages _htxMessages;
+        private readonly ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> _depthCallbacks =  new();
+        private readonly ConcurrentDictionary<string, OrderBook> _depthFuturesOrderBooks = new();
+        private readonly ConcurrentDictionary<string, OrderBook> _depthSpotOrderBooks = new();
+        private bool _subscribedToBalanceAndPositionWebsocket;
+        private readonly ConcurrentDictionary<long, string> _accountMappings =  new();
+        /// <summary>
+        /// Clamps a requested date so that it is never earlier than cck. Later dates pass through
+        /// unchanged.
+        /// </summary>
+        private static DateTime EnforceMinDate(DateTime date)
+        {
+            if (date < cck)
+                return cck;
+
+            return date;
+        }
+
+        public HtxClient(ClientConfiguration? configuration = null)
+        {
+            _requestClient = new();
+            // The receive window is 30000. It is handed to the request client below, under
+            // Constants.HeaderKeyRecvWindow.
+            _recWindow = 30000;
+
+            #region Initialize common websocket handlers
+
+            _htxMessages = new();
+
+            // Every stream handler is wired before Configure runs, so a socket opened during
+            // configuration already has somewhere to deliver messages.
+            _htxMessages.DepthMessageHandler = new HtxWebSocketMessageHandler<HtxDepthApiResponse>(DepthMessageHandler);
+            _htxMessages.SpotAccountMessageHandler = new HtxWebSocketMessageHandler<HtxSpotAccountUpdate>(_htxMessages_SpotAccountMessageHandler);
+            _htxMessages.SpotOrderMessageHandler = new HtxWebSocketMessageHandler<HtxSpotOrderUpdateResponse>(_htxMessages_SpotOrderMessageHandler);
+            _htxMessages.PositionMessageHandler = new HtxWebSocketMessageHandler<HtxPositionUpdateResponse>(PositionMessageHandler);
+            _htxMessages.FutureAccountMessageHandler = new HtxWebSocketMessageHandler<HtxFutureAccountUpdateResponse>(_htxMessages_FutureAccountMessageHandler);
+            _htxMessages.FutureOrderMessageHandler = new HtxWebSocketMessageHandler<HtxFutureOrderUpdate>(_htxMessages_FutureOrderMessageHandler);
+            _htxMessages.FutureTriggerOrderMessageHandler = new HtxWebSocketMessageHandler<HtxFutureTriggerOrderUpdateResponse>(_htxMessages_FutureTriggerOrderMessageHandler);
+            _htxMessages.ConnectionStatusHandler = new HtxWebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
+
+            #endregion
+
+            _requestClient.SetRecWindow(Constants.HeaderKeyRecvWindow, _recWindow);
+
+            // With no configuration the client is built unconfigured, and Configure has to run
+            // before authenticated calls are made.
+            if (configuration != null)
+            {
+                Configure(configuration);
+            }
+        }
+
+        /// <summary>
+        /// Retrieves the basic trading pair information supported by the system from the API : v2
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotSymbolInfo>> GetInstrumentsInfoSpot(MarketType mt)
+        {
+            var data = await GetAsync<BaseCollectionResponse<HtxSpotSymbolInfo>>(Constants.EndPoints.Public.Symbols(mt));
+
+            // Only Spot and Margin results are filtered down to symbols whose state is
+            // Constants.SymbolOrderStateOnline. Other market types return every symbol as
+            // received.
+            if (mt is MarketType.Spot or MarketType.Margin)
+            {
+                // This throws if the response came back with a null Data list.
+                data.Data = data.Data.Where(a => a.State == Constants.SymbolOrderStateOnline).ToList();
+            }
+
+            return data;
+        }
+
+        /// <summary>
+        /// Get spot market symbols.
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotMarketSymbol>> GetInstrumentsMarketSymbolSpot()
+        {
+            return await GetAsync<BaseCollectionResponse<HtxSpotMarketSymbol>>(Constants.EndPoints.Public.SymbolsMarket(), authenticationRequired: false);
+        }
+
+        /// <summary>
+        /// Get usdt based and coin based perpetual contract and delivery contract information.
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSwapContractInfo>> GetInstrumentsInfoFuture(MarketType mt)
+        {
+            return await GetAsync<BaseCollectionResponse<HtxSwapContractInfo>>(Constants.EndPoints.Public.ContractInfo(mt));
+        }
+
+        /// <summary>
+        /// Query market data overview, including market data for the last 24 hours.
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotTickerInfo>> GetTickersSpot()
+        {
+            // This call is charged 2 against the local request limiter.
+            return await GetAsync<BaseCollectionResponse<HtxSpotTickerInfo>>(Constants.EndPoints.Market.AllMarketTickers, requestLimitCost: 2);
+        }
+
+        /// <summary>
+        /// Big-promotion area, 1000X amplification USDT-based perp contract.
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxFuturesTickerInfo>> GetTickersFutures()
+        {
+            return await GetAsync<BaseCollectionResponse<HtxFuturesTickerInfo>>(Constants.EndPoints.Public.SwapBlockTickers, requestLimitCost: 1);
+        }
+
+        /// <summary>
+        /// Get swap candlestick (OHLC) data
+        /// This endpoint retrieves candlestick charting data of specified contract
+        /// </summary>
+        /// <remarks>
+        /// Weight(IP): 1
+        /// </remarks>
+        public async Task<HtxSwapKlineResponse> GetKlinesCandlesticks(HtxSwapKlineRequest request)
+        {
+            return await GetAsync<HtxSwapKlineResponse>(Constants.EndPoints.Market.KLineData, request, requestLimitCost: 1);
+        }
+
+        /// <summary>
+        /// Get all accounts of the current user.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotAccountData>> GetAccounts()
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxSpotAccountData>>(Constants.EndPoints.Private.Account);
+        }
+
+        /// <summary>
+        /// Get the balance of a specific account.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<BaseApiResponse<HtxSpotAccountData>> GetAccountBalance(long accountId)
+        {
+            return await SendRequestAsync<BaseApiResponse<HtxSpotAccountData>>(Constants.EndPoints.Private.AccountBalance(accountId));
+        }
+
+        /// <summary>
+        /// Query account cross position details
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 5
+        /// </remarks>
+        public async Task<BaseApiResponse<CrossMarginAccountData>> GetCrossMarginAccountInfo()
+        {
+            return await SendRequestAsync<BaseApiResponse<CrossMarginAccountData>>(Constants.EndPoints.Private.CrossAccountInfo, requestLimitCost: 5);
+        }
+
+        /// <summary>
+        /// Query accounts overview information.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 5
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxFutureAccountInfo>> GetFutureAccountOverviewInformation()
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxFutureAccountInfo>>(Constants.EndPoints.Private.AccountInfo, requestLimitCost: 5);
+        }
+
+        /// <summary>
+        /// Query asset valuation.
+        /// </summary>
+        public async Task<BaseApiResponse<HtxAssetValuation>> GetFutureBalanceValuation(string valuationAsset = "USDT")
+        {
+            // The valuation asset defaults to USDT when the caller gives none.
+            return await SendRequestAsync<BaseApiResponse<HtxAssetValuation>>(Constants.EndPoints.Private.AssetValuation, new() { ["valuation_asset"] = valuationAsset });
+        }
+
+        /// <summary>
+        /// Query positions of all crossed margin accounts.
+        /// This endpoint is suitable for brokers and arbitrage users who need to batch acquire cross position data.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 10 
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxPosition>> GetPositions()
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxPosition>>(Constants.EndPoints.Private.Positions, requestLimitCost: 10);
+        }
+
+        /// <summary>
+        /// Query single order details
+        /// Use order ID to query order information.
+        /// If this order does not exist, an error will be returned;if the current order may need to be queried through the endpoint: Get History Matching Results,  an error still needs to be returned.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<BaseApiResponse<HtxSpotOrder>> GetOrderDetails(string orderId)
+        {
+            return await SendRequestAsync<BaseApiResponse<HtxSpotOrder>>(Constants.EndPoints.Private.OrderById(orderId));
+        }
+
+        /// <summary>
+        /// Query All open orders
+        /// Query all open orders, managed orders need to be queried separately through the endpoint: Get Active Trigger Orders.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<HtxFutureOpenOrdersResponse> GetActiveFutureOrders(int pageIndex = 1, int pageSize = 50)
+        {
+            // Page numbers start at 1. Both values are sent as strings in the request parameters.
+            return await SendRequestAsync<HtxFutureOpenOrdersResponse>(Constants.EndPoints.Private.Openorders, new()
+            {
+                ["page_index"] = pageIndex.ToString(),
+                ["page_size"] = pageSize.ToString()
+            }, requestLimitCost: 1);
+        }
+        /// <summary>
+        /// Get current unfilled orders based on field sorting. Use "order-id" with "submitted-at" fields as the page turning marker.
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotOrder>> GetActiveSpotOrders()
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxSpotOrder>>(Constants.EndPoints.Private.OpenOrders);
+        }
+
+        /// <summary>
+        /// Get spot stop orders
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 1
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxSpotStopOrder>> GetActiveSpotStopOrders()
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxSpotStopOrder>>(Constants.EndPoints.Private.StopOrdersOpen);
+        }
+
+        /// <summary>
+        /// Switch leverage rate.
+        /// </summary>
+        /// <remarks>
+        /// Weight: 20
+        /// </remarks>
+        public async Task<BaseApiResponse<HtxChangeLeverageRequest>> ChangeFutureLeverage(HtxChangeLeverageRequest request)
+        {
+            // Leverage changes are counted against the limit for order creation and cancellation
+            // requests, not the general request limit.
+            return await SendRequestAsync<BaseApiResponse<HtxChangeLeverageRequest>>(Constants.EndPoints.Private.SwitchLeverageRate, request, limitCreationAndCancelationRequests: true);
+        }
+
+        /// <summary>
+        /// Query position limit, available open interest and position amount under cross margin mode or isolated margin mode
+        /// </summary>
+        /// <remarks>
+        /// Weight(UID): 20
+        /// </remarks>
+        public async Task<BaseCollectionResponse<HtxCrossPositionLimitItem>> GetFutureLeverage(HtxCrossPositionLimitRequest request)
+        {
+            return await SendRequestAsync<BaseCollectionResponse<HtxCrossPositionLimitItem>>(Constants.EndPoints.Private.UserLeverage, request);
+        }
+
+        #region Websocket
+
+        /// <summary>
+        /// Rebuilds the per-symbol book from a depth message; the first message for a symbol seeds
+        /// a new book and later ones are applied to it. The book is chosen by response.Type: Future
+        /// goes to the futures dictionaries and every other type goes to the spot ones. The
+        /// callback list is read with the indexer, so a symbol with no registered callbacks throws
+        /// KeyNotFoundException before the book is touched.
+        /// </summary>
+        private void DepthMessageHandler(HtxDepthApiResponse response)
+        {
+            if (response == null)
+            {
+                return;
+            }
+
+            ConcurrentDictionary<string, OrderBook> orderBooks;
+            List<Action<string, OrderBookResult, int?>> callback;
+
+            if (response.Type == MarketType.Future)
+            {
+                orderBooks = _depthFuturesOrderBooks;
+                callback = _depthFuturesCallbacks[response.Symbol];
+            }
+            else
+            {
+                orderBooks = _depthSpotOrderBooks;
+                callback = _depthSpotCallbacks[response.Symbol];
+            }
+
+            // The first message for a symbol is treated as a full snapshot, and subscribers get
+            // IsNewBook = true. Any later message takes the incremental path below. TryGetValue
+            // followed by TryAdd is not atomic, so two concurrent first messages for one symbol
+            // could each build a book, and only one would be stored.
+            if (!orderBooks.TryGetValue(response.Symbol, out var orderBook))
+            {
+                orderBook = new OrderBook { Levels = DefaultDepth };
+                orderBooks.TryAdd(response.Symbol, orderBook);
+
+                foreach (var a in response.Tick.Asks)
+                {
+                    var ask = a.Price;
+                    // Sizes arrive as a count of lots and are converted to quantity by multiplying
+                    // by MinLotSize. For example, 25 lots at a MinLotSize of 0.001 give 0.025. A
+                    // MinLotSize of zero turns every level into zero quantity.
+                    var askQuantity = a.Size * response.MinLotSize;
+                    orderBook.Insert(MarketDataType.Ask, ask, askQuantity);
+                }
+                foreach (var b in response.Tick.Bids)
+                {
+                    var bid = b.Price;
+                    var bidQuantity = b.Size * response.MinLotSize;
+                    orderBook.Insert(MarketDataType.Bid, bid, bidQuantity);
+                }
+                // After the inserts the book is cut back to DefaultDepth levels on each side. Asks
+                // use the reverse truncation so that the lowest asks are the ones kept.
+                orderBook.ReverseTruncateAsks();
+                orderBook.TruncateBids();
+
+                // Callbacks run under _depthLock so that spot and futures messages never invoke
+                // subscribers at the same time. The empty catch means one failing subscriber stops
+                // the callbacks after it for this message, and the failure is not reported.
+                lock (_depthLock)
+                {
+                    try
+                    {
+                        foreach (var callbackItem in callback)
+                        {
+                            callbackItem?.Invoke(response.Symbol, new OrderBookResult()
+                            {
+                                Snapshot = orderBook,
+                                IsNewBook = true,
+                            }, null);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                // Returning here keeps the snapshot levels from going through the incremental
+                // update path a second time.
+                return;
+            }
+
+            #region remove old orders prices
+
+            // Any price not present in this message is dropped from the book. Each message is
+            // therefore treated as the full current set of levels, and the updates below only
+            // refresh quantities. The prices are cast to double because the book compares its
+            // levels as doubles.
+            orderBook.ClearOverflowAsks((from a in response.Tick.Asks select (double)a.Price).ToHashSet());
+
+            orderBook.ClearOverflowBids((from a in response.Tick.Bids select (double)a.Price).ToHashSet());
+
+            #endregion
+
+            foreach (var a in response.Tick.Asks)
+            {
+                var price = a.Price;
+                var volume = a.Size * response.MinLotSize;
+                orderBook.Update(MarketDataType.Ask, price, volume);
+            }
+
+            foreach (var b in response.Tick.Bids)
+            {
+                var price = b.Price;
+                var volume = b.Size * response.MinLotSize;
+                orderBook.Update(MarketDataType.Bid, price, volume);
+            }
+
+            // The book is trimmed again because updates can add levels past DefaultDepth.
+            orderBook.ReverseTruncateAsks();
+            orderBook.TruncateBids();
+
+            // The same OrderBook instance is passed to every callback as Snapshot, and no copy is
+            // taken. Subscribers that keep it will see it change on later messages.
+            var data = new OrderBookResult()
+            {
+                IsIncrement = true,
+                Snapshot = orderBook
+            };
+
+            lock (_depthLock)
+            {
+                try
+                {
+                    foreach (var callbackItem in callback)
+                    {
+                        callbackItem?.Invoke(response.Symbol, data, null);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// Applies one spot-account balance push to the matching sub-account asset. Account IDs not
+        /// present in _accountMappings are ignored, which means no push is handled until that map
+        /// has been filled.
+        /// </summary>
+        private void _htxMessages_SpotAccountMessageHandler(HtxSpotAccountUpdate data)
+        {
+            try
+            {
+                if (!_accountMappings.TryGetValue(data.AccountId, out var AccountName))
+                {
+                    return;
+                }
+
+                // Skip frozen balance updates and empty margin updates
+                if (data.AccountType == Constants.AccountTypeFrozen || (data.AccountType == Constants.AccountTypeMargin && data.Balance == 0))
+                {
+                    return;
+                }
+
+                // Spot and cross-margin updates take different routes. Cross-margin pushes are
+                // only applied after the balance and position subscription flag is set; before
+                // that they are dropped without notice. Any other mapped account name falls
+                // through with no effect.
+                if (AccountName == Constants.SubAccountSpot)
+                {
+                    Asset? asset;
+
+                    // Check if the asset exists in the SpotAccount sub-account
+                    if (!SubAccounts[Constants.SubAccountSpot].ContainsAsset(data.Currency))
+                    {
+                        // A zero balance for a currency the spot sub-account does not hold yet is
+                        // skipped, so empty currencies never add an asset.
+                        if (data.Balance == 0)
+                            return;
+
+                        // If the asset doesn't exist, create and add it to the SpotAccount
+                        asset = new Asset { AssetName = data.Currency, SubAccount = Constants.SubAccountSpot };
+                        SubAccounts[Constants.SubAccountSpot].AddAsset(asset);
+                    }
+                    else
+                    {
+                        // Retrieve the existing asset from the SpotAccount
+                        asset = SubAccounts[Constants.SubAccountSpot].GetAsset(data.Currency);
+                    }
+
+                    // Update asset information
+                    asset.AssetName = data.Currency;
+                    // The balance is rounded to 15 decimal places, with ties rounded away from
+                    // zero, to trim floating-point noise before it is stored.
+                    asset.Balance = Math.Round(data.Balance, 15, MidpointRounding.AwayFromZero);
+
+                    // Raise an event
+                    AssetChanged?.Invoke(this, new AssetChangedResponse { Asset = asset });
+                }
+                else if (AccountName == Constants.SubAccountCrossMargin && _subscribedToBalanceAndPositionWebsocket)
+                {
+                    Asset? asset;
+
+                    // Check if the asset exists in the cross margin sub-account
+                    if (!SubAccounts[Constants.SubAccountMarginCross].ContainsAsset(data.Currency))
+                    {
+                        // If the asset doesn't exist, create and add it to the cross margin sub-account
+                        asset = new Asset { AssetName = data.Currency, SubAccount = Constants.SubAccountMarginCross };
+                        SubAccounts[Constants.SubAccountMarginCross].AddAsset(asset);
+                    }
+                    else
+                    {
+                        // Retrieve the existing asset from the cross margin sub-account
+                        asset = SubAccounts[Constants.SubAccountMarginCross].GetAsset(data.Currency);
+                    }
+
+                    // Update asset information
+                    asset.AssetName = data.Currency;
+                    // In the cross-margin account, a margin-type row always sets the stored
+                    // balance to 0, whatever the message carries. Only the other account types
+                    // write their real balance.
+                    if (data.AccountType == Constants.AccountTypeMargin)
+                    {
+                        asset.Balance = 0;
+
+                    }
+                    else
+                    {
+                        asset.Balance = Math.Round((double)data.Balance, 15, MidpointRounding.AwayFromZero);
+                    }
+
+                    // Raise an event
+                    AssetChanged?.Invoke(this, new AssetChangedResponse { Asset = asset });
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
+        /// For each futures account in the push, this raises AccountChanged with margin balance as
+        /// Realized and unrealized cross profit as Unrealized. It then raises AssetChanged once for
+        /// each CrossSwap entry.
+        /// </summary>
+        private void _htxMessages_FutureAccountMessageHandler(HtxFutureAccountUpdateResponse data)
+        {
+            try
+            {
+                foreach (var account in data.Data)
+                {
+                    // Both values are read with .Value, so a message missing either field throws.
+                    // The surrounding catch then drops the whole message, including any accounts
+                    // after it.
+                    AccountChanged?.Invoke(this, new AccountChangedResponse { Realized = (double)account.MarginBalance.Value, Unrealized = (double)account.CrossProfitUnreal.Value });
+
+                    // The asset is keyed by account.MarginAsset, not by a field of the swap entry.
+                    // When several CrossSwap entries share one margin asset, each writes to the
+                    // same Asset and the last MarginAvailable wins, while an event is raised for
+                    // every entry.
+                    foreach (var asset in account.CrossSwap)
+                    {
+                        Asset? sAsset;
+
+                        // Check if the asset exists in the futures cross sub-account
+                        if (!SubAccounts[Constants.SubAccountFutureCross].ContainsAsset(account.MarginAsset))
+                        {
+                            sAsset = new Asset();
+                            sAsset.Balance = (double)asset.MarginAvailable.Value;
+                            sAsset.AssetName = account.MarginAsset;
+                            sAsset.SubAccount = Constants.SubAccountFutureCross;
+                            // If the asset doesn't exist, create and add it to the futures cross sub-account
+                            SubAccounts[Constants.SubAccountFutureCross].AddAsset(sAsset);
+                        }
+                        else
+                        {
+                            // Retrieve the existing asset from the futures cross sub-account
+                            sAsset = SubAccounts[Constants.SubAccountFutureCross].GetAsset(account.MarginAsset);
+                            sAsset.Balance = (double)asset.MarginAvailable.Value;
+
+                        }
+
+                        // Raise an event
+                        AssetChanged?.Invoke(this, new AssetChangedResponse { Asset = sAsset });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Forwards a futures order push as an OrderChanged event, with the raw update serialized
+        /// into Content. There is no try/catch here, so a null Content or a failure in OrderFilter
+        /// mapping escapes this handler.
+        /// </summary>
+        private async void _htxMessages_FutureOrderMessageHandler(HtxFutureOrderUpdate a)
+        {
+            OrderChanged?.Invoke(this, new OrderChangedResponse()
+            {
+                Request = Constants.RequestLogTypeMarketType.Future,
+                Symbol = a.Content.Symbol,
+                OrderId = a.Content.OrderId,
+                ExchangeOrderId = a.Content.ClientOrderId,
+                Leverage = a.Content.LeverRate,
+                Side = OrderFilter.OrderSide(a.Content.Direction),
+                OrderType = OrderFilter.OrderType(a.Content.OrderPriceType),
+                Status = OrderFilter.OrderStatus(a.Content.Status),
+                Content = System.Text.Json.JsonSerializer.Serialize(a)
+            });
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,741 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Quasania.Chart.Interfaces;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Caching;
+using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Okx.Models.Request;
+using Quasania.Core.DataProviders.Okx.Models.Request.Custom;
+using Quasania.Core.DataProviders.Okx.Models.Response;
+using Quasania.Core.DataProviders.Okx.Models.WebSockets;
+using Quasania.Core.DataProviders.Okx.WebSockets;
+using Quasania.Core.Enums;
+using Quasania.Core.Helpers;
+using Quasania.Core.Interfaces;
+using Quasania.Core.Market;
+using Quasania.Model.Interfaces;
+using Quasania.Model.Model;
+using KlineInterval = Quasania.Core.DataProviders.Okx.Enums.KlineInterval;
+
+namespace Quasania.Core.DataProviders.Okx
+{
+    public partial class OkxClient : CommonClient
+    {
+        private OrderBook ApplySnapshot(OrderBook book)
+        {
+            // A snapshot takes the top book.Levels bids by descending price; for bids 10, 12, 11
+            // with Levels = 2 this yields 12 then 11.
+            var bidLevels = DictBidPrices.OrderByDescending(bid => bid.Key)
+                .Take(book.Levels)
+                .Select(x => x.Value).ToList();
+            // Asks are taken lowest price first so that the best asks survive the Take.
+            var askLevels = DictAskPrices.OrderBy(ask => ask.Key)
+                .Take(book.Levels)
+                .Select(x => x.Value).ToList();
+            // The asks are reversed so they are inserted from the highest of the kept asks down to
+            // the best one; unlike ApplyUpdate, this path does not clear the book first.
+            askLevels.Reverse();
+            foreach (var ask in askLevels)
+            {
+                book.Insert(MarketDataType.Ask, ask.Price, ask.Size);
+            }
+            foreach (var bid in bidLevels)
+            {
+                book.Insert(MarketDataType.Bid, bid.Price, bid.Size);
+            }
+            return book;
+        }
+
+        private OrderBook ApplyUpdate(OrderBook book)
+        {
+            // Bids are kept highest price first so that trimming the last entry always drops the
+            // worst bid and keeps the best book.Levels prices.
+            var bidLevels = new SortedList<double, double>(Comparer<double>.Create((a, b) => b.CompareTo(a)));
+            // Asks use the default ascending order, so the last entry is the highest ask and is
+            // the one trimmed when the count goes over book.Levels.
+            var askLevels = new SortedList<double, double>();
+            foreach (var bid in DictBidPrices.Select(x => x.Value))
+            {
+                var price = bid.Price;
+                // The indexer overwrites an existing price instead of throwing, so a repeated
+                // price keeps only its latest size and never adds a second level.
+                bidLevels[price] = bid.Size;
+                // Trimming after every insert keeps each list at no more than book.Levels entries;
+                // with Levels = 2 and bids 10, 12, 11 the list ends as 12, 11.
+                if (bidLevels.Count > book.Levels)
+                {
+                    bidLevels.RemoveAt(bidLevels.Count - 1);
+                }
+            }
+            foreach (var ask in DictAskPrices.Select(x => x.Value))
+            {
+                var price = ask.Price;
+                askLevels[price] = ask.Size;
+                if (askLevels.Count > book.Levels)
+                {
+                    askLevels.RemoveAt(askLevels.Count - 1);
+                }
+            }
+            // The book is cleared only after both trimmed lists are built, so it is rebuilt from
+            // scratch rather than merged with earlier levels.
+            book.Clear();
+            foreach (var ask in askLevels)
+            {
+                book.Insert(MarketDataType.Ask, ask.Key, ask.Value);
+            }
+            foreach (var bid in bidLevels)
+            {
+                book.Insert(MarketDataType.Bid, bid.Key, bid.Value);
+            }
+            return book;
+        }
+
+        private async Task<OkxCandleStickResponse> GetCandleStickResponse(CandleSticksRequest request)
+        {
+            return await _requestClient.GetCandleSticks(
+                request, _apiProcessor, IsPrivate, IsTestMode);
+        }
+
+        /// <summary>
+        /// Maps a value and unit such as 1 and "m" to an interval; any pair not listed, including
+        /// an unknown unit, falls back to OneSecond.
+        /// </summary>
+        private KlineInterval GetKlineInterval(int interval, string intervalUnit)
+        {
+            switch (interval)
+            {
+                case 1 when intervalUnit == "s":
+                    return KlineInterval.OneSecond;
+                case 13 when intervalUnit == "s":
+                    return KlineInterval.ThirteenSeconds;
+                case 12 when intervalUnit == "s":
+                    return KlineInterval.TwelveSeconds;
+                case 61 when intervalUnit == "s":
+                    return KlineInterval.SixtyOneSeconds;
+                case 63 when intervalUnit == "s":
+                    return KlineInterval.SixtyThreeSeconds;
+                case 1 when intervalUnit == "m":
+                    return KlineInterval.OneMinute;
+                case 4 when intervalUnit == "m":
+                    return KlineInterval.FourMinutes;
+                case 14 when intervalUnit == "m":
+                    return KlineInterval.FifteenMinutes;
+                case 20 when intervalUnit == "m":
+                    return KlineInterval.TwentyMinutes;
+                case 25 when intervalUnit == "m":
+                    return KlineInterval.TwentyFiveMinutes;
+                case 1 when intervalUnit == "h":
+                    return KlineInterval.OneHour;
+                case 1 when intervalUnit == "d":
+                    return KlineInterval.OneDay;
+                case 1 when intervalUnit == "w":
+                    return KlineInterval.OneWeek;
+                default:
+                    return KlineInterval.OneSecond;
+            }
+        }
+
+        /// <summary>
+        /// Joins the private account user data web socket.
+        /// </summary>
+        private async Task JoinPrivateAccountUserDataWebSocket()
+        {
+            // Each precondition is checked before any socket is created, so a missing credential
+            // leaves amq, amu and amv as they were.
+            if (_requestClient == null)
+            {
+                throw new NullReferenceException("Request Client must be set first before calling.");
+            }
+            if (string.IsNullOrEmpty(ApiKey))
+            {
+                throw new NullReferenceException("Api Key must be set first before calling.");
+            }
+            if (string.IsNullOrEmpty(Passphrase))
+            {
+                throw new NullReferenceException("Passphrase must be set first before calling.");
+            }
+            if (string.IsNullOrEmpty(SecretKey))
+            {
+                throw new NullReferenceException("Secret Key must be set first before calling.");
+            }
+            amq = new DisposableOkxWebSocketClient(this);
+            amu = new UserDataWebSocketMessages(this);
+            var strKey = await amq.ConnectToUserDataWebSocket(amu, IsTestMode, _secretKey, _apiKey,
+                Passphrase);
+            // The connect call returns the subscription id as a string; Guid.Parse throws if it is
+            // not a valid Guid, and amv is later used to unsubscribe and close this socket.
+            amv = Guid.Parse(strKey);
+        }
+
+        /// <summary>
+        /// Gets the orders in the with other pending states.
+        /// </summary>
+        /// <param name="list">The list.</param>
+        /// <param name="state">The state.</param>
+        private async Task GatherOrdersInOtherPendingStates(OkxRestOrderList list, string state)
+        {
+            // Only orders whose State equals the given string exactly are converted; the match is
+            // case sensitive.
+            var orderList = list.Data.Where(x => x.State == state).ToList();
+            foreach (var o in orderList)
+            {
+                // Each order awaits its instrument lookup in turn, so the lookups for a long list
+                // run one after another.
+                var instrument = await this.GetInstrumentById(o.InstId,
+                    InstType.Spot, IsTestMode);
+                var rorder = new Market.Order
+                {
+                    OriginOrderId = o.ClientOrderId,
+                    MessageSource = "OKX",
+                    Instrument = instrument,
+                    Type = Common.Models.Enums.TypeToEnumHelper.Get(o.OrderType),
+                    State = GetOrderState(o.State),
+                    Action = GetOrderAction(o.Side),
+                    PositionType = PositionType.Long,
+                    AveragePrice = o.AveragePrice,
+                    LimitPrice = o.Price,
+                    StopPrice = o.CancelOrderStopPrice,
+                    Quantity = o.Quantity,
+                    ContractAmount = o.Amount,
+                    FilledQuantity = o.FilledQuantity,
+                    FilledFee = o.FillFee,
+                    ConnectionId = ConnectionId,
+                    ServerName = ServerName
+                };
+                _orderCollection?.Add(rorder);
+            }
+        }
+
+        /// <summary>
+        /// Gets the order state.
+        /// </summary>
+        /// <param name="orderState">State of the order.</param>
+        /// <returns>Enums.OrderState.</returns>
+        private OrderState GetOrderState(string orderState)
+        {
+            // Any state other than the four listed, including null, maps to Unknown rather than
+            // throwing.
+            return orderState switch
+            {
+                "canceled" => OrderState.Cancelled,
+                "filled" => OrderState.Filled,
+                "live" => OrderState.Open,
+                "partially_filled" => OrderState.PartiallyFilled,
+                _ => OrderState.Unknown
+            };
+        }
+
+        /// <summary>
+        /// Gets the order action.
+        /// </summary>
+        /// <param name="orderAction">The order action.</param>
+        /// <returns>Enums.OrderAction.</returns>
+        /// <exception cref="System.Exception"></exception>
+        private OrderAction GetOrderAction(string orderAction)
+        {
+            // The side is lower-cased with the invariant culture so "BUY" and "Buy" both map to
+            // Buy; null or any other value throws.
+            switch (orderAction?.ToLowerInvariant())
+            {
+                case "buy":
+                    return OrderAction.Buy;
+                case "sell":
+                    return OrderAction.Sell;
+                default:
+                    throw new Exception("Invalid order action: " + orderAction
+                                                                 + " at GetOrderAction in OkxClient.cs.");
+            }
+        }
+
+        /// <summary>
+        /// Sends the open orders update.
+        /// </summary>
+        private async Task SendOpenOrdersUpdate()
+        {
+            // Any failure, including an unknown order side, is swallowed, so orders added before
+            // the failure stay in the collection and the rest are skipped.
+            try
+            {
+                var orders = await _requestClient.GetOpenOrders(new OpenOrdersRequest()
+                {
+                    IsTestMode = IsTestMode
+                }, null, true);
+                foreach (var o in orders.Data)
+                {
+                    var instrument = await this.GetInstrumentById(o.InstId, InstType.Spot, IsTestMode);
+                    var order = new Market.Order
+                    {
+                        OriginOrderId = o.ClientOrderId,
+                        MessageSource = "OKX",
+                        Instrument = instrument,
+                        Type = Common.Models.Enums.TypeToEnumHelper.Get(o.OrderType),
+                        State = GetOrderState(o.State),
+                        Action = GetOrderAction(o.Side),
+                        PositionType = PositionType.Long,
+                        AveragePrice = o.AveragePrice,
+                        LimitPrice = o.Price,
+                        StopPrice = o.CancelOrderStopPrice,
+                        Quantity = o.Quantity,
+                        ContractAmount = o.Amount,
+                        FilledQuantity = o.FilledQuantity,
+                        FilledFee = o.FillFee,
+                        ConnectionId = ConnectionId,
+                        ServerName = ServerName
+                    };
+                    _orderCollection?.Add(order);
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Gets the exchange order type for an order type.
+        /// </summary>
+        /// <param name="orderType">The order type.</param>
+        /// <returns>string.</returns>
+        private string GetOkxOrderType(OrderType orderType)
+        {
+            switch (orderType)
+            {
+                case OrderType.Limit:
+                    return "order-type-limit";
+                case OrderType.Market:
+                    return "order-type-market";
+                case OrderType.StopLimit:
+                case OrderType.StopMarket:
+                    return "order-type-stop";
+                default:
+                    return "order-type-limit";
+            }
+        }
+
+        /// <summary>
+        /// Sends the position update.
+        /// </summary>
+        private async Task SendPositionUpdate()
+        {
+            try
+            {
+                var positions = await _requestClient.GetPositions(null);
+                foreach (var position in positions.Data)
+                {
+                    // The cached instrument is looked up by root symbol first, and the exchange is
+                    // queried only when the cache has no match.
+                    var Instrument = InstrumentCollection.GetInstrumentById(GetRootSymbol(position.InstId));
+                    Instrument ??= await this.GetInstrumentById(position.InstId, InstType.Spot, IsTestMode);
+                    var p = new Position()
+                    {
+                        AveragePrice = position.AveragePrice,
+                        Instrument = Instrument,
+                        ConnectionId = ConnectionId,
+                        UnderlyingPrice = position.MarkPrice,
+                        TotalQuantity = position.PositionQuantity,
+                        ProfitAndLoss = position.Upl,
+                        MessageSource = "OKX Position",
+                        ServerName = ServerName
+                    };
+                    _positionCollection?.Add(p);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Cancels the order.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        public override async Task CancelOrder(IRequest request)
+        {
+            await _apiProcessor.CancelOrder(request);
+        }
+
+        /// <summary>
+        /// Changes the order.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        public override async Task ChangeOrder(IRequest request)
+        {
+            await _apiProcessor.ChangeOrder(request);
+        }
+
+        /// <summary>
+        /// Configures the specified client configuration.
+        /// </summary>
+        /// <param name="clientConfiguration">The client configuration.</param>
+        public override void Configure(ClientConfiguration clientConfiguration)
+        {
+            // Credentials are set before the processor is built below, since the processor is
+            // created with these values.
+            _apiKey = clientConfiguration.ApiKey;
+            _secretKey = clientConfiguration.SecretKey;
+            _requestClient.SetRateLimiting(clientConfiguration.EnableRateLimiting);
+            _requestClient.SetAPIKey("CB-VERSION", _apiKey);
+            _requestClient.SetReference("x-simulated-trading", clientConfiguration.Reference);
+            ConnectionId = clientConfiguration.ConnectionId;
+            ServerName = clientConfiguration.ServerName;
+            IsTestMode = clientConfiguration.IsTestMode;
+            // The passphrase is only read from an exchange-specific configuration; with a plain
+            // configuration aml keeps its earlier value.
+            if (clientConfiguration is OkxClientConfiguration okxClientConfiguration)
+            {
+                aml = okxClientConfiguration.Passphrase;
+            }
+            // A new processor and cache manager replace any earlier ones on each call, so cached
+            // results from a previous configuration are not reused.
+            _apiProcessor = new OkxAPIProcessor(_apiKey, _secretKey, aml, new APICacheManager());
+            _apiProcessor.SetCacheTime(clientConfiguration.CacheTime);
+            _apiProcessor.RequestClient = _requestClient;
+        }
+
+        /// <summary>
+        /// Connects the specified request.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        public override async Task<bool> Connect(IRequest request)
+        {
+            // Connection steps run in order: server time, exchange setup, then account load, which
+            // in turn needs credentials for the private socket.
+            await _requestClient.ServerTime(new ServerTimeRequest());
+            var exchangeDetails = await _requestClient.ExchangeInitialization(new ExchangeInitializationRequest
+            {
+                IsTestMode = IsTestMode
+            });
+            await InitAccount();
+            //Setting up Master Account
+            var masterAccount = GetMasterAccount();
+            if (masterAccount != null)
+            {
+                await masterAccount.QueryMasterBalance();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Disconnects this instance.
+        /// </summary>
+        public override void Disconnect()
+        {
+            _positionCollection?.Clear();
+            _orderCollection?.Clear();
+            // The indexer throws if any of these three sub-account keys is missing.
+            SubAccounts["Orders"].Clear();
+            SubAccounts["Position"].Clear();
+            SubAccounts["Data"].Clear();
+            UnsubcribeMarketDataWebSockets();
+            // The user data socket is only torn down for private clients; amq is disposed but not
+            // set to null.
+            if (amq != null && IsPrivate)
+            {
+                amq.UnsubscribeUserDataWebSocket(amv);
+                amq.CloseWebSocketInstance(amv, false);
+                amq.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Gets the depth data request.
+        /// </summary>
+        /// <param name="dataSeriesParams">The data series parameters.</param>
+        /// <returns>The IRequest object.</returns>
+        public override IRequest GetDepthDataRequest(DataSeriesParams dataSeriesParams)
+        {
+            if (dataSeriesParams.Instrument == null)
+            {
+                return null;
+            }
+            var request = new DepthDataRequest
+            {
+                Symbol = dataSeriesParams.Instrument.Symbol
+            };
+            // Any instrument type other than spot, compared upper-cased, is treated as futures.
+            request.MarketType = dataSeriesParams.Instrument.Type.ToUpper() != InstrumentType.SPOT
+                ? Okx.Enums.MarketType.Futures
+                : Okx.Enums.MarketType.Spot;
+            return request;
+        }
+
+        /// <summary>
+        /// Gets the historical data.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        public override async Task<IResponse> GetHistoricalData(IRequest request)
+        {
+            switch (request)
+            {
+                case CandleSticksRequest candleSticksRequest:
+                    {
+                        var result = await GetCandleStickResponse(candleSticksRequest);
+                        return result;
+                    }
+                case TradesRequest tradesRequest:
+                    {
+                        var response = await _requestClient.GetTrades(request as TradesRequest, _apiProcessor, true);
+                        return response;
+                    }
+            }
+
+            // Only candle and trade requests are handled; any other request type throws.
+            throw new Exception("<OKX> ERROR WITH REQUEST SENT: " + request);
+        }
+
+        /// <summary>
+        /// Gets the historical data request.
+        /// </summary>
+        /// <param name="dataSeriesParams">The data series parameters.</param>
+        /// <param name="startDate">The start date.</param>
+        /// <param name="endDate">The end date.</param>
+        /// <returns>The IRequest object.</returns>
+        public override IRequest GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate, DateTime endDate)
+        {
+            // Before is given the end date and After the start date, and each request asks for at
+            // most 100 candles.
+            var request = new CandleSticksRequest
+            {
+                Bar = GetKlineInterval(dataSeriesParams.DataSeriesValue, dataSeriesParams.DataSeriesType.ToAbbr()),
+                InstId = dataSeriesParams.Instrument.Symbol,
+                Before = endDate,
+                After = startDate,
+                Limit = 100,
+                IsTestMode = IsTestMode
+            };
+            return request;
+        }
+
+        /// <summary>
+        /// Gets the available instruments.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        /// <returns>An IResponse object.</returns>
+        public override async Task<IResponse> GetInstruments(IRequest request)
+        {
+            var response = await _requestClient.GetInstruments(request as InstrumentsRequest);
+            return response;
+        }
+
+        /// <summary>
+        /// Gets the tickers available.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        /// <returns>An IResponse object.</returns>
+        public override async Task<IResponse> GetTickers(IRequest request)
+        {
+            var response = await _requestClient.GetTickers(request as TickerRequest);
+            return response;
+        }
+
+        /// <summary>
+        /// Initializes the account.
+        /// </summary>
+        public override async Task<bool> InitAccount()
+        {
+            // Open orders and positions load before the private socket joins; the first two
+            // swallow their errors, but a missing credential still throws from the join.
+            await SendOpenOrdersUpdate();
+            await SendPositionUpdate();
+            await JoinPrivateAccountUserDataWebSocket();
+            return true;
+        }
+
+        /// <summary>
+        /// Submits the order.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        public override async Task SubmitOrder(IRequest request)
+        {
+            await _apiProcessor.SubmitOrder(request);
+        }
+
+        /// <summary>
+        /// Gets the order identifier.
+        /// </summary>
+        /// <param name="instrument">The instrument.</param>
+        /// <returns>string.</returns>
+        public override string GetOrderId(Instrument instrument = null)
+        {
+            // Each call returns a new 32-character hex Guid without dashes; the instrument
+            // argument is not used.
+            return Guid.NewGuid().ToString("N");
+        }
+
+        /// <summary>
+        /// Subscribes to depth.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        /// <param name="depthCallback">The depth callback.</param>
+        public override void SubscribeToDepth(IRequest request, Action<string, OrderBookResult, int?> depthCallback)
+        {
+            if (request is DepthDataRequest depthDataRequest)
+            {
+                var marketType = depthDataRequest.MarketType;
+                var symbol = depthDataRequest.Symbol;
+                var depth = depthDataRequest.Levels;
+                // The socket client is created lazily and shared by depth, trade and user data
+                // subscriptions.
+                amq ??= new(this);
+                //We use a dictionary so multiple subscribers can receive the same callback
+                amr.TryAdd(depthCallback, request);
+                ConcurrentDictionary<string, Guid> _selectedSubscriptions;
+                ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _selectedCallbacks;
+                ConcurrentDictionary<string, OrderBook> _selectedOrderBooks;
+                if (marketType == Okx.Enums.MarketType.Futures)
+                {
+                    _selectedSubscriptions = _depthFuturesSubscriptions;
+                    _selectedCallbacks = _depthFuturesCallbacks;
+                    _selectedOrderBooks = ams;
+                }
+                else
+                {
+                    _selectedSubscriptions = _depthSpotSubscriptions;
+                    _selectedCallbacks = _depthSpotCallbacks;
+                    _selectedOrderBooks = amt;
+                }
+                // A new lock object is created on every call, so this lock only serializes work
+                // done within the same call and does not exclude a concurrent subscribe call.
+                _depthLock = new();
+                // The shared bid and ask price dictionaries are emptied on every subscribe,
+                // including subscribes for a symbol that already has a live socket.
+                DictBidPrices.Clear();
+                DictAskPrices.Clear();
+                // Only the first subscriber for a symbol opens a depth web socket; later
+                // subscribers reuse it and are only added to the callback list.
+                if (!_selectedSubscriptions.ContainsKey(symbol))
+                {
+                    //Create a collection of callbacks for each client that wants updates on this depth subscription
+                    var list = new List<Action<string, OrderBookResult, int?>> { depthCallback };
+                    lock (_depthLock)
+                    {
+                        _selectedCallbacks.TryAdd(symbol, list);
+                    }
+                    // amu must already be set, which happens when the private user data socket is
+                    // joined during InitAccount.
+                    var guid = amq.ConnectToDepthWebSocket(amu, symbol, IsTestMode, marketType);
+                    _selectedSubscriptions.TryAdd(symbol, guid);
+                }
+                else
+                {
+                    //Add another callback to get updates for the same symbol depth subscription.
+                    if (_selectedCallbacks.TryGetValue(depthDataRequest.Symbol, out var callbacks))
+                    {
+                        lock (_depthLock)
+                        {
+                            // A callback is added only once per symbol, so subscribing the same
+                            // delegate twice does not double its updates.
+                            if (!callbacks.Contains(depthCallback))
+                            {
+                                //Return last depth to having this callback for first time subscribers
+                                if (_selectedOrderBooks.TryGetValue(depthDataRequest.Symbol, out var book))
+                                {
+                                    depthCallback(depthDataRequest.Symbol,
+                                        new OrderBookResult() { Snapshot = book, IsNewBook = true }, default);
+                                }
+                                callbacks.Add(depthCallback);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unsubscribes from depth.
+        /// </summary>
+        /// <param name="request">The request.</param>
+        /// <param name="depthCallback">The depth callback.</param>
+        public override void UnSubscribeFromDepth(IRequest request, Action<string, OrderBookResult, int?> depthCallback)
+        {
+            if (request is DepthDataRequest depthDataRequest)
+            {
+                ConcurrentDictionary<string, Guid> _selectedSubscriptions;
+                ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _selectedCallbacks;
+                ConcurrentDictionary<string, OrderBook> _selectedOrderBooks;
+                if (depthDataRequest.MarketType == Okx.Enums.MarketType.Futures)
+                {
+                    _selectedSubscriptions = _depthFuturesSubscriptions;
+                    _selectedCallbacks = _depthFuturesCallbacks;
+                    _selectedOrderBooks = ams;
+                }
+                else
+                {
+                    _selectedSubscriptions = _depthSpotSubscriptions;
+                    _selectedCallbacks = _depthSpotCallbacks;
+                    _selectedOrderBooks = amt;
+                }
+                // Unsubscribing a symbol with no callback list does nothing, not even removing the
+                // callback from amr.
+                if (_selectedCallbacks.ContainsKey(depthDataRequest.Symbol) && _selectedCallbacks.TryGetValue(depthDataRequest.Symbol, out List<Action<string, OrderBookResult, int?>> callbacks))
+                {
+                    amr.TryRemove(depthCallback, out _);
+                    // While other subscribers remain, only this callback is removed and the socket
+                    // stays open.
+                    if (callbacks.Count > 1)
+                    {
+                        callbacks.Remove(depthCallback);
+                    }
+                    else
+                    {
+                        // The last subscriber for a symbol closes the socket and drops its cached
+                        // book, so a later subscribe opens a fresh socket and starts without a
+                        // cached book.
+                        if (_selectedSubscriptions.ContainsKey(depthDataRequest.Symbol))
+                        {
+                            _selectedSubscriptions.TryRemove(depthDataRequest.Symbol, out var existingGuid);
+                            amq.CloseWebSocketInstance(existingGuid, false);
+                        }
+                        if (_selectedOrderBooks.ContainsKey(depthDataRequest.Symbol))
+                        {
+                            _selectedOrderBooks.TryRemove(depthDataRequest.Symbol, out _);
+                        }
+                        // The callback list itself is removed from the map, so a later subscribe
+                        // for this symbol takes the first-subscriber path.
+                        if (_selectedCallbacks.TryRemove(depthDataRequest.Symbol, out List<Action<string, OrderBookResult, int?>> _selectedCallback))
+                        {
+                            _selectedCallback.Remove(depthCallback);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the web socket instance.
+        /// </summary>
+        /// <param name="guid">The unique identifier.</param>
+        protected override void CloseWebSocketInstance(Guid guid)
+        {
+            amq.CloseWebSocketInstance(guid, false);
+        }
+
+        /// <summary>
+        /// Connects to trades web socket.
+        /// </summary>
+        /// <param name="instrument">The instrument.</param>
+        /// <param name="liveCallbackList">The live callback list.</param>
+        /// <returns>System.Guid.</returns>
+        protected override Guid ConnectToTradesWebSocket(Instrument instrument, List<Action<string, IEnumerable<ICandle>>> liveCallbackList)
+        {
+            var symbol = instrument.Symbol;
+            // The symbol is captured in the handler so every trade message on this socket is
+            // reported for that symbol with one-second periods.
+            return amq.ConnectToTradesWebSocket(new OkxWebSocketMessageHandler<OkxTradeResponse>(data =>
+            {
+                OnTradeDataReceived(data, symbol, liveCallbackList, IntervalPeriod.Second);
+            }), symbol, IsTestMode);
+        }
+
+        /// <summary>
+        /// Creates the web socket client.
+        /// </summary>
+        protected override void CreateWebSocketClient()
+        {
+            amq ??= new(this);
+        }
+    }
+}

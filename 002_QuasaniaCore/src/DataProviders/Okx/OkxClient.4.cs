@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Okx.Auth;
+using Quasania.Core.DataProviders.Okx.Models;
+using Quasania.Core.DataProviders.Okx.Models.Request;
+using Quasania.Core.DataProviders.Okx.Models.Response;
+using Quasania.Core.DataProviders.Okx.Models.Response.Error;
+using Quasania.Core.DataProviders.Okx.Models.WebSockets;
+using Quasania.Core.DataProviders.Okx.Processors;
+using Quasania.Core.DataProviders.Okx.WebSockets;
+using Quasania.Core.Enums;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
+using Quasania.Model.Repository;
+using OrderType = Quasania.Core.Enums.OrderType;
+using StringContent = System.Net.Http.StringContent;
+
+namespace Quasania.Core.DataProviders.Okx
+{
+    public partial class OkxClient : CommonClient
+    {
+        #region Account Management
+
+        /// <summary>
+        /// Returns false instead of throwing, and puts the error text in Message. It can be called
+        /// again; each call starts with empty order and position collections.
+        /// </summary>
+        public async Task<bool> Login()
+        {
+            try
+            {
+                _orderCollection = new Dictionary<string, Order>();
+                _positionCollection = new Dictionary<string, Position>();
+
+                // The socket client is created on the first login only and reused on later logins.
+                _ws ??= new DisposableOkxWebSocketClient(this);
+
+                // Without an API key no private streams are opened and the position mode is left
+                // alone, yet login still reports success.
+                if (!string.IsNullOrEmpty(_apiKey))
+                {
+                    await ConnectToUserDataWebsockets();
+                    await SwitchPositionMode();
+                }
+
+                return true;
+            }
+            catch (QuasaniaException e)
+            {
+                // A QuasaniaException's text becomes "message(details)" so the exchange's detail
+                // text is kept.
+                Message = string.Concat(e.Message, "(", e.ErrorDetails.Message, ")");
+
+                return false;
+            }
+            catch (Exception e)
+            {
+                Message = e.Message;
+
+                return false;
+            }
+        }
+
+        #endregion
+
+        #region Websockets
+
+        /// <summary>
+        /// Opens the orders and account streams with one shared handler set, plus a separate
+        /// algo-order stream. Returns the three connection ids in that order.
+        /// </summary>
+        private async Task<List<Guid>> ConnectToUserDataWebsockets()
+        {
+            var resultList = new List<Guid>();
+            var requestUriString = "/ws/v5/private";
+
+            var wm = new UserDataWebSocketMessages()
+            {
+                OrdersMessageHandler = new OkxWebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage),
+                AccountMessageHandler = new OkxWebSocketMessageHandler<OkxAccountResponse>(OnNewAccountDataMessage),
+                PositionMessageHandler = new OkxWebSocketMessageHandler<OkxPositionWebsocketResponse>(OnNewPositionDataMessage)
+            };
+
+            var wsGuid = _ws.ConnectToOrdersDataWebSocket(wm, requestUriString);
+
+            resultList.Add(wsGuid);
+
+            wsGuid = _ws.ConnectToAccountDataWebSocket(wm, requestUriString);
+
+            resultList.Add(wsGuid);
+
+            // The algo stream only needs the order handler, so algo order updates go through the
+            // same OnNewOrderDataMessage path as regular orders.
+            var wmAlgo = new UserDataWebSocketMessages()
+            {
+                OrdersMessageHandler = new OkxWebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage)
+            };
+
+            wsGuid = _ws.ConnectToAlgoOrderWebSocket(wmAlgo, requestUriString);
+            resultList.Add(wsGuid);
+
+            // The algo stream id is kept so that stream can be addressed on its own later.
+            _algoOrderGuid = wsGuid;
+
+            return resultList;
+        }
+
+        #endregion
+
+        #region Order
+
+        /// <summary>
+        /// Only ChangeOrderRequest is handled; any other request is ignored without error. Only
+        /// OkxException is rewrapped, and other exceptions reach the caller unchanged.
+        /// </summary>
+        public async Task SendOrderAsync(IRequest request)
+        {
+            try
+            {
+                var changeOrderRequest = request as ChangeOrderRequest;
+
+                if (changeOrderRequest != null)
+                {
+                    Order order = changeOrderRequest.Order;
+
+                    var okxRequest = new OkxOrderOperationRequest();
+                    okxRequest.InstrumentId = order.Instrument.Symbol;
+                    okxRequest.Side = order.OrderAction.ToString().ToLower();
+                    // Coin-margined futures orders use the cross margin mode; every other account
+                    // type is sent as cash.
+                    okxRequest.TradeMode = order.AccountType == AccountType.COIN_M_FUTURES ? "cross" : "cash";
+                    okxRequest.PositionSide = order.HistoricalOrderDirection.ToString().ToLower();
+                    okxRequest.NewSize = order.Quantity;
+
+                    // For futures the size is in contracts. Quantity is divided by the contract
+                    // value, then rounded down to a whole multiple of the minimum lot. Example:
+                    // quantity 0.25 with CtVal 0.01 gives 25 contracts; with a minimum lot of 10
+                    // that becomes 20.
+                    if (order.Instrument.Type == "future")
+                    {
+                        var serializer = new XmlSerializer(typeof(OkxInstrument));
+                        using var stringReader = new StringReader(order.Instrument.ProviderData);
+                        var instr = (OkxInstrument)serializer.Deserialize(stringReader);
+                        var fctSize = instr.CtVal;
+
+                        var min = order.Instrument.MinLotSize.GetValueOrDefault();
+                        var size = order.Quantity / fctSize;
+                        okxRequest.NewSize = Math.Floor(size / min) * min;
+                    }
+
+                    // Stop market and trailing stop orders are amended through the algo endpoint
+                    // and identified by algo ids. Every other type uses the regular order ids and
+                    // order type.
+                    var bIsAlgoOrder = order.OrderType == OrderType.StopMarket || order.OrderType == OrderType.TrailingStopMarket;
+
+                    if (bIsAlgoOrder)
+                    {
+                        okxRequest.AlgoId = order.Sid;
+                        okxRequest.AlgoClientOrderId = order.Guid;
+                    }
+                    else
+                    {
+                        okxRequest.OrderId = order.Sid;
+                        okxRequest.ClientOrderId = order.Guid;
+                        okxRequest.OrderType = ConvertOrderType(order.OrderType);
+                    }
+
+                    switch (order.OrderType)
+                    {
+                        case OrderType.Limit:
+                            // Prices are turned into text with the current culture, so a comma
+                            // decimal separator is replaced with a dot.
+                            okxRequest.NewPrice = order.LimitPrice.ToString().Replace(',', '.');
+                            break;
+                        case OrderType.StopMarket:
+                            okxRequest.NewTriggerPrice = order.StopPrice.ToString().Replace(',', '.');
+                            // A stop market amendment always sends "-1" as the new order price
+                            // instead of a real price.
+                            okxRequest.NewOrderPrice = "-1";
+
+                            // For a sell stop market on a SWAP instrument, the size sent is
+                            // quantity times stop price. This replaces any size set above.
+                            if (order.Instrument.Type == "SWAP" && order.OrderAction == OrderAction.SELL)
+                            {
+                                okxRequest.NewSize = order.Quantity * order.StopPrice;
+                            }
+
+                            break;
+                        case OrderType.StopLimit:
+                            okxRequest.NewTriggerPrice = order.StopPrice.ToString().Replace(',', '.');
+                            okxRequest.NewOrderPrice = order.StopPrice.ToString().Replace(',', '.');
+                            break;
+                    }
+
+                    if (bIsAlgoOrder)
+                    {
+                        await AmendAlgoOrder(okxRequest);
+                    }
+                    else
+                    {
+                        await AmendOrder(okxRequest);
+                    }
+                }
+            }
+            catch (OkxException e)
+            {
+                throw new Exception(e.Message + Environment.NewLine + e.ErrorDetails);
+            }
+        }
+
+        public async Task<bool> SetLeverage(Instrument instr, double lev)
+        {
+            var request = new OkxChangeLeverageRequest()
+            {
+                InstId = instr.Symbol,
+                Lever = lev.ToString(),
+                MarginMode = "cross"
+            };
+
+            try
+            {
+                var result = await ChangeFutureLeverage(request);
+                // Only a response with code 0 counts as success. A null result or any exception
+                // gives false.
+                return result != null && result.Code == 0;
+            }
+            catch (Exception e)
+            {
+                return false;
+            }
+        }
+
+
+        #endregion
+
+        #region Boiler Plate
+
+        /// <summary>
+        /// Null fields are left out of the JSON, so only the fields set on the request are sent.
+        /// </summary>
+        private async Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendOrder(OkxOrderOperationRequest request)
+        {
+            var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
+            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
+
+            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateOrder(), HttpMethod.POST, content);
+            return result;
+        }
+
+        private async Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendAlgoOrder(OkxOrderOperationRequest request)
+        {
+            var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
+            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
+
+            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateAlgoOrder(), HttpMethod.POST, content);
+            return result;
+        }
+
+        private async Task<BaseCollectionResponse<OkxRestOrderList>> GetHistoryAlgoOrders()
+        {
+            // Only live orders of the trigger type are requested.
+            var result = await _apiProcessor
+                .ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(OkxEndpoints.Account.GetAlgoOrderList(),
+                    HttpMethod.GET, "ordType=trigger&state=live");
+
+            return result;
+        }
+
+
+        private async Task<BaseCollectionResponse<OkxLeverageInfo>> ChangeFutureLeverage(OkxChangeLeverageRequest request)
+        {
+            var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
+            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
+
+            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxLeverageInfo>>(OkxEndpoints.Account.SetLeverage(), HttpMethod.POST, content);
+            return result;
+        }
+
+        #endregion
+    }
+}

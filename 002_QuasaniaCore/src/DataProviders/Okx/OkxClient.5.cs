@@ -1,0 +1,166 @@
+using System.Collections.Concurrent;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Enums;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Okx.Models.Request;
+using Quasania.Core.DataProviders.Okx.Models.Response;
+using Quasania.Core.DataProviders.Utility;
+using Quasania.Core.Interfaces;
+using Quasania.DB.Enums;
+using Quasania.Model.Enums;
+using Quasania.Model.Model;
+using Instrument = Quasania.Model.Model.Instrument;
+
+namespace Quasania.Core.DataProviders.Okx;
+
+public partial class OkxClient : CommonClient
+{
+    /// <summary>
+    /// Получить информацию об инструментах
+    /// </summary>
+    /// <param name="marketType"></param>
+    /// <returns></returns>
+    public async Task<BaseCollectionResponse<OkxInstrument>?> GetInstrumentsInfo(MarketType marketType)
+    {
+        return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxInstrument>>(
+            OkxEndpoints.General.GetInstrumentsInfo(marketType),
+            ExchangeType.OkxM15, nameof(GetInstrumentsInfo));
+    }
+
+    /// <summary>
+    /// Получить информацию об аккаунте
+    /// </summary>
+    /// <returns></returns>
+    public async Task<BaseCollectionResponse<OkxAccountRestData>?> GetAccountBalance()
+    {
+        return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxAccountRestData>>(
+            OkxEndpoints.Account.GetBalance(),
+            ExchangeType.OkxM15, nameof(GetAccountBalance));
+    }
+
+    /// <summary>
+    /// Получить плечо
+    /// </summary>
+    /// <returns></returns>
+    public async Task<OkxGetLeverageResponse?> GetFutureLeverage(string symbol)
+    {
+        EndpointData endpoint = OkxEndpoints.Account.GetLeverage();
+
+        // The symbol goes into the query unescaped, and the margin mode is fixed to isolated. The
+        // leverage read therefore only reflects isolated settings.
+        string endpointUrl = $"{endpoint.Uri}?instId={symbol}&mgnMode=isolated";
+
+        return await _apiProcessor.ProcessGetRequest<OkxGetLeverageResponse>(
+            new(new Uri(endpointUrl), EndpointSecurityType.Private, false),
+            ExchangeType.OkxM15, nameof(GetFutureLeverage));
+    }
+
+    /// <summary>
+    /// Получить информацию об открытых позициях
+    /// </summary>
+    /// <returns></returns>
+    public async Task<BaseCollectionResponse<OkxPositionResponse>?> GetOpenPositions()
+    {
+        return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxPositionResponse>>(
+            OkxEndpoints.Account.GetPosition(),
+            ExchangeType.OkxM15, nameof(GetOpenPositions));
+    }
+
+    /// <summary>
+    /// Получить информацию об ордерах
+    /// </summary>
+    /// <returns></returns>
+    public async Task<BaseCollectionResponse<OkxRestOrderList>?> GetOrderList()
+    {
+        return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(
+            OkxEndpoints.Account.GetOrderList(),
+            ExchangeType.OkxM15, nameof(GetOrderList));
+    }
+
+    /// <summary>
+    /// Получить информацию об свечах
+    /// </summary>
+    /// <returns></returns>
+    public async Task<OkxCandleStickResponse?> KlineCandlesticks(CandleSticksRequest request)
+    {
+        // The instrument id is required before the candle endpoint URL is built from the request.
+        Guard.AgainstNull(request.InstId);
+        return await _apiProcessor.ProcessGetRequest<OkxCandleStickResponse>(
+            OkxEndpoints.MarketData.KlineCandlesticks(request),
+            ExchangeType.OkxM15, nameof(KlineCandlesticks));
+    }
+
+    /// <summary>
+    /// Получить информацию об инструментах и обогатить данные информацией об ноционал
+    /// </summary>
+    /// <returns></returns>
+    public async Task<IResponse?> GetRecalculatedInstrumentsInfo()
+    {
+        // Failures are swallowed, so the caller always gets a response. It may be empty or hold
+        // only the spot instruments if fetching swaps fails. An exception is never propagated.
+        var fullData = new BaseCollectionResponse<OkxInstrument> { Data = [] };
+        try
+        {
+            var spotData = await GetInstrumentsInfo(MarketType.SPOT);
+            var spotSinglePrice = await GetTickers(MarketType.SPOT);
+            // A null instrument or ticker response throws here. The catch below then ends the
+            // whole enrichment, and spot instruments already added are kept.
+            foreach (var spot in spotData!.Data)
+            {
+                // This is a linear scan per instrument, so the cost grows with instruments times
+                // tickers. Instruments that have no ticker are dropped from the result rather than
+                // kept without a notional.
+                var singlePrice = spotSinglePrice!.Data.FirstOrDefault(item => item.InstId == spot.InstId);
+                if (singlePrice == null) continue;
+                // Notional is the minimum order size times the last price, e.g. MinSz 0.001 at
+                // Last 60000 gives 60. A missing MinSz counts as 0, which gives a notional of 0.
+                spot.Notional = spot.MinSz.GetValueOrDefault() * singlePrice.Last;
+                fullData.Data.Add(spot);
+            }
+
+            // Swap instruments are fetched only after spot has fully succeeded. A spot failure
+            // skips swaps entirely.
+            var swapData = await GetInstrumentsInfo(MarketType.SWAP);
+            var swapSinglePrice = await GetTickers(MarketType.SWAP);
+            foreach (var swap in swapData!.Data)
+            {
+                var singlePrice = swapSinglePrice!.Data.FirstOrDefault(item => item.InstId == swap.InstId);
+                if (singlePrice == null) continue;
+                swap.Notional = swap.MinSz.GetValueOrDefault() * singlePrice.Last;
+                fullData.Data.Add(swap);
+            }
+        }
+        catch
+        {
+        }
+
+        return fullData;
+    }
+
+    /// <summary>
+    /// Метод, чтобы получить данные о плече, и если это не получилось
+    /// то рассчиать его по формуле
+    /// </summary>
+    /// <param name="instrument"></param>
+    /// <returns></returns>
+    private async Task<double> GetLeverage(Instrument instrument)
+    {
+        try
+        {
+            var leverResponse = await GetFutureLeverage(instrument.Symbol);
+            // The exchange reply is accepted only when Code is 0 and the first entry's Lever
+            // parses as a double. Anything else falls through to the calculated value.
+            if (leverResponse != null && leverResponse.Code == 0 && leverResponse.Data.Any() &&
+                double.TryParse(leverResponse.Data.First().Lever, out double lever))
+            {
+                return lever;
+            }
+        }
+        catch
+        {
+        }
+
+        return await CalculateLeverage(instrument);
+    }
+}

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Okx.Models.Response;
+using Quasania.Core.DataProviders.Okx.Models.Response.Error;
+using Quasania.Core.Market;
+using Quasania.Core.ViewModels.DataSeries;
+using Quasania.Core.Enums;
+using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.Common.Enums;
+using Quasania.Core.UI.Windows;
+
+namespace Quasania.Core.DataProviders.Okx;
+
+public partial class OkxClient
+{
+    public async Task<bool> Ping()
+    {
+        try
+        {
+            // Login, balance and account info run in order; the first failure stops the rest, and
+            // the method reports false instead of throwing.
+            await TryLogIn();
+            
+            await GetAccountBalance();
+            await UpdateAccountInfo();
+
+            return true;
+        }
+
+        catch (OkxException exception)
+        {
+            MessageBoxWindow.Show($"Okx client error: {exception.ErrorDetails}");
+            LogController.Print("\t" + exception.ErrorDetails.Message);
+            return false;
+        }
+
+        catch (Exception exception)
+        {
+            MessageBoxWindow.Show("Server error");
+            LogController.Print("\t" + exception.Message);
+            return false;
+        }
+    }
+    
+    public async Task<IResponse> GetTickersAll()
+    {
+        BaseCollectionResponse<InstrumentTickersResponse>? response = new()
+        { 
+            Data = new List<InstrumentTickersResponse>() 
+        };
+
+        // An error while loading either market ends the loop silently and returns whatever was
+        // gathered so far, so a failed swap request still yields the spot tickers.
+        try
+        {
+            foreach (InstrumentTickersResponse? item in (await GetTickers(MarketType.Spot)).Data)
+            {
+                response.Data.Add(item);
+            }
+
+            foreach (InstrumentTickersResponse? item in (await GetTickers(MarketType.Swap)).Data)
+            {
+                response.Data.Add(item);
+            }
+        }
+        
+        catch (Exception)
+        {
+        }
+
+        return response;
+    }
+
+    public async Task<BaseCollectionResponse<InstrumentTickersResponse>> GetTickers(MarketType marketType)
+    {
+        BaseCollectionResponse<InstrumentTickersResponse>? response = await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<InstrumentTickersResponse>>
+        (
+            OkxEndpoints.MarketData.GetTickers(marketType),
+            1,
+            "GetTickers", null
+        );
+
+        return response;
+    }
+
+    public async Task UpdateOrders()
+    {
+        BaseCollectionResponse<OkxRestOrderList>? orderList = await GetOrderList();
+        BaseCollectionResponse<OkxRestOrderList>? AlgoOrderList = await GetAlgoOrderList();
+
+        // A failure in either list aborts the whole update before any order is processed, but the
+        // error carries the code and message of the regular order list only.
+        if (orderList.Code != 0 || AlgoOrderList.Code != 0)
+        {
+            throw new OkxException("Okx client: Get orders error",
+                                      new OkxError { Code = orderList.Code, Message = orderList.Message });
+        }
+
+        // Only spot and swap orders are processed; other instrument types, or a missing type, are
+        // passed over.
+        foreach (OkxRestOrderList item in orderList.Data)
+        {
+            string? type = item.InstrumentType?.ToUpperInvariant();
+            string? marketType = type switch
+            {
+                "SPOT" => "SPOT",
+                "SWAP" => "SWAP",
+                _ => null, 
+            };
+
+            if (marketType is null)
+            {
+                continue;
+            }
+
+            await ProcessOrder(item, marketType);
+        }
+
+        // Conditional orders are processed after the regular ones, through the same method.
+        foreach (OkxRestOrderList item in AlgoOrderList.Data)
+        {
+            string? type = item.InstrumentType?.ToUpperInvariant();
+            string? marketType = type switch
+            {
+                "SPOT" => "SPOT",
+                "SWAP" => "SWAP",
+                _ => null,
+            };
+
+            if (marketType is null)
+            {
+                continue;
+            }
+            
+            await ProcessOrder(item, marketType);
+        }
+    }
+
+    public async Task UpdatePositions()
+    {
+        BaseCollectionResponse<OkxPositionResponse>? positionListResponse = await GetPosition();
+
+        if (positionListResponse.Code != 0)
+        {
+            const string message = "Okx client: Error updating position";
+            var details = new OkxError
+            {
+                Code = positionListResponse.Code,
+                Message = positionListResponse.Message
+            };
+            
+            throw new OkxException(message, details);
+        }
+
+        // Only positions with a nonzero size are published; a null Data list leaves the method
+        // with no changes, and zero-size entries are skipped.
+        if (positionListResponse.Data?.Where(x => !x.PositionSize.Equals(0.0)) is not { } positions)
+        {
+            return;
+        }
+
+        foreach (OkxPositionResponse response in positions)
+        {
+            Position? position = new()
+            {
+                Quantity = (double)response.PositionSize,
+            };
+
+            // The signed size carries the direction: a negative value marks a short, and the
+            // stored quantity is then made positive, so -3 becomes a short of 3.
+            position.MarketPosition = position.Quantity < 0 ? MarketPosition.SHORT : MarketPosition.LONG;
+            position.Quantity = Math.Abs(position.Quantity);
+
+            position.Instrument = await GetNativeInstrument(response.InstrumentId, _exchange);
+
+            // An unknown instrument id is created on demand; if that also fails, the position is
+            // logged and skipped rather than stopping the loop.
+            if (position.Instrument is null)
+            {
+                position.Instrument = await TryCreateInstrument(response.InstrumentId, _exchange);
+
+                if (position.Instrument is null)
+                {
+                    LogController.Print($"Okx watcher instrument: Instrument {response.InstrumentId} not created.");
+                    continue;
+                }
+            }
+
+            position.AverageEntryPrice = response.AveragePrice;
+            position.Unrealized = response.UnrealizedPnl;
+
+            // Entries are keyed by instrument id, so a later update for the same instrument
+            // replaces the earlier position.
+            _positionCollection[response.InstrumentId] = position;
+            
+            PositionChanged?.Invoke(this, new PositionChangedResponse { Position = position });
+            
+            var seriesParams = new DataSeriesParamsEmpty
+            {
+                DataSeriesType = DataSeriesType.FromCollection,
+                DataSeriesValue = (int)CollectionDataSeriesValues.Position,
+                Instrument = position.Instrument
+            };
+
+            // Each instrument that holds a position is subscribed to live data after its change
+            // event has been raised.
+            SubscribeToLive(GetLiveDataRequest(seriesParams), UpdateLive);
+        }
+    }
+}

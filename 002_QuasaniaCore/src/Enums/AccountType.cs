@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// Description text is the display label; LocalPaper is 0 and the default.
+    /// </summary>
+    public enum AccountType
+    {
+        [Description("Local paper")]
+        LocalPaper,
+
+        [Description("Server paper")]
+        ServerPaper,
+
+        [Description("Broker")]
+        Broker,
+
+        [Description("Playback")]
+        Playback
+    }
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// Long is 0, so an unset position reads Long, not Flat.
+    /// </summary>
+    public enum MarketPosition
+    {
+        [Description("Long")]
+        Long,
+        [Description("Short")]
+        Short,
+        [Description("Flat")]
+        Flat
+    }
+}

@@ -1,0 +1,17 @@
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// Values follow declaration order, so inserting a member renumbers every one after it.
+    /// </summary>
+    public enum PresetType
+    {
+        Chart,
+        ValidatorInstrumentList,
+        OptimizerTest,
+        OptimizerStrategy,
+        Strategy,
+        Indicator,
+        Executor,
+        InstrumentList
+    }
+}

@@ -1,0 +1,17 @@
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// Values follow declaration order; inserting a member renumbers the states after it.
+    /// </summary>
+    public enum State
+    {
+        Undefined,
+        SetDefaults,
+        Configured,
+        Historical,
+        Finalized,
+        Calculated,
+        Playback,
+        RealTime
+    }
+}

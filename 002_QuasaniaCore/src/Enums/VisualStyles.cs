@@ -1,0 +1,11 @@
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// Dark is 0 and therefore the default style.
+    /// </summary>
+    public enum VisualStyles
+    {
+        Dark,
+        Light
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Quasania.Core.UI.Views
+{
+    public partial class TradingOptionsView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML. The view has no code-behind logic.
+        /// </summary>
+        public TradingOptionsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

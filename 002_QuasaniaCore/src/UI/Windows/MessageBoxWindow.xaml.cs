@@ -1,0 +1,34 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+
+namespace Quasania.Core.UI.Windows
+{
+    /// <summary>
+    /// Interaction logic for MessageBoxWindow.xaml
+    /// </summary>
+    public partial class MessageBoxWindow : Window
+    {
+        public MessageBoxWindow(string message)
+        {
+            InitializeComponent();
+            lMessage.Text = message;
+        }
+
+        /// <summary>
+        /// Empty caption keeps the XAML title. The result is false unless the XAML sets
+        /// DialogResult.
+        /// </summary>
+        public static bool Show(string message, string caption = "")
+        {
+            var wnd = new MessageBoxWindow(message);
+            if (!string.IsNullOrEmpty(caption))
+            {
+                wnd.Title = caption;
+            }
+            return wnd.ShowDialog().GetValueOrDefault();
+        }
+    }
+}

@@ -1,0 +1,582 @@
+using System;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Quasania.DB.DAL;
+
+namespace Quasania.DB.Migrations
+{
+    /// <summary>
+    /// This class records the model as it stands after this step. Later migrations are compared
+    /// against it, so it must match the entity configuration exactly.
+    /// </summary>
+    [DbContext(typeof(QuasaniaContext))]
+    [Migration("20250514141742_AddKucoinData")]
+    public class AddKucoinData:Migration
+    {
+        /// <summary>
+        /// Adds one data provider row. It uses a fixed key so that other rows and code can refer to
+        /// the provider by Id 6.
+        /// </summary>
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {            
+            // The Id is given explicitly even though the column is generated on add. It must equal
+            // the HasData entry for Id 6 in the snapshot below. If the two differ, the next model
+            // comparison would emit its own insert or delete for this row. If a row with Id 6
+            // already exists, the insert fails on the duplicate key.
+            migrationBuilder.InsertData("DataProviders",
+                new[] { "Id", "Code", "Name" },
+                new object[] { 6, "Kucoin", "Kucoin" }, "public");
+        }        
+
+        /// <summary>
+        /// Rollback removes exactly the row that Up inserted, matching it by key alone.
+        /// </summary>
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {            
+            // The model declares cascade deletes for the links to DataProviders. Deleting this row
+            // therefore also removes its Connections and HistoricalMetaDatas rows. Through the
+            // Connections, it removes their options, instruments, instrument lists, list links and
+            // instrument maps too.
+            migrationBuilder.DeleteData("DataProviders", "Id", 6, "public");
+        }
+
+        /// <summary>
+        /// This must list every entity, key, index, seed row and relationship as the model stands
+        /// after Up.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+            // Every table in this snapshot is placed in the "public" schema. The Up and Down calls
+            // pass the same schema name so that they address the same table.
+            modelBuilder
+                .HasDefaultSchema("public")
+                .HasAnnotation("ProductVersion", "2.1.4-rtm-31024");
+
+            // Each entity block declares columns, key, indexes and table. Relationships are
+            // declared in a second pass further down, after all entities exist.
+            modelBuilder.Entity("Quasania.Model.Model.Connection", b =>
+                {
+                    // Keys marked ValueGeneratedOnAdd are assigned by the database unless a value
+                    // is given, as the seed rows do.
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Code");
+
+                    // This non-nullable int makes a provider required for every connection.
+                    b.Property<int>("DataProviderId");
+
+                    b.Property<bool>("IsSystem");
+
+                    b.Property<string>("Name");
+
+                    b.HasKey("Id");
+
+                    // The provider, connection, workspace and instrument key columns each get an
+                    // index here or in the entity blocks below, to support their relationships.
+                    b.HasIndex("DataProviderId");
+
+                    b.ToTable("Connections");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.ConnectionOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("ConnectionId");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("Value");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ConnectionId");
+
+                    b.ToTable("ConnectionOptions");
+                });
+
+            // The provider list is seed data, so adding a provider means adding a migration and a
+            // HasData entry together.
+            modelBuilder.Entity("Quasania.Model.Model.DataProvider", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Code");
+
+                    b.Property<string>("Name");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("DataProviders");
+
+                    // Seeded keys are 3 to 6; Ids 1 and 2 are not seeded here. A new provider
+                    // needs a key outside this set. It must also appear both here and in the
+                    // migration's InsertData.
+                    b.HasData(
+                            new {Id = 3, Code = "Bybit", Name = "Bybit"},
+                            new {Id = 4, Code = "Binance", Name = "Binance"},
+                            new { Id = 5, Code = "Cryptocom", Name = "Cryptocom" }, 
+                            new { Id = 6, Code = "Kucoin", Name = "Kucoin" }
+                        );
+                });
+
+            // Metadata for stored history is tied to a provider, not to a connection. It is
+            // removed when the provider row is deleted.
+            modelBuilder.Entity("Quasania.Model.Model.HistoricalMetaData", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("DataProviderId");
+
+                    b.Property<string>("DataSeriesType");
+
+                    b.Property<int>("DataSeriesValue");
+
+                    b.Property<string>("DataType");
+
+                    b.Property<string>("InstrumentType");
+
+                    b.Property<bool>("IsTest");
+
+                    // These DateTime columns are non-nullable, so every row must carry both period
+                    // bounds.
+                    b.Property<DateTime>("PeriodEnd");
+
+                    b.Property<DateTime>("PeriodStart");
+
+                    b.Property<string>("Symbol");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("DataProviderId");
+
+                    b.ToTable("HistoricalMetaDatas");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.Instrument", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Base");
+
+                    b.Property<int>("ConnectionId");
+
+                    b.Property<string>("Description");
+
+                    // DpId is a string column, separate from the integer key Id.
+                    b.Property<string>("DpId");
+
+                    // These three numeric columns are nullable and may be absent.
+                    b.Property<double?>("MinLotSize");
+
+                    b.Property<double?>("Multiplier");
+
+                    b.Property<double?>("Notional");
+
+                    b.Property<string>("PriceIncrements");
+
+                    b.Property<string>("ProviderData");
+
+                    b.Property<string>("Quote");
+
+                    b.Property<string>("Symbol");
+
+                    b.Property<string>("TradingHours");
+
+                    b.Property<string>("Type");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ConnectionId");
+
+                    b.ToTable("Instruments");
+                });
+
+            // This is the join entity between instruments and instrument lists. It has its own
+            // surrogate key, and the shown model declares no unique index on the pair. The same
+            // instrument can therefore be linked to a list more than once.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentInstrumentList", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("InstrumentId");
+
+                    b.Property<int>("InstrumentListId");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("InstrumentId");
+
+                    b.HasIndex("InstrumentListId");
+
+                    b.ToTable("InstrumentInstrumentLists");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentList", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("ConnectionId");
+
+                    b.Property<bool>("IsDefault");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("Type");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ConnectionId");
+
+                    b.ToTable("InstrumentLists");
+                });
+
+            // This entity pairs two instruments through two separate foreign keys to the same
+            // table. Both relationships cascade, so deleting either instrument removes the map
+            // row.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentMap", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("FirstInstrumentId");
+
+                    b.Property<int>("SecondInstrumentId");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("FirstInstrumentId");
+
+                    b.HasIndex("SecondInstrumentId");
+
+                    b.ToTable("InstrumentMaps");
+                });
+
+            // The shown relationship section declares no foreign key for this entity. Its rows are
+            // not removed by any cascade in this model.
+            modelBuilder.Entity("Quasania.Model.Model.OptimizerResult", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("DataSeriesType");
+
+                    b.Property<int>("DataSeriesValue");
+
+                    b.Property<DateTime>("DateCreated");
+
+                    b.Property<string>("Guid");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("StrategyGuid");
+
+                    b.Property<string>("StrategyVersion");
+
+                    b.Property<string>("Symbol");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("OptimizerResults");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.Preset", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Data");
+
+                    b.Property<string>("Guid");
+
+                    b.Property<string>("Name");
+
+                    // Type is stored as an int here, while several other Type columns are strings.
+                    // The int is stored in the column as it is.
+                    b.Property<int>("Type");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Presets");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.Setting", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Code");
+
+                    b.Property<string>("Data");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Settings");
+                });
+
+            // Each option row carries one string value plus bool, date, double and int columns.
+            // ValueType, when set, is "bool" or "int" in the seeded rows.
+            modelBuilder.Entity("Quasania.Model.Model.SystemOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Category");
+
+                    b.Property<string>("Code");
+
+                    b.Property<string>("Group");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("Value");
+
+                    b.Property<bool>("ValueBool");
+
+                    b.Property<DateTime>("ValueDate");
+
+                    b.Property<double>("ValueDouble");
+
+                    b.Property<int>("ValueInt");
+
+                    b.Property<string>("ValueType");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("SystemOptions");
+
+                    // Seeded keys run 1 to 33 with gaps at 19 and 26 to 28. A new option should
+                    // take a key above 33 rather than fill a gap, unless that gap is known to be
+                    // unused in existing databases.
+                    b.HasData(
+                        new {Id = 1, Category = "General", Code = "CstPrjPath", Group = "Project", Name = "Custom project path", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 2, Category = "General", Code = "CstPrjDllPath", Group = "Project", Name = "Custom project dll path", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 3, Category = "General", Code = "CompileDebug", Group = "Project", Name = "Compile in debug", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "bool"},
+                        new {Id = 4, Category = "General", Code = "TradeBuyColor", Group = "Display", Name = "Trade buy color", Value = "Blue", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 5, Category = "General", Code = "TradeSellColor", Group = "Display", Name = "Trade sell color", Value = "Magenta", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 6, Category = "General", Code = "DownBarColor", Group = "Display", Name = "Color for down bars", Value = "Red", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 7, Category = "General", Code = "UpBarColor", Group = "Display", Name = "Color for up bars", Value = "LimeGreen", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 8, Category = "General", Code = "CandleOutlineColor", Group = "Display", Name = "Candle body outline color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 9, Category = "General", Code = "CandleWickColor", Group = "Display", Name = "Candle wick color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 10, Category = "General", Code = "ChartBackgroundColor", Group = "Display", Name = "Chart background color", Value = "White", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 11, Category = "General", Code = "ChartVGridColor", Group = "Display", Name = "Chart vertical grid color", Value = "LightGray", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 12, Category = "General", Code = "ChartHGridColor", Group = "Display", Name = "Chart horizontal grid color", Value = "LightGray", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 13, Category = "General", Code = "TextColor", Group = "Display", Name = "Chart axis text color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 14, Category = "General", Code = "IndicatorSeparatorColor", Group = "Display", Name = "Indicator separator color", Value = "LightGray", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 15, Category = "General", Code = "IndicatorSeparatorWidth", Group = "Display", Name = "Indicator separator width", Value = "1", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 16, Category = "General", Code = "PlotExecutions", Group = "Display", Name = "Plot executions", Value = "1", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 17, Category = "General", Code = "MarkerTextColor", Group = "Display", Name = "Marker text color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 18, Category = "General", Code = "TimeZone", Group = "Preferences", Name = "Time zone", Value = "", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 20, Category = "Calculation", Code = "CalculateSimulation", Group = "Optimizer", Name = "Calculate simulation", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "bool"},
+                        new {Id = 21, Category = "General", Code = "EmailHost", Group = "Email", Name = "Email host", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 22, Category = "General", Code = "EmailPort", Group = "Email", Name = "Email port", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "int"},
+                        new {Id = 23, Category = "General", Code = "EmailUsername", Group = "Email", Name = "Email username", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 24, Category = "General", Code = "EmailPassword", Group = "Email", Name = "Email password", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 25, Category = "General", Code = "LogInFile", Group = "Preferences", Name = "Log in file", ValueBool = true, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "bool"},
+                        new {Id = 29, Category = "General", Code = "ReloadOnRecompile", Group = "Project", Name = "Reload script on recompile", ValueBool = true, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "bool"},
+                        new {Id = 30, Category = "General", Code = "PriceAxisTextColor", Group = "Display", Name = "Price axis text color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 31, Category = "General", Code = "PriceAxisLabelColor", Group = "Display", Name = "Price axis label color", Value = "Gray", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 32, Category = "General", Code = "PriceAxisLabelTextColor", Group = "Display", Name = "Price axis label text color", Value = "Black", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0},
+                        new {Id = 33, Category = "General", Code = "EnableTestNet", Group = "Connections", Name = "Enable TestNet", ValueBool = false, ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified), ValueDouble = 0.0, ValueInt = 0, ValueType = "bool"}
+                    );
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.User", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Login");
+
+                    b.Property<string>("Password");
+
+                    b.Property<bool>("RememberMe");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Users");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.ViewOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Code");
+
+                    b.Property<string>("Data");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("ViewOptions");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.WindowPreset", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Data");
+
+                    b.Property<string>("Guid");
+
+                    b.Property<int>("Type");
+
+                    // Each window preset belongs to one workspace window through this required
+                    // key.
+                    b.Property<int>("WorkspaceWindowId");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("WorkspaceWindowId");
+
+                    b.ToTable("WindowPresets");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.Workspace", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTime>("Date");
+
+                    b.Property<bool>("IsDefault");
+
+                    b.Property<string>("Name");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Workspaces");
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.WorkspaceWindow", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<double>("Height");
+
+                    b.Property<string>("Name");
+
+                    b.Property<int>("Type");
+
+                    b.Property<double>("Width");
+
+                    b.Property<int>("WorkspaceId");
+
+                    b.Property<double>("X");
+
+                    b.Property<double>("Y");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("WorkspaceId");
+
+                    b.ToTable("WorkspaceWindows");
+                });
+
+            // Relationships are declared after all entity blocks so that both ends of each link
+            // are already defined.
+            modelBuilder.Entity("Quasania.Model.Model.Connection", b =>
+                {
+                    // The provider side exposes a Connections collection.
+                    b.HasOne("Quasania.Model.Model.DataProvider", "DataProvider")
+                        .WithMany("Connections")
+                        .HasForeignKey("DataProviderId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.ConnectionOption", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Connection", "Connection")
+                        .WithMany("Options")
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.HistoricalMetaData", b =>
+                {
+                    // WithMany has no argument, so the provider exposes no collection of metadata
+                    // rows. The link exists only from this side.
+                    b.HasOne("Quasania.Model.Model.DataProvider", "DataProvider")
+                        .WithMany()
+                        .HasForeignKey("DataProviderId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.Instrument", b =>
+                {
+                    // HasOne names no navigation, so instruments hold only ConnectionId and have
+                    // no reference back to their connection.
+                    b.HasOne("Quasania.Model.Model.Connection")
+                        .WithMany("Instruments")
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            // Both ends of the join cascade. Deleting either an instrument or a list removes its
+            // link rows.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentInstrumentList", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Instrument", "Instrument")
+                        .WithMany("InstrumentInstrumentLists")
+                        .HasForeignKey("InstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("Quasania.Model.Model.InstrumentList", "InstrumentList")
+                        .WithMany("InstrumentInstrumentLists")
+                        .HasForeignKey("InstrumentListId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentList", b =>
+                {
+                    // InstrumentList and Instrument each cascade from Connection independently.
+                    // The join rows between them are removed through both paths.
+                    b.HasOne("Quasania.Model.Model.Connection", "Connection")
+                        .WithMany()
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentMap", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Instrument", "FirstInstrument")
+                        .WithMany()
+                        .HasForeignKey("FirstInstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("Quasania.Model.Model.Instrument", "SecondInstrument")
+                        .WithMany()
+                        .HasForeignKey("SecondInstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            // Deleting a workspace removes its windows, and through them their window presets.
+            modelBuilder.Entity("Quasania.Model.Model.WindowPreset", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.WorkspaceWindow")
+                        .WithMany("WindowPresets")
+                        .HasForeignKey("WorkspaceWindowId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("Quasania.Model.Model.WorkspaceWindow", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Workspace")
+                        .WithMany("WorkspaceWindows")
+                        .HasForeignKey("WorkspaceId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+        }
+    }
+}

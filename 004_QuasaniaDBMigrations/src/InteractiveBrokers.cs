@@ -1,0 +1,907 @@
+using System;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Quasania.DB.DAL;
+
+namespace Quasania.DB.Migrations
+{
+    /// <summary>
+    /// The DbContext and Migration attributes tie this class to the context and give it the ordered
+    /// id the migrations history table records. The id's timestamp prefix sets where it runs
+    /// relative to other migrations.
+    /// </summary>
+    [DbContext(typeof(QuasaniaContext))]
+    [Migration("20250718080233_InteractiveBrokers")]
+    public class InteractiveBrokers : Migration
+    {
+        /// <summary>
+        /// Up only seeds one provider row; the schema itself does not change in this step.
+        /// </summary>
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // Id 9 is written explicitly, not generated, so it must match the HasData row for
+            // InteractiveBrokers in BuildTargetModel below. If the two differ, the next generated
+            // migration will see a difference and emit its own insert or update for this row.
+            // Inserting when a row with Id 9 already exists fails on the primary key.
+            migrationBuilder.InsertData(table: "DataProviders",
+          columns: ["Id", "Code", "Name"],
+          values: [9, "InteractiveBrokers", "InteractiveBrokers"],
+          schema: "public");
+        }
+
+        /// <summary>
+        /// Down undoes exactly what Up inserted, matching on the same key value 9.
+        /// </summary>
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            // Removing provider 9 cascades to the rows that depend on it, wherever the database
+            // enforces foreign keys. That takes its Connections, and through them their
+            // ConnectionOptions, Instruments and InstrumentLists. It also takes
+            // HistoricalMetaDatas rows that reference it, and the link and map rows under those
+            // instruments. Rolling back therefore drops user data tied to this provider, not just
+            // the provider row. If no row has Id 9, nothing is deleted.
+            migrationBuilder.DeleteData("DataProviders", "Id", 9, schema: "public");
+        }
+        /// <summary>
+        /// This is the full model snapshot as of this migration, which EF Core compares against
+        /// when it generates the next migration. It should describe the model exactly as it stands
+        /// after Up has run. Any table, column, seed row or relationship that differs here shows up
+        /// as a change in the next diff.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+#pragma warning disable 612, 618
+            // The default schema set here applies to every table in the snapshot that does not
+            // name its own schema. The InsertData and DeleteData calls above pass the same schema
+            // so they address the same table.
+            modelBuilder
+                .HasDefaultSchema("public")
+                .HasAnnotation("ProductVersion", "2.1.4-rtm-31024");
+            // The entities below are declared by type name string, not by CLR type. That keeps the
+            // snapshot independent of later changes to the model classes.
+            modelBuilder.Entity("Quasania.Model.Model.Connection", b =>
+                {
+                    // ValueGeneratedOnAdd lets the database assign Ids for normal inserts. Seeded
+                    // rows still supply their own Id values explicitly.
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Code");
+                    b.Property<int>("DataProviderId");
+                    b.Property<bool>("IsSystem");
+                    b.Property<string>("Name");
+                    b.HasKey("Id");
+                    b.HasIndex("DataProviderId");
+                    b.ToTable("Connections");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.ConnectionOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<int>("ConnectionId");
+                    b.Property<string>("Name");
+                    b.Property<string>("Value");
+                    b.HasKey("Id");
+                    b.HasIndex("ConnectionId");
+                    b.ToTable("ConnectionOptions");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.DataProvider", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Code");
+                    b.Property<string>("Name");
+                    b.HasKey("Id");
+                    b.ToTable("DataProviders");
+                    // These seed rows are the built-in providers the model owns. The set starts at
+                    // Id 3, and the InteractiveBrokers row at Id 9 is the one Up adds. Editing,
+                    // adding or removing a row here, without a matching migration, makes the next
+                    // diff emit InsertData, UpdateData or DeleteData for it. Code and Name are
+                    // kept as separate columns, and Okx shows they can differ in case.
+                    b.HasData(
+                        new
+                        {
+                            Id = 3,
+                            Code = "Bybit",
+                            Name = "Bybit"
+                        },
+                        new
+                        {
+                            Id = 4,
+                            Code = "Binance",
+                            Name = "Binance"
+                        },
+                        new
+                        {
+                            Id = 5,
+                            Code = "Cryptocom",
+                            Name = "Cryptocom"
+                        },
+                        new
+                        {
+                            Id = 6,
+                            Code = "Kucoin",
+                            Name = "Kucoin"
+                        },
+                        new
+                        {
+                            Id = 7,
+                            Code = "Gate",
+                            Name = "Gate"
+                        },
+                        new
+                        {
+                            Id = 8,
+                            Code = "Okx",
+                            Name = "OKX"
+                        },
+                        new
+                        {
+                            Id = 9,
+                            Code = "InteractiveBrokers",
+                            Name = "InteractiveBrokers"
+                        });
+                });
+            modelBuilder.Entity("Quasania.Model.Model.HistoricalMetaData", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<int>("DataProviderId");
+                    b.Property<string>("DataSeriesType");
+                    b.Property<int>("DataSeriesValue");
+                    b.Property<string>("DataType");
+                    b.Property<string>("InstrumentType");
+                    b.Property<bool>("IsTest");
+                    b.Property<DateTime>("PeriodEnd");
+                    b.Property<DateTime>("PeriodStart");
+                    b.Property<string>("Symbol");
+                    b.HasKey("Id");
+                    b.HasIndex("DataProviderId");
+                    b.ToTable("HistoricalMetaDatas");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Instrument", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Base");
+                    b.Property<int>("ConnectionId");
+                    b.Property<string>("Description");
+                    b.Property<string>("DpId");
+                    b.Property<double?>("MinLotSize");
+                    b.Property<double?>("Multiplier");
+                    b.Property<double?>("Notional");
+                    b.Property<string>("PriceIncrements");
+                    b.Property<string>("ProviderData");
+                    b.Property<string>("Quote");
+                    b.Property<string>("Symbol");
+                    b.Property<string>("TradingHours");
+                    b.Property<string>("Type");
+                    b.HasKey("Id");
+                    b.HasIndex("ConnectionId");
+                    b.ToTable("Instruments");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentInstrumentList", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<int>("InstrumentId");
+                    b.Property<int>("InstrumentListId");
+                    b.HasKey("Id");
+                    b.HasIndex("InstrumentId");
+                    b.HasIndex("InstrumentListId");
+                    b.ToTable("InstrumentInstrumentLists");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentList", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<int>("ConnectionId");
+                    b.Property<bool>("IsDefault");
+                    b.Property<string>("Name");
+                    b.Property<string>("Type");
+                    b.HasKey("Id");
+                    b.HasIndex("ConnectionId");
+                    b.ToTable("InstrumentLists");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentMap", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<int>("FirstInstrumentId");
+                    b.Property<int>("SecondInstrumentId");
+                    b.HasKey("Id");
+                    b.HasIndex("FirstInstrumentId");
+                    b.HasIndex("SecondInstrumentId");
+                    b.ToTable("InstrumentMaps");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.OptimizerResult", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("DataSeriesType");
+                    b.Property<int>("DataSeriesValue");
+                    b.Property<DateTime>("DateCreated");
+                    b.Property<string>("Guid");
+                    b.Property<string>("Name");
+                    b.Property<string>("StrategyGuid");
+                    b.Property<string>("StrategyVersion");
+                    b.Property<string>("Symbol");
+                    b.HasKey("Id");
+                    b.ToTable("OptimizerResults");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Preset", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Data");
+                    b.Property<string>("Guid");
+                    b.Property<string>("Name");
+                    b.Property<int>("Type");
+                    b.HasKey("Id");
+                    b.ToTable("Presets");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Setting", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Code");
+                    b.Property<string>("Data");
+                    b.HasKey("Id");
+                    b.ToTable("Settings");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.SystemOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Category");
+                    b.Property<string>("Code");
+                    b.Property<string>("Group");
+                    b.Property<string>("Name");
+                    b.Property<string>("Value");
+                    b.Property<bool>("ValueBool");
+                    b.Property<DateTime>("ValueDate");
+                    b.Property<double>("ValueDouble");
+                    b.Property<int>("ValueInt");
+                    b.Property<string>("ValueType");
+                    b.HasKey("Id");
+                    b.ToTable("SystemOptions");
+                    // Default application settings are seeded by fixed Id, so each Id is the
+                    // identity that later migrations update or delete by. The Ids are not
+                    // contiguous, so a new setting should take an unused Id rather than assume the
+                    // next number. Each row fills ValueBool, ValueDate, ValueDouble and ValueInt
+                    // because those columns are non-nullable value types. Only the one ValueType
+                    // points at, if any, carries meaning, while text values sit in the nullable
+                    // Value column. Rows that set ValueType use "bool" or "int". Rows without it
+                    // leave it null and keep their value, if any, in Value; colors are stored as
+                    // names such as "Blue", and hotkeys as text such as "Ctrl + F1". The dates are
+                    // year 1, month 1, day 1, the DateTime minimum, serving as the filler for the
+                    // non-nullable ValueDate. Hotkey codes are semicolon-separated paths, for
+                    // example "Chart;DrawingTools;Line", and each has its own Id from 34 to 41.
+                    b.HasData(
+                        new
+                        {
+                            Id = 1,
+                            Category = "General",
+                            Code = "CstPrjPath",
+                            Group = "Project",
+                            Name = "Custom project path",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 2,
+                            Category = "General",
+                            Code = "CstPrjDllPath",
+                            Group = "Project",
+                            Name = "Custom project dll path",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 3,
+                            Category = "General",
+                            Code = "CompileDebug",
+                            Group = "Project",
+                            Name = "Compile in debug",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "bool"
+                        },
+                        new
+                        {
+                            Id = 4,
+                            Category = "General",
+                            Code = "TradeBuyColor",
+                            Group = "Display",
+                            Name = "Trade buy color",
+                            Value = "Blue",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 5,
+                            Category = "General",
+                            Code = "TradeSellColor",
+                            Group = "Display",
+                            Name = "Trade sell color",
+                            Value = "Magenta",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 6,
+                            Category = "General",
+                            Code = "DownBarColor",
+                            Group = "Display",
+                            Name = "Color for down bars",
+                            Value = "Red",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 7,
+                            Category = "General",
+                            Code = "UpBarColor",
+                            Group = "Display",
+                            Name = "Color for up bars",
+                            Value = "LimeGreen",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 8,
+                            Category = "General",
+                            Code = "CandleOutlineColor",
+                            Group = "Display",
+                            Name = "Candle body outline color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 9,
+                            Category = "General",
+                            Code = "CandleWickColor",
+                            Group = "Display",
+                            Name = "Candle wick color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 10,
+                            Category = "General",
+                            Code = "ChartBackgroundColor",
+                            Group = "Display",
+                            Name = "Chart background color",
+                            Value = "White",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 11,
+                            Category = "General",
+                            Code = "ChartVGridColor",
+                            Group = "Display",
+                            Name = "Chart vertical grid color",
+                            Value = "LightGray",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 12,
+                            Category = "General",
+                            Code = "ChartHGridColor",
+                            Group = "Display",
+                            Name = "Chart horizontal grid color",
+                            Value = "LightGray",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 13,
+                            Category = "General",
+                            Code = "TextColor",
+                            Group = "Display",
+                            Name = "Chart axis text color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 14,
+                            Category = "General",
+                            Code = "IndicatorSeparatorColor",
+                            Group = "Display",
+                            Name = "Indicator separator color",
+                            Value = "LightGray",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 15,
+                            Category = "General",
+                            Code = "IndicatorSeparatorWidth",
+                            Group = "Display",
+                            Name = "Indicator separator width",
+                            Value = "1",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 16,
+                            Category = "General",
+                            Code = "PlotExecutions",
+                            Group = "Display",
+                            Name = "Plot executions",
+                            Value = "1",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 17,
+                            Category = "General",
+                            Code = "MarkerTextColor",
+                            Group = "Display",
+                            Name = "Marker text color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 18,
+                            Category = "General",
+                            Code = "TimeZone",
+                            Group = "Preferences",
+                            Name = "Time zone",
+                            Value = "",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 20,
+                            Category = "Calculation",
+                            Code = "CalculateSimulation",
+                            Group = "Optimizer",
+                            Name = "Calculate simulation",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "bool"
+                        },
+                        new
+                        {
+                            Id = 21,
+                            Category = "General",
+                            Code = "EmailHost",
+                            Group = "Email",
+                            Name = "Email host",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 22,
+                            Category = "General",
+                            Code = "EmailPort",
+                            Group = "Email",
+                            Name = "Email port",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "int"
+                        },
+                        new
+                        {
+                            Id = 23,
+                            Category = "General",
+                            Code = "EmailUsername",
+                            Group = "Email",
+                            Name = "Email username",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 24,
+                            Category = "General",
+                            Code = "EmailPassword",
+                            Group = "Email",
+                            Name = "Email password",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 25,
+                            Category = "General",
+                            Code = "LogInFile",
+                            Group = "Preferences",
+                            Name = "Log in file",
+                            ValueBool = true,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "bool"
+                        },
+                        new
+                        {
+                            Id = 29,
+                            Category = "General",
+                            Code = "ReloadOnRecompile",
+                            Group = "Project",
+                            Name = "Reload script on recompile",
+                            ValueBool = true,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "bool"
+                        },
+                        new
+                        {
+                            Id = 30,
+                            Category = "General",
+                            Code = "PriceAxisTextColor",
+                            Group = "Display",
+                            Name = "Price axis text color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 31,
+                            Category = "General",
+                            Code = "PriceAxisLabelColor",
+                            Group = "Display",
+                            Name = "Price axis label color",
+                            Value = "Gray",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 32,
+                            Category = "General",
+                            Code = "PriceAxisLabelTextColor",
+                            Group = "Display",
+                            Name = "Price axis label text color",
+                            Value = "Black",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 33,
+                            Category = "General",
+                            Code = "EnableTestNet",
+                            Group = "Connections",
+                            Name = "Enable TestNet",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0,
+                            ValueType = "bool"
+                        },
+                        new
+                        {
+                            Id = 34,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;Line",
+                            Group = "HotKeys",
+                            Name = "Line",
+                            Value = "Ctrl + F1",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 35,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;VLine",
+                            Group = "HotKeys",
+                            Name = "Vertical line",
+                            Value = "Ctrl + F2",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 36,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;HLine",
+                            Group = "HotKeys",
+                            Name = "Horizontal line",
+                            Value = "Ctrl + F3",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 37,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;Ray",
+                            Group = "HotKeys",
+                            Name = "Ray",
+                            Value = "Ctrl + F4",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 38,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;Text",
+                            Group = "HotKeys",
+                            Name = "Text",
+                            Value = "Ctrl + F5",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 39,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;Rectangle",
+                            Group = "HotKeys",
+                            Name = "Rectangle",
+                            Value = "Ctrl + F6",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 40,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;Ruler",
+                            Group = "HotKeys",
+                            Name = "Ruler",
+                            Value = "Ctrl + F7",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        },
+                        new
+                        {
+                            Id = 41,
+                            Category = "General",
+                            Code = "Chart;DrawingTools;RiskReward",
+                            Group = "HotKeys",
+                            Name = "RiskReward",
+                            Value = "Ctrl + F8",
+                            ValueBool = false,
+                            ValueDate = new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified),
+                            ValueDouble = 0d,
+                            ValueInt = 0
+                        });
+                });
+            modelBuilder.Entity("Quasania.Model.Model.User", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Login");
+                    b.Property<string>("Password");
+                    b.Property<bool>("RememberMe");
+                    b.HasKey("Id");
+                    b.ToTable("Users");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.ViewOption", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Code");
+                    b.Property<string>("Data");
+                    b.HasKey("Id");
+                    b.ToTable("ViewOptions");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.WindowPreset", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<string>("Data");
+                    b.Property<string>("Guid");
+                    b.Property<int>("Type");
+                    b.Property<int>("WorkspaceWindowId");
+                    b.HasKey("Id");
+                    b.HasIndex("WorkspaceWindowId");
+                    b.ToTable("WindowPresets");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Workspace", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<DateTime>("Date");
+                    b.Property<bool>("IsDefault");
+                    b.Property<string>("Name");
+                    b.HasKey("Id");
+                    b.ToTable("Workspaces");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.WorkspaceWindow", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+                    b.Property<double>("Height");
+                    b.Property<string>("Name");
+                    b.Property<int>("Type");
+                    b.Property<double>("Width");
+                    b.Property<int>("WorkspaceId");
+                    b.Property<double>("X");
+                    b.Property<double>("Y");
+                    b.HasKey("Id");
+                    b.HasIndex("WorkspaceId");
+                    b.ToTable("WorkspaceWindows");
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Connection", b =>
+                {
+                    // Deleting a DataProvider cascades to its Connections, and from there down the
+                    // chain configured below. That is why rolling back this migration removes more
+                    // than one row.
+                    b.HasOne("Quasania.Model.Model.DataProvider", "DataProvider")
+                        .WithMany("Connections")
+                        .HasForeignKey("DataProviderId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            modelBuilder.Entity("Quasania.Model.Model.ConnectionOption", b =>
+                {
+                    // A connection's options are removed with the connection.
+                    b.HasOne("Quasania.Model.Model.Connection", "Connection")
+                        .WithMany("Options")
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            modelBuilder.Entity("Quasania.Model.Model.HistoricalMetaData", b =>
+                {
+                    // HistoricalMetaData has a navigation only on its own side, so DataProvider
+                    // exposes no collection for it, but the cascade still applies.
+                    b.HasOne("Quasania.Model.Model.DataProvider", "DataProvider")
+                        .WithMany()
+                        .HasForeignKey("DataProviderId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            modelBuilder.Entity("Quasania.Model.Model.Instrument", b =>
+                {
+                    // Instrument declares the relationship with no navigation property on its
+                    // side, only the ConnectionId key. Deleting a connection still removes its
+                    // instruments.
+                    b.HasOne("Quasania.Model.Model.Connection")
+                        .WithMany("Instruments")
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            // Each link row belongs to both one instrument and one list. Deleting either side
+            // removes the link, so a row never outlives its instrument or its list.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentInstrumentList", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Instrument", "Instrument")
+                        .WithMany("InstrumentInstrumentLists")
+                        .HasForeignKey("InstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                    b.HasOne("Quasania.Model.Model.InstrumentList", "InstrumentList")
+                        .WithMany("InstrumentInstrumentLists")
+                        .HasForeignKey("InstrumentListId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            // InstrumentList cascades from Connection like Instrument does, so one connection
+            // delete removes its lists, its instruments and all links between them.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentList", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Connection", "Connection")
+                        .WithMany()
+                        .HasForeignKey("ConnectionId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            // Both keys of a map row point at Instruments and both cascade. Removing either
+            // instrument removes the map row, which leaves two cascade paths from Instruments into
+            // this table.
+            modelBuilder.Entity("Quasania.Model.Model.InstrumentMap", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Instrument", "FirstInstrument")
+                        .WithMany()
+                        .HasForeignKey("FirstInstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                    b.HasOne("Quasania.Model.Model.Instrument", "SecondInstrument")
+                        .WithMany()
+                        .HasForeignKey("SecondInstrumentId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            // Presets belong to a workspace window and go with it. Deleting a Workspace therefore
+            // removes its windows and, in turn, their presets.
+            modelBuilder.Entity("Quasania.Model.Model.WindowPreset", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.WorkspaceWindow")
+                        .WithMany("WindowPresets")
+                        .HasForeignKey("WorkspaceWindowId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+            modelBuilder.Entity("Quasania.Model.Model.WorkspaceWindow", b =>
+                {
+                    b.HasOne("Quasania.Model.Model.Workspace")
+                        .WithMany("WorkspaceWindows")
+                        .HasForeignKey("WorkspaceId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+#pragma warning restore 612, 618
+        }
+    }
+}
