@@ -1,7 +1,5 @@
 using System;
 using Quasania.Core.Enums;
-using Quasania.Core.Market;
-using Quasania.DB.Business;
 using System.Runtime.Serialization;
 
 namespace Quasania.Core.Classes

@@ -1,4 +1,3 @@
-using Quasania.Core.Model;
 using System;
 
 namespace Quasania.Core.DataProviders.Extensions
