@@ -1,0 +1,21 @@
+using System;
+using Quasania.Core.Classes;
+using Quasania.Core.Enums;
+
+namespace Quasania.Core.Interfaces
+{
+    /// <summary>
+    /// What a data series is built from: the instrument, the bar type and size (DataSeriesType and
+    /// DataSeriesValue, e.g. Minute and 5) and the format of its values. The providers turn it into
+    /// their own history, live and depth requests.
+    /// </summary>
+    public class DataSeriesParams
+    {
+        public DataSeriesType DataSeriesType { get; set; }
+        public int DataSeriesValue { get; set; }
+        public DataSeriesValue DataSeriesFormat { get; set; }
+        public string SelectedType { get; set; }
+        public string DataSeries { get; set; }
+        public DateTime PeriodEnd { get; set; }
+    }
+}
