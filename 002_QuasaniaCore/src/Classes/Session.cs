@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Threading;
+using AutoMapper;
+
+namespace Quasania.Core.Classes
+{
+    /// <summary>
+    /// The program's session: shared services (object mapper, database access lock) and the
+    /// signed-in user's state (session guid, licence, subscription and admin flags).
+    /// </summary>
+    public partial class Session
+    {
+        #region Fields
+
+        private static Session _instance;
+
+        private static readonly object _syncRoot = new object();
+
+        private IMapper _mapper;
+
+        #endregion
+
+        #region Properties
+
+        public static Session Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    lock (_syncRoot)
+                    {
+                        if (_instance == null)
+                        {
+                            _instance = new Session();
+                        }
+                    }
+                }
+                return _instance;
+            }
+        }
+
+        /// <summary>
+        /// One database writer at a time.
+        /// </summary>
+        public static SemaphoreSlim DbSemaphoreSlim { get; } = new SemaphoreSlim(1, 1);
+
+        /// <summary>
+        /// Maps with every AutoMapper Profile declared in Quasania.Core.
+        /// </summary>
+        public IMapper Mapper
+        {
+            get
+            {
+                if (_mapper == null)
+                {
+                    var configuration = new MapperConfiguration(cfg => cfg.AddMaps(typeof(Session).Assembly));
+                    _mapper = configuration.CreateMapper();
+                }
+                return _mapper;
+            }
+        }
+
+        /// <summary>
+        /// Sent with the sign-in and logout requests; renewed by NewGuid on each sign-in.
+        /// </summary>
+        public string SessionGuid { get; private set; }
+
+        public string License { get; set; }
+
+        public bool IsSubscribe { get; set; }
+
+        public bool IsAdmin { get; set; }
+
+        #endregion
+
+        #region Constructor
+
+        protected Session()
+        {
+            NewGuid();
+        }
+
+        #endregion
+
+        #region Methods
+
+        public void NewGuid()
+        {
+            SessionGuid = Guid.NewGuid().ToString();
+        }
+
+        /// <summary>
+        /// Finds a type by its full name in the loaded assemblies; null when none declares it.
+        /// </summary>
+        public static Type GetTypeByName(string fullName)
+        {
+            var type = Type.GetType(fullName);
+            if (type != null)
+            {
+                return type;
+            }
+            return AppDomain.CurrentDomain.GetAssemblies()
+                .Select(assembly => assembly.GetType(fullName))
+                .FirstOrDefault(t => t != null);
+        }
+
+        #endregion
+    }
+}
