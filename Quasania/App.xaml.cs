@@ -1,4 +1,6 @@
 using System.Windows;
+using Microsoft.EntityFrameworkCore;
+using Quasania.DB.DAL;
 
 namespace Quasania
 {
@@ -10,6 +12,12 @@ namespace Quasania
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+
+            // Creates or upgrades the settings database before any window reads it.
+            using (var context = new DbContextFactory().GetContext())
+            {
+                context.Database.Migrate();
+            }
 
             MainWindow = new MainWindow();
             MainWindow.Show();

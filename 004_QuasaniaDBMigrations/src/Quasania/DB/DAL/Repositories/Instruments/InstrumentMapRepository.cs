@@ -32,9 +32,9 @@ namespace Quasania.DB.DAL.Repositories.Instruments
             Task.FromResult(DbSet
                 .Include(x => x.FirstInstrument)
                 .Include(x => x.SecondInstrument)
+                .OrderBy(x => x.Id)
                 .Skip(page * pageItems)
                 .Take(pageItems)
-                .OrderBy(x => x.Id)
                 .AsEnumerable());
 
         /// <summary>
