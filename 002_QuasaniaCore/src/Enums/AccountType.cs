@@ -17,6 +17,19 @@ namespace Quasania.Core.Enums
         Broker,
 
         [Description("Playback")]
-        Playback
+        Playback,
+
+        Spot,
+        Futures,
+        FUTURES,
+        COIN_M_FUTURES,
+        CommodityFutures,
+        Cash,
+        Cross,
+        Swap,
+        Exchange,
+        Demo,
+        Real,
+        Htx
     }
 }

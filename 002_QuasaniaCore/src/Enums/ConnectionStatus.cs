@@ -14,6 +14,11 @@ namespace Quasania.Core.Enums
         Disconnected,
 
         [Description("Connecting")]
-        Connecting
+        Connecting,
+
+        Failed,
+        Fail,
+        Process,
+        InProcess
     }
 }

@@ -12,6 +12,9 @@ namespace Quasania.Core.Enums
         [Description("Short")]
         Short,
         [Description("Flat")]
-        Flat
+        Flat,
+
+        LONG,
+        SHORT
     }
 }

@@ -17,6 +17,13 @@ namespace Quasania.Core.Enums
         Sell,
 
         [Description("SellShort")]
-        SellShort
+        SellShort,
+
+        BUY,
+        SELL,
+        SELL_SHORT,
+        Long,
+        Short,
+        Investment
     }
 }

@@ -32,6 +32,24 @@ namespace Quasania.Core.Enums
         PendingNew,
 
         [Description("Pending cancel")]
-        PendingCancel
+        PendingCancel,
+
+        None,
+        New,
+        Open,
+        Active,
+        Pending,
+        PendingSubmit,
+        Placed,
+        Processing,
+        Triggered,
+        Execute,
+        Executed,
+        PartFilled,
+        UNKNOWN,
+        SUBMITTED,
+        PENDING,
+        PARTIAL,
+        FILLED
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using Quasania.Core.Classes;
 using Quasania.Core.Enums;
+using Quasania.Model.Model;
 
 namespace Quasania.Core.Interfaces
 {
@@ -11,6 +12,7 @@ namespace Quasania.Core.Interfaces
     /// </summary>
     public class DataSeriesParams
     {
+        public Instrument Instrument { get; set; }
         public DataSeriesType DataSeriesType { get; set; }
         public int DataSeriesValue { get; set; }
         public DataSeriesValue DataSeriesFormat { get; set; }

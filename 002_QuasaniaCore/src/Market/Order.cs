@@ -1,6 +1,7 @@
 using System;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.Enums;
+using Quasania.Model.Model;
 
 namespace Quasania.Core.Market
 {
@@ -13,6 +14,7 @@ namespace Quasania.Core.Market
         #region Properties
 
         public string Name { get; set; }
+        public Instrument Instrument { get; set; }
         public string Guid { get; set; }
         public string RealGuid { get; set; }
         public string Sid { get; set; }

@@ -1,16 +1,19 @@
 using Quasania.Core.Enums;
+using Quasania.Model.Model;
 
 namespace Quasania.Core.Market
 {
     /// <summary>
-    /// An open position of one instrument in one sub-account.
+    /// An open position of one instrument in one sub-account. A new position is flat until a
+    /// provider sets its side.
     /// </summary>
     public class Position
     {
+        public Instrument Instrument { get; set; }
         public string SubAccount { get; set; }
         public double Quantity { get; set; }
         public double AverageEntryPrice { get; set; }
-        public MarketPosition MarketPosition { get; set; }
+        public MarketPosition MarketPosition { get; set; } = MarketPosition.Flat;
         public double Unrealized { get; set; }
     }
 }

@@ -9,6 +9,10 @@ namespace Quasania.Core.Market
         Contract,
         BaseCurrency,
         QuoteCurrency,
-        Shares
+        Shares,
+        Quantity,
+        Base,
+        BaseAsset,
+        Euro
     }
 }

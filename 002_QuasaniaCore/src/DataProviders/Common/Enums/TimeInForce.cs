@@ -13,6 +13,12 @@ namespace Quasania.Core.DataProviders.Common.Enums
         Day,
         GoodTillCancel,
         FillOrKill,
-        ImmediateOrCancel
+        ImmediateOrCancel,
+        ImmediateOrKill,
+        GoodTillUntilExpire,
+        GoodTillSpecifiedTime,
+        GOOD_TILL_CANCEL,
+        IMMEDIATE_OR_CANCEL,
+        FILL_OR_KILL
     }
 }
