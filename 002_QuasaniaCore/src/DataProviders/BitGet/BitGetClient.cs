@@ -27,7 +27,6 @@ using Quasania.Core.ViewModels.DataSeries;
 using Quasania.Core.ViewModels.Instrument;
 using Quasania.Core.ViewModels.Utils;
 using Quasania.Core.Views.Controls.Utils;
-using Quasania.DB.Models;
 
 namespace Quasania.Core.DataProviders.BitGet
 {

@@ -3,7 +3,6 @@ using System.Text;
 using Newtonsoft.Json;
 using System.Text.Json.Serialization;
 using Quasania.Core.Statics;
-using Quasania.Model.Interfaces;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models;
@@ -19,8 +18,6 @@ using Quasania.Core.DataProviders.Utility;
 using Quasania.Core.Types;
 using Quasania.Core.Utils;
 using Quasania.Core.DataProviders.Cryptocom.Extensions;
-using Quasania.Model.Enums;
-using Quasania.Model.Extensions;
 
 namespace Quasania.Core.DataProviders.Cryptocom
 {

@@ -20,7 +20,6 @@ using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
-using Quasania.Model.Model.RequestModel;
 
 namespace Quasania.Core.DataProviders.GateIo;
 

@@ -27,8 +27,6 @@ using Quasania.Core.Market;
 using Quasania.Core.Net;
 using Quasania.OrderFlowCalculators;
 using Quasania.Model.Model;
-using static Quasania.Model.Model.Asset;
-using Quasania.Model.Model.Enums;
 using Quasania.Core.Controllers;
 
 

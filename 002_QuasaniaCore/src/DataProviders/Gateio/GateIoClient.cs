@@ -26,7 +26,6 @@ using Quasania.Core.Market;
 using Quasania.Core.Timing;
 using Quasania.Core.Trading;
 using Quasania.Core.Trading.Enums;
-using Quasania.Model.Enums;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.GateIo

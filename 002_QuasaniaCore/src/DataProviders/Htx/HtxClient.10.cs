@@ -39,7 +39,6 @@ using TOptionEnums = Quasania.NetApi.Core.Options.Enums;
 using TOptionRequest = Quasania.NetApi.API.Apis.Option.Trade.Requests;
 using TOptionResponse = Quasania.NetApi.API.Apis.Option.Trade.Responses;
 using TResponses = Quasania.NetApi.API.Apis.Future.Trade.Responses;
-using Quasania.Model.Model.InstrumentDescriptions;
 using HtxOrder = Quasania.Core.DataProviders.Htx.Models.Response.Order;
 using TypeOfInstrument = Quasania.Core.Enums.TypeOfInstrument;
 

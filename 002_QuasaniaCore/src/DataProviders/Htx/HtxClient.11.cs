@@ -16,7 +16,6 @@ using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Market;
 using Quasania.DAL.Models.Params;
-using Quasania.DB.Models;
 using Quasania.Model;
 
 namespace Quasania.Core.DataProviders.Htx

@@ -29,7 +29,6 @@ using Quasania.Core.ViewModels.Elements.Terminal.Orders;
 using Quasania.Core.ViewModels.Windows.Layouts.Terminals;
 using Quasania.Core.Views.Controls.Layouts;
 using Quasania.Core.Views.Controls.Layouts.DashboardPanels;
-using Quasania.DB.Repositories.Quotation;
 using Quasania.Model.Model;
 using TimeZoneConverter;
 

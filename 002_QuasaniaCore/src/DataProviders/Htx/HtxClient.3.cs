@@ -29,7 +29,6 @@ using PositionSide = Quasania.Core.DataProviders.Common.Enums.PositionSide;
 using TimeInForce = Quasania.Core.DataProviders.Common.Enums.TimeInForce;
 using MarketType = Quasania.Core.DataProviders.Htx.Enums.MarketType;
 using Quasania.Model.Model;
-using Quasania.Model.Enums;
 using Newtonsoft.Json;
 
 namespace Quasania.Core.DataProviders.Htx;

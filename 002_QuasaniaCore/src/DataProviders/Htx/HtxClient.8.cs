@@ -16,7 +16,6 @@ using Quasania.Core.Helpers;
 using Quasania.Core.Market;
 using Quasania.Core.Model;
 using Quasania.Core.UI.Windows;
-using Quasania.Model.Enums;
 using Quasania.Model.Model;
 using ApiClient = Quasania.Core.DataProviders.Htx.Misc.ApiClient;
 using SpotClient = Quasania.Core.DataProviders.Htx.Websocket.SpotClient;

@@ -15,7 +15,6 @@ using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Interfaces.Models;
 using Quasania.Core.Helpers;
-using Quasania.Model.Enums;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.Htx

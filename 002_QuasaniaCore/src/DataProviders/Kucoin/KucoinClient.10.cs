@@ -29,7 +29,6 @@ using Quasania.Core.Market;
 using Quasania.Core.ViewModels;
 using Quasania.Core.ViewModels.DataSeries;
 using Quasania.Core.ViewModels.Trade;
-using Quasania.Model.Enums;
 
 namespace Quasania.Core.DataProviders.Kucoin;
 

@@ -17,7 +17,6 @@ using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Model.Interfaces;
 using Quasania.Model.Model;
 using KlineInterval = Quasania.Core.DataProviders.Okx.Enums.KlineInterval;
 

@@ -19,7 +19,6 @@ using Quasania.Core.Enums;
 using Quasania.Core.Extensions;
 using Quasania.Core.Market;
 using Quasania.Model;
-using Quasania.Model.Enums;
 using Quasania.Model.Model;
 using Order = Quasania.Core.Market.Order;
 

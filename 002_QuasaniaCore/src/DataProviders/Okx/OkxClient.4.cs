@@ -19,7 +19,6 @@ using Quasania.Core.DataProviders.Okx.WebSockets;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
-using Quasania.Model.Repository;
 using OrderType = Quasania.Core.Enums.OrderType;
 using StringContent = System.Net.Http.StringContent;
 

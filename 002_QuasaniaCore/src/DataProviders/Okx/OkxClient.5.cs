@@ -7,8 +7,6 @@ using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Utility;
 using Quasania.Core.Interfaces;
-using Quasania.DB.Enums;
-using Quasania.Model.Enums;
 using Quasania.Model.Model;
 using Instrument = Quasania.Model.Model.Instrument;
 
