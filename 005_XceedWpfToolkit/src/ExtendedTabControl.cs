@@ -13,7 +13,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Xceed.Wpf.Toolkit.Core.Input;
 using Xceed.Wpf.Toolkit.Core.UIAutomation;
 using Xceed.Wpf.Toolkit.Core.Utilities;
 

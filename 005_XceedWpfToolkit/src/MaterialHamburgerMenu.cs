@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Xceed.Wpf.Toolkit.Core.Input;
 using Xceed.Wpf.Toolkit.Core.UIAutomation;
 using Xceed.Wpf.Toolkit.MaterialControls;
 using Xceed.Wpf.Toolkit.Primitives;
@@ -165,7 +164,7 @@ namespace Xceed.Wpf.Toolkit
     {
       // Only a default CloseButtonLocation is replaced; a value from markup, a style or a binding
       // is kept.
-      DependencyPropertyValueSource valueSource = DependencyPropertyHelper.GetValueSource( this, CloseButtonLocationProperty );
+      ValueSource valueSource = DependencyPropertyHelper.GetValueSource( this, CloseButtonLocationProperty );
       if( valueSource.BaseValueSource == BaseValueSource.Default )
       {
         // The close button goes on the side away from the window edge: Left for a Right menu,

@@ -121,7 +121,7 @@ namespace Xceed.Wpf.Toolkit
     {
       if( this.GetOwner() is Window )
       {
-        if( this.Location == MaterialToastLocationEnum.TopLeft && this.SlidingDirection == MaterialToastSlidingDirectionEnum.TopToBottom ||
+        if( this.Location == MaterialToastLocationEnum.TopLeft && this.SlidingDirection == Orientation.Vertical ||
             this.Location == MaterialToastLocationEnum.TopRight )
         {
           // When Toast is at top of parent window, it's height correction is sum of border width and

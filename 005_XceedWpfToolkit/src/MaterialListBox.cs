@@ -4,7 +4,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Xceed.Wpf.Toolkit.Core.Utilities;
 using Point = System.Windows.Point;
-using Xceed.Wpf.Toolkit.Core.Input;
 using Xceed.Wpf.Toolkit.Core.UIAutomation;
 using System.Windows.Media;
 using Xceed.Wpf.Toolkit.MaterialControls;
