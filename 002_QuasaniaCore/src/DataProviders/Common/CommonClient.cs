@@ -11,23 +11,19 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Chart.Interfaces;
 using Quasania.Core.Classes;
-using Quasania.Core.Classes.Config;
+using Quasania.Core.Enums;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Binance.Websockets;
 using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
-using Quasania.Core.DataProviders.Common.Mappers;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Exceptions;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.Events;
 using Quasania.Core.Helpers;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Core.Types;
 using Quasania.DB.Converters;
 using Quasania.DB.DAL.Repositories.Instruments;
 using Quasania.Model.Const;
@@ -35,12 +31,6 @@ using Quasania.Model.Model;
 using Order = Quasania.Core.Market.Order;
 using Position = Quasania.Core.Market.Position;
 using Quasania.Core.DataProviders.Bybit.Models.Classes;
-using Quasania.Core.DataProviders.Bybit.Models.Enums;
-using Quasania.Core.DataProviders.Exceptions.Bybit;
-using Quasania.Core.DataProviders.Bybit.Websockets;
-using ExecutionType = Quasania.Core.DataProviders.Binance.Websockets.ExecutionType;
-using OrderStatus = Quasania.Core.DataProviders.Binance.Websockets.OrderStatus;
-using BookTicker = Quasania.Core.DataProviders.Common.OrderBooks.BookTicker;
 
 namespace Quasania.Core.DataProviders.Common
 {

@@ -8,12 +8,6 @@ using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
-using Quasania.Core.DataProviders.Common.Messages;
-using Quasania.Core.Extra.Extensions;
-using Quasania.Core.DataProviders.Messages;
-using Quasania.Core.DataProviders.Playback.Messages;
-using Timeframe = Quasania.Core.DataProviders.Common.Enums.Timeframe;
-using Quasania.Chart.Candles;
 using Quasania.Chart.Interfaces;
 using System.Collections.Generic;
 

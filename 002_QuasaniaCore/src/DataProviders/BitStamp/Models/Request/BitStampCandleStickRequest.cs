@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.BitStamp.Enums;
 

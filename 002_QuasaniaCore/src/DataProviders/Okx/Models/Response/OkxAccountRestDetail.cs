@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Okx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Okx.Models.Response;
 

@@ -1,5 +1,5 @@
 using System;
-using Quasania.Core.DataProviders.Okx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Okx.Enums;
 

@@ -1,6 +1,6 @@
 namespace Quasania.Core.DataProviders.Okx.Models.WebSockets;
 
-using Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 using Newtonsoft.Json;
 
 /// <summary>

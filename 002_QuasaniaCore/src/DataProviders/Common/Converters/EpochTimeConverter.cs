@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
 
-namespace Quasania.Core.DataProviders.Okx.Converter
+namespace Quasania.Core.DataProviders.Common.Converters
 {
     /// <summary>
     /// Converts DateTime to and from Unix epoch milliseconds in UTC.

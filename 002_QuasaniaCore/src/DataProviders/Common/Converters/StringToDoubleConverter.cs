@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Globalization;
 
-namespace Quasania.Core.DataProviders.Okx.Converter
+namespace Quasania.Core.DataProviders.Common.Converters
 {
     /// <summary>
     /// Reads numeric values that arrive as strings into nullable doubles. Null, empty or

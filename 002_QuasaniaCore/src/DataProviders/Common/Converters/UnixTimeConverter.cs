@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace Quasania.Core.DataProviders.Okx.Converter
+namespace Quasania.Core.DataProviders.Common.Converters
 {
     /// <summary>
     /// Reads Unix time in seconds or milliseconds and writes it back as a string of whole seconds;
