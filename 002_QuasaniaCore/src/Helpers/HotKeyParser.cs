@@ -14,9 +14,9 @@ public static class HotKeyParser
             return null;
         }
 
-        // Empty segments are dropped, so "Ctrl++A" parses like "Ctrl+A"; a "+" key itself cannot
-        // be expressed.
-        var hkParts = hotkeyString.Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
+        // Segments are trimmed, so the stored form "Ctrl + F1" parses; empty segments are dropped,
+        // so "Ctrl++A" parses like "Ctrl+A"; a "+" key itself cannot be expressed.
+        var hkParts = hotkeyString.Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         var modifiers = ModifierKeys.None;
         var key = Key.None;
 
