@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using AutoMapper;
+using Quasania.DB.DAL;
 
 namespace Quasania.Core.Classes
 {
@@ -18,6 +19,8 @@ namespace Quasania.Core.Classes
         private static readonly object _syncRoot = new object();
 
         private IMapper _mapper;
+
+        private DbContextFactory _dbContextFactory;
 
         #endregion
 
@@ -39,6 +42,16 @@ namespace Quasania.Core.Classes
                 }
                 return _instance;
             }
+        }
+
+        /// <summary>
+        /// Makes contexts on the settings database (by default the file in the user's application
+        /// data folder).
+        /// </summary>
+        public DbContextFactory DbContextFactory
+        {
+            get => _dbContextFactory ??= new DbContextFactory();
+            set => _dbContextFactory = value;
         }
 
         /// <summary>

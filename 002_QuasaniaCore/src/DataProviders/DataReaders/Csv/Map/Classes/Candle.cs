@@ -13,7 +13,7 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.Classes
 
         public DateTime Time { get; set; }
 
-        public int Sequence { get; set; }
+        public long Sequence { get; set; }
 
         public int? Count { get; set; }
 

@@ -1,11 +1,12 @@
 using System;
+using Quasania.Core.Interfaces;
 
 namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes
 {
     /// <summary>
     /// One candle row of a dxFeed candle CSV file; an empty cell leaves its nullable value empty.
     /// </summary>
-    public class Candle
+    public class Candle : IHistoricalCandle
     {
         public string Symbol { get; set; }
 
@@ -13,7 +14,7 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes
 
         public DateTime Time { get; set; }
 
-        public int Sequence { get; set; }
+        public long Sequence { get; set; }
 
         public int? Count { get; set; }
 
