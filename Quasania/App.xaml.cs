@@ -1,6 +1,9 @@
 using System.Windows;
 using Microsoft.EntityFrameworkCore;
-using Quasania.DB.DAL;
+using Quasania.Core.Classes;
+using Quasania.Core.Classes.Themes;
+using Quasania.Core.Controllers;
+using Quasania.Core.Managers;
 
 namespace Quasania
 {
@@ -14,10 +17,26 @@ namespace Quasania
             base.OnStartup(e);
 
             // Creates or upgrades the settings database before any window reads it.
-            using (var context = new DbContextFactory().GetContext())
+            using (var context = Session.Instance.DbContextFactory.GetContext())
             {
                 context.Database.Migrate();
             }
+
+            // Options first: the log reads LogInFile, the theme the Display colours.
+            SystemOptions.Instance.Load();
+            LogController.Init();
+            // The debug output posts to the context of the thread that first reads it: the UI thread.
+            _ = DebugController.Instance;
+            ThemeManager.Instance.ApplyTheme(new Theme { Name = "Default", Options = SystemOptions.Instance.DisplayOptions });
+            if (!string.IsNullOrEmpty(SystemOptions.Instance.EmailHost) && SystemOptions.Instance.EmailPort > 0)
+            {
+                _ = EmailService.Instance;
+            }
+            else
+            {
+                LogController.Print("E-mail alerts are off: no SMTP host and port in the options.");
+            }
+            LogController.Print("Quasania started.");
 
             MainWindow = new MainWindow();
             MainWindow.Show();

@@ -39,7 +39,8 @@ public static class EnumHelper
 	}
 
 	/// <summary>
-	/// The unit letter of a series type as interval texts use it: "t", "s", "m", "h", "d", "w", "M".
+	/// The unit letter of a series type as interval texts use it: "t", "s", "m", "h", "d", "w", "M"; empty for
+	/// types that are no time unit.
 	/// </summary>
 	public static string ToAbbr(DataSeriesType type)
 	{
@@ -60,7 +61,7 @@ public static class EnumHelper
 			case DataSeriesType.Month:
 				return "M";
 			default:
-				throw new ArgumentOutOfRangeException(nameof(type), type, null);
+				return string.Empty;
 		}
 	}
 }

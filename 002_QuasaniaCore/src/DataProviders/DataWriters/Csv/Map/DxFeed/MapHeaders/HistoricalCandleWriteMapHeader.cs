@@ -13,9 +13,17 @@ public class HistoricalCandleWriteMapHeader : ClassMap<IHistoricalCandle>
     public HistoricalCandleWriteMapHeader()
     {
         // Column position comes from Index, not from the order of these Map calls. Time is written
-        // as 24-hour with whole seconds, so two bars inside the same second get identical text.
+        // as 24-hour with whole seconds, in the layout HistoricalCandleReadMapHeader reads, so two
+        // bars inside the same second get identical text.
         Map(x => x.Time).Index(0)
-            .Name("Время бара").TypeConverterOption.Format("yyyy-MM-dd HH:mm:ss");
+            .Name("Время бара").TypeConverterOption.Format("yyyyMMdd-HH:mm:ss");
+
+        // The columns between the mapped ones are written empty, so every value stays at the index
+        // the readers take it from.
+        foreach (var index in new[] { 2, 3, 5, 6, 7, 8, 9, 10, 11, 15, 16, 17, 18, 23, 24 })
+        {
+            Map().Index(index).Name(string.Empty).Constant(string.Empty);
+        }
 
         Map(x => x.Sequence).Index(1)
             .Name("Sequence");
