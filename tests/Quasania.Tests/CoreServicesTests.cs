@@ -7,6 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using Quasania.Core.Classes;
 using Quasania.Core.Classes.Exporters;
 using Quasania.Core.Controllers;
+using Quasania.Core.Helpers;
 using Quasania.DB.DAL;
 using Quasania.Core.DataProviders.DataReaders.Csv;
 using Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.MapHeaders;
@@ -136,6 +137,20 @@ namespace Quasania.Tests
             Assert.Equal(new[] { "Time;Price", "09:30;101.5", "09:31;101.75" }, File.ReadAllLines(file));
             Assert.Equal(1.0, progress.Last());
             Assert.True(progress.SequenceEqual(progress.OrderBy(p => p)));
+        }
+
+        [Fact]
+        public void StringHelper_ParseDate_ReadsMillisecondsAndZoneToUtc()
+        {
+            Assert.Equal(new DateTime(2024, 1, 5, 9, 30, 0, 250, DateTimeKind.Utc), StringHelper.ParseDate("20240105.093000.250"));
+            Assert.Equal(new DateTime(2024, 1, 5, 9, 0, 0, 0, DateTimeKind.Utc), StringHelper.ParseDate("20240105.120000.000.Europe/Moscow"));
+            Assert.Throws<FormatException>(() => StringHelper.ParseDate("2024-01-05"));
+        }
+
+        [Fact]
+        public void StringHelper_HashFormat_GroupsWithSpacesAndKeepsSign()
+        {
+            Assert.Equal("-1 234 567,89", StringHelper.Format(-1234567.891, "#"));
         }
     }
 }

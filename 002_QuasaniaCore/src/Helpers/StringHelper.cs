@@ -57,8 +57,8 @@ public static class StringHelper
     public static DateTime ParseDate(string dateTimeStr)
     {
         var str = dateTimeStr.Trim();
-        // Dots separate date, time and zone; because milliseconds also need a dot, a string with
-        // no zone such as "20240101.101530.123" has three parts and takes the zone branch.
+        // Dots separate date, time, milliseconds and zone: "yyyyMMdd", "yyyyMMdd.HHmmss",
+        // "yyyyMMdd.HHmmss.fff" (all UTC) or "yyyyMMdd.HHmmss.fff.<IANA zone>" (local to the zone).
         var parts = str.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
         if (parts.Length == 1)
@@ -67,22 +67,25 @@ public static class StringHelper
             return DateTime.SpecifyKind(DateTime.ParseExact(parts[0], "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None), DateTimeKind.Utc);
         }
 
-        // Two parts must match "yyyyMMdd.HHmmss.fff", which itself needs a second dot, so this
-        // branch can only throw FormatException.
         if (parts.Length == 2)
         {
             // Дата и время
-            return DateTime.SpecifyKind(DateTime.ParseExact(parts[0] + "." + parts[1], "yyyyMMdd.HHmmss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None), DateTimeKind.Utc);
+            return DateTime.SpecifyKind(DateTime.ParseExact(parts[0] + "." + parts[1], "yyyyMMdd.HHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None), DateTimeKind.Utc);
         }
 
-        if (parts.Length >= 3)
+        if (parts.Length == 3)
+        {
+            // Дата, время и миллисекунды
+            return DateTime.SpecifyKind(DateTime.ParseExact(string.Join(".", parts), "yyyyMMdd.HHmmss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None), DateTimeKind.Utc);
+        }
+
+        if (parts.Length >= 4)
         {
             // IANA часовой пояс
-            var tzIana = string.Join(".", parts.Skip(2));
-            var dateUtc = DateTime.ParseExact(parts[0] + "." + parts[1], "yyyyMMdd.HHmmss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None);
-            // IANA names are mapped to Windows IDs because FindSystemTimeZoneById on Windows
-            // expects those; unknown names throw.
-            var timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(TZConvert.IanaToWindows(tzIana));
+            var tzIana = string.Join(".", parts.Skip(3));
+            var dateUtc = DateTime.ParseExact(string.Join(".", parts.Take(3)), "yyyyMMdd.HHmmss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None);
+            // TZConvert finds the zone by its IANA name on every platform; unknown names throw.
+            var timeZoneInfo = TZConvert.GetTimeZoneInfo(tzIana);
             var offset = timeZoneInfo.GetUtcOffset(dateUtc);
             // The parsed time is local to the zone: subtracting its offset gives UTC, e.g. 12:00
             // at +03:00 gives 09:00.
