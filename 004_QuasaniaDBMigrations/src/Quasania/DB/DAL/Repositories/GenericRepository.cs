@@ -11,7 +11,7 @@ namespace Quasania.DB.DAL.Repositories
         where T : class
         where TContext : DbContext
     {
-        protected readonly TContext _context;
+        private readonly TContext _context;
 
         public GenericRepository(TContext context)
         {

@@ -1,4 +1,3 @@
-using Quasania.DB.DAL.Interfaces.Instruments;
 using Quasania.Model.Model;
 using Microsoft.EntityFrameworkCore;
 
@@ -7,7 +6,7 @@ namespace Quasania.DB.DAL.Repositories.Instruments
     /// <summary>
     /// Provides repository operations for instrument lists (watchlists).
     /// </summary>
-    public class InstrumentListRepository : GenericRepository<InstrumentList, QuasaniaContext>, IInstrumentListRepository
+    public class InstrumentListRepository : GenericRepository<InstrumentList, QuasaniaContext>
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="InstrumentListRepository"/> class.

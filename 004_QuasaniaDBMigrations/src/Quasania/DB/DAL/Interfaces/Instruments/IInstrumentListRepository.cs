@@ -1,9 +1,0 @@
-using Quasania.Model.Model;
-
-namespace Quasania.DB.DAL.Interfaces.Instruments
-{
-    public interface IInstrumentListRepository
-    {
-        Task<IEnumerable<InstrumentList>> GetAll();
-    }
-}
