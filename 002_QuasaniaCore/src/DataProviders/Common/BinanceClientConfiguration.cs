@@ -1,6 +1,5 @@
 using CsvHelper;
 using System.Security.Cryptography;
-using Quasania.Core.Models;
 
 namespace Quasania.Core.DataProviders.Common;
 
