@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using Quasania.Core.Classes;
+using Quasania.Core.Classes.HotKeys;
 using Quasania.Core.Controllers;
 
 namespace Quasania
@@ -20,6 +24,37 @@ namespace Quasania
         /// The debug panel: with Clear and Copy.
         /// </summary>
         public DebugController Debug => DebugController.Instance;
+
+        /// <summary>
+        /// The options panel: preferences and hotkeys, written to the settings database by Save.
+        /// </summary>
+        public SystemOptions Options => SystemOptions.Instance;
+
+        public IReadOnlyCollection<TimeZoneInfo> TimeZones { get; } = TimeZoneInfo.GetSystemTimeZones();
+
+        public List<LanguageObject> Languages { get; } =
+        [
+            new LanguageObject { Name = "English", Code = "en-US" },
+            new LanguageObject { Name = "Русский", Code = "ru-RU" }
+        ];
+
+        public List<HotkeyValue> HotkeyValues => SystemOptions.Instance.HotkeyCategories.Values
+            .SelectMany(category => category.HotkeySections.Values)
+            .SelectMany(section => section.HotkeyValues.Values)
+            .ToList();
+
+        private void SaveOptions_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                SystemOptions.Instance.Save();
+                LogController.Print("Options saved.");
+            }
+            catch (Exception ex)
+            {
+                LogController.Print("Options could not be saved: " + ex.Message);
+            }
+        }
 
         /// <summary>
         /// Sends a test alert to the configured account through the configured SMTP server.
