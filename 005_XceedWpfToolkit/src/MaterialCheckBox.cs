@@ -17,7 +17,7 @@ namespace Xceed.Wpf.Toolkit
           = DependencyProperty.Register( "CheckMarkBrush", typeof( Brush ), typeof( MaterialCheckBox ), new UIPropertyMetadata( null ) );
 
         public static readonly DependencyProperty CornerRadiusProperty
-          = DependencyProperty.Register( "CornerRadius", typeof( CornerRadius ), typeof( MaterialCheckBox ), new UIPropertyMetadata( null ) );
+          = DependencyProperty.Register( "CornerRadius", typeof( CornerRadius ), typeof( MaterialCheckBox ), new UIPropertyMetadata( new CornerRadius() ) );
         #endregion // Dependency Properties
 
         #region Constructors and Destructors

@@ -42,6 +42,8 @@ namespace Xceed.Wpf.Toolkit
       this.HorizontalAlignment = HorizontalAlignment.Left;
       this.VerticalAlignment = VerticalAlignment.Top;
       this.RenderTransform = new TranslateTransform();
+      // The close command of the toast's content (e.g. a menu's close button) closes the toast.
+      this.CommandBindings.Add( new System.Windows.Input.CommandBinding( MaterialToastCommands.Close, ( sender, e ) => this.SetCurrentValue( IsOpenProperty, false ) ) );
     }
 
     #endregion

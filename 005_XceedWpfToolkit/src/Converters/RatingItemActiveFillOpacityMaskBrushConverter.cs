@@ -29,9 +29,9 @@ namespace Xceed.Wpf.Toolkit.Converters
         itemIndex = itemsCount - (itemIndex - 1);
       }
 
-      // A Percent value is divided by itemsCount before comparing. Other values are compared as
-      // given.
-      if (valueType == RatingValueType.Percent)
+      // An Exact value counts items (Rating stores the clicked item's number), so it is divided by
+      // itemsCount before comparing; a Percent value is already the fraction.
+      if (valueType == RatingValueType.Exact)
         val = val / itemsCount;
 
       double percent;

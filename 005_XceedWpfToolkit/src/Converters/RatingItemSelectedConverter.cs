@@ -35,7 +35,8 @@ namespace Xceed.Wpf.Toolkit.Converters
       {
         double val = (double)values[4];
         RatingValueType valueType = (RatingValueType)values[5];
-        if (valueType == RatingValueType.Percent)
+        // An Exact value counts items, so it becomes a fraction of itemsCount like a Percent value.
+        if (valueType == RatingValueType.Exact)
           val = val / itemsCount;
 
         double indexValue = index > 1 ? (index - 1d) / itemsCount : 0;
