@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ControlsExample
+{
+  public partial class App : Application
+  {
+  }
+}
