@@ -12,7 +12,7 @@ public class BaseCollectionResponse<T> : IResponse where T : class
     public int Code { get; set; }
 
     [JsonProperty("data")]
-    public List<T> Data { get; set; }
+    public virtual List<T> Data { get; set; }
 
     /// <summary>Error or status text of exchanges that send "message".</summary>
     [JsonProperty("message")]

@@ -34,7 +34,17 @@ namespace Quasania.Core.Market
         public bool IsMargin { get; set; }
         public object Tag { get; set; }
         public DateTime OrderInitDate { get; set; }
-        public DateTime OrderFillDate { get; set; }
+        /// <summary>Null until the order is filled.</summary>
+        public DateTime? OrderFillDate { get; set; }
+        public string Comment { get; set; }
+
+        /// <summary>The group of one-cancels-other orders the order belongs to.</summary>
+        public string Oco { get; set; }
+
+        /// <summary>The terminal id the order had before a change replaced it.</summary>
+        public string PrevGuid { get; set; }
+        public bool ReduceOnly { get; set; }
+        public bool PostOnly { get; set; }
 
         #endregion
 

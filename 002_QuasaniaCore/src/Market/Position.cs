@@ -1,3 +1,4 @@
+using System;
 using Quasania.Core.Enums;
 using Quasania.Model.Model;
 
@@ -15,5 +16,9 @@ namespace Quasania.Core.Market
         public double AverageEntryPrice { get; set; }
         public MarketPosition MarketPosition { get; set; } = MarketPosition.Flat;
         public double Unrealized { get; set; }
+
+        /// <summary>The instrument's last price as the provider reported it with the position.</summary>
+        public double Price { get; set; }
+        public DateTime EntryDate { get; set; }
     }
 }

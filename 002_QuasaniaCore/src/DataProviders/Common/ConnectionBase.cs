@@ -82,10 +82,12 @@ namespace Quasania.Core.DataProviders.Common
             return new List<Quasania.Core.Classes.DataSeriesValue>();
         }
 
-        public virtual void Disconnect()
+        /// <summary>Closes the client; true once the connection is closed.</summary>
+        public virtual Task<bool> Disconnect()
         {
             Client?.Disconnect();
             IsConnected = false;
+            return Task.FromResult(true);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Quasania.Core.Interfaces;
 
@@ -9,9 +10,20 @@ namespace Quasania.Core.DataProviders.Interfaces
     /// </summary>
     public interface IDataProvider
     {
-        Task<IEnumerable<object>> FindInstruments(IRequest request);
         Task<IEnumerable<object>> GetInstruments();
-        Task<IEnumerable<object>> GetTickers();
+
+        /// <summary>Instruments matching a search; providers without a search find none.</summary>
+        Task<IEnumerable<object>> FindInstruments(IRequest request)
+        {
+            return Task.FromResult(Enumerable.Empty<object>());
+        }
+
+        /// <summary>Last prices and volumes; providers without tickers have none.</summary>
+        Task<IEnumerable<object>> GetTickers()
+        {
+            return Task.FromResult(Enumerable.Empty<object>());
+        }
+
         Task<IEnumerable<IHistoricalCandle>> GetHistoricalData(IRequest request);
     }
 }

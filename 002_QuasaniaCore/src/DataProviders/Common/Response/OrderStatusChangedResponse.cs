@@ -6,7 +6,7 @@ namespace Quasania.Core.DataProviders.Common.Response
     /// <summary>
     /// An order changed state (submitted, filled, cancelled, ...).
     /// </summary>
-    public class OrderChangedResponse : IResponse
+    public class OrderStatusChangedResponse : IResponse
     {
         public Order Order { get; set; }
     }

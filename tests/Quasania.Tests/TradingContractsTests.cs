@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Caching;
+using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Interfaces;
+
+namespace Quasania.Tests
+{
+    public class TradingContractsTests
+    {
+        [Fact]
+        public void OrderBook_KeepsLevelsSortedAppliesChangesAndTruncatesToItsDepth()
+        {
+            var book = new OrderBook { Levels = 2 };
+            book.Insert(MarketDataType.Bid, 99, 1);
+            book.Insert(MarketDataType.Bid, 101, 2);
+            book.Insert(MarketDataType.Bid, 100, 3);
+            book.Insert(MarketDataType.Ask, 103, 1);
+            book.Insert(MarketDataType.Ask, 102, 5);
+
+            // Best prices first on both sides.
+            Assert.Equal(new[] { 101d, 100d, 99d }, book.Bids.Select(a => a.Key));
+            Assert.Equal(new[] { 102d, 103d }, book.Asks.Select(a => a.Key));
+
+            book.Update(MarketDataType.Bid, 100, 7);   // update
+            book.Update(MarketDataType.Ask, 102, 0);   // delete
+            book.Update(MarketDataType.Ask, 104, 2);   // insert
+            Assert.Equal(7, book.Bids.Single(a => a.Key == 100).Value);
+            Assert.Equal(new[] { 103d, 104d }, book.Asks.Select(a => a.Key));
+
+            book.TruncateBids();
+            Assert.Equal(new[] { 101d, 100d }, book.Bids.Select(a => a.Key));
+
+            // Levels no longer in a full-depth message are dropped.
+            book.ClearOverflowAsks(new HashSet<double> { 104 });
+            Assert.Equal(new[] { 104d }, book.Asks.Select(a => a.Key));
+        }
+
+        [Fact]
+        public async Task RequestClient_SignedRequestCarriesKeyTimestampReceiveWindowAndSignature()
+        {
+            int port;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            using var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            var received = listener.GetContextAsync();
+
+            var client = new RequestClient();
+            client.SetTimestampOffset(TimeSpan.FromHours(1));
+            client.SetReference("Referer", "quasania");
+            var before = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds();
+            var uri = new Uri($"http://127.0.0.1:{port}/v5/order/realtime?category=linear&symbol=BTCUSDT");
+            var sending = client.SignedGetRequest(uri, "key-1", "secret-1", uri.Query, 5000);
+
+            var context = await received;
+            var headers = context.Request.Headers;
+            context.Response.StatusCode = 200;
+            context.Response.Close();
+            using var response = await sending;
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("key-1", headers["X-BAPI-API-KEY"]);
+            Assert.Equal("5000", headers["X-BAPI-RECV-WINDOW"]);
+            Assert.Equal("quasania", headers["Referer"]);
+            var timestamp = long.Parse(headers["X-BAPI-TIMESTAMP"], CultureInfo.InvariantCulture);
+            Assert.InRange(timestamp, before, before + 60_000);
+
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("secret-1"));
+            var expected = Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(
+                timestamp + "key-1" + "5000" + "category=linear&symbol=BTCUSDT"))).ToLowerInvariant();
+            Assert.Equal(expected, headers["X-BAPI-SIGN"]);
+        }
+
+        [Fact]
+        public void APICacheManager_ReturnsTheCachedAnswerUntilItsTimeRunsOut()
+        {
+            var now = new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+            var cache = new APICacheManager(() => now);
+            var answer = new List<string> { "BTCUSDT" };
+
+            cache.Add(answer, "Instruments:uri", TimeSpan.FromSeconds(30));
+            now = now.AddSeconds(29);
+            Assert.True(cache.Contains("Instruments:uri"));
+            Assert.Same(answer, cache.Get<List<string>>("Instruments:uri"));
+
+            now = now.AddSeconds(1);
+            Assert.False(cache.Contains("Instruments:uri"));
+            Assert.Null(cache.Get<List<string>>("Instruments:uri"));
+        }
+
+        private class KlineRequest : IRequest
+        {
+            [JsonProperty("symbol")]
+            public string Symbol { get; set; }
+
+            [JsonProperty("interval")]
+            public string Interval { get; set; }
+
+            [JsonProperty("limit")]
+            public int? Limit { get; set; }
+        }
+
+        [Fact]
+        public void BaseEndpoints_BuildsTheQueryStringFromARequest()
+        {
+            var query = BaseEndpoints.GenerateQueryStringFromData(new KlineRequest { Symbol = "BTC USDT", Interval = "1m" });
+
+            // Null members are left out and values are URL-encoded.
+            Assert.Equal("symbol=BTC+USDT&interval=1m", query);
+            Assert.Throws<Exception>(() => BaseEndpoints.GenerateQueryStringFromData(null));
+        }
+    }
+}
