@@ -4,7 +4,8 @@ namespace ControlsExample
 {
   /// <summary>
   /// A window that shows several Xceed.Wpf.Toolkit controls: material text field, buttons, switch,
-  /// circular progress, check box, rating, a radial gauge and a property grid of the gauge.
+  /// circular progress, check box, rating, a radial gauge, chart axes, a doughnut and a property
+  /// grid of the gauge.
   /// </summary>
   public partial class MainWindow : Window
   {
