@@ -12,6 +12,13 @@ namespace Quasania.Core.Enums
         Finalized,
         Calculated,
         Playback,
-        RealTime
+        RealTime,
+        Configure,
+        DataLoaded,
+        Active,
+        Created,
+        Realtime,
+        Execution,
+        Backtest
     }
 }

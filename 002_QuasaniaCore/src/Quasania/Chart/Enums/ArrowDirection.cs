@@ -1,0 +1,10 @@
+namespace Quasania.Chart.Enums
+{
+    public enum ArrowDirection
+    {
+        Up,
+        Down,
+        UpArrow,
+        DownArrow
+    }
+}

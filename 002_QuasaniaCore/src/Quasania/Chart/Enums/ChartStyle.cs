@@ -1,0 +1,8 @@
+namespace Quasania.Chart.Enums
+{
+    public enum ChartStyle
+    {
+        Bars,
+        Lines
+    }
+}

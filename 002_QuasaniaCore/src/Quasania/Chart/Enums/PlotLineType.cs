@@ -1,0 +1,9 @@
+namespace Quasania.Chart.Enums
+{
+    public enum PlotLineType
+    {
+        Line,
+        Dash,
+        Dot
+    }
+}
