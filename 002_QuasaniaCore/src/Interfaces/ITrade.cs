@@ -1,5 +1,6 @@
 using System;
 using Quasania.Core.Enums;
+using Quasania.Model.Model;
 
 namespace Quasania.Core.Interfaces
 {
@@ -12,6 +13,7 @@ namespace Quasania.Core.Interfaces
         string Guid { get; set; }
         string GlobalTradeId { get; set; }
         double TradeNumber { get; set; }
+        Instrument Instrument { get; set; }
         string Strategy { get; set; }
         string StrategyId { get; set; }
         int PeriodNum { get; set; }

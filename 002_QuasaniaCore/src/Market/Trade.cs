@@ -1,5 +1,6 @@
 using System;
 using Quasania.Core.Enums;
+using Quasania.Model.Model;
 using Quasania.Core.Interfaces;
 
 namespace Quasania.Core.Market
@@ -9,6 +10,7 @@ namespace Quasania.Core.Market
         public string Guid { get; set; }
         public string GlobalTradeId { get; set; }
         public double TradeNumber { get; set; }
+        public Instrument Instrument { get; set; }
         public string Strategy { get; set; }
         public string StrategyId { get; set; }
         public int PeriodNum { get; set; }
