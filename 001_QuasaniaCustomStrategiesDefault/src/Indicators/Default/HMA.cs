@@ -66,8 +66,8 @@ namespace Quasania.Custom.Indicators.Default
             int half = Math.Max(1, Period / 2);
             int root = Math.Max(1, (int)Math.Round(Math.Sqrt(Period)));
 
-            _raw[0] = 2 * WMA.Calculate(Input, half, available) - WMA.Calculate(Input, Period, available);
-            HMAValue[0] = WMA.Calculate(_raw, root, available);
+            _raw[0] = 2 * Default.WMA.Calculate(Input, half, available) - Default.WMA.Calculate(Input, Period, available);
+            HMAValue[0] = Default.WMA.Calculate(_raw, root, available);
         }
     }
 }
