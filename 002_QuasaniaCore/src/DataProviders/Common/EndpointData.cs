@@ -46,7 +46,8 @@ namespace Quasania.Core.DataProviders.Common
         /// UseCache and QueryString can be set only here; the parameterless constructor leaves them
         /// false and null.
         /// </summary>
-        public EndpointData(Uri uri, EndpointSecurityType securityType, bool useCache = false, string? queryString = null, string marketType = null)
+        public EndpointData(Uri uri, EndpointSecurityType securityType, bool useCache = false, string? queryString = null, string marketType = null,
+            bool apiKeyRequired = false, string methodName = null, string tag = null, bool useProxy = false)
         {
             Uri = uri;
             SecurityType = securityType;
@@ -54,7 +55,21 @@ namespace Quasania.Core.DataProviders.Common
             _useCache = useCache;
             _queryString = queryString;
             MarketType = marketType;
+            ApiKeyRequired = apiKeyRequired;
+            MethodName = methodName;
+            Tag = tag;
+            UseProxy = useProxy;
         }
+
+        /// <summary>The endpoint wants the client's API key even when it is otherwise public.</summary>
+        public bool ApiKeyRequired { get; }
+
+        public string MethodName { get; }
+
+        public string Tag { get; }
+
+        /// <summary>The endpoint is reached through the provider's proxy host.</summary>
+        public bool UseProxy { get; }
 
         /// <summary>
         /// Throws NullReferenceException when Uri was never set, as after the parameterless
