@@ -87,6 +87,18 @@ namespace Quasania.Tests
         }
 
         [Fact]
+        public async Task SecondRunOfSameStrategy_StartsFlatWithoutEarlierTrades()
+        {
+            PlannedTradesStrategy strategy = ThreeTradesStrategy();
+            await Run(strategy, ThreeTradesBars());
+
+            StrategyRunResult second = await Run(strategy, ThreeTradesBars());
+
+            Assert.Equal(new[] { 10d, -4d, 6d }, second.Trades.Select(t => t.Profit));
+            Assert.Equal(6, second.Orders.Count);
+        }
+
+        [Fact]
         public async Task CalcStat_PainLimitOnTradeLoss_CutsSeriesAtBreachingTrade()
         {
             StrategyRunResult result = await Run(ThreeTradesStrategy(), ThreeTradesBars());

@@ -132,6 +132,7 @@ namespace Quasania.Core.DataCalc
                     return GetLimitFill(isBuy, order.LimitPrice > 0 ? order.LimitPrice : order.StopPrice, open, high, low);
 
                 case OrderType.StopMarket:
+                case OrderType.Stop:
                     return GetStopFill(isBuy, order.StopPrice, open, high, low);
 
                 case OrderType.StopLimit:

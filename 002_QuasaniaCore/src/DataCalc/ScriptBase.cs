@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using Quasania.Chart.Chart;
@@ -23,6 +24,7 @@ namespace Quasania.Core.DataCalc
         private readonly List<ISeries<double>> _outputSeries = new List<ISeries<double>>();
         private readonly List<PaneControl> _panes = new List<PaneControl>();
         private List<Plot> _plots;
+        private bool _hasPlots;
 
         #region Identity
 
@@ -68,6 +70,28 @@ namespace Quasania.Core.DataCalc
         {
             State = state;
             OnStateChanged();
+        }
+
+        /// <summary>
+        /// Forgets what an earlier run left (series, panes, plots, drawings) before a new run.
+        /// </summary>
+        internal virtual void ResetRun()
+        {
+            _outputSeries.Clear();
+            _panes.Clear();
+            DrawObjects.Clear();
+            if (_hasPlots)
+            {
+                ClearPlots();
+            }
+        }
+
+        // Kept apart so that a run without plots never touches the Plot type, which carries a WPF
+        // colour.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearPlots()
+        {
+            _plots.Clear();
         }
 
         #endregion
@@ -191,7 +215,14 @@ namespace Quasania.Core.DataCalc
         /// Every plot the script added, in any pane.
         /// </summary>
         [XmlIgnore]
-        public List<Plot> Plots => _plots ??= new List<Plot>();
+        public List<Plot> Plots
+        {
+            get
+            {
+                _hasPlots = true;
+                return _plots ??= new List<Plot>();
+            }
+        }
 
         /// <summary>
         /// A new pane of the script's own below the price pane.

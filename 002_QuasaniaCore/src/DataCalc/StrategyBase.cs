@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Quasania.Chart.Interfaces;
+using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
@@ -13,7 +14,7 @@ namespace Quasania.Core.DataCalc
     /// </summary>
     public class StrategyBase : ScriptBase
     {
-        private readonly OrderSimulator _orderSimulator;
+        private OrderSimulator _orderSimulator;
 
         public StrategyBase()
         {
@@ -47,6 +48,18 @@ namespace Quasania.Core.DataCalc
         internal OrderSimulator OrderSimulator => _orderSimulator;
 
         /// <summary>
+        /// A new run starts flat, with no orders or trades.
+        /// </summary>
+        internal override void ResetRun()
+        {
+            base.ResetRun();
+            _orderSimulator = new OrderSimulator(this);
+            LastPosition.MarketPosition = MarketPosition.Flat;
+            LastPosition.Quantity = 0;
+            LastPosition.AverageEntryPrice = 0;
+        }
+
+        /// <summary>
         /// Called when an order changes state (filled, cancelled, rejected).
         /// </summary>
         public virtual void OnOrderUpdate(Order order)
@@ -65,10 +78,12 @@ namespace Quasania.Core.DataCalc
         /// next bar on: a market order at that bar's open, a limit order once the price reaches
         /// limitPrice, a stop order once it reaches stopPrice. Sell and BuyToCover only close the
         /// position. Orders sharing a non-empty signalName are one OCO group: a fill of one cancels
-        /// the others.
+        /// the others. dataSource and tradingOptions are for live trading through a connection; a
+        /// backtest does not use them. Returns null for a quantity of 0 or less.
         /// </summary>
         public Order SubmitOrder(int Element, OrderAction orderAction, OrderType orderType, double quantity, double limitPrice, double stopPrice,
-                                 string signalName, string orderName, ISeries<double> dataSource = null, QntType qntType = QntType.Contract)
+                                 string signalName, string orderName, ISeries<double> dataSource = null, QntType qntType = QntType.Contract,
+                                 ITradingOptions tradingOptions = null)
         {
             return _orderSimulator.Submit(Element, orderAction, orderType, quantity, limitPrice, stopPrice, signalName, orderName, qntType);
         }

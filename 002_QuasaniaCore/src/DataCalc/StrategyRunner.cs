@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Quasania.Chart.Classes;
 using Quasania.Chart.Interfaces;
+using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 
@@ -32,6 +35,31 @@ namespace Quasania.Core.DataCalc
         public IScriptOutput Output { get; }
 
         /// <summary>
+        /// A bar source that asks a connection for the bars of each series between two dates
+        /// (GetHistoricalDataRequest, then GetHistoricalData). As with the providers' own facades, a
+        /// response that is not a HistoricalDataResponse gives no bars; bars without a full set of
+        /// prices are left out.
+        /// </summary>
+        public static Func<DataSeriesParams, Task<IEnumerable<ICandle>>> FromConnection(IDataProviderClient client, DateTime startDate, DateTime endDate)
+        {
+            return async dataSeriesParams =>
+            {
+                IRequest request = client.GetHistoricalDataRequest(dataSeriesParams, startDate, endDate);
+                IResponse response = await client.GetHistoricalData(request);
+
+                if (response is not HistoricalDataResponse historical)
+                {
+                    return Enumerable.Empty<ICandle>();
+                }
+
+                return historical.Candles
+                    .Where(c => c.Open.HasValue && c.High.HasValue && c.Low.HasValue && c.Close.HasValue)
+                    .Select(c => (ICandle)new Candle(c.Time, c.Open.Value, c.High.Value, c.Low.Value, c.Close.Value, c.Volume ?? 0, false, true))
+                    .ToList();
+            };
+        }
+
+        /// <summary>
         /// The state scripts are in while the bars are processed.
         /// </summary>
         public State RunState { get; set; } = State.Historical;
@@ -53,6 +81,7 @@ namespace Quasania.Core.DataCalc
             context.BarSeries.Add(new BarSeries(dataSeriesParams));
 
             strategy.DataSeriesSeriesParams = dataSeriesParams;
+            strategy.ResetRun();
             strategy.SetDataCalcContext(context);
 
             strategy.ChangeState(State.Created);
