@@ -24,6 +24,8 @@ namespace Quasania.Core.Enums
         SELL_SHORT,
         Long,
         Short,
-        Investment
+        Investment,
+        CloseLong,
+        CloseShort
     }
 }
