@@ -87,6 +87,24 @@ namespace Quasania.Tests
         }
 
         [Fact]
+        public async Task OcoExits_TargetFillCancelsStop()
+        {
+            List<ICandle> bars = Bars(
+                (100, 100, 100, 100), // market entry submitted
+                (100, 101, 99, 100), // entry filled at the open; target 105 and stop 95 submitted
+                (102, 106, 101, 105)); // target reached
+            OcoStrategy strategy = new OcoStrategy();
+
+            StrategyRunResult result = await Run(strategy, bars);
+
+            Assert.Equal(5, Assert.Single(result.Trades).Profit);
+            Assert.Equal(OrderState.Filled, strategy.Target.OrderState);
+            Assert.Equal(OrderState.Cancelled, strategy.Stop.OrderState);
+            Assert.Contains((strategy.Stop, OrderState.Cancelled), strategy.Updates);
+            Assert.Equal(MarketPosition.Flat, strategy.LastPosition.MarketPosition);
+        }
+
+        [Fact]
         public async Task SecondRunOfSameStrategy_StartsFlatWithoutEarlierTrades()
         {
             PlannedTradesStrategy strategy = ThreeTradesStrategy();
@@ -229,6 +247,37 @@ namespace Quasania.Tests
                             stopPrice: target ? 0 : _plannedExit,
                             signalName: string.Empty,
                             orderName: "Exit");
+            }
+        }
+
+        /// <summary>
+        /// Buys at market on the first bar and, once filled, puts a target and a stop in one OCO
+        /// group.
+        /// </summary>
+        private class OcoStrategy : Strategy
+        {
+            public Order Target { get; private set; }
+
+            public Order Stop { get; private set; }
+
+            public List<(Order, OrderState)> Updates { get; } = new List<(Order, OrderState)>();
+
+            public override void OnBarUpdate()
+            {
+                if (CurrentBar == 0)
+                {
+                    SubmitOrder(0, OrderAction.Buy, OrderType.Market, 1, 0, 0, "", "Entry");
+                }
+            }
+
+            public override void OnOrderUpdate(Order order)
+            {
+                Updates.Add((order, order.OrderState));
+                if (order.Name == "Entry" && order.OrderState == OrderState.Filled)
+                {
+                    Target = SubmitOrder(0, OrderAction.Sell, OrderType.Limit, 1, 105, 0, "oco1", "Target");
+                    Stop = SubmitOrder(0, OrderAction.Sell, OrderType.StopMarket, 1, 0, 95, "oco1", "Stop");
+                }
             }
         }
 
