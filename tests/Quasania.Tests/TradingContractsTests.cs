@@ -8,10 +8,13 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.TestFeed;
+using Quasania.Model.Model;
 
 namespace Quasania.Tests
 {
@@ -102,6 +105,40 @@ namespace Quasania.Tests
             Assert.Null(cache.Get<List<string>>("Instruments:uri"));
         }
 
+        [Fact]
+        public void Session_CreatesTheProvidersConnectionWithItsStoredOptions()
+        {
+            var row = new Connection
+            {
+                Id = 7,
+                Name = "Feed main",
+                DataProviderId = 40,
+                DataProvider = new DataProvider { Id = 40, Code = "TestFeed", Name = "Test feed" },
+                Options =
+                {
+                    new ConnectionOption { Name = "APIKey", Value = "key-7" },
+                    new ConnectionOption { Name = "IsDemo", Value = "True" },
+                    new ConnectionOption { Name = "Depth", Value = "25" },
+                    new ConnectionOption { Name = "Unknown", Value = "x" }
+                }
+            };
+
+            var connection = Session.CreateConnection(row);
+
+            Assert.IsType<TestFeed>(connection);
+            Assert.Equal(7, connection.Id);
+            Assert.Equal("Feed main", connection.Name);
+            Assert.Equal("Test feed", connection.DataProvider);
+            var options = Assert.IsType<TestFeedConnectionOptions>(connection.Options);
+            Assert.Equal("key-7", options.APIKey);
+            Assert.True(options.IsDemo);
+            Assert.Equal(25, options.Depth);
+
+            // A data provider without a connection class gives no connection.
+            row.DataProvider = new DataProvider { Code = "Bybit", Name = "Bybit" };
+            Assert.Null(Session.CreateConnection(row));
+        }
+
         private class KlineRequest : IRequest
         {
             [JsonProperty("symbol")]
@@ -123,5 +160,24 @@ namespace Quasania.Tests
             Assert.Equal("symbol=BTC+USDT&interval=1m", query);
             Assert.Throws<Exception>(() => BaseEndpoints.GenerateQueryStringFromData(null));
         }
+    }
+}
+
+namespace Quasania.Core.DataProviders.TestFeed
+{
+    public class TestFeed : ConnectionBase
+    {
+        public override Task<bool> Connect() => Task.FromResult(true);
+
+        public override IInstrumentManager CreateInstrumentManager() => null;
+    }
+
+    public class TestFeedConnectionOptions : ConnectionOptionsBase
+    {
+        public string APIKey { get; set; }
+
+        public bool IsDemo { get; set; }
+
+        public int Depth { get; private set; }
     }
 }
