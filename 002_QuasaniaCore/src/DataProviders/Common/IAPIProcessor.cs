@@ -14,14 +14,14 @@ namespace Quasania.Core.DataProviders.Common
 
         void SetCacheTime(TimeSpan time);
 
-        Task<T> ProcessGetRequest<T>(EndpointData endpoint, int receiveWindow = 5000, string responseType = "json", object[] args = null) where T : class;
+        Task<T> ProcessGetRequest<T>(EndpointData endpoint, int receiveWindow = 5000, string responseType = "json", params object[] args) where T : class;
 
-        Task<T> ProcessDeleteRequest<T>(EndpointData endpoint, int receiveWindow = 5000, object[] args = null) where T : class;
+        Task<T> ProcessDeleteRequest<T>(EndpointData endpoint, int receiveWindow = 5000, params object[] args) where T : class;
 
-        Task<T> ProcessPostRequest<T>(EndpointData endpoint, int receiveWindow = 5000, HttpContent content = null, object[] args = null) where T : class;
+        Task<T> ProcessPostRequest<T>(EndpointData endpoint, int receiveWindow = 5000, HttpContent content = null, params object[] args) where T : class;
 
-        Task<T> ProcessPatchRequest<T>(EndpointData endpoint, int receiveWindow = 5000, HttpContent content = null, object[] args = null) where T : class;
+        Task<T> ProcessPatchRequest<T>(EndpointData endpoint, int receiveWindow = 5000, HttpContent content = null, params object[] args) where T : class;
 
-        Task<T> ProcessPutRequest<T>(EndpointData endpoint, HttpContent content = null, int receiveWindow = 5000, object[] args = null) where T : class;
+        Task<T> ProcessPutRequest<T>(EndpointData endpoint, HttpContent content = null, int receiveWindow = 5000, params object[] args) where T : class;
     }
 }
