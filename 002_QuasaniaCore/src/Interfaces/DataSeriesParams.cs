@@ -19,5 +19,8 @@ namespace Quasania.Core.Interfaces
         public string SelectedType { get; set; }
         public string DataSeries { get; set; }
         public DateTime PeriodEnd { get; set; }
+
+        /// <summary>The series as the editors show it, e.g. "BTCUSDT 5 Minute".</summary>
+        public virtual string DataSeriesName => Instrument == null ? string.Empty : $"{Instrument.Symbol} {DataSeriesValue} {DataSeriesType}";
     }
 }

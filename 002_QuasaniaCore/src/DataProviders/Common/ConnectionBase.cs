@@ -91,11 +91,26 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
-        /// Stores the provider's instrument of the symbol and type under this connection; null
-        /// when the provider has no such instrument.
+        /// Stores the provider's instrument of the symbol and type under this connection (or
+        /// returns the one already stored); null when the provider has no such instrument.
         /// </summary>
         public async Task<Instrument> CreateInstrument(string symbol, string type)
         {
+            await Session.DbSemaphoreSlim.WaitAsync();
+            try
+            {
+                using var context = Session.Instance.DbContextFactory.GetContext();
+                var stored = context.Instruments.FirstOrDefault(a => a.ConnectionId == Id && a.Symbol == symbol && a.Type == type);
+                if (stored != null)
+                {
+                    return stored;
+                }
+            }
+            finally
+            {
+                Session.DbSemaphoreSlim.Release();
+            }
+
             var instruments = await ConvertProviderInstruments(type, new List<string> { symbol });
             var instrument = instruments.FirstOrDefault(a => a.Symbol == symbol);
             if (instrument == null)
