@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Okx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Okx
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using Quasania.Core.DataProviders.Okx.WebSockets;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Okx
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Okx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Okx.Enums;
 
 namespace Quasania.Core.DataProviders.Okx.Main

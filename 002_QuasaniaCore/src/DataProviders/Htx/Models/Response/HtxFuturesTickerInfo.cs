@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Htx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Htx.Models.Response
 {

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Htx.Converter;
 using Quasania.Core.DataProviders.Htx.WebSockets;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Htx.Models.WebSockets;
 

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Converter;
 using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Okx.Models.Request
 {

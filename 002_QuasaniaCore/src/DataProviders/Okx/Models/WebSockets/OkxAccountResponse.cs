@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Okx.Converter;
+using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Okx.Enums;
 using Quasania.Core.DataProviders.Okx.WebSockets;
 
