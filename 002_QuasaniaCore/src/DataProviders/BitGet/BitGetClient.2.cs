@@ -501,7 +501,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // Spot instruments use the spot endpoint. Every other market type uses the USDT
             // futures endpoint.
             return efa.ConnectToTradesWebSocket(
-                new BitGetWebSocketMessageHandler<BitGetResponse<TradeResponseItem>>((response) =>
+                new WebSocketMessageHandler<BitGetResponse<TradeResponseItem>>((response) =>
                 {
                     OnMessageReceived(response, liveCallbackList);
                 }), instrument.Symbol,

@@ -41,7 +41,7 @@ namespace Quasania.Core.DataProviders.BitGet
         {
             _keepAliveTimer?.Dispose();
         }
-        public Guid ConnectToTradesWebSocket(BitGetWebSocketMessageHandler<BitGetResponse<TradeResponseItem>> messageEventHandler, string symbol, string instrumentType, bool isTestMode)
+        public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<BitGetResponse<TradeResponseItem>> messageEventHandler, string symbol, string instrumentType, bool isTestMode)
         {
             Guard.AgainstNullOrEmpty(symbol, nameof(symbol));
             var messages = new UserDataWebSocketMessages();

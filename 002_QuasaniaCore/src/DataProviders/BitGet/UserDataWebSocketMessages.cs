@@ -10,39 +10,39 @@ namespace Quasania.Core.DataProviders.BitGet
     public class UserDataWebSocketMessages
     {
         // Public
-        public BitGetWebSocketMessageHandler<BitGetResponse<TradeResponseItem>> TradeMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<TradeResponseItem>> TradeMessageHandler { get; set; }
         /// <summary>
         /// Snapshot and Update share the DepthResponse shape; the Action field of the response
         /// tells them apart.
         /// </summary>
-        public BitGetWebSocketMessageHandler<BitGetResponse<DepthResponse>> SnapshotMessageHandler { get; set; }
-        public BitGetWebSocketMessageHandler<BitGetResponse<DepthResponse>> UpdateMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<DepthResponse>> SnapshotMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<DepthResponse>> UpdateMessageHandler { get; set; }
 
         // Private - Account
-        public BitGetWebSocketMessageHandler<BitGetResponse<PositionsResponseItem>> PositionsMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<PositionsResponseItem>> PositionsMessageHandler { get; set; }
 
         // Private - Orders
-        public BitGetWebSocketMessageHandler<BitGetResponse<SpotOrderResponseItem>> SpotOrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<SpotOrderResponseItem>> SpotOrdersMessageHandler { get; set; }
         /// <summary>
         /// Spot and futures orders use separate item types, so each needs its own handler slot.
         /// </summary>
-        public BitGetWebSocketMessageHandler<BitGetResponse<FuturesOrderResponseItem>> FuturesOrdersMessageHandler { get; set; }
-        public BitGetWebSocketMessageHandler<BitGetResponse<SpotPriceTriggeredOrderResponseItem>> SpotPriceTriggeredOrdersMessageHandler { get; set; }
-        public BitGetWebSocketMessageHandler<BitGetResponse<FuturesPriceTriggeredOrderResponseItem>> FuturesPriceTriggeredOrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<FuturesOrderResponseItem>> FuturesOrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<SpotPriceTriggeredOrderResponseItem>> SpotPriceTriggeredOrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<FuturesPriceTriggeredOrderResponseItem>> FuturesPriceTriggeredOrdersMessageHandler { get; set; }
 
         // Private - Assets
-        public BitGetWebSocketMessageHandler<BitGetResponse<SpotBalanceResponseItem>> SpotBalanceMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<SpotBalanceResponseItem>> SpotBalanceMessageHandler { get; set; }
         /// <summary>
         /// Balances come in separate item types for spot, futures and cross margin.
         /// </summary>
-        public BitGetWebSocketMessageHandler<BitGetResponse<FuturesBalanceResponseItem>> FuturesBalanceMessageHandler { get; set; }
-        public BitGetWebSocketMessageHandler<BitGetResponse<MarginCrossBalanceResponseItem>> MarginCrossBalanceMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<FuturesBalanceResponseItem>> FuturesBalanceMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<MarginCrossBalanceResponseItem>> MarginCrossBalanceMessageHandler { get; set; }
 
         // Private - Borrow Margin
-        public BitGetWebSocketMessageHandler<BitGetResponse<MarginCrossOrderResponseItem>> MarginCrossOrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<BitGetResponse<MarginCrossOrderResponseItem>> MarginCrossOrdersMessageHandler { get; set; }
 
         // Behaviour
-        public BitGetWebSocketMessageHandler<BitGetConnectionStatusResponse> ConnectionStatusHandler { get; set; }
+        public WebSocketMessageHandler<BitGetConnectionStatusResponse> ConnectionStatusHandler { get; set; }
     }
 
 }

@@ -481,7 +481,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             List<Action<string, IEnumerable<ICandle>>> liveCallbackList)
         {
             return _webSocketClient.ConnectToTradesWebSocket(
-                new BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>(
+                new WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>(
                     Callback),
                 GetMarketSymbol(instrument.ProviderData),
                 IsTestMode);

@@ -298,7 +298,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
             // The type string is upper-cased before the lookup. A type other than FUTURE or SPOT
             // yields null, and the cast to the enum then throws.
             var marketType = (CryptocomMarketType)GetProviderMarketType(instrument.Type.ToUpper());
-            var onMessage = new CryptocomWebSocketMessageHandler<Models.WebSockets.Response.Base.CryptocomResponse<Models.WebSockets.Response.CryptocomInstrumentResultBase<Models.WebSockets.Response.CryptocomTradeResponseItem>>>((response) =>
+            var onMessage = new WebSocketMessageHandler<Models.WebSockets.Response.Base.CryptocomResponse<Models.WebSockets.Response.CryptocomInstrumentResultBase<Models.WebSockets.Response.CryptocomTradeResponseItem>>>((response) =>
             {
                 UpdateLivePriceData(response, liveCallbackList, instrument);
             });

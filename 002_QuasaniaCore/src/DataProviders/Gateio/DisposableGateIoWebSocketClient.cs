@@ -112,7 +112,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
     /// <param name="isTestMode"></param>
     /// <returns>WebsocketId</returns>
     public Guid ConnectToSpotTradesWebSocket(
-        GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>> messageEventHandler,
+        WebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>> messageEventHandler,
         string symbol,
         bool isTestMode)
     {
@@ -139,7 +139,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
     /// <param name="isTestMode"></param>
     /// <returns>WebsocketId</returns>
     public Guid ConnectToFutureTradesWebSocket(
-        GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>> messageEventHandler,
+        WebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>> messageEventHandler,
         string symbol,
         bool isTestMode)
     {

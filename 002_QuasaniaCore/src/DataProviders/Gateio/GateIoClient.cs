@@ -52,19 +52,19 @@ namespace Quasania.Core.DataProviders.GateIo
 
             // Handlers are wired once here; every message of a given kind goes to the same method
             // for the life of the client.
-            _userDataWebSocketMessages.SpotBookSnapshotMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookSnapshotResponse>>(GetSpotInitialBook);
-            _userDataWebSocketMessages.SpotBookUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>(GetOrderBookSpotUpdates);
-            _userDataWebSocketMessages.FutureBookUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>(GetOrderBookFutureUpdates);
+            _userDataWebSocketMessages.SpotBookSnapshotMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookSnapshotResponse>>(GetSpotInitialBook);
+            _userDataWebSocketMessages.SpotBookUpdateMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>(GetOrderBookSpotUpdates);
+            _userDataWebSocketMessages.FutureBookUpdateMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>(GetOrderBookFutureUpdates);
 
-            _userDataWebSocketMessages.LegacySpotOrderBookSnapshotMessageHandler = new GateIoWebSocketMessageHandler<GateIoLegacyWebSocketResponse<LegacySpotOrderBookSnapshot>>(GetLegacySpotOrderBookSnapshot);
-            _userDataWebSocketMessages.LegacySpotOrderBookUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoLegacyWebSocketResponse<object>>(GetLegacySpotOrderBookUpdate);
+            _userDataWebSocketMessages.LegacySpotOrderBookSnapshotMessageHandler = new WebSocketMessageHandler<GateIoLegacyWebSocketResponse<LegacySpotOrderBookSnapshot>>(GetLegacySpotOrderBookSnapshot);
+            _userDataWebSocketMessages.LegacySpotOrderBookUpdateMessageHandler = new WebSocketMessageHandler<GateIoLegacyWebSocketResponse<object>>(GetLegacySpotOrderBookUpdate);
 
-            _userDataWebSocketMessages.SpotOrderUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<SpotOrderResponse>>>(GetOrderUpdates);
-            _userDataWebSocketMessages.SpotPriceTriggeredOrdersUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotPriceTriggeredOrderResponseWs>>(GetConditionalOrderUpdates);
-            _userDataWebSocketMessages.SpotBalanceUpdateMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<SpotBalanceResponse>>>(OnSpotBalanceUpdate);
-            _userDataWebSocketMessages.FuturesOrdersUpdateHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FutureOrderResponse>>>(OnFuturesOrderUpdateAsync);
-            _userDataWebSocketMessages.FuturesAutoOrdersUpdateHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FuturesAutoOrderResponse>>>(OnFuturesAutoOrderUpdate);
-            _userDataWebSocketMessages.FuturesPositionsUpdateHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FuturePositionsResponseItem>>>(OnFuturesPositionUpdate);
+            _userDataWebSocketMessages.SpotOrderUpdateMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<SpotOrderResponse>>>(GetOrderUpdates);
+            _userDataWebSocketMessages.SpotPriceTriggeredOrdersUpdateMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<SpotPriceTriggeredOrderResponseWs>>(GetConditionalOrderUpdates);
+            _userDataWebSocketMessages.SpotBalanceUpdateMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<SpotBalanceResponse>>>(OnSpotBalanceUpdate);
+            _userDataWebSocketMessages.FuturesOrdersUpdateHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<FutureOrderResponse>>>(OnFuturesOrderUpdateAsync);
+            _userDataWebSocketMessages.FuturesAutoOrdersUpdateHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<FuturesAutoOrderResponse>>>(OnFuturesAutoOrderUpdate);
+            _userDataWebSocketMessages.FuturesPositionsUpdateHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<FuturePositionsResponseItem>>>(OnFuturesPositionUpdate);
 
             // Configure runs before the sub-accounts are set, so it must not depend on them.
             if (configuration != null)
@@ -243,7 +243,7 @@ namespace Quasania.Core.DataProviders.GateIo
                 case GateIoMarketType.Spot:
                     // Each spot trade message becomes one candle and goes to every registered
                     // callback; null entries in the list are skipped.
-                    var spotTradeWebSocketMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>>(spottradesresponse => liveCallbackList.ForEach(x => x?.Invoke(symbol, new List<CandleObject>() { spottradesresponse.ToCandle() })));
+                    var spotTradeWebSocketMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>>(spottradesresponse => liveCallbackList.ForEach(x => x?.Invoke(symbol, new List<CandleObject>() { spottradesresponse.ToCandle() })));
                     return _disposableWebSocketClient.ConnectToSpotTradesWebSocket(spotTradeWebSocketMessageHandler, symbol, IsTestMode);
                 case GateIoMarketType.Futures:
                 default:
@@ -253,7 +253,7 @@ namespace Quasania.Core.DataProviders.GateIo
                     symbol = symbol.Split(Constants.DotChar)[0];
                     // A futures message carries a list of trades, each turned into its own candle
                     // before the callbacks run.
-                    var futureTradeWebSocketMessageHandler = new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>>(futureTradeResponse => liveCallbackList.ForEach(x => x?.Invoke(symbol, futureTradeResponse.Select(t => t.ToCandle()))));
+                    var futureTradeWebSocketMessageHandler = new WebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>>(futureTradeResponse => liveCallbackList.ForEach(x => x?.Invoke(symbol, futureTradeResponse.Select(t => t.ToCandle()))));
                     return _disposableWebSocketClient.ConnectToFutureTradesWebSocket(futureTradeWebSocketMessageHandler, symbol, IsTestMode);
             }
         }
@@ -530,12 +530,12 @@ namespace Quasania.Core.DataProviders.GateIo
                         if (depthDataRequest.MarketType == GateIoMarketType.Futures)
                         {
                             connectionId = _disposableWebSocketClient.ConnectToOrderBook(symbol, callbacks,
-                                new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>(GetOrderBookFutureUpdates));
+                                new WebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>(GetOrderBookFutureUpdates));
                         }
                         else
                         {
                             connectionId = _disposableWebSocketClient.ConnectToOrderBook(symbol, callbacks,
-                                new GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>(GetOrderBookSpotUpdates));
+                                new WebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>(GetOrderBookSpotUpdates));
                         }
                     }
 

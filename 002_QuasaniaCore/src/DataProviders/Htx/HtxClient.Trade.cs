@@ -149,13 +149,13 @@ public partial class HtxClient : CommonClient
         if (_userDataMessages == null)
         {
             _userDataMessages = new UserDataWebSocketMessages();
-            _userDataMessages.PositionMessageHandler = new HtxWebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>>(PositionMessageHandler);
-            _userDataMessages.FutureAccountMessageHandler = new HtxWebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>>(FutureAccountMessageHandler);
-            _userDataMessages.FutureOrderMessageHandler = new HtxWebSocketMessageHandler<HtxFutureOrderUpdate>(FutureOrderMessageHandler);
-            _userDataMessages.FutureTriggerOrderMessageHandler = new HtxWebSocketMessageHandler<BaseCollectionResponse<HtxFutureTriggerOrderUpdate>>(FutureTriggerOrderMessageHandler);
-            _userDataMessages.SpotOrderMessageHandler = new HtxWebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>>(SpotOrderMessageHandler);
-            _userDataMessages.SpotAccountMessageHandler = new HtxWebSocketMessageHandler<HtxSpotAccountUpdate>(SpotAccountMessageHandler);
-            _userDataMessages.ConnectionStatusHandler = new HtxWebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
+            _userDataMessages.PositionMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>>(PositionMessageHandler);
+            _userDataMessages.FutureAccountMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>>(FutureAccountMessageHandler);
+            _userDataMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(FutureOrderMessageHandler);
+            _userDataMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureTriggerOrderUpdate>>(FutureTriggerOrderMessageHandler);
+            _userDataMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>>(SpotOrderMessageHandler);
+            _userDataMessages.SpotAccountMessageHandler = new WebSocketMessageHandler<HtxSpotAccountUpdate>(SpotAccountMessageHandler);
+            _userDataMessages.ConnectionStatusHandler = new WebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
         }
 
         return _webSocketClient.ConnectToUserDataWebSockets(_userDataMessages);

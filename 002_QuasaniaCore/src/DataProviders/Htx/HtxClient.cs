@@ -61,14 +61,14 @@ namespace Quasania.Core.DataProviders.Htx
 
             // Every stream handler is wired before Configure runs, so a socket opened during
             // configuration already has somewhere to deliver messages.
-            _htxMessages.DepthMessageHandler = new HtxWebSocketMessageHandler<HtxDepthApiResponse>(DepthMessageHandler);
-            _htxMessages.SpotAccountMessageHandler = new HtxWebSocketMessageHandler<HtxSpotAccountUpdate>(_htxMessages_SpotAccountMessageHandler);
-            _htxMessages.SpotOrderMessageHandler = new HtxWebSocketMessageHandler<HtxSpotOrderUpdateResponse>(_htxMessages_SpotOrderMessageHandler);
-            _htxMessages.PositionMessageHandler = new HtxWebSocketMessageHandler<HtxPositionUpdateResponse>(PositionMessageHandler);
-            _htxMessages.FutureAccountMessageHandler = new HtxWebSocketMessageHandler<HtxFutureAccountUpdateResponse>(_htxMessages_FutureAccountMessageHandler);
-            _htxMessages.FutureOrderMessageHandler = new HtxWebSocketMessageHandler<HtxFutureOrderUpdate>(_htxMessages_FutureOrderMessageHandler);
-            _htxMessages.FutureTriggerOrderMessageHandler = new HtxWebSocketMessageHandler<HtxFutureTriggerOrderUpdateResponse>(_htxMessages_FutureTriggerOrderMessageHandler);
-            _htxMessages.ConnectionStatusHandler = new HtxWebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
+            _htxMessages.DepthMessageHandler = new WebSocketMessageHandler<HtxDepthApiResponse>(DepthMessageHandler);
+            _htxMessages.SpotAccountMessageHandler = new WebSocketMessageHandler<HtxSpotAccountUpdate>(_htxMessages_SpotAccountMessageHandler);
+            _htxMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<HtxSpotOrderUpdateResponse>(_htxMessages_SpotOrderMessageHandler);
+            _htxMessages.PositionMessageHandler = new WebSocketMessageHandler<HtxPositionUpdateResponse>(PositionMessageHandler);
+            _htxMessages.FutureAccountMessageHandler = new WebSocketMessageHandler<HtxFutureAccountUpdateResponse>(_htxMessages_FutureAccountMessageHandler);
+            _htxMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(_htxMessages_FutureOrderMessageHandler);
+            _htxMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<HtxFutureTriggerOrderUpdateResponse>(_htxMessages_FutureTriggerOrderMessageHandler);
+            _htxMessages.ConnectionStatusHandler = new WebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
 
             #endregion
 

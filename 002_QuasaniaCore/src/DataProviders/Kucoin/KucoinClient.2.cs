@@ -497,7 +497,7 @@ public partial class KucoinClient : CommonClient
         KucoinOrderBookSnapshot orderBookSnapshot = null;
         // The handler keeps overwriting the captured variable, so the value returned is whatever
         // message came last before the delay ended.
-        var handler = new KucoinWebSocketMessageHandler<KucoinOrderBookSnapshot>((orderBookResponse =>
+        var handler = new WebSocketMessageHandler<KucoinOrderBookSnapshot>((orderBookResponse =>
         {
             orderBookSnapshot = orderBookResponse;
         }));
@@ -757,7 +757,7 @@ public partial class KucoinClient : CommonClient
         // Blocks synchronously on the token request, because this override has to return the guid
         // directly.
         var bulletPublicResponse = Task.Run(async() => await _apiProcessor.ProcessPostRequest<BulletPublicResponse>(KucoinEndpoints.WebSocket.GetPublicToken(providerMarketType), 73)).GetAwaiter().GetResult();
-        var kucoinWebSocketMessageHandler = new KucoinWebSocketMessageHandler<KucoinTradeResponse>(handleData: (logResponse =>
+        var kucoinWebSocketMessageHandler = new WebSocketMessageHandler<KucoinTradeResponse>(handleData: (logResponse =>
         {
             ProcessTradeResponse(logResponse, liveCallbackList, symbol, instrument);
         }));

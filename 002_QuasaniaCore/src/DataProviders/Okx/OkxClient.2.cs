@@ -723,7 +723,7 @@ namespace Quasania.Core.DataProviders.Okx
             var symbol = instrument.Symbol;
             // The symbol is captured in the handler so every trade message on this socket is
             // reported for that symbol with one-second periods.
-            return amq.ConnectToTradesWebSocket(new OkxWebSocketMessageHandler<OkxTradeResponse>(data =>
+            return amq.ConnectToTradesWebSocket(new WebSocketMessageHandler<OkxTradeResponse>(data =>
             {
                 OnTradeDataReceived(data, symbol, liveCallbackList, IntervalPeriod.Second);
             }), symbol, IsTestMode);

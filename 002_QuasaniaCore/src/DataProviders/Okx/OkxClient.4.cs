@@ -83,9 +83,9 @@ namespace Quasania.Core.DataProviders.Okx
 
             var wm = new UserDataWebSocketMessages()
             {
-                OrdersMessageHandler = new OkxWebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage),
-                AccountMessageHandler = new OkxWebSocketMessageHandler<OkxAccountResponse>(OnNewAccountDataMessage),
-                PositionMessageHandler = new OkxWebSocketMessageHandler<OkxPositionWebsocketResponse>(OnNewPositionDataMessage)
+                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage),
+                AccountMessageHandler = new WebSocketMessageHandler<OkxAccountResponse>(OnNewAccountDataMessage),
+                PositionMessageHandler = new WebSocketMessageHandler<OkxPositionWebsocketResponse>(OnNewPositionDataMessage)
             };
 
             var wsGuid = _ws.ConnectToOrdersDataWebSocket(wm, requestUriString);
@@ -100,7 +100,7 @@ namespace Quasania.Core.DataProviders.Okx
             // same OnNewOrderDataMessage path as regular orders.
             var wmAlgo = new UserDataWebSocketMessages()
             {
-                OrdersMessageHandler = new OkxWebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage)
+                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage)
             };
 
             wsGuid = _ws.ConnectToAlgoOrderWebSocket(wmAlgo, requestUriString);

@@ -474,7 +474,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         /// <param name="symbol">The symbol to subscribe to</param>
         /// <param name="isTestMode">True is test mode, false if production.</param>
         /// <returns>The guid of the created <see cref="WebSocket" /> instance.</returns>
-        public Guid ConnectToTradesWebSocket(BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> messageEventHandler, string symbol, bool isTestMode)
+        public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> messageEventHandler, string symbol, bool isTestMode)
         {
             Guard.AgainstNullOrEmpty(symbol, nameof(symbol));
             var userDataWebSocketMessages = new UserDataWebSocketMessages();

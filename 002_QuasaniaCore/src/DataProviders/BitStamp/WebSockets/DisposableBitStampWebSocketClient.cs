@@ -34,7 +34,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         }
 
         public Guid ConnectToTradesWebSocket(
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
             string symbol, bool isTestMode)
         {
             // Every socket is created with type '\0', which WebSocketInstance parses as depth.
@@ -70,7 +70,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         }
 
         private Guid InitializeWebSocket(char type, BitStampWebSocketMessage message,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
             string url)
         {
             // The socket starts connecting inside the WebSocketInstance constructor, which runs
@@ -88,10 +88,10 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         }
 
         private Guid InitializeWebSocket(char type, BitStampWebSocketMessage message,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>> depthHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderCreatedHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderChangedHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderDeletedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>> depthHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderCreatedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderChangedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderDeletedHandler,
             string url)
         {
             var guid = Guid.NewGuid();

@@ -11,21 +11,21 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
     /// </summary>
     public class UserDataWebSocketMessages
     {
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>? tradeMessageHandler;
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>>? depthMessageHandler;
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>? tradeMessageHandler;
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>>? depthMessageHandler;
         /// <summary>
         /// The created, changed and deleted handlers share one payload type. Only the property the
         /// handler is stored in tells the three events apart.
         /// </summary>
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderCreatedMessageHandler;
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderChangedMessageHandler;
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderDeletedMessageHandler;
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderCreatedMessageHandler;
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderChangedMessageHandler;
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? orderDeletedMessageHandler;
 
         /// <summary>
         /// Receives trade events wrapped with their channel and event name. Null means trades have
         /// no handler.
         /// </summary>
-        public BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>? TradeMessageHandler
+        public WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>? TradeMessageHandler
         {
             get => this.tradeMessageHandler;
             set => this.tradeMessageHandler = value;
@@ -34,25 +34,25 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         /// <summary>
         /// Receives order book depth events. Null means depth updates have no handler.
         /// </summary>
-        public BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>>? DepthMessageHandler
+        public WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>>? DepthMessageHandler
         {
             get => this.depthMessageHandler;
             set => this.depthMessageHandler = value;
         }
 
-        public BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderCreatedMessageHandler
+        public WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderCreatedMessageHandler
         {
             get => this.orderCreatedMessageHandler;
             set => this.orderCreatedMessageHandler = value;
         }
 
-        public BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderChangedMessageHandler
+        public WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderChangedMessageHandler
         {
             get => this.orderChangedMessageHandler;
             set => this.orderChangedMessageHandler = value;
         }
 
-        public BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderDeletedMessageHandler
+        public WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>>? OrderDeletedMessageHandler
         {
             get => this.orderDeletedMessageHandler;
             set => this.orderDeletedMessageHandler = value;

@@ -23,7 +23,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
 
         private BitStampWebSocketMessage MESSAGE;
 
-        private BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>
+        private WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>>
             tradesCallback;
 
         private WebsocketClient TRADES_WEBSOCKET;
@@ -44,7 +44,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
 
 
         internal WebSocketInstance(BitStampClient cryptoClient, char type, BitStampWebSocketMessage message,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<TradesResponseItem>> callback,
             string URL, string key, string secret)
         {
             this.cryptoClient = cryptoClient;
@@ -62,10 +62,10 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         }
 
         internal WebSocketInstance(BitStampClient cryptoClient, char type, BitStampWebSocketMessage message,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>> depthHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderCreatedHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderChangedHandler,
-            BitStampWebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderDeletedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampDepthResponse>> depthHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderCreatedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderChangedHandler,
+            WebSocketMessageHandler<BitStampWebSocketResponseWrapper<BitStampOrderMessage>> orderDeletedHandler,
             string URL, string key, string secret)
         {
             this.cryptoClient = cryptoClient;

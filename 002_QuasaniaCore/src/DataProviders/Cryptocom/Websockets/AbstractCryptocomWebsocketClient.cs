@@ -138,7 +138,7 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
         }
 
         public Guid ConnectToKlineWebSocket(
-            CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> messageEventHandler,
+            WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> messageEventHandler,
             CryptocomMarketType mt,
             string symbol,
             bool isTestMode, KlineInterval interval)
@@ -188,7 +188,7 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
         }
 
         public Guid ConnectToTradesWebSocket(
-            CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> messageEventHandler,
+            WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> messageEventHandler,
             CryptocomMarketType mt,
             SymbolInfo symbolInfo,
             bool isTestMode)

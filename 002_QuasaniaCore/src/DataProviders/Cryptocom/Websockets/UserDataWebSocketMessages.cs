@@ -10,28 +10,28 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
     /// </summary>
     public class UserDataWebSocketMessages
     {
-        public CryptocomWebSocketMessageHandler<CryptocomAccountUpdateData> AccountUpdateMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomTradeOrderData> OrderUpdateMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomTradeOrderData> TradeUpdateMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomAccountUpdateData> AccountUpdateMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomTradeOrderData> OrderUpdateMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomTradeOrderData> TradeUpdateMessageHandler { get; set; }
         /// <summary>
         /// Candles share the trade item type here, so kline and trade messages deserialize into the
         /// same shape.
         /// </summary>
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> KlineMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> TradeMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookSnapshotResponse>>> BookSnapshotMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>> BookUpdateMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> KlineMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>> TradeMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookSnapshotResponse>>> BookSnapshotMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>> BookUpdateMessageHandler { get; set; }
         /// <summary>
         /// Balance, position and order streams reuse the instrument result wrapper, so each payload
         /// arrives as a list under its data property.
         /// </summary>
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.BalanceResponse>>> BalanceMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomPositionResponse>>> PositionsMessageHandler { get; set; }
-        public CryptocomWebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.OpenOrder>>> OrdersMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.BalanceResponse>>> BalanceMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomPositionResponse>>> PositionsMessageHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomResponse<CryptocomInstrumentResultBase<Models.Shared.OpenOrder>>> OrdersMessageHandler { get; set; }
 
         /// <summary>
         /// Carries connection state changes rather than market or account data.
         /// </summary>
-        public CryptocomWebSocketMessageHandler<CryptocomConnectionStatusResponse> ConnectionStatusHandler { get; set; }
+        public WebSocketMessageHandler<CryptocomConnectionStatusResponse> ConnectionStatusHandler { get; set; }
     }
 }

@@ -11,52 +11,52 @@ namespace Quasania.Core.DataProviders.GateIo.Websockets
         /// <summary>
         /// The spot order stream payload is a list, so a single message can carry several orders.
         /// </summary>
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<SpotOrderResponse>>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<SpotOrderResponse>>>
             SpotOrderUpdateMessageHandler { get; set; }
         /// <summary>
         /// Unlike the other order streams, price-triggered spot orders arrive as a single object
         /// rather than a list.
         /// </summary>
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotPriceTriggeredOrderResponseWs>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<SpotPriceTriggeredOrderResponseWs>>
             SpotPriceTriggeredOrdersUpdateMessageHandler { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FutureOrderResponse>>> FuturesOrdersUpdateHandler
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<FutureOrderResponse>>> FuturesOrdersUpdateHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FuturesAutoOrderResponse>>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<FuturesAutoOrderResponse>>>
             FuturesAutoOrdersUpdateHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FuturePositionsResponseItem>>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<FuturePositionsResponseItem>>>
             FuturesPositionsUpdateHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<SpotBalanceResponse>>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<SpotBalanceResponse>>>
             SpotBalanceUpdateMessageHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<SpotTradesResponse>>
             SpotTradeMessageHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<List<FutureTradesResponse>>>
             FutureTradeMessageHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookSnapshotResponse>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookSnapshotResponse>>
             SpotBookSnapshotMessageHandler
         { get; set; }
         /// <summary>
         /// Legacy responses use a different envelope type than GateIoWebSocketResponse and need
         /// their own handlers.
         /// </summary>
-        public GateIoWebSocketMessageHandler<GateIoLegacyWebSocketResponse<LegacySpotOrderBookSnapshot>>
+        public WebSocketMessageHandler<GateIoLegacyWebSocketResponse<LegacySpotOrderBookSnapshot>>
             LegacySpotOrderBookSnapshotMessageHandler
         { get; set; }
         /// <summary>
         /// Legacy book updates are typed as object, so the handler has to interpret the payload
         /// itself.
         /// </summary>
-        public GateIoWebSocketMessageHandler<GateIoLegacyWebSocketResponse<object>>
+        public WebSocketMessageHandler<GateIoLegacyWebSocketResponse<object>>
             LegacySpotOrderBookUpdateMessageHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<SpotOrderBookUpdateResponse>>
             SpotBookUpdateMessageHandler
         { get; set; }
-        public GateIoWebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>
+        public WebSocketMessageHandler<GateIoWebSocketResponse<FutureOrderBookResponse>>
             FutureBookUpdateMessageHandler
         { get; set; }
     }

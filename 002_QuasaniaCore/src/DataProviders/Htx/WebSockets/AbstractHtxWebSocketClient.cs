@@ -50,7 +50,7 @@ public class AbstractHtxWebSocketClient
         AllSockets = new List<HtxWebSocket>();
     }
 
-    public Guid ConnectToTradesWebSocket(HtxWebSocketMessageHandler<HtxTradeUpdate> messageEventHandler,
+    public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<HtxTradeUpdate> messageEventHandler,
         MarketType type, bool isTestMode, SymbolInfo symbolInfo)
     {
         // Fails fast before any socket is opened, so an empty symbol never leaves a half-built
@@ -90,7 +90,7 @@ public class AbstractHtxWebSocketClient
     /// The minLotSize value is only passed through for futures. Spot depth updates always carry the
     /// default of 1.0.
     /// </summary>
-    public Guid ConnectToDepthWebSocket(HtxWebSocketMessageHandler<BaseApiResponse<HtxDepthTick>> messageEventHandler,
+    public Guid ConnectToDepthWebSocket(WebSocketMessageHandler<BaseApiResponse<HtxDepthTick>> messageEventHandler,
         string symbol, MarketType type, bool isTestMode, double minLotSize = 1.0)
     {
         Guard.AgainstNullOrEmpty(symbol, nameof(symbol));

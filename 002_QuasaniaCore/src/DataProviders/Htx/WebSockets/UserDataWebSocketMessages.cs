@@ -10,21 +10,21 @@ namespace Quasania.Core.DataProviders.Htx.WebSockets;
 /// </summary>
 public class UserDataWebSocketMessages
 {
-    public HtxWebSocketMessageHandler<HtxTradeUpdate> TradeMessageHandler { get; set; }
+    public WebSocketMessageHandler<HtxTradeUpdate> TradeMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<BaseApiResponse<HtxDepthTick>> DepthMessageHandler { get; set; }
+    public WebSocketMessageHandler<BaseApiResponse<HtxDepthTick>> DepthMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<HtxSpotAccountUpdate> SpotAccountMessageHandler { get; set; }
+    public WebSocketMessageHandler<HtxSpotAccountUpdate> SpotAccountMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>> FutureAccountMessageHandler { get; set; }
+    public WebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>> FutureAccountMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>> SpotOrderMessageHandler { get; set; }
+    public WebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>> SpotOrderMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<HtxFutureOrderUpdate> FutureOrderMessageHandler { get; set; }
+    public WebSocketMessageHandler<HtxFutureOrderUpdate> FutureOrderMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<BaseCollectionResponse<Models.Response.HtxFutureTriggerOrderUpdate>> FutureTriggerOrderMessageHandler { get; set; }
+    public WebSocketMessageHandler<BaseCollectionResponse<Models.Response.HtxFutureTriggerOrderUpdate>> FutureTriggerOrderMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>> PositionMessageHandler { get; set; }
+    public WebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>> PositionMessageHandler { get; set; }
 
-    public HtxWebSocketMessageHandler<HtxConnectionStatusResponse> ConnectionStatusHandler { get; set; }
+    public WebSocketMessageHandler<HtxConnectionStatusResponse> ConnectionStatusHandler { get; set; }
 }

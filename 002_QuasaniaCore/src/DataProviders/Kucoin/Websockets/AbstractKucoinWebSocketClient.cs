@@ -461,7 +461,7 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
         /// </summary>
         /// <param name="symbol"></param>
         /// <param name="messageEventHandler"></param>
-        public Guid ConnectToTradesWebSocket(KucoinWebSocketMessageHandler<KucoinTradeResponse> messageEventHandler, 
+        public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<KucoinTradeResponse> messageEventHandler, 
                                             KucoinMarketType mt, string symbol, bool isTestMode, BulletPublicResponse token)
         {
             Guard.AgainstNullOrEmpty(symbol, "Symbol can nor be null or empty");

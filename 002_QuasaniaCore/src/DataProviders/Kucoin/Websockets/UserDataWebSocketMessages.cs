@@ -13,66 +13,66 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
         /// This is a public field, not a property. Callers assign it directly, and it starts null
         /// like the others.
         /// </summary>
-        public KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<StopOrderResponse>> StopOrdersMessageHandler;
+        public WebSocketMessageHandler<KucoinPrivateWebsocketResponse<StopOrderResponse>> StopOrdersMessageHandler;
 
-        private KucoinWebSocketMessageHandler<KucoinOrderBookResponse<KucoinIncrementOrderBookInfo>> depthMessageHandler;
+        private WebSocketMessageHandler<KucoinOrderBookResponse<KucoinIncrementOrderBookInfo>> depthMessageHandler;
         /// <summary>
         /// Receives incremental book updates, not full snapshots. KucoinIncrementOrderBookInfo
         /// carries their sequence numbers.
         /// </summary>
-        public KucoinWebSocketMessageHandler<KucoinOrderBookResponse<KucoinIncrementOrderBookInfo>> DepthMessageHandler
+        public WebSocketMessageHandler<KucoinOrderBookResponse<KucoinIncrementOrderBookInfo>> DepthMessageHandler
         {
             get => depthMessageHandler;
             set => depthMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinTradeResponse> tradeMessageHandler;
-        public KucoinWebSocketMessageHandler<KucoinTradeResponse> TradeMessageHandler
+        private WebSocketMessageHandler<KucoinTradeResponse> tradeMessageHandler;
+        public WebSocketMessageHandler<KucoinTradeResponse> TradeMessageHandler
         {
             get => tradeMessageHandler;
             set => tradeMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinPositionResponse>> positionMessageHandler;
+        private WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinPositionResponse>> positionMessageHandler;
         /// <summary>
         /// Private account streams share the KucoinPrivateWebsocketResponse wrapper and differ only
         /// in payload type.
         /// </summary>
-        public KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinPositionResponse>> PositionMessageHandler
+        public WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinPositionResponse>> PositionMessageHandler
         {
             get => positionMessageHandler;
             set => positionMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinFutureBalanceResponse>> walletFutureMessageHandler;
+        private WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinFutureBalanceResponse>> walletFutureMessageHandler;
         /// <summary>
         /// Futures and spot balances come through separate handlers, one for each payload type.
         /// </summary>
-        public KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinFutureBalanceResponse>> WalletFutureMessageHandler
+        public WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinFutureBalanceResponse>> WalletFutureMessageHandler
         {
             get => walletFutureMessageHandler;
             set => walletFutureMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinSpotBalanceResponse>> walletSpotMessageHandler;
-        public KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinSpotBalanceResponse>> WalletSpotMessageHandler
+        private WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinSpotBalanceResponse>> walletSpotMessageHandler;
+        public WebSocketMessageHandler<KucoinPrivateWebsocketResponse<KucoinSpotBalanceResponse>> WalletSpotMessageHandler
         {
             get => walletSpotMessageHandler;
             set => walletSpotMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>> ordersMessageHandler;
-        public KucoinWebSocketMessageHandler<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>> OrdersMessageHandler
+        private WebSocketMessageHandler<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>> ordersMessageHandler;
+        public WebSocketMessageHandler<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>> OrdersMessageHandler
         {
             get => ordersMessageHandler;
             set => ordersMessageHandler = value;
         }
 
-        private KucoinWebSocketMessageHandler<KucoinConnectionStatusResponse> connectionStatusHandler;
+        private WebSocketMessageHandler<KucoinConnectionStatusResponse> connectionStatusHandler;
         /// <summary>
         /// Receives status notices produced for a socket rather than exchange market data.
         /// </summary>
-        public KucoinWebSocketMessageHandler<KucoinConnectionStatusResponse> ConnectionStatusHandler
+        public WebSocketMessageHandler<KucoinConnectionStatusResponse> ConnectionStatusHandler
         {
             get => connectionStatusHandler;
             set => connectionStatusHandler = value;

@@ -44,7 +44,7 @@ public class AbstractOkxWebSocketClient
     /// isTestMode is not used here. The stream is always the public endpoint and the market type is
     /// always Futures.
     /// </summary>
-    public Guid ConnectToTradesWebSocket(OkxWebSocketMessageHandler<OkxTradeResponse> messageEventHandler, string symbol, bool isTestMode)
+    public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<OkxTradeResponse> messageEventHandler, string symbol, bool isTestMode)
     {
         Guard.AgainstNullOrEmpty(symbol, nameof(symbol));
         

@@ -8,41 +8,41 @@ namespace Quasania.Core.DataProviders.Okx.WebSockets;
 /// </summary>
 public class UserDataWebSocketMessages
 {
-    private OkxWebSocketMessageHandler<OkxTradeResponse> _tradeMessageHandler;
+    private WebSocketMessageHandler<OkxTradeResponse> _tradeMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxTradeResponse> TradeMessageHandler
+    public WebSocketMessageHandler<OkxTradeResponse> TradeMessageHandler
     {
         get => _tradeMessageHandler;
         set => _tradeMessageHandler = value;
     }
 
-    private OkxWebSocketMessageHandler<OkxDepthResponse> _depthMessageHandler;
+    private WebSocketMessageHandler<OkxDepthResponse> _depthMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxDepthResponse> DepthMessageHandler
+    public WebSocketMessageHandler<OkxDepthResponse> DepthMessageHandler
     {
         get => _depthMessageHandler;
         set => _depthMessageHandler = value;
     }
 
-    private OkxWebSocketMessageHandler<OkxPositionWebsocketResponse> _positionMessageHandler;
+    private WebSocketMessageHandler<OkxPositionWebsocketResponse> _positionMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxPositionWebsocketResponse> PositionMessageHandler
+    public WebSocketMessageHandler<OkxPositionWebsocketResponse> PositionMessageHandler
     {
         get => _positionMessageHandler;
         set => _positionMessageHandler = value;
     }
 
-    private OkxWebSocketMessageHandler<OkxAccountResponse> _accountMessageHandler;
+    private WebSocketMessageHandler<OkxAccountResponse> _accountMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxAccountResponse> AccountMessageHandler
+    public WebSocketMessageHandler<OkxAccountResponse> AccountMessageHandler
     {
         get => _accountMessageHandler;
         set => _accountMessageHandler = value;
     }
 
-    private OkxWebSocketMessageHandler<OkxOrderResponse> _ordersMessageHandler;
+    private WebSocketMessageHandler<OkxOrderResponse> _ordersMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxOrderResponse> OrdersMessageHandler
+    public WebSocketMessageHandler<OkxOrderResponse> OrdersMessageHandler
     {
         get => _ordersMessageHandler;
         set => _ordersMessageHandler = value;
@@ -53,17 +53,17 @@ public class UserDataWebSocketMessages
     /// Same payload type as OrdersMessageHandler, so the property used, not the type, tells amend
     /// replies from order updates.
     /// </summary>
-    private OkxWebSocketMessageHandler<OkxOrderResponse> _amendOrderMessageHandler;
+    private WebSocketMessageHandler<OkxOrderResponse> _amendOrderMessageHandler;
 
-    public OkxWebSocketMessageHandler<OkxOrderResponse> AmendOrderMessageHandler
+    public WebSocketMessageHandler<OkxOrderResponse> AmendOrderMessageHandler
     {
         get => _amendOrderMessageHandler;
         set => _amendOrderMessageHandler = value;
     }
 
-    private OkxWebSocketMessageHandler<OkxConnectionStatusResponse> _connectionStatusHandler;
+    private WebSocketMessageHandler<OkxConnectionStatusResponse> _connectionStatusHandler;
 
-    public OkxWebSocketMessageHandler<OkxConnectionStatusResponse> ConnectionStatusHandler
+    public WebSocketMessageHandler<OkxConnectionStatusResponse> ConnectionStatusHandler
     {
         get => _connectionStatusHandler;
         set => _connectionStatusHandler = value;
