@@ -1,7 +1,6 @@
 using System;
 using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.Common.Enums;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Kucoin.WebSockets
 {

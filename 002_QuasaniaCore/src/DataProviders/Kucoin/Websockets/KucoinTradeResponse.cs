@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Kucoin.WebSockets
 {

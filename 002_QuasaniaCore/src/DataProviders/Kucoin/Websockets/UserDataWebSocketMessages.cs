@@ -1,6 +1,5 @@
 using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 using Quasania.Core.DataProviders.Kucoin.WebSockets;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Kucoin.WebSockets
 {

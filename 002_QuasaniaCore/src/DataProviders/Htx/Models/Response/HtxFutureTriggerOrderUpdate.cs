@@ -13,7 +13,7 @@ namespace Quasania.Core.DataProviders.Htx.Models.Response;
 /// strings; nothing here checks them against the listed values, so an unknown code passes through
 /// unchanged.
 /// </summary>
-public class HtxFutureTriggerOrderUpdate : WebSockets.IWebSocketResponse
+public class HtxFutureTriggerOrderUpdate : IWebSocketResponse
 {
     /// <summary>
     /// symbol of c-e.g.: ETH/USD_Q

@@ -7,7 +7,7 @@ namespace Quasania.Core.DataProviders.Htx.Models.WebSockets
     /// Balance and margin snapshot for one margin asset. Every member is nullable and skipped on
     /// write when null, so a field absent from a message stays null rather than reading as zero.
     /// </summary>
-    public class HtxFutureAccountUpdate : Quasania.Core.DataProviders.Htx.WebSockets.IWebSocketResponse
+    public class HtxFutureAccountUpdate : IWebSocketResponse
     {
         private string _marginAsset;
         /// <summary>

@@ -7,7 +7,7 @@ namespace Quasania.Core.DataProviders.Htx.Models.WebSockets
     /// Order status push. Value-type members default to 0 when their key is absent, so 0 cannot be
     /// told apart from a missing field.
     /// </summary>
-    public class HtxFutureOrderUpdate : Quasania.Core.DataProviders.Htx.WebSockets.IWebSocketResponse
+    public class HtxFutureOrderUpdate : IWebSocketResponse
     {
         private string _symbol;
         private string _contractCode;

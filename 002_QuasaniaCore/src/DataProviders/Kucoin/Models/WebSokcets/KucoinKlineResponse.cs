@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using Quasania.Core.DataProviders.Kucoin.Converter;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 using Quasania.Core.DataProviders.Common.Converters;
 
 namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets

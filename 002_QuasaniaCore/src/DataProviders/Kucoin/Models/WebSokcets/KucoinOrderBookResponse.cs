@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using Quasania.Core.DataProviders.Kucoin.Converter;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Common.Converters;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets
 {

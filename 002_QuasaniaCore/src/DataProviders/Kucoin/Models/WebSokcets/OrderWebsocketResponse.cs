@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Kucoin.Enums;
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 

@@ -1,6 +1,5 @@
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Models;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response
 {

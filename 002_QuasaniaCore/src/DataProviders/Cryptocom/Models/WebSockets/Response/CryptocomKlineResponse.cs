@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response

@@ -1,5 +1,3 @@
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
-
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
-
 namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets.Interfaces
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Interfaces;
 using Newtonsoft.Json;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base
