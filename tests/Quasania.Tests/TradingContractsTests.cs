@@ -51,22 +51,14 @@ namespace Quasania.Tests
         [Fact]
         public async Task RequestClient_SignedRequestCarriesKeyTimestampReceiveWindowAndSignature()
         {
-            int port;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            using var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
+            using var listener = StartListener(out var prefix);
             var received = listener.GetContextAsync();
 
             var client = new RequestClient();
             client.SetTimestampOffset(TimeSpan.FromHours(1));
             client.SetReference("Referer", "quasania");
             var before = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds();
-            var uri = new Uri($"http://127.0.0.1:{port}/v5/order/realtime?category=linear&symbol=BTCUSDT");
+            var uri = new Uri(prefix + "v5/order/realtime?category=linear&symbol=BTCUSDT");
             var sending = client.SignedGetRequest(uri, "key-1", "secret-1", uri.Query, 5000);
 
             var context = await received;
@@ -86,6 +78,47 @@ namespace Quasania.Tests
             var expected = Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(
                 timestamp + "key-1" + "5000" + "category=linear&symbol=BTCUSDT"))).ToLowerInvariant();
             Assert.Equal(expected, headers["X-BAPI-SIGN"]);
+        }
+
+        [Fact]
+        public async Task RequestClient_WithRateLimitingStartsAtMostTenRequestsPerSecond()
+        {
+            using var listener = StartListener(out var prefix);
+            var serving = Task.Run(async () =>
+            {
+                for (var i = 0; i < 11; i++)
+                {
+                    var context = await listener.GetContextAsync();
+                    context.Response.Close();
+                }
+            });
+
+            var client = new RequestClient();
+            client.SetRateLimiting(true);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            for (var i = 0; i < 11; i++)
+            {
+                using var response = await client.GetRequest(new Uri(prefix + "tickers"));
+            }
+            watch.Stop();
+            await serving;
+
+            // The eleventh request waits until the first leaves its one-second window.
+            Assert.True(watch.Elapsed >= TimeSpan.FromMilliseconds(950), watch.Elapsed.ToString());
+        }
+
+        private static HttpListener StartListener(out string prefix)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            prefix = $"http://127.0.0.1:{port}/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            return listener;
         }
 
         [Fact]
