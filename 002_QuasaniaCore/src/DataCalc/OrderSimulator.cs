@@ -117,7 +117,7 @@ namespace Quasania.Core.DataCalc
         private static double? GetFillPrice(WorkingOrder working, double open, double high, double low)
         {
             Order order = working.Order;
-            bool isBuy = order.OrderAction == OrderAction.Buy || order.OrderAction == OrderAction.BuyToCover;
+            bool isBuy = order.OrderAction is OrderAction.Buy or OrderAction.BuyToCover or OrderAction.CloseShort;
 
             switch (order.OrderType)
             {
@@ -183,14 +183,14 @@ namespace Quasania.Core.DataCalc
             Order order = working.Order;
             _workingOrders.Remove(working);
 
-            bool isBuy = order.OrderAction == OrderAction.Buy || order.OrderAction == OrderAction.BuyToCover;
-            bool isExit = order.OrderAction == OrderAction.Sell || order.OrderAction == OrderAction.BuyToCover;
+            bool isBuy = order.OrderAction is OrderAction.Buy or OrderAction.BuyToCover or OrderAction.CloseShort;
+            bool isExit = order.OrderAction is OrderAction.Sell or OrderAction.BuyToCover or OrderAction.CloseLong or OrderAction.CloseShort;
             double quantity = order.Quantity;
 
             if (isExit)
             {
                 // An exit only closes: it needs a position on the other side and is cut to its size.
-                bool matches = order.OrderAction == OrderAction.Sell ? _position > 0 : _position < 0;
+                bool matches = order.OrderAction is OrderAction.Sell or OrderAction.CloseLong ? _position > 0 : _position < 0;
                 if (!matches)
                 {
                     order.OrderState = OrderState.Cancelled;

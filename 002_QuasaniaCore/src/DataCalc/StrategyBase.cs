@@ -76,7 +76,7 @@ namespace Quasania.Core.DataCalc
         /// <summary>
         /// Submits an order on data series Element (0 is the primary one). It can fill from the
         /// next bar on: a market order at that bar's open, a limit order once the price reaches
-        /// limitPrice, a stop order once it reaches stopPrice. Sell and BuyToCover only close the
+        /// limitPrice, a stop order once it reaches stopPrice. Sell, BuyToCover, CloseLong and CloseShort only close the
         /// position. Orders sharing a non-empty signalName are one OCO group: a fill of one cancels
         /// the others. dataSource and tradingOptions are for live trading through a connection; a
         /// backtest does not use them. Returns null for a quantity of 0 or less.

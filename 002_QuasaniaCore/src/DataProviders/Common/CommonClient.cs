@@ -681,8 +681,8 @@ namespace Quasania.Core.DataProviders.Common
             }
             else if (lastPrice == null)
             {
-                // Spot and future lookups compare with DataTypeConverter characters, not
-                // InstrumentType constants. A type matching neither leaves price at 0 and reaches
+                // Spot and future lookups compare with the DataTypeConverter codes of the
+                // instrument types. A type matching neither leaves price at 0 and reaches
                 // the zero check.
                 if (instrumentType.ToUpper() == DataTypeConverter.SpotChar
                     && !_spotLastPrices.TryGetValue(order.Instrument.Symbol, out price))
