@@ -14,7 +14,7 @@ using Quasania.Custom.Indicators.Default;
 namespace Quasania.Custom.Indicators.Default
 {
     /// <summary>
-    /// Hull moving average: the WMA over round(sqrt(Period)) bars of 2 * WMA(Period / 2) - WMA(Period).
+    /// Hull moving average: the WMA over floor(sqrt(Period)) bars of 2 * WMA(Period / 2) - WMA(Period).
     /// </summary>
     public class HMA : Indicator
     {
@@ -64,7 +64,7 @@ namespace Quasania.Custom.Indicators.Default
         {
             int available = CurrentBar + 1;
             int half = Math.Max(1, Period / 2);
-            int root = Math.Max(1, (int)Math.Round(Math.Sqrt(Period)));
+            int root = Math.Max(1, (int)Math.Sqrt(Period));
 
             _raw[0] = 2 * Default.WMA.Calculate(Input, half, available) - Default.WMA.Calculate(Input, Period, available);
             HMAValue[0] = Default.WMA.Calculate(_raw, root, available);
