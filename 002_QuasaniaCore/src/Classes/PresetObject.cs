@@ -1,5 +1,6 @@
 using System;
 using Quasania.Core.Enums;
+using Quasania.Core.Market;
 using System.Runtime.Serialization;
 
 namespace Quasania.Core.Classes

@@ -18,9 +18,6 @@ namespace Quasania.Core.Controllers
         #region Codes
 
         private const string PathToProjectCode = "CstPrjPath";
-        private const string PathToDllCode = "CstPrjDllPath";
-        private const string CompileDebugCode = "CompileDebug";
-        private const string ReloadOnRecompileCode = "ReloadOnRecompile";
         private const string TimeZoneCode = "TimeZone";
         private const string LanguageCode = "Language";
         private const string LogInFileCode = "LogInFile";
@@ -48,11 +45,6 @@ namespace Quasania.Core.Controllers
         public static SystemOptions Instance => _instance ??= new SystemOptions();
 
         /// <summary>
-        /// The option rows as read, by Code.
-        /// </summary>
-        public IReadOnlyDictionary<string, SystemOption> Options => _options;
-
-        /// <summary>
         /// Column layouts by view code; a code without a saved layout gets an empty one.
         /// </summary>
         public ViewOptions ViewOptions { get; } = new ViewOptions();
@@ -67,24 +59,6 @@ namespace Quasania.Core.Controllers
         {
             get => GetString(PathToProjectCode);
             set => SetString(PathToProjectCode, value);
-        }
-
-        public string PathToDll
-        {
-            get => GetString(PathToDllCode);
-            set => SetString(PathToDllCode, value);
-        }
-
-        public bool CompileDebug
-        {
-            get => GetBool(CompileDebugCode);
-            set => SetBool(CompileDebugCode, value);
-        }
-
-        public bool ReloadOnRecompile
-        {
-            get => GetBool(ReloadOnRecompileCode);
-            set => SetBool(ReloadOnRecompileCode, value);
         }
 
         /// <summary>

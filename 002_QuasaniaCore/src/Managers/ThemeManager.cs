@@ -18,8 +18,6 @@ namespace Quasania.Core.Managers
 
         public static ThemeManager Instance => _instance ??= new ThemeManager();
 
-        public Theme CurrentTheme { get; private set; }
-
         protected ThemeManager()
         {
         }
@@ -73,7 +71,6 @@ namespace Quasania.Core.Managers
                     Application.Current.Resources[pair.Key] = brush;
                 }
             }
-            CurrentTheme = theme;
         }
 
         /// <summary>
