@@ -150,7 +150,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         /// <summary>
         /// The rows of an object's browsable properties, sorted by display name; none for null.
         /// </summary>
-        internal static IEnumerable<PropertyItem> CreatePropertyItems( object instance, int level )
+        internal static IEnumerable<PropertyItem> CreatePropertyItems( object instance )
         {
             if( instance == null )
                 return Enumerable.Empty<PropertyItem>();
@@ -159,7 +159,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
               .Cast<PropertyDescriptor>()
               .Where( p => p.IsBrowsable )
               .OrderBy( p => p.DisplayName )
-              .Select( p => new PropertyItem( instance, p, level ) )
+              .Select( p => new PropertyItem( instance, p ) )
               .ToList();
         }
 
@@ -177,7 +177,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
             if( this.AutoGenerateProperties )
             {
-                foreach( var item in CreatePropertyItems( instance, 0 ) )
+                foreach( var item in CreatePropertyItems( instance ) )
                 {
                     _properties.Add( item );
                 }
@@ -195,7 +195,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
                 var descriptor = name != null ? descriptors.Find( name, false ) : null;
                 if( descriptor != null && added.Add( name ) )
                 {
-                    _properties.Add( new PropertyItem( instance, descriptor, 0 ) );
+                    _properties.Add( new PropertyItem( instance, descriptor ) );
                 }
             }
         }

@@ -20,7 +20,6 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
         private readonly object _instance;
         private readonly PropertyDescriptor _propertyDescriptor;
-        private readonly int _level;
         private readonly ObservableCollection<PropertyItem> _properties = new ObservableCollection<PropertyItem>();
         private bool _isExpanded;
         private FrameworkElement _editor;
@@ -30,14 +29,13 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
         #region Constructors
 
-        public PropertyItem( object instance, PropertyDescriptor propertyDescriptor, int level )
+        public PropertyItem( object instance, PropertyDescriptor propertyDescriptor )
         {
             if( propertyDescriptor == null )
                 throw new ArgumentNullException( nameof( propertyDescriptor ) );
 
             _instance = instance;
             _propertyDescriptor = propertyDescriptor;
-            _level = level;
 
             var notifier = instance as INotifyPropertyChanged;
             if( notifier != null )
@@ -74,14 +72,6 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             }
         }
 
-        public string PropertyName
-        {
-            get
-            {
-                return _propertyDescriptor.Name;
-            }
-        }
-
         public string DisplayName
         {
             get
@@ -98,27 +88,11 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             }
         }
 
-        public string Category
-        {
-            get
-            {
-                return _propertyDescriptor.Category;
-            }
-        }
-
         public bool IsReadOnly
         {
             get
             {
                 return _propertyDescriptor.IsReadOnly;
-            }
-        }
-
-        public int Level
-        {
-            get
-            {
-                return _level;
             }
         }
 
@@ -241,7 +215,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             if( !_isExpanded )
                 return;
 
-            foreach( var item in PropertyGrid.CreatePropertyItems( this.Value, _level + 1 ) )
+            foreach( var item in PropertyGrid.CreatePropertyItems( this.Value ) )
             {
                 _properties.Add( item );
             }
