@@ -90,18 +90,5 @@ namespace Quasania.Core.DataCalc
                     return time;
             }
         }
-
-        /// <summary>
-        /// Forgets the processed bars, keeping the loaded ones.
-        /// </summary>
-        public void Rewind()
-        {
-            Open.Clear();
-            High.Clear();
-            Low.Clear();
-            Close.Clear();
-            Volume.Clear();
-            Time.Clear();
-        }
     }
 }

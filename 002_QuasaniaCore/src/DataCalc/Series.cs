@@ -57,11 +57,6 @@ namespace Quasania.Core.DataCalc
             _values.Add(EmptyValue);
         }
 
-        public void Clear()
-        {
-            _values.Clear();
-        }
-
         private static T EmptyValue => typeof(T) == typeof(double) ? (T)(object)double.NaN : default;
     }
 }
