@@ -23,15 +23,12 @@ namespace Quasania.DB.DAL
         /// </summary>
         public DbContextFactory(string databasePath)
         {
-            DatabasePath = databasePath;
             var folder = Path.GetDirectoryName(Path.GetFullPath(databasePath));
             Directory.CreateDirectory(folder);
             _options = new DbContextOptionsBuilder<QuasaniaContext>()
                 .UseSqlite(new SqliteConnectionStringBuilder { DataSource = databasePath }.ToString())
                 .Options;
         }
-
-        public string DatabasePath { get; }
 
         /// <summary>
         /// A new context on the database; the caller disposes it.
