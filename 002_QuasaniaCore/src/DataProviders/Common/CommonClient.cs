@@ -663,15 +663,15 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
-        /// Limit and market orders use LimitPrice, and stop orders use StopPrice. Other order types
-        /// use the given lastPrice, or the cached last price when none is given.
+        /// Limit orders use LimitPrice, and stop orders use StopPrice. Other order types (market
+        /// orders among them) use the given lastPrice, or the cached last price when none is given.
         /// </summary>
         public virtual double GetOrderPrice(Order order, double? lastPrice = null)
         {
             var instrumentType = order.Instrument.Type;
             double price = 0;
 
-            if (order.OrderType == OrderType.Limit || order.OrderType == OrderType.Market)
+            if (order.OrderType == OrderType.Limit)
             {
                 price = order.LimitPrice;
             }
@@ -775,7 +775,7 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
-        /// Multiplies QuoteQuantity by price and caps the rounded product with the same check, val
+        /// Divides QuoteQuantity by price and caps the rounded quantity with the same check, val
         /// * price &gt; QuoteQuantity.
         /// </summary>
         protected double GetBaseValue(Order order, string instrumentType)
@@ -784,7 +784,7 @@ namespace Quasania.Core.DataProviders.Common
 
             if (order.Instrument.MinLotSize != null && (order.Instrument.MinLotSize != 0))
             {
-                var checkBase = order.QuoteQuantity * price;
+                var checkBase = order.QuoteQuantity / price;
 
                 double val = MathHelper.RoundToMinLotSize(checkBase, order.Instrument.MinLotSize ?? 0);
                 if (val* price > order.QuoteQuantity)
@@ -795,13 +795,12 @@ namespace Quasania.Core.DataProviders.Common
             }
             else
             {
-                return order.QuoteQuantity * price;
+                return order.QuoteQuantity / price;
             }
         }
 
         /// <summary>
-        /// Rounds Quantity * price to the lot size, but the fallback without a lot size uses
-        /// QuoteQuantity * price instead of Quantity.
+        /// Rounds Quantity * price to the lot size; without a lot size it is Quantity * price.
         /// </summary>
         protected double GetQuoteFromBaseValue(Order order, string instrumentType)
         {
@@ -820,7 +819,7 @@ namespace Quasania.Core.DataProviders.Common
             }
             else
             {
-                return order.QuoteQuantity * price;
+                return order.Quantity * price;
             }
         }
 

@@ -33,7 +33,7 @@ namespace Quasania.Core.DataProviders.Okx
         /// 正数代表多头持仓，负数代表空头持仓
         /// </summary>
         [JsonProperty("pos")]
-        [JsonConverter(typeof(Converter.StringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double PositionSize { get; set; }
 
         /// <summary>
@@ -47,14 +47,14 @@ namespace Quasania.Core.DataProviders.Okx
         /// 开仓均价 (对应 avgPx)
         /// </summary>
         [JsonProperty("avgPx")]
-        [JsonConverter(typeof(Converter.StringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double AveragePrice { get; set; }
 
         /// <summary>
         /// 未实现收益 (对应 upl)
         /// </summary>
         [JsonProperty("upl")]
-        [JsonConverter(typeof(Converter.StringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double UnrealizedPnl { get; set; }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using Quasania.Core.DataProviders.Kucoin.WebSockets.Interfaces;
+
 namespace Quasania.Core.DataProviders.Kucoin.WebSockets
 {
     /// <summary>

@@ -34,13 +34,13 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Request
         /// <summary>
         /// Start timestamp
         /// </summary>
-        [DataMember(Order = 4), JsonConverter(typeof(EpochSecondsTimeConverter)), JsonProperty("from")]
+        [DataMember(Order = 4), JsonConverter(typeof(EpochSecondsConverter)), JsonProperty("from")]
         public DateTime? Start { get; set; }
 
         /// <summary>
         /// End timestamp
         /// </summary>
-        [DataMember(Order = 5), JsonConverter(typeof(EpochSecondsTimeConverter)), JsonProperty("to")]
+        [DataMember(Order = 5), JsonConverter(typeof(EpochSecondsConverter)), JsonProperty("to")]
         public DateTime? End { get; set; }
 
         /// <summary>

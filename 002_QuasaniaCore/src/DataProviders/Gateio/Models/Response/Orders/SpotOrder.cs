@@ -27,11 +27,11 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Response.Orders
         /// millisecond precision as raw longs.
         /// </summary>
         [JsonProperty("create_time")]
-        [JsonConverter(typeof(EpochSecondsTimeConverter))]
+        [JsonConverter(typeof(EpochSecondsConverter))]
         public DateTime CreateTime { get; set; }
 
         [JsonProperty("update_time")]
-        [JsonConverter(typeof(EpochSecondsTimeConverter))]
+        [JsonConverter(typeof(EpochSecondsConverter))]
         public DateTime UpdateTime { get; set; }
 
         [JsonProperty("create_time_ms")]

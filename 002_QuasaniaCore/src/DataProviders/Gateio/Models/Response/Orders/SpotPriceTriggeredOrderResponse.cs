@@ -26,7 +26,7 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Response.Orders
         [JsonProperty("market")] public string Market { get; set; } = null!;
 
         [JsonProperty("ctime")]
-        [JsonConverter(typeof(EpochSecondsTimeConverter))]
+        [JsonConverter(typeof(EpochSecondsConverter))]
         public DateTime CreationTime { get; set; }
 
         /// <summary>
