@@ -663,15 +663,15 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
-        /// Limit orders use LimitPrice, and stop orders use StopPrice. Other order types (market
-        /// orders among them) use the given lastPrice, or the cached last price when none is given.
+        /// Limit and market orders use LimitPrice, and stop orders use StopPrice. Other order types
+        /// use the given lastPrice, or the cached last price when none is given.
         /// </summary>
         public virtual double GetOrderPrice(Order order, double? lastPrice = null)
         {
             var instrumentType = order.Instrument.Type;
             double price = 0;
 
-            if (order.OrderType == OrderType.Limit)
+            if (order.OrderType == OrderType.Limit || order.OrderType == OrderType.Market)
             {
                 price = order.LimitPrice;
             }
