@@ -273,6 +273,7 @@ namespace Quasania.Core.DataCalc
                 TradeNumber = Trades.Count + 1,
                 Strategy = _strategy.Name,
                 StrategyId = _strategy.Guid.ToString(),
+                Instrument = _strategy.DataSeriesSeriesParams?.Instrument,
                 MarketPosition = isLong ? MarketPosition.Long : MarketPosition.Short,
                 EntryBar = _entryBar,
                 EntryTime = _entryTime,
