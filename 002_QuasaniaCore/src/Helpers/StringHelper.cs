@@ -84,8 +84,9 @@ public static class StringHelper
             // IANA часовой пояс
             var tzIana = string.Join(".", parts.Skip(3));
             var dateUtc = DateTime.ParseExact(string.Join(".", parts.Take(3)), "yyyyMMdd.HHmmss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None);
-            // TZConvert finds the zone by its IANA name on every platform; unknown names throw.
-            var timeZoneInfo = TZConvert.GetTimeZoneInfo(tzIana);
+            // IANA names are mapped to Windows IDs because FindSystemTimeZoneById on Windows
+            // expects those; unknown names throw.
+            var timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(TZConvert.IanaToWindows(tzIana));
             var offset = timeZoneInfo.GetUtcOffset(dateUtc);
             // The parsed time is local to the zone: subtracting its offset gives UTC, e.g. 12:00
             // at +03:00 gives 09:00.
