@@ -17,9 +17,13 @@ namespace Quasania.Core.UI.Windows
             lMessage.Text = message;
         }
 
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
         /// <summary>
-        /// Empty caption keeps the XAML title. The result is false unless the XAML sets
-        /// DialogResult.
+        /// Empty caption keeps the XAML title. OK gives true; closing the window gives false.
         /// </summary>
         public static bool Show(string message, string caption = "")
         {
