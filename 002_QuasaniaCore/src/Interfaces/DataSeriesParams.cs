@@ -12,11 +12,11 @@ namespace Quasania.Core.Interfaces
     /// </summary>
     public class DataSeriesParams
     {
-        public Instrument Instrument { get; set; }
-        public DataSeriesType DataSeriesType { get; set; }
-        public int DataSeriesValue { get; set; }
+        public virtual Instrument Instrument { get; set; }
+        public virtual DataSeriesType DataSeriesType { get; set; }
+        public virtual int DataSeriesValue { get; set; }
         public DataSeriesValue DataSeriesFormat { get; set; }
-        public string SelectedType { get; set; }
+        public virtual string SelectedType { get; set; }
         public string DataSeries { get; set; }
         public DateTime PeriodEnd { get; set; }
 
