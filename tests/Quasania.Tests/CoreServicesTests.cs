@@ -17,6 +17,7 @@ using DxCandle = Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes.
 
 namespace Quasania.Tests
 {
+    [Collection("Settings database")]
     public class CoreServicesTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "quasania-core-" + Guid.NewGuid().ToString("N"));
