@@ -3,11 +3,18 @@ using System.Runtime.Serialization;
 namespace Quasania.Core.DataProviders.Okx.Enums
 {
     /// <summary>
-    /// Underlying values are minutes, e.g. OneDay = 24 × 60 = 1440. OneMonth = 30 × 1440 = 43200.
-    /// Wire strings are case-sensitive: "1m" is a minute and "1M" a month.
+    /// Underlying values are minutes, e.g. OneDay = 24 × 60 = 1440. OneMonth = 30 × 1440 = 43200;
+    /// bars shorter than a minute carry minus their seconds. Wire strings are case-sensitive: "1m"
+    /// is a minute and "1M" a month.
     /// </summary>
     public enum KlineInterval
     {
+        [EnumMember(Value = "1s")] OneSecond = -1,
+
+        [EnumMember(Value = "15s")] FifteenSeconds = -15,
+
+        [EnumMember(Value = "30s")] ThirtySeconds = -30,
+
         [EnumMember(Value = "1m")] OneMinute = 1,
 
         [EnumMember(Value = "3m")] ThreeMinutes = 3,

@@ -9,9 +9,8 @@ using Quasania.Core.DataProviders.Common.Converters;
 namespace Quasania.Core.DataProviders.Okx.Models.Request
 {
     /// <summary>
-    /// Query parameters for candle history. After and Before use different converters, so their
-    /// time encodings are not guaranteed to match; check UnixTimeConverter's unit before changing
-    /// either. Limit left null lets the exchange apply its own default.
+    /// Query parameters for candle history. After and Before are sent in Unix milliseconds, as the
+    /// exchange reads them. Limit left null lets the exchange apply its own default.
     /// </summary>
     public class CandleSticksRequest : IRequest
     {
@@ -39,7 +38,7 @@ namespace Quasania.Core.DataProviders.Okx.Models.Request
         /// Pagination of data to return records newer than the requested ts.
         /// </summary>
         [JsonProperty("before")]
-        [JsonConverter(typeof(UnixTimeConverter))]
+        [JsonConverter(typeof(UnixTimeMilisecondsConverter))]
         public DateTime? Before { get; set; }
 
         /// <summary>
