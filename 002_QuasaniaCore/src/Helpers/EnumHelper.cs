@@ -40,17 +40,19 @@ public static class EnumHelper
 
 	/// <summary>
 	/// The unit letter of a series type as interval texts use it: "t", "s", "m", "h", "d", "w", "M"; empty for
-	/// types that are no time unit.
+	/// types that are no time unit. IntPeriod and StringPeriod (the OKX formats) count in seconds and minutes.
 	/// </summary>
-	public static string ToAbbr(DataSeriesType type)
+	public static string ToAbbr(this DataSeriesType type)
 	{
 		switch (type)
 		{
 			case DataSeriesType.Tick:
 				return "t";
 			case DataSeriesType.Second:
+			case DataSeriesType.IntPeriod:
 				return "s";
 			case DataSeriesType.Minute:
+			case DataSeriesType.StringPeriod:
 				return "m";
 			case DataSeriesType.Hour:
 				return "h";

@@ -46,6 +46,10 @@ namespace Quasania.Core.Market
         public bool ReduceOnly { get; set; }
         public bool PostOnly { get; set; }
 
+        /// <summary>The size filled so far, in base currency.</summary>
+        public double AccumulatedFillQuantity { get; set; }
+        public HistoricalOrderDirection HistoricalOrderDirection { get; set; }
+
         #endregion
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Quasania.Core.DataProviders.Common.Response
     /// </summary>
     public class AccountChangedResponse : IResponse
     {
-        public double Realized { get; set; }
-        public double Unrealized { get; set; }
+        public double? Realized { get; set; }
+        public double? Unrealized { get; set; }
     }
 }
