@@ -7,6 +7,7 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Okx.Main;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;

@@ -99,6 +99,8 @@ namespace Quasania.Core.DataProviders.Okx
                         break;
 
                     case EndpointSecurityType.ApiKey:
+                    // The endpoints mark the signed calls Private; they are signed the same way.
+                    case EndpointSecurityType.Private:
 
 
                         // This is millisecond ISO-8601 in UTC. The same string is both signed and
@@ -164,6 +166,8 @@ namespace Quasania.Core.DataProviders.Okx
 
 
                     case EndpointSecurityType.ApiKey:
+                    // The endpoints mark the signed calls Private; they are signed the same way.
+                    case EndpointSecurityType.Private:
 
                         var timestamp = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
 
@@ -300,6 +304,8 @@ namespace Quasania.Core.DataProviders.Okx
                         break;
 
                     case EndpointSecurityType.ApiKey:
+                    // The endpoints mark the signed calls Private; they are signed the same way.
+                    case EndpointSecurityType.Private:
 
 
                         var timestamp = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");

@@ -7,6 +7,7 @@ using Quasania.Chart.Interfaces;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Request.Custom;
@@ -19,6 +20,7 @@ using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
 using KlineInterval = Quasania.Core.DataProviders.Okx.Enums.KlineInterval;
+using Candle = Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes.Candle;
 
 namespace Quasania.Core.DataProviders.Okx
 {
@@ -95,12 +97,12 @@ namespace Quasania.Core.DataProviders.Okx
 
         private async Task<OkxCandleStickResponse> GetCandleStickResponse(CandleSticksRequest request)
         {
-            return await _requestClient.GetCandleSticks(
-                request, _apiProcessor, IsPrivate, IsTestMode);
+            return await KlineCandlesticks(request);
         }
 
         /// <summary>
-        /// Maps a value and unit such as 1 and "m" to an interval; any pair not listed, including
+        /// Maps a value and unit such as 1 and "m" to an interval, as Okx.GetDataFormats names the
+        /// codes (13 seconds is "30 seconds", 25 minutes "1 Hour"); any pair not listed, including
         /// an unknown unit, falls back to OneSecond.
         /// </summary>
         private KlineInterval GetKlineInterval(int interval, string intervalUnit)
@@ -110,23 +112,23 @@ namespace Quasania.Core.DataProviders.Okx
                 case 1 when intervalUnit == "s":
                     return KlineInterval.OneSecond;
                 case 13 when intervalUnit == "s":
-                    return KlineInterval.ThirteenSeconds;
+                    return KlineInterval.ThirtySeconds;
                 case 12 when intervalUnit == "s":
-                    return KlineInterval.TwelveSeconds;
+                    return KlineInterval.FifteenSeconds;
                 case 61 when intervalUnit == "s":
-                    return KlineInterval.SixtyOneSeconds;
+                    return KlineInterval.FiveMinutes;
                 case 63 when intervalUnit == "s":
-                    return KlineInterval.SixtyThreeSeconds;
+                    return KlineInterval.FifteenMinutes;
                 case 1 when intervalUnit == "m":
                     return KlineInterval.OneMinute;
                 case 4 when intervalUnit == "m":
-                    return KlineInterval.FourMinutes;
+                    return KlineInterval.FiveMinutes;
                 case 14 when intervalUnit == "m":
                     return KlineInterval.FifteenMinutes;
                 case 20 when intervalUnit == "m":
-                    return KlineInterval.TwentyMinutes;
+                    return KlineInterval.ThirtyMinutes;
                 case 25 when intervalUnit == "m":
-                    return KlineInterval.TwentyFiveMinutes;
+                    return KlineInterval.OneHour;
                 case 1 when intervalUnit == "h":
                     return KlineInterval.OneHour;
                 case 1 when intervalUnit == "d":
@@ -135,77 +137,6 @@ namespace Quasania.Core.DataProviders.Okx
                     return KlineInterval.OneWeek;
                 default:
                     return KlineInterval.OneSecond;
-            }
-        }
-
-        /// <summary>
-        /// Joins the private account user data web socket.
-        /// </summary>
-        private async Task JoinPrivateAccountUserDataWebSocket()
-        {
-            // Each precondition is checked before any socket is created, so a missing credential
-            // leaves amq, amu and amv as they were.
-            if (_requestClient == null)
-            {
-                throw new NullReferenceException("Request Client must be set first before calling.");
-            }
-            if (string.IsNullOrEmpty(ApiKey))
-            {
-                throw new NullReferenceException("Api Key must be set first before calling.");
-            }
-            if (string.IsNullOrEmpty(Passphrase))
-            {
-                throw new NullReferenceException("Passphrase must be set first before calling.");
-            }
-            if (string.IsNullOrEmpty(SecretKey))
-            {
-                throw new NullReferenceException("Secret Key must be set first before calling.");
-            }
-            amq = new DisposableOkxWebSocketClient(this);
-            amu = new UserDataWebSocketMessages(this);
-            var strKey = await amq.ConnectToUserDataWebSocket(amu, IsTestMode, _secretKey, _apiKey,
-                Passphrase);
-            // The connect call returns the subscription id as a string; Guid.Parse throws if it is
-            // not a valid Guid, and amv is later used to unsubscribe and close this socket.
-            amv = Guid.Parse(strKey);
-        }
-
-        /// <summary>
-        /// Gets the orders in the with other pending states.
-        /// </summary>
-        /// <param name="list">The list.</param>
-        /// <param name="state">The state.</param>
-        private async Task GatherOrdersInOtherPendingStates(OkxRestOrderList list, string state)
-        {
-            // Only orders whose State equals the given string exactly are converted; the match is
-            // case sensitive.
-            var orderList = list.Data.Where(x => x.State == state).ToList();
-            foreach (var o in orderList)
-            {
-                // Each order awaits its instrument lookup in turn, so the lookups for a long list
-                // run one after another.
-                var instrument = await this.GetInstrumentById(o.InstId,
-                    InstType.Spot, IsTestMode);
-                var rorder = new Market.Order
-                {
-                    OriginOrderId = o.ClientOrderId,
-                    MessageSource = "OKX",
-                    Instrument = instrument,
-                    Type = Common.Models.Enums.TypeToEnumHelper.Get(o.OrderType),
-                    State = GetOrderState(o.State),
-                    Action = GetOrderAction(o.Side),
-                    PositionType = PositionType.Long,
-                    AveragePrice = o.AveragePrice,
-                    LimitPrice = o.Price,
-                    StopPrice = o.CancelOrderStopPrice,
-                    Quantity = o.Quantity,
-                    ContractAmount = o.Amount,
-                    FilledQuantity = o.FilledQuantity,
-                    FilledFee = o.FillFee,
-                    ConnectionId = ConnectionId,
-                    ServerName = ServerName
-                };
-                _orderCollection?.Add(rorder);
             }
         }
 
@@ -251,49 +182,6 @@ namespace Quasania.Core.DataProviders.Okx
         }
 
         /// <summary>
-        /// Sends the open orders update.
-        /// </summary>
-        private async Task SendOpenOrdersUpdate()
-        {
-            // Any failure, including an unknown order side, is swallowed, so orders added before
-            // the failure stay in the collection and the rest are skipped.
-            try
-            {
-                var orders = await _requestClient.GetOpenOrders(new OpenOrdersRequest()
-                {
-                    IsTestMode = IsTestMode
-                }, null, true);
-                foreach (var o in orders.Data)
-                {
-                    var instrument = await this.GetInstrumentById(o.InstId, InstType.Spot, IsTestMode);
-                    var order = new Market.Order
-                    {
-                        OriginOrderId = o.ClientOrderId,
-                        MessageSource = "OKX",
-                        Instrument = instrument,
-                        Type = Common.Models.Enums.TypeToEnumHelper.Get(o.OrderType),
-                        State = GetOrderState(o.State),
-                        Action = GetOrderAction(o.Side),
-                        PositionType = PositionType.Long,
-                        AveragePrice = o.AveragePrice,
-                        LimitPrice = o.Price,
-                        StopPrice = o.CancelOrderStopPrice,
-                        Quantity = o.Quantity,
-                        ContractAmount = o.Amount,
-                        FilledQuantity = o.FilledQuantity,
-                        FilledFee = o.FillFee,
-                        ConnectionId = ConnectionId,
-                        ServerName = ServerName
-                    };
-                    _orderCollection?.Add(order);
-                }
-            }
-            catch (Exception ex)
-            {
-            }
-        }
-
-        /// <summary>
         /// Gets the exchange order type for an order type.
         /// </summary>
         /// <param name="orderType">The order type.</param>
@@ -315,54 +203,12 @@ namespace Quasania.Core.DataProviders.Okx
         }
 
         /// <summary>
-        /// Sends the position update.
-        /// </summary>
-        private async Task SendPositionUpdate()
-        {
-            try
-            {
-                var positions = await _requestClient.GetPositions(null);
-                foreach (var position in positions.Data)
-                {
-                    // The cached instrument is looked up by root symbol first, and the exchange is
-                    // queried only when the cache has no match.
-                    var Instrument = InstrumentCollection.GetInstrumentById(GetRootSymbol(position.InstId));
-                    Instrument ??= await this.GetInstrumentById(position.InstId, InstType.Spot, IsTestMode);
-                    var p = new Position()
-                    {
-                        AveragePrice = position.AveragePrice,
-                        Instrument = Instrument,
-                        ConnectionId = ConnectionId,
-                        UnderlyingPrice = position.MarkPrice,
-                        TotalQuantity = position.PositionQuantity,
-                        ProfitAndLoss = position.Upl,
-                        MessageSource = "OKX Position",
-                        ServerName = ServerName
-                    };
-                    _positionCollection?.Add(p);
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
-        /// Cancels the order.
-        /// </summary>
-        /// <param name="request">The request.</param>
-        public override async Task CancelOrder(IRequest request)
-        {
-            await _apiProcessor.CancelOrder(request);
-        }
-
-        /// <summary>
         /// Changes the order.
         /// </summary>
         /// <param name="request">The request.</param>
         public override async Task ChangeOrder(IRequest request)
         {
-            await _apiProcessor.ChangeOrder(request);
+            await SendOrderAsync(request);
         }
 
         /// <summary>
@@ -377,7 +223,8 @@ namespace Quasania.Core.DataProviders.Okx
             _secretKey = clientConfiguration.SecretKey;
             _requestClient.SetRateLimiting(clientConfiguration.EnableRateLimiting);
             _requestClient.SetAPIKey("CB-VERSION", _apiKey);
-            _requestClient.SetReference("x-simulated-trading", clientConfiguration.Reference);
+            // The exchange's demo trading is asked for by this header, set in test mode.
+            _requestClient.SetReference("x-simulated-trading", clientConfiguration.IsTestMode ? "1" : null);
             ConnectionId = clientConfiguration.ConnectionId;
             ServerName = clientConfiguration.ServerName;
             IsTestMode = clientConfiguration.IsTestMode;
@@ -400,20 +247,13 @@ namespace Quasania.Core.DataProviders.Okx
         /// <param name="request">The request.</param>
         public override async Task<bool> Connect(IRequest request)
         {
-            // Connection steps run in order: server time, exchange setup, then account load, which
-            // in turn needs credentials for the private socket.
-            await _requestClient.ServerTime(new ServerTimeRequest());
-            var exchangeDetails = await _requestClient.ExchangeInitialization(new ExchangeInitializationRequest
+            // Connection steps run in order: the login with the account's balance, then the
+            // account's orders and positions.
+            if (!await Ping())
             {
-                IsTestMode = IsTestMode
-            });
-            await InitAccount();
-            //Setting up Master Account
-            var masterAccount = GetMasterAccount();
-            if (masterAccount != null)
-            {
-                await masterAccount.QueryMasterBalance();
+                return false;
             }
+            await InitAccount();
             return true;
         }
 
@@ -424,10 +264,10 @@ namespace Quasania.Core.DataProviders.Okx
         {
             _positionCollection?.Clear();
             _orderCollection?.Clear();
-            // The indexer throws if any of these three sub-account keys is missing.
-            SubAccounts["Orders"].Clear();
-            SubAccounts["Position"].Clear();
-            SubAccounts["Data"].Clear();
+            foreach (var subAccount in SubAccounts.Values)
+            {
+                subAccount.Clear();
+            }
             UnsubcribeMarketDataWebSockets();
             // The user data socket is only torn down for private clients; amq is disposed but not
             // set to null.
@@ -456,8 +296,8 @@ namespace Quasania.Core.DataProviders.Okx
             };
             // Any instrument type other than spot, compared upper-cased, is treated as futures.
             request.MarketType = dataSeriesParams.Instrument.Type.ToUpper() != InstrumentType.SPOT
-                ? Okx.Enums.MarketType.Futures
-                : Okx.Enums.MarketType.Spot;
+                ? Enums.MarketType.Futures
+                : Enums.MarketType.Spot;
             return request;
         }
 
@@ -472,16 +312,28 @@ namespace Quasania.Core.DataProviders.Okx
                 case CandleSticksRequest candleSticksRequest:
                     {
                         var result = await GetCandleStickResponse(candleSticksRequest);
-                        return result;
-                    }
-                case TradesRequest tradesRequest:
-                    {
-                        var response = await _requestClient.GetTrades(request as TradesRequest, _apiProcessor, true);
-                        return response;
+                        // The exchange sends the newest candle first; the response holds them
+                        // oldest first.
+                        return new HistoricalDataResponse
+                        {
+                            IsSucceed = result.Code == 0,
+                            Message = result.Message,
+                            Candles = (result.Data ?? new List<KlineCandleStick>()).OrderBy(a => a.OpenTime)
+                                .Select(a => (IHistoricalCandle)new Candle
+                                {
+                                    Symbol = candleSticksRequest.InstId,
+                                    Time = a.OpenTime,
+                                    Open = (double)a.Open,
+                                    High = (double)a.High,
+                                    Low = (double)a.Low,
+                                    Close = (double)a.Close,
+                                    Volume = (double)a.Volume
+                                }).ToList()
+                        };
                     }
             }
 
-            // Only candle and trade requests are handled; any other request type throws.
+            // Only candle requests are handled; any other request type throws.
             throw new Exception("<OKX> ERROR WITH REQUEST SENT: " + request);
         }
 
@@ -494,14 +346,14 @@ namespace Quasania.Core.DataProviders.Okx
         /// <returns>The IRequest object.</returns>
         public override IRequest GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate, DateTime endDate)
         {
-            // Before is given the end date and After the start date, and each request asks for at
-            // most 100 candles.
+            // After (candles earlier than) is given the end date and Before (candles newer than) the
+            // start date, and each request asks for at most 100 candles.
             var request = new CandleSticksRequest
             {
                 Bar = GetKlineInterval(dataSeriesParams.DataSeriesValue, dataSeriesParams.DataSeriesType.ToAbbr()),
                 InstId = dataSeriesParams.Instrument.Symbol,
-                Before = endDate,
-                After = startDate,
+                Before = startDate,
+                After = endDate,
                 Limit = 100,
                 IsTestMode = IsTestMode
             };
@@ -515,8 +367,7 @@ namespace Quasania.Core.DataProviders.Okx
         /// <returns>An IResponse object.</returns>
         public override async Task<IResponse> GetInstruments(IRequest request)
         {
-            var response = await _requestClient.GetInstruments(request as InstrumentsRequest);
-            return response;
+            return await GetRecalculatedInstrumentsInfo();
         }
 
         /// <summary>
@@ -526,8 +377,7 @@ namespace Quasania.Core.DataProviders.Okx
         /// <returns>An IResponse object.</returns>
         public override async Task<IResponse> GetTickers(IRequest request)
         {
-            var response = await _requestClient.GetTickers(request as TickerRequest);
-            return response;
+            return await GetTickersAll();
         }
 
         /// <summary>
@@ -535,21 +385,10 @@ namespace Quasania.Core.DataProviders.Okx
         /// </summary>
         public override async Task<bool> InitAccount()
         {
-            // Open orders and positions load before the private socket joins; the first two
-            // swallow their errors, but a missing credential still throws from the join.
-            await SendOpenOrdersUpdate();
-            await SendPositionUpdate();
-            await JoinPrivateAccountUserDataWebSocket();
+            // Open orders, then positions; the private sockets were joined at login.
+            await UpdateOrders();
+            await UpdatePositions();
             return true;
-        }
-
-        /// <summary>
-        /// Submits the order.
-        /// </summary>
-        /// <param name="request">The request.</param>
-        public override async Task SubmitOrder(IRequest request)
-        {
-            await _apiProcessor.SubmitOrder(request);
         }
 
         /// <summary>
@@ -584,7 +423,7 @@ namespace Quasania.Core.DataProviders.Okx
                 ConcurrentDictionary<string, Guid> _selectedSubscriptions;
                 ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _selectedCallbacks;
                 ConcurrentDictionary<string, OrderBook> _selectedOrderBooks;
-                if (marketType == Okx.Enums.MarketType.Futures)
+                if (marketType == Enums.MarketType.Futures)
                 {
                     _selectedSubscriptions = _depthFuturesSubscriptions;
                     _selectedCallbacks = _depthFuturesCallbacks;
@@ -613,8 +452,7 @@ namespace Quasania.Core.DataProviders.Okx
                     {
                         _selectedCallbacks.TryAdd(symbol, list);
                     }
-                    // amu must already be set, which happens when the private user data socket is
-                    // joined during InitAccount.
+                    // amu holds the client's handlers, DepthMessageHandler among them.
                     var guid = amq.ConnectToDepthWebSocket(amu, symbol, IsTestMode, marketType);
                     _selectedSubscriptions.TryAdd(symbol, guid);
                 }
@@ -655,7 +493,7 @@ namespace Quasania.Core.DataProviders.Okx
                 ConcurrentDictionary<string, Guid> _selectedSubscriptions;
                 ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _selectedCallbacks;
                 ConcurrentDictionary<string, OrderBook> _selectedOrderBooks;
-                if (depthDataRequest.MarketType == Okx.Enums.MarketType.Futures)
+                if (depthDataRequest.MarketType == Enums.MarketType.Futures)
                 {
                     _selectedSubscriptions = _depthFuturesSubscriptions;
                     _selectedCallbacks = _depthFuturesCallbacks;
@@ -725,7 +563,7 @@ namespace Quasania.Core.DataProviders.Okx
             // reported for that symbol with one-second periods.
             return amq.ConnectToTradesWebSocket(new WebSocketMessageHandler<OkxTradeResponse>(data =>
             {
-                OnTradeDataReceived(data, symbol, liveCallbackList, IntervalPeriod.Second);
+                SendTradePacketsInFuture(data, liveCallbackList, symbol);
             }), symbol, IsTestMode);
         }
 

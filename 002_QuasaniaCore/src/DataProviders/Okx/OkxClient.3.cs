@@ -11,7 +11,6 @@ using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Enums;
-using Quasania.Core.DataProviders.Okx.Extensions;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Okx.Models.Response.Error;
@@ -94,25 +93,9 @@ namespace Quasania.Core.DataProviders.Okx
             return Math.Pow(10, -precision);
         }
         
-        public override async Task<double> GetLeverage(Quasania.Model.Model.Instrument instrument)
-        {
-            var res = await GetLeverage((OkxInstrument)instrument);
-            // The largest leverage across the returned entries is reported. Max throws if Data is
-            // empty.
-            return (double)res.Data.Max(x => x.Leverage);
-        }
-        
         public override async Task<bool> ChangeInitialLeverage(Quasania.Model.Model.Instrument instrument, double leverage)
         {
-            var response = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxLeverageInfo>>(OkxEndpoints.Account.SetLeverage(), instrument: (OkxInstrument)instrument, 
-                request: new OkxChangeLeverageRequest
-                {
-                    Leverage = (decimal)leverage,
-                });
-            
-            // The change counts only when the first returned entry echoes exactly the requested
-            // leverage. A non-zero code or an empty Data gives false.
-            return response != null && response.Code == 0 && response.Data != null && response.Data.Count > 0 && response.Data[0].Leverage == (decimal)leverage;
+            return await SetLeverage(instrument, leverage);
         }
         
         public async Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendAlgoOrder(OkxOrderOperationRequest request)
@@ -121,7 +104,7 @@ namespace Quasania.Core.DataProviders.Okx
             // nulls.
             var serializerSettings = new JsonSerializerSettings {  NullValueHandling = NullValueHandling.Ignore };
             var httpContent = new StringContent(JsonConvert.SerializeObject(request, serializerSettings), Encoding.UTF8, "application/json");
-            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.AmendAlgoOrder(), httpMethod: HttpMethod.Post, httpContent);
+            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.AmendAlgoOrder(), content: httpContent);
             return res;
         }
         
@@ -129,7 +112,7 @@ namespace Quasania.Core.DataProviders.Okx
         {
             var serializerSettings = new JsonSerializerSettings {  NullValueHandling = NullValueHandling.Ignore };
             var httpContent = new StringContent(JsonConvert.SerializeObject(request, serializerSettings), Encoding.UTF8, "application/json");
-            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.AmendOrder(), httpMethod: HttpMethod.Post, httpContent);
+            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.AmendOrder(), content: httpContent);
             return res;
         }
         
@@ -139,7 +122,7 @@ namespace Quasania.Core.DataProviders.Okx
             // Algo cancellation sends the request wrapped in a one-element JSON array. The other
             // calls send a bare object.
             var httpContent = new StringContent(JsonConvert.SerializeObject(new []{ request }, serializerSettings), Encoding.UTF8, "application/json");
-            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CancelAlgoOrder(), httpMethod: HttpMethod.Post, httpContent);
+            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CancelAlgoOrder(), content: httpContent);
             return res;
         }
         
@@ -147,11 +130,11 @@ namespace Quasania.Core.DataProviders.Okx
         {
             var serializerSettings = new JsonSerializerSettings {  NullValueHandling = NullValueHandling.Ignore };
             var httpContent = new StringContent(JsonConvert.SerializeObject(request, serializerSettings), Encoding.UTF8, "application/json");
-            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CancelOrder(), httpMethod: HttpMethod.Post, httpContent);
+            var res = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CancelOrder(), content: httpContent);
             return res;
         }
 
-        public async Task CancelOrder(IRequest request)
+        public override async Task CancelOrder(IRequest request)
         {
             try
             {
@@ -164,14 +147,14 @@ namespace Quasania.Core.DataProviders.Okx
                     {
                         InstrumentId = order.Instrument.Symbol,
                         Side = order.OrderAction.ToString().ToLower(),
-                        TradeMode = order.AccountType == TradingAccountType.Margin ? "cross" : "isolated",
+                        TradeMode = order.AccountType == AccountType.Margin ? "cross" : "isolated",
                         PositionSide = order.HistoricalOrderDirection.ToString().ToLower(),
                     };
 
-                    // Algo and advanced algo orders are cancelled by AlgoId and AlgoClientOrderId
-                    // on the algo endpoint. All other types use OrderId and ClientOrderId plus the
-                    // mapped order type.
-                    if (order.OrderType == Model.Enums.OrderType.Algo || order.OrderType == Model.Enums.OrderType.AdvancedAlgo)
+                    // Stop orders, which CreateOrderAsync places as algo orders, are cancelled by
+                    // AlgoId and AlgoClientOrderId on the algo endpoint. All other types use
+                    // OrderId and ClientOrderId plus the mapped order type.
+                    if (order.OrderType is OrderType.StopMarket or OrderType.StopLimit)
                     {
                         operationRequest.AlgoId = order.Sid;
                         operationRequest.AlgoClientOrderId = order.Guid;
@@ -181,7 +164,7 @@ namespace Quasania.Core.DataProviders.Okx
                     {
                         operationRequest.OrderId = order.Sid;
                         operationRequest.ClientOrderId = order.Guid;
-                        operationRequest.OrderType = GetProviderOrderType(order.OrderType);
+                        operationRequest.OrderType = GetOkxOrderType(order.OrderType);
                         await CancelOrder(operationRequest);
                     }
                 }

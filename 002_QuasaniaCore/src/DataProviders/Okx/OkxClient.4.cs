@@ -7,14 +7,13 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Okx.Auth;
-using Quasania.Core.DataProviders.Okx.Models;
+using Quasania.Core.DataProviders.Okx.Main;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Okx.Models.Response.Error;
 using Quasania.Core.DataProviders.Okx.Models.WebSockets;
-using Quasania.Core.DataProviders.Okx.Processors;
 using Quasania.Core.DataProviders.Okx.WebSockets;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
@@ -46,8 +45,9 @@ namespace Quasania.Core.DataProviders.Okx
                 // alone, yet login still reports success.
                 if (!string.IsNullOrEmpty(_apiKey))
                 {
-                    await ConnectToUserDataWebsockets();
-                    await SwitchPositionMode();
+                    // The orders socket's id is kept for Disconnect.
+                    amv = (await ConnectToUserDataWebsockets())[0];
+                    await SetPositionModeAsync();
                 }
 
                 return true;
@@ -79,13 +79,14 @@ namespace Quasania.Core.DataProviders.Okx
         private async Task<List<Guid>> ConnectToUserDataWebsockets()
         {
             var resultList = new List<Guid>();
-            var requestUriString = "/ws/v5/private";
+            // The instrument type the private channels are subscribed for: all of them.
+            var requestUriString = "ANY";
 
             var wm = new UserDataWebSocketMessages()
             {
-                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage),
-                AccountMessageHandler = new WebSocketMessageHandler<OkxAccountResponse>(OnNewAccountDataMessage),
-                PositionMessageHandler = new WebSocketMessageHandler<OkxPositionWebsocketResponse>(OnNewPositionDataMessage)
+                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OkxMessage_OrderProcess),
+                AccountMessageHandler = new WebSocketMessageHandler<OkxAccountResponse>(AccountMessageHandler),
+                PositionMessageHandler = new WebSocketMessageHandler<OkxPositionWebsocketResponse>(OkxMessage_PositionProcess)
             };
 
             var wsGuid = _ws.ConnectToOrdersDataWebSocket(wm, requestUriString);
@@ -97,10 +98,10 @@ namespace Quasania.Core.DataProviders.Okx
             resultList.Add(wsGuid);
 
             // The algo stream only needs the order handler, so algo order updates go through the
-            // same OnNewOrderDataMessage path as regular orders.
+            // same OkxMessage_OrderProcess path as regular orders.
             var wmAlgo = new UserDataWebSocketMessages()
             {
-                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OnNewOrderDataMessage)
+                OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OkxMessage_OrderProcess)
             };
 
             wsGuid = _ws.ConnectToAlgoOrderWebSocket(wmAlgo, requestUriString);
@@ -169,7 +170,7 @@ namespace Quasania.Core.DataProviders.Okx
                     {
                         okxRequest.OrderId = order.Sid;
                         okxRequest.ClientOrderId = order.Guid;
-                        okxRequest.OrderType = ConvertOrderType(order.OrderType);
+                        okxRequest.OrderType = GetOkxOrderType(order.OrderType);
                     }
 
                     switch (order.OrderType)
@@ -242,33 +243,12 @@ namespace Quasania.Core.DataProviders.Okx
 
         #region Boiler Plate
 
-        /// <summary>
-        /// Null fields are left out of the JSON, so only the fields set on the request are sent.
-        /// </summary>
-        private async Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendOrder(OkxOrderOperationRequest request)
-        {
-            var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
-            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
-
-            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateOrder(), HttpMethod.POST, content);
-            return result;
-        }
-
-        private async Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendAlgoOrder(OkxOrderOperationRequest request)
-        {
-            var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
-            var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
-
-            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateAlgoOrder(), HttpMethod.POST, content);
-            return result;
-        }
-
         private async Task<BaseCollectionResponse<OkxRestOrderList>> GetHistoryAlgoOrders()
         {
             // Only live orders of the trigger type are requested.
             var result = await _apiProcessor
-                .ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(OkxEndpoints.Account.GetAlgoOrderList(),
-                    HttpMethod.GET, "ordType=trigger&state=live");
+                .ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(new(new Uri(OkxEndpoints.Account.GetAlgoOrderList().Uri + "?ordType=trigger&state=live"),
+                    EndpointSecurityType.Private, false));
 
             return result;
         }
@@ -279,7 +259,7 @@ namespace Quasania.Core.DataProviders.Okx
             var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore };
             var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(request, jsonSerializerSettings), Encoding.UTF8, "application/json");
 
-            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxLeverageInfo>>(OkxEndpoints.Account.SetLeverage(), HttpMethod.POST, content);
+            var result = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxLeverageInfo>>(OkxEndpoints.Account.SetLeverage(), content: content);
             return result;
         }
 

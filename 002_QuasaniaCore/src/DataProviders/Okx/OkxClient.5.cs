@@ -3,6 +3,7 @@ using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Okx.Main;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Utility;
@@ -22,8 +23,7 @@ public partial class OkxClient : CommonClient
     public async Task<BaseCollectionResponse<OkxInstrument>?> GetInstrumentsInfo(MarketType marketType)
     {
         return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxInstrument>>(
-            OkxEndpoints.General.GetInstrumentsInfo(marketType),
-            ExchangeType.OkxM15, nameof(GetInstrumentsInfo));
+            OkxEndpoints.General.GetInstrumentsInfo(marketType));
     }
 
     /// <summary>
@@ -33,8 +33,7 @@ public partial class OkxClient : CommonClient
     public async Task<BaseCollectionResponse<OkxAccountRestData>?> GetAccountBalance()
     {
         return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxAccountRestData>>(
-            OkxEndpoints.Account.GetBalance(),
-            ExchangeType.OkxM15, nameof(GetAccountBalance));
+            OkxEndpoints.Account.GetBalance());
     }
 
     /// <summary>
@@ -50,8 +49,7 @@ public partial class OkxClient : CommonClient
         string endpointUrl = $"{endpoint.Uri}?instId={symbol}&mgnMode=isolated";
 
         return await _apiProcessor.ProcessGetRequest<OkxGetLeverageResponse>(
-            new(new Uri(endpointUrl), EndpointSecurityType.Private, false),
-            ExchangeType.OkxM15, nameof(GetFutureLeverage));
+            new(new Uri(endpointUrl), EndpointSecurityType.Private, false));
     }
 
     /// <summary>
@@ -61,8 +59,7 @@ public partial class OkxClient : CommonClient
     public async Task<BaseCollectionResponse<OkxPositionResponse>?> GetOpenPositions()
     {
         return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxPositionResponse>>(
-            OkxEndpoints.Account.GetPosition(),
-            ExchangeType.OkxM15, nameof(GetOpenPositions));
+            OkxEndpoints.Account.GetPosition());
     }
 
     /// <summary>
@@ -72,8 +69,7 @@ public partial class OkxClient : CommonClient
     public async Task<BaseCollectionResponse<OkxRestOrderList>?> GetOrderList()
     {
         return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(
-            OkxEndpoints.Account.GetOrderList(),
-            ExchangeType.OkxM15, nameof(GetOrderList));
+            OkxEndpoints.Account.GetOrderList());
     }
 
     /// <summary>
@@ -85,8 +81,7 @@ public partial class OkxClient : CommonClient
         // The instrument id is required before the candle endpoint URL is built from the request.
         Guard.AgainstNull(request.InstId);
         return await _apiProcessor.ProcessGetRequest<OkxCandleStickResponse>(
-            OkxEndpoints.MarketData.KlineCandlesticks(request),
-            ExchangeType.OkxM15, nameof(KlineCandlesticks));
+            OkxEndpoints.MarketData.KlineCandlesticks(request));
     }
 
     /// <summary>
@@ -109,7 +104,7 @@ public partial class OkxClient : CommonClient
                 // This is a linear scan per instrument, so the cost grows with instruments times
                 // tickers. Instruments that have no ticker are dropped from the result rather than
                 // kept without a notional.
-                var singlePrice = spotSinglePrice!.Data.FirstOrDefault(item => item.InstId == spot.InstId);
+                var singlePrice = spotSinglePrice!.Data.FirstOrDefault(item => item.InstId == spot.Symbol);
                 if (singlePrice == null) continue;
                 // Notional is the minimum order size times the last price, e.g. MinSz 0.001 at
                 // Last 60000 gives 60. A missing MinSz counts as 0, which gives a notional of 0.
@@ -123,7 +118,7 @@ public partial class OkxClient : CommonClient
             var swapSinglePrice = await GetTickers(MarketType.SWAP);
             foreach (var swap in swapData!.Data)
             {
-                var singlePrice = swapSinglePrice!.Data.FirstOrDefault(item => item.InstId == swap.InstId);
+                var singlePrice = swapSinglePrice!.Data.FirstOrDefault(item => item.InstId == swap.Symbol);
                 if (singlePrice == null) continue;
                 swap.Notional = swap.MinSz.GetValueOrDefault() * singlePrice.Last;
                 fullData.Data.Add(swap);
@@ -142,7 +137,7 @@ public partial class OkxClient : CommonClient
     /// </summary>
     /// <param name="instrument"></param>
     /// <returns></returns>
-    private async Task<double> GetLeverage(Instrument instrument)
+    public override async Task<double> GetLeverage(Instrument instrument)
     {
         try
         {
@@ -160,5 +155,14 @@ public partial class OkxClient : CommonClient
         }
 
         return await CalculateLeverage(instrument);
+    }
+
+    /// <summary>
+    /// The leverage when the exchange reports none for the instrument, as for a spot instrument
+    /// traded with cash: the base client's leverage of 1.
+    /// </summary>
+    private Task<double> CalculateLeverage(Instrument instrument)
+    {
+        return base.GetLeverage(instrument);
     }
 }

@@ -11,39 +11,36 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Xml.Serialization;
+using Quasania.Core.Enums;
 using Chart.Interfaces;
-using Chart.Model.Chart;
 using Common;
 using Common.Interfaces;
 using Common.Models;
 using Common.Response;
-using Constants;
 using Controllers;
 using Converters;
 using Extensions;
 using Interfaces;
 using Market;
+using Main;
 using Models;
 using Models.Request;
-using Models.Request.Enums;
 using Models.Response;
-using Models.Response.Enums;
 using Models.WebSockets;
-using Models.WebSockets.Enums;
-using Models.WebSockets.Orders;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Utilities;
 using ViewModels.DataSeries;
-using ViewModels.Interfaces;
-using WebSocketProvider.Okx.Interfaces;
-using Response = Common.Response.Response;
 
 public partial class OkxClient : CommonClient
 {
+	/// <summary>
+	/// Decimals that order quantities are rounded to.
+	/// </summary>
+	private const int ROUND_PRCISION = 8;
+
 	private async Task SubscribeAccount()
 	{
-		var balanceResponse = await GetBalance();
+		var balanceResponse = await GetAccountBalance();
 		var account = balanceResponse?.Data?.FirstOrDefault();
 		if (account != null)
 		{
@@ -53,22 +50,22 @@ public partial class OkxClient : CommonClient
 				double? availableBalance;
 				// Currencies not yet tracked are added only when they have a non-zero available
 				// balance; tracked ones are always updated, even to zero.
-				if (!SubAccounts["main"].ContainsAsset(detail.Currency) && ((availableBalance = detail.AvailableBalance) == 0.0))
+				if (!SubAccounts["GLOBAL"].ContainsAsset(detail.Currency) && ((availableBalance = detail.AvailableBalance) == 0.0))
 				{
 					continue;
 				}
-				else if (!SubAccounts["main"].ContainsAsset(detail.Currency))
+				else if (!SubAccounts["GLOBAL"].ContainsAsset(detail.Currency))
 				{
 					asset = new Asset
 					{
 						AssetName = detail.Currency,
-						SubAccount = "main"
+						SubAccount = "GLOBAL"
 					};
-					SubAccounts["main"].AddAsset(asset);
+					SubAccounts["GLOBAL"].AddAsset(asset);
 				}
 				else
 				{
-					asset = SubAccounts["main"].GetAsset(detail.Currency);
+					asset = SubAccounts["GLOBAL"].GetAsset(detail.Currency);
 				}
 
 				asset.AssetName = detail.Currency;
@@ -105,7 +102,7 @@ public partial class OkxClient : CommonClient
                 // orders not in the collection are ignored.
                 var order =
                     _orderCollection.Values.FirstOrDefault(c => c.Guid == orderData.ClientOrderId) ??
-                    _orderCollection.Values.FirstOrDefault(c => c.Sid == orderData.Id);
+                    _orderCollection.Values.FirstOrDefault(c => c.Sid == orderData.OrderId);
                 if (order == null) continue;
 
                 if (order.Instrument.Type == InstrumentType.Spot)
@@ -138,7 +135,7 @@ public partial class OkxClient : CommonClient
                 // but state, prices and events stop here.
                 if (order.OrderState == OrderState.Filled) continue;
 
-                order.OrderState = ConvertOkxStateToOrderState(orderData.State);
+                order.OrderState = GetOrderState(orderData.State);
                 if (order.OrderState == OrderState.Filled)
                 {
                     order.OrderFillDate = orderData.UpdateTime;
@@ -257,8 +254,8 @@ public partial class OkxClient : CommonClient
                 // Resolves the instrument on every update, falling back to creating one; when both
                 // return null the update is logged and skipped after MarketPosition was already
                 // changed.
-                instrumentPosition.Instrument = (await GetNativeInstrument(okxPosition.InstId, Providers.Okx)) ??
-                                                await TryCreateInstrument(okxPosition.InstId, Providers.Okx);
+                instrumentPosition.Instrument = (await GetNativeInstrument(okxPosition.InstId, InstrumentType.Swap)) ??
+                                                await TryCreateInstrument(okxPosition.InstId, InstrumentType.Swap);
                 if (instrumentPosition.Instrument == null)
                 {
                     if (instrumentPosition.Instrument == null)
@@ -340,6 +337,14 @@ public partial class OkxClient : CommonClient
             }
 
         }
+    }
+
+    /// <summary>
+    /// Reports a changed position.
+    /// </summary>
+    private void PositionHandler(Position position)
+    {
+        PositionChanged?.Invoke(this, new PositionChangedResponse() { Position = position });
     }
 
     #endregion

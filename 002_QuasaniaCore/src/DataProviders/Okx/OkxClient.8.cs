@@ -1,18 +1,18 @@
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Common.Response.V2;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
-using Quasania.Core.DataProviders.Common.Providers;
-using Quasania.Core.DataProviders.Common.Services;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Okx.Main;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.I18N;
 
@@ -38,7 +38,7 @@ public partial class OkxClient : CommonClient
         var request = new OkxOrderOperationRequest
         {
             InstrumentId = order.Instrument.Symbol,
-            Side = order.OrderAction is OrderActionType.Buy or OrderActionType.CoverShort ? "buy" : "sell",
+            Side = order.OrderAction is OrderAction.Buy or OrderAction.BuyToCover ? "buy" : "sell",
             TradeMode = order.Instrument.Type == InstrumentType.Spot ? "cash" : "cross",
             ClientOrderId = order.Guid
         };
@@ -87,7 +87,7 @@ public partial class OkxClient : CommonClient
         {
             if (order.OrderType == OrderType.Market)
             {
-                if (order.OrderAction == OrderActionType.Buy)
+                if (order.OrderAction == OrderAction.Buy)
                 {
                     if (order.QntType == QntType.BaseCurrency)
                     {
@@ -122,7 +122,7 @@ public partial class OkxClient : CommonClient
                 }
                 else
                 {
-                    request.Size = GetMarginOrderSize(order, order.Instrument.Type);
+                    request.Size = GetQuantityInCoin(order, order.Instrument.Type);
                 }
             }
         }
@@ -145,7 +145,7 @@ public partial class OkxClient : CommonClient
             }
         }
         // 市价买入限价卖出
-        else if (order is { OrderType: OrderType.LimitWithMarketBuy, OrderAction: OrderActionType.Buy })
+        else if (order is { OrderType: OrderType.LimitWithMarketBuy, OrderAction: OrderAction.Buy })
         {
             if (order.QntType == QntType.BaseCurrency)
             {
@@ -162,7 +162,7 @@ public partial class OkxClient : CommonClient
                 request.TargetCurrency = "quote_ccy"; // 此订单下单基准币为交易计价货币（BTC-USDT 的 USDT）
                 request.Size = order.QuoteQuantity;
                 // 计算市价买入限价卖出的【限价单】需要卖出的数量
-                order.Quantity = Math.Round(GetMarginOrderSize(order, order.Instrument.Type), 4);
+                order.Quantity = Math.Round(GetQuantityInCoin(order, order.Instrument.Type), 4);
             }
         }
         else
@@ -175,7 +175,7 @@ public partial class OkxClient : CommonClient
             }
             else // QntType.QuoteCurrency
             {
-                var size = GetMarginOrderSize(order, order.Instrument.Type);
+                var size = GetQuantityInCoin(order, order.Instrument.Type);
                 request.Size = size;
                 // Only the stored quantity is rounded to 4 decimals; the request keeps the
                 // unrounded size.
@@ -220,14 +220,14 @@ public partial class OkxClient : CommonClient
         }
 
         // 无法全部立即成交就撤销（FOK 订单）
-        if (commonTradingOptions.TimeInForce == TimeInForceType.FillOrKill)
+        if (commonTradingOptions.TimeInForce == TimeInForce.FillOrKill)
         {
             // Time-in-force and post-only replace the order type chosen above, including for
             // conditional orders. FOK takes precedence over IOC, and IOC over PostOnly.
             request.OrderType = "fok";
         }
         // 立即成交并取消剩余（IOC 订单），立即成交的数量按照实际撮合的合约张数或交易币种数量计算
-        else if (commonTradingOptions.TimeInForce == TimeInForceType.ImmediateOrCancel)
+        else if (commonTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel)
         {
             request.OrderType = "ioc";
         }
@@ -317,8 +317,8 @@ public partial class OkxClient : CommonClient
         var endpoint = OkxEndpoints.Account.SetPositionMode();
         // 假设你的持仓模式设为开平仓模式long_short_mode，对冲模式。在开平仓模式下，需要设置 posSide。
         var jsonBody = $"{{\"posMode\": \"{"long_short_mode"}\"}}";
-        await _apiProcessor.ProcessPostRequest<object>(endpoint, HttpStatusCode.OK,
-            new StringContent(jsonBody, System.Text.Encoding.UTF8, "application/json"));
+        await _apiProcessor.ProcessPostRequest<object>(endpoint,
+            content: new StringContent(jsonBody, System.Text.Encoding.UTF8, "application/json"));
     }
 
     #endregion

@@ -13,6 +13,7 @@ using Quasania.Core.Enums;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.UI.Windows;
+using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.Okx;
 
@@ -27,7 +28,7 @@ public partial class OkxClient
             await TryLogIn();
             
             await GetAccountBalance();
-            await UpdateAccountInfo();
+            await SubscribeAccount();
 
             return true;
         }
@@ -47,6 +48,17 @@ public partial class OkxClient
         }
     }
     
+    /// <summary>
+    /// Logs in; a failed login throws with the reason that Login put in Message.
+    /// </summary>
+    private async Task TryLogIn()
+    {
+        if (!await Login())
+        {
+            throw new Exception(Message);
+        }
+    }
+
     public async Task<IResponse> GetTickersAll()
     {
         BaseCollectionResponse<InstrumentTickersResponse>? response = new()
@@ -91,7 +103,7 @@ public partial class OkxClient
     public async Task UpdateOrders()
     {
         BaseCollectionResponse<OkxRestOrderList>? orderList = await GetOrderList();
-        BaseCollectionResponse<OkxRestOrderList>? AlgoOrderList = await GetAlgoOrderList();
+        BaseCollectionResponse<OkxRestOrderList>? AlgoOrderList = await GetHistoryAlgoOrders();
 
         // A failure in either list aborts the whole update before any order is processed, but the
         // error carries the code and message of the regular order list only.
@@ -141,9 +153,48 @@ public partial class OkxClient
         }
     }
 
+    /// <summary>
+    /// Tracks one pending order of the order lists under its client order id (else its exchange
+    /// id) and reports it; an algo order (one with an algo id) is tracked by its algo ids and is a stop order, a market
+    /// one when its order price is -1. An order whose instrument is not found is logged and
+    /// skipped.
+    /// </summary>
+    private async Task ProcessOrder(OkxRestOrderList item, string marketType)
+    {
+        string type = marketType == "SPOT" ? InstrumentType.Spot : InstrumentType.Swap;
+        Instrument? instrument = await GetNativeInstrument(item.InstrumentId, type) ?? await TryCreateInstrument(item.InstrumentId, type);
+
+        if (instrument is null)
+        {
+            LogController.Print($"Okx watcher instrument: Instrument {item.InstrumentId} not created.");
+            return;
+        }
+
+        bool isAlgo = !string.IsNullOrEmpty(item.AlgoId);
+        var order = new Order
+        {
+            Guid = isAlgo ? item.AlgoClientOrderId : item.ClientOrderId,
+            Sid = isAlgo ? item.AlgoId : item.OrderId,
+            Instrument = instrument,
+            OrderAction = GetOrderAction(item.Side),
+            OrderState = GetOrderState(item.State),
+            OrderType = isAlgo
+                ? item.OrderPrice == -1 ? OrderType.StopMarket : OrderType.StopLimit
+                : item.OrderType == "market" ? OrderType.Market : OrderType.Limit,
+            Quantity = item.Size,
+            LimitPrice = isAlgo ? item.OrderPrice.GetValueOrDefault() : item.Price,
+            StopPrice = item.TriggerPrice ?? item.StopLossTriggerPrice ?? 0
+        };
+
+        // An order placed without a client order id is tracked by the exchange's id.
+        _orderCollection[string.IsNullOrEmpty(order.Guid) ? order.Sid : order.Guid] = order;
+
+        OrderStatusChanged?.Invoke(this, new OrderStatusChangedResponse { Order = order });
+    }
+
     public async Task UpdatePositions()
     {
-        BaseCollectionResponse<OkxPositionResponse>? positionListResponse = await GetPosition();
+        BaseCollectionResponse<OkxPositionResponse>? positionListResponse = await GetOpenPositions();
 
         if (positionListResponse.Code != 0)
         {
@@ -176,13 +227,13 @@ public partial class OkxClient
             position.MarketPosition = position.Quantity < 0 ? MarketPosition.SHORT : MarketPosition.LONG;
             position.Quantity = Math.Abs(position.Quantity);
 
-            position.Instrument = await GetNativeInstrument(response.InstrumentId, _exchange);
+            position.Instrument = await GetNativeInstrument(response.InstrumentId, InstrumentType.Swap);
 
             // An unknown instrument id is created on demand; if that also fails, the position is
             // logged and skipped rather than stopping the loop.
             if (position.Instrument is null)
             {
-                position.Instrument = await TryCreateInstrument(response.InstrumentId, _exchange);
+                position.Instrument = await TryCreateInstrument(response.InstrumentId, InstrumentType.Swap);
 
                 if (position.Instrument is null)
                 {

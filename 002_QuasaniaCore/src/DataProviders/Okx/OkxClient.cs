@@ -2,38 +2,25 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Extensions;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Okx.Enums;
-using Quasania.Core.DataProviders.Okx.Extensions;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Okx.Models.WebSockets;
 using Quasania.Core.DataProviders.Okx.WebSockets;
-using Quasania.Core.DataProviders.Utils;
 using Quasania.Chart.Classes;
 using Quasania.Chart.Interfaces;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Okx.RequestMapping;
 using Quasania.Core.Enums;
-using Quasania.Core.Event;
-using Quasania.Core.Indicators.MovingAverages;
-using Quasania.Core.Indicators.Volatility;
 using Quasania.Core.Market;
-using Quasania.Core.Monitoring;
-using Quasania.Core.ObjectManager;
-using Quasania.Core.Strategies.SDRs;
 using Quasania.Core.ViewModels;
-using Quasania.Core.Views.Chart.Helpers;
-using Quasania.Core.Views.Complete;
-using Quasania.Core.Views.Logger;
-using Quasania.Core.Views.Strategies;
-using TX.Core.MiscHelpers;
-using Quasania.Core.DataProviders.Okx.Models.WebSockets.Request;
 using System.Windows;
 
 namespace Quasania.Core.DataProviders.Okx;
@@ -63,12 +50,31 @@ public partial class OkxClient : CommonClient
     public Dictionary<double, PriceLevel> DictAskPrices = new();
     public Dictionary<double, PriceLevel> DictBidPrices = new();
 
+    private readonly object _tradeLock = new object();
+
+    /// <summary>
+    /// The id of the algo-orders socket opened at login.
+    /// </summary>
+    private Guid _algoOrderGuid;
+
+    // The other pieces name the fields above by these names: the passphrase, the socket client
+    // (amq and _ws), the depth requests, the futures and spot depth books, the handlers that the
+    // depth sockets report to, and the id of the user-data socket that Disconnect closes.
+    private string aml { get => _passphrase; set => _passphrase = value; }
+    private DisposableOkxWebSocketClient amq { get => _webSocketClient; set => _webSocketClient = value; }
+    private DisposableOkxWebSocketClient _ws { get => _webSocketClient; set => _webSocketClient = value; }
+    private ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> amr => _depthCallbacks;
+    private ConcurrentDictionary<string, OrderBook> ams => _futureOrderBooks;
+    private ConcurrentDictionary<string, OrderBook> amt => _spotOrderBooks;
+    private UserDataWebSocketMessages amu => _userDataMessages;
+    private Guid amv { get => _connectionId; set => _connectionId = value; }
+
 
 
 
     /// <summary>
-    /// Builds the client with three fixed sub-accounts. The socket handlers look them up by the
-    /// literal keys "usdt" and "GLOBAL", so those keys must stay in step with the handlers.
+    /// Builds the client with three fixed sub-accounts. The balances (REST and socket) are kept
+    /// under the literal key "GLOBAL", so that key must stay in step with the handlers.
     /// </summary>
     public OkxClient(ClientConfiguration? configuration = null)
     {
@@ -94,7 +100,7 @@ public partial class OkxClient : CommonClient
         // during configuration already have a target.
         _userDataMessages.DepthMessageHandler = DepthMessageHandler;
         _userDataMessages.OrdersMessageHandler = OrdersMessageHandler;
-        _userDataMessages.PositionMessageHandler = PositionMessageHandler;
+        _userDataMessages.PositionMessageHandler = OkxMessage_PositionProcess;
         _userDataMessages.AccountMessageHandler = AccountMessageHandler;
         _userDataMessages.AmendOrderMessageHandler = AmendOrderMessageHandler;
 
@@ -136,8 +142,8 @@ public partial class OkxClient : CommonClient
                 // Fields missing from the message keep their previous local value instead of being
                 // cleared.
                 localOrder.Quantity = order.Size ?? localOrder.Quantity;
-                localOrder.OrderState = order.State.MapOrderState();
-                localOrder.OrderAction = order.Side.MapOrderAction();
+                localOrder.OrderState = GetOrderState(order.State);
+                localOrder.OrderAction = GetOrderAction(order.Side);
                 localOrder.OrderFillDate = order.UpdateTime;
                 // The exchange order id is preferred, then the algo id. For conditional orders,
                 // where only an algo id arrives, Sid still gets a value.
@@ -190,82 +196,6 @@ public partial class OkxClient : CommonClient
             }
         }
     }
-
-    /// <summary>
-    /// Mirrors streamed positions into the "usdt" sub-account only. Only the first data entry of
-    /// the message is read.
-    /// </summary>
-    private async void PositionMessageHandler(OkxPositionWebsocketResponse response)
-    {
-        if (response == null || response.Data == null || response.Data.Count == 0)
-        {
-            return;
-        }
-
-        OkxPositionWebsocketData positionData = response.Data.FirstOrDefault();
-
-        if (positionData == null)
-        {
-            return;
-        }
-
-        foreach (OkxPositionDetail detail in positionData.Positions)
-        {
-            try
-            {
-                // An instrument not yet tracked gets a Position created with just its instrument,
-                // sub-account and side. Size, prices and PnL are not copied from this first
-                // message.
-                if (!SubAccounts["usdt"].ContainsPosition(detail.InstrumentId))
-                {
-                    // A zero-size position for an unknown instrument is never added.
-                    if (detail.Position == 0)
-                    {
-                        return;
-                    }
-
-                    var position = new Position
-                    {
-                        Instrument = detail.InstrumentId,
-                        SubAccount = "usdt",
-                        PositionSide = detail.PositionSide.MapFromOkx()
-                    };
-
-                    SubAccounts["usdt"].AddPosition(position);
-                }
-                else
-                {
-                    // For a tracked instrument, size 0 removes it. Any other size updates the
-                    // existing object in place, and that path raises no PositionChanged event.
-                    switch (detail.Position)
-                    {
-                        case 0 when SubAccounts["usdt"].ContainsPosition(detail.InstrumentId):
-                            SubAccounts["usdt"].RemovePosition(detail.InstrumentId);
-                            PositionChanged?.Invoke(this,
-                                new PositionChangedResponse
-                                {
-                                    Position = SubAccounts["usdt"].GetPosition(detail.InstrumentId)
-                                });
-                            break;
-                        default:
-                            {
-                                var position = SubAccounts["usdt"].GetPosition(detail.InstrumentId);
-                                position.Profit = detail.Pnl;
-                                position.Fees = detail.Fee;
-                                position.Quantity = detail.Position;
-                                position.AvPrice = detail.AvgPrice;
-                                position.LiquidPrice = detail.LiquidationPrice;
-                                break;
-                            }
-                    }
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-    }
-
 
     /// <summary>
     /// Mirrors streamed balances into the "GLOBAL" sub-account. Only the first data entry is read,
@@ -333,7 +263,7 @@ public partial class OkxClient : CommonClient
 
     /// <summary>
     /// Keeps a local order book per instrument and pushes it to the registered depth callbacks.
-    /// SWAP messages use the futures books and callbacks. Every other market type uses the spot
+    /// Futures (swap) messages use the futures books and callbacks. Every other market type uses the spot
     /// ones.
     /// </summary>
     private void DepthMessageHandler(OkxDepthResponse? response)
@@ -346,7 +276,7 @@ public partial class OkxClient : CommonClient
         ConcurrentDictionary<string, OrderBook> orderBookCollection;
         List<Action<string, OrderBookResult, int?>> callbacks;
 
-        if (response.Arg.MarketType == MarketType.SWAP)
+        if (response.Arg.MarketType == MarketType.Futures)
         {
             orderBookCollection = _futureOrderBooks;
             // The callback list is looked up by instrument id, so a depth subscription is expected
@@ -386,7 +316,7 @@ public partial class OkxClient : CommonClient
                 UpdatePriceLevel(bestBid, false);
             }
 
-            var snapShotBook = ToOrderBook(localOrderBook);
+            var snapShotBook = ApplySnapshot(localOrderBook);
             var result = new OrderBookResult
             {
                 Snapshot = snapShotBook,
@@ -434,7 +364,7 @@ public partial class OkxClient : CommonClient
                         {
                             // The incremental book is built separately for each callback, so no
                             // two callbacks share one result object.
-                            var snapShotBook = IncreamentToOrderBook(localOrderBook);
+                            var snapShotBook = ApplyUpdate(localOrderBook);
                             OrderBookResult result = new OrderBookResult
                             {
                                 Snapshot = snapShotBook,
@@ -507,8 +437,8 @@ public partial class OkxClient : CommonClient
                 }
 
                 localOrder.Quantity = order.Size ?? localOrder.Quantity;
-                localOrder.OrderState = MapOrderState(order.State);
-                localOrder.OrderAction = MapOrderAction(order.Side);
+                localOrder.OrderState = GetOrderState(order.State);
+                localOrder.OrderAction = GetOrderAction(order.Side);
                 localOrder.OrderFillDate = order.UpdateTime;
                 localOrder.Sid = order.OrderId ?? order.AlgoId ?? localOrder.Sid;
 
@@ -557,157 +487,18 @@ public partial class OkxClient : CommonClient
     }
 
 
-    public Task<BaseCollectionResponse<OkxInstrument>> GetInstrumentsInfo(MarketType mt)
-    {
-
-        string endpoint = OkxEndpoints.PublicData.Instruments.GetInfo;
-
-        var parameters = new Dictionary<string, object>
-        {
-            { OkxParameters.MarketType, mt.AsString() }
-        };
-
-        return _requestClient.SendPublicGetRequestList<OkxInstrument>(endpoint, parameters);
-    }
-
-    public Task<BaseCollectionResponse<InstrumentTickersResponse>> GetTickers(MarketType mt)
-    {
-
-        string endpoint = OkxEndpoints.MarkedData.Tickers.GetInfo;
-
-        var parameters = new Dictionary<string, object>
-        {
-            { OkxParameters.MarketType, mt.AsString() }
-        };
-
-        return _requestClient.SendPublicGetRequestList<InstrumentTickersResponse>(endpoint, parameters);
-    }
-
-    public Task<BaseCollectionResponse<OkxRestOrderList>> GetOrderList()
-    {
-        string endpoint = OkxEndpoints.OrderBook.Pending;
-
-        // No query parameters, so the request carries no filter.
-        var parameters = new Dictionary<string, object>
-        {
-
-        };
-
-        return _requestClient.SendGetRequestList<OkxRestOrderList>(endpoint, parameters);
-    }
-
-    public Task<BaseCollectionResponse<OkxRestOrderList>> GetAlgoOrderList()
-    {
-        string endpoint = OkxEndpoints.OrderBook.AlgoPending;
-
-        var parameters = new Dictionary<string, object>
-        {
-
-        };
-
-        return _requestClient.SendGetRequestList<OkxRestOrderList>(endpoint, parameters);
-    }
-
     public Task<BaseCollectionResponse<OkxOrderOperationResult>> CreateOrder(OkxOrderOperationRequest request)
     {
-        string endpoint = OkxEndpoints.OrderBook.CreateOrder;
+        var content = new StringContent(JsonConvert.SerializeObject(request, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), Encoding.UTF8, "application/json");
 
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
+        return _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateOrder(), content: content);
     }
 
     public Task<BaseCollectionResponse<OkxOrderOperationResult>> CreateAlgoOrder(OkxOrderOperationRequest request)
     {
-        string endpoint = OkxEndpoints.OrderBook.CreateAlgoOrder;
+        var content = new StringContent(JsonConvert.SerializeObject(request, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), Encoding.UTF8, "application/json");
 
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
-    }
-
-    public Task<BaseCollectionResponse<OkxPositionResponse>> GetPosition()
-    {
-        string endpoint = OkxEndpoints.Account.Positions;
-
-        var parameters = new Dictionary<string, object>
-        {
-
-        };
-
-        return _requestClient.SendGetRequestList<OkxPositionResponse>(endpoint, parameters);
-    }
-
-    public Task<BaseCollectionResponse<OkxOrderOperationResult>> CancelOrder(OkxOrderOperationRequest request)
-    {
-        string endpoint = OkxEndpoints.OrderBook.CancelOrder;
-
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
-    }
-    public Task<BaseCollectionResponse<OkxOrderOperationResult>> CancelAlgoOrder(OkxOrderOperationRequest request)
-    {
-        string endpoint = OkxEndpoints.OrderBook.CancelAlgoOrder;
-
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
-    }
-
-    public Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendOrder(OkxOrderOperationRequest request)
-    {
-        string endpoint = OkxEndpoints.OrderBook.AmendOrder;
-
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
-    }
-    public Task<BaseCollectionResponse<OkxOrderOperationResult>> AmendAlgoOrder(OkxOrderOperationRequest request)
-    {
-        string endpoint = OkxEndpoints.OrderBook.AmendAlgoOrder;
-
-        return _requestClient.SendPostRequestList<OkxOrderOperationResult>(endpoint, request);
-    }
-
-    public Task<BaseCollectionResponse<OkxAccountRestData>> GetBalance()
-    {
-        string endpoint = OkxEndpoints.Account.Balance;
-
-        var parameters = new Dictionary<string, object>
-        {
-
-        };
-
-        return _requestClient.SendGetRequestList<OkxAccountRestData>(endpoint, parameters);
-    }
-
-    /// <summary>
-    /// The margin mode is always sent as "cross", so leverage is only read for cross margin.
-    /// </summary>
-    public Task<OkxGetLeverageResponse> GetFutureLeverage(string instId)
-    {
-        string endpoint = OkxEndpoints.Account.GetLeverage;
-
-        var parameters = new Dictionary<string, object>
-        {
-             { "instId", instId },
-             { "mgnMode", "cross" }
-        };
-
-        return _requestClient.SendGetRequestItem<OkxGetLeverageResponse>(endpoint, parameters);
-    }
-
-    public Task<BaseCollectionResponse<OkxLeverageInfo>> ChangeFutureLeverage(OkxChangeLeverageRequest request)
-    {
-        string endpoint = OkxEndpoints.Account.ChangeLeverage;
-
-        return _requestClient.SendPostRequestList<OkxLeverageInfo>(endpoint, request);
-    }
-
-    /// <summary>
-    /// Always requests long/short position mode; calling it again does not toggle back.
-    /// </summary>
-    public Task SwitchPositionMode()
-    {
-        string endpoint = OkxEndpoints.Account.ChangeAccountPositionMode;
-
-        var requestModel = new OkxChangeAccountPositionModeRequest
-        {
-            PositionMode = OkxPositionMode.LongShortMode
-        };
-
-        return _requestClient.SendPostRequestList<OkxPositionModeInfo>(endpoint, requestModel);
+        return _apiProcessor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(OkxEndpoints.Account.CreateAlgoOrder(), content: content);
     }
 
     /// <summary>
