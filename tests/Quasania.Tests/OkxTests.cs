@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+using Quasania.Core.DataProviders;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Enums;
+using Quasania.Core.DataProviders.Okx;
+using Quasania.Core.DataProviders.Okx.Enums;
+using Quasania.Core.DataProviders.Okx.Main;
+using Quasania.Core.DataProviders.Okx.Models.Request;
+using Quasania.Core.DataProviders.Okx.Models.Response;
+using Quasania.Core.DataProviders.Okx.Models.WebSockets;
+
+namespace Quasania.Tests
+{
+    /// <summary>
+    /// OKX: the requests its endpoints and API processor build, and the exchange's answers and
+    /// socket messages read by its models. The client itself holds WPF types and does not run
+    /// here; the HTTP exchange is answered in process by the test.
+    /// </summary>
+    public class OkxTests
+    {
+        [Fact]
+        public async Task PublicRequests_AskTheExchangeAddressWithTheQueryOfTheRequestUnsigned()
+        {
+            var start = new DateTime(2023, 11, 14, 0, 0, 0, DateTimeKind.Utc);
+            var end = start.AddHours(2);
+            var endpoint = OkxEndpoints.MarketData.KlineCandlesticks(new CandleSticksRequest
+            {
+                InstId = "BTC-USDT",
+                Bar = KlineInterval.OneHour,
+                After = end,
+                Before = start,
+                Limit = 100,
+                IsTestMode = true
+            });
+
+            var handler = new AnsweringHandler("{\"code\":\"0\",\"msg\":\"\",\"data\":[]}");
+            await Processor(handler).ProcessGetRequest<OkxCandleStickResponse>(endpoint);
+
+            var request = handler.Requests.Single();
+            Assert.Equal("https://www.okx.com/api/v5/market/candles", request.Uri.GetLeftPart(UriPartial.Path));
+            var query = HttpUtility.ParseQueryString(request.Uri.Query);
+            Assert.Equal("BTC-USDT", query["instId"]);
+            Assert.Equal("1H", query["bar"]);
+            // Both bounds in milliseconds: candles earlier than the end and newer than the start.
+            Assert.Equal(new DateTimeOffset(end).ToUnixTimeMilliseconds().ToString(), query["after"]);
+            Assert.Equal(new DateTimeOffset(start).ToUnixTimeMilliseconds().ToString(), query["before"]);
+            Assert.Equal("100", query["limit"]);
+            Assert.Null(query["isTestMode"]);
+            Assert.DoesNotContain(request.Headers.Keys, a => a.StartsWith("OK-ACCESS"));
+
+            // The exchange's spelling and the enum's own name give the same instrument type.
+            Assert.EndsWith("instType=SWAP", OkxEndpoints.General.GetInstrumentsInfo(MarketType.Swap).Uri.Query);
+            Assert.EndsWith("instType=SPOT", OkxEndpoints.General.GetInstrumentsInfo(MarketType.SPOT).Uri.Query);
+            Assert.EndsWith("instType=SWAP", OkxEndpoints.MarketData.GetTickers(MarketType.SWAP).Uri.Query);
+        }
+
+        [Fact]
+        public async Task SignedRequests_CarryKeyPassphraseTimestampAndTheSignatureOfPathQueryAndBody()
+        {
+            var handler = new AnsweringHandler("{\"code\":\"0\",\"msg\":\"\",\"data\":[{\"ordId\":\"42\",\"sCode\":\"0\"}]}");
+            var processor = Processor(handler);
+            var order = new OkxOrderOperationRequest { InstrumentId = "BTC-USDT", Side = "buy", OrderType = "limit", Size = 0.5, Price = 37000 };
+            var body = JsonConvert.SerializeObject(order, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+
+            var created = await processor.ProcessPostRequest<BaseCollectionResponse<OkxOrderOperationResult>>(
+                OkxEndpoints.Account.CreateOrder(), content: new StringContent(body, Encoding.UTF8, "application/json"));
+            await processor.ProcessGetRequest<OkxGetLeverageResponse>(new EndpointData(
+                new Uri(OkxEndpoints.Account.GetLeverage().Uri + "?instId=BTC-USDT-SWAP&mgnMode=isolated"), EndpointSecurityType.Private, false));
+
+            Assert.Equal("42", created.Data.Single().OrderId);
+            Assert.Equal("{\"instId\":\"BTC-USDT\",\"ordType\":\"limit\",\"side\":\"buy\",\"sz\":\"0.5\",\"px\":\"37000\"}", handler.Requests[0].Body);
+            AssertSigned(handler.Requests[0], "POST/api/v5/trade/order" + body);
+            AssertSigned(handler.Requests[1], "GET/api/v5/account/leverage-info?instId=BTC-USDT-SWAP&mgnMode=isolated");
+        }
+
+        [Fact]
+        public async Task ErrorAnswer_BecomesAnExceptionWithTheExchangeCodeAndMessage()
+        {
+            var handler = new AnsweringHandler("{\"code\":\"50113\",\"msg\":\"Invalid Sign\"}", HttpStatusCode.Unauthorized);
+
+            var error = await Assert.ThrowsAsync<QuasaniaException>(() =>
+                Processor(handler).ProcessGetRequest<BaseCollectionResponse<OkxAccountRestData>>(OkxEndpoints.Account.GetBalance()));
+
+            Assert.Equal("50113", error.ErrorDetails.Code);
+            Assert.Equal("Invalid Sign", error.ErrorDetails.Message);
+        }
+
+        [Fact]
+        public async Task Answers_AreReadIntoCandlesInstrumentsTickersAndBalances()
+        {
+            var candles = await Processor(new AnsweringHandler("{\"code\":\"0\",\"msg\":\"\",\"data\":[" +
+                    "[\"1700000060000\",\"37000.1\",\"37010\",\"36990.5\",\"37005\",\"12.5\",\"0.0125\",\"462.5\",\"1\"]," +
+                    "[\"1700000000000\",\"36990\",\"37001\",\"36980\",\"37000.1\",\"10\",\"0.01\",\"370\",\"0\"]]}"))
+                .ProcessGetRequest<OkxCandleStickResponse>(OkxEndpoints.MarketData.KlineCandlesticks(new CandleSticksRequest { InstId = "BTC-USDT" }));
+
+            var newest = candles.Data[0];
+            Assert.Equal(DateTimeOffset.FromUnixTimeMilliseconds(1700000060000).UtcDateTime, newest.OpenTime);
+            Assert.Equal(new[] { 37000.1m, 37010m, 36990.5m, 37005m, 12.5m }, new[] { newest.Open, newest.High, newest.Low, newest.Close, newest.Volume });
+            Assert.Equal(0, candles.Data[1].Confirm);
+
+            var instruments = JsonConvert.DeserializeObject<BaseCollectionResponse<OkxInstrument>>("{\"code\":\"0\",\"data\":[{\"instType\":\"SWAP\"," +
+                "\"instId\":\"BTC-USDT-SWAP\",\"baseCcy\":\"\",\"quoteCcy\":\"\",\"tickSz\":\"0.1\",\"lotSz\":\"0.01\",\"minSz\":\"0.01\"," +
+                "\"ctVal\":\"0.01\",\"ctValCcy\":\"BTC\",\"settleCcy\":\"USDT\",\"lever\":\"100\",\"state\":\"live\"}]}");
+            var swap = instruments.Data.Single();
+            Assert.Equal(("BTC-USDT-SWAP", MarketType.Swap), (swap.Symbol, swap.Type));
+            Assert.Equal((0.1, 0.01, 0.01, 0.01), (swap.TickSz, swap.LotSz, swap.MinSz, swap.CtVal));
+
+            // The stored instrument keeps the provider's instrument as XML, which the client reads
+            // back for the contract value of orders and positions.
+            var serializer = new XmlSerializer(typeof(OkxInstrument));
+            var writer = new System.IO.StringWriter();
+            serializer.Serialize(writer, swap);
+            var stored = (OkxInstrument)serializer.Deserialize(new System.IO.StringReader(writer.ToString()));
+            Assert.Equal((0.01, "BTC", "USDT"), (stored.CtVal, stored.CtValCcy, stored.SettleCcy));
+
+            var tickers = JsonConvert.DeserializeObject<BaseCollectionResponse<InstrumentTickersResponse>>(
+                "{\"code\":\"0\",\"data\":[{\"instType\":\"SPOT\",\"instId\":\"BTC-USDT\",\"last\":\"37002.4\",\"vol24h\":\"1500\"}]}");
+            Assert.Equal(("BTC-USDT", 37002.4), (tickers.Data[0].InstId, tickers.Data[0].Last));
+
+            var balance = JsonConvert.DeserializeObject<BaseCollectionResponse<OkxAccountRestData>>("{\"code\":\"0\",\"data\":[{\"totalEq\":\"1050.5\"," +
+                "\"upl\":\"-2.5\",\"details\":[{\"ccy\":\"USDT\",\"availBal\":\"1000\",\"eq\":\"1000\"},{\"ccy\":\"BTC\",\"availBal\":\"\"}]}]}").Data.Single();
+            Assert.Equal((1050.5, -2.5), (balance.TotalEquity, balance.UnrealizedPnl));
+            Assert.Equal(new double?[] { 1000, null }, balance.Details.Select(a => a.AvailableBalance));
+        }
+
+        [Fact]
+        public void SocketMessages_AreReadIntoDepthLevelsOrderUpdatesAndTrades()
+        {
+            var depth = JsonConvert.DeserializeObject<OkxDepthResponse>("{\"arg\":{\"channel\":\"books5\",\"instId\":\"BTC-USDT\"},\"action\":\"snapshot\"," +
+                "\"data\":[{\"asks\":[[\"37001.5\",\"0.5\",\"0\",\"3\"],[\"37002\",\"1\",\"0\",\"1\"]],\"bids\":[[\"36999\",\"1.2\",\"0\",\"4\"]]," +
+                "\"ts\":\"1700000000000\",\"seqId\":123}]}");
+            Assert.Equal(("BTC-USDT", "snapshot", 123L), (depth.Arg.InstrumentId, depth.Action, depth.Data[0].SequenceId));
+            Assert.Equal(new[] { (37001.5, 0.5), (37002d, 1d) }, depth.Data[0].Asks.Select(a => (a.Price, a.Size)));
+            Assert.Equal((36999d, 1.2), (depth.Data[0].Bids[0].Price, depth.Data[0].Bids[0].Size));
+
+            var orders = JsonConvert.DeserializeObject<OkxOrderResponse>("{\"arg\":{\"channel\":\"orders\",\"instType\":\"ANY\"},\"data\":[{" +
+                "\"instType\":\"SPOT\",\"instId\":\"BTC-USDT\",\"ordId\":\"312\",\"clOrdId\":\"QCL_1\",\"px\":\"37000\",\"sz\":\"0.5\"," +
+                "\"ordType\":\"limit\",\"side\":\"buy\",\"state\":\"partially_filled\",\"accFillSz\":\"0.2\",\"avgPx\":\"36999.5\",\"fillPx\":\"\"," +
+                "\"slTriggerPx\":\"\",\"uTime\":\"1700000000000\"}]}");
+            var update = orders.Data.Single();
+            Assert.Equal(("QCL_1", "312", "partially_filled"), (update.ClientOrderId, update.OrderId, update.State));
+            Assert.Equal((0.5, 37000d, 0.2, 36999.5), (update.Size, update.Price, update.AccumulatedFillSize, update.AveragePrice));
+            Assert.Null(update.FillPrice);
+            Assert.Null(update.StopLossTriggerPrice);
+            Assert.Equal(DateTimeOffset.FromUnixTimeMilliseconds(1700000000000).UtcDateTime, update.UpdateTime);
+
+            var trades = JsonConvert.DeserializeObject<OkxTradeResponse>("{\"arg\":{\"channel\":\"trades\",\"instId\":\"BTC-USDT\"},\"data\":[{" +
+                "\"instId\":\"BTC-USDT\",\"tradeId\":\"1\",\"px\":\"37000.5\",\"sz\":\"0.01\",\"side\":\"buy\",\"ts\":\"1700000000000\"}]}");
+            var trade = trades.Data.Single();
+            Assert.Equal((37000.5, 0.01), (trade.Price, trade.Size));
+            Assert.Equal(DateTimeOffset.FromUnixTimeMilliseconds(1700000000000).UtcDateTime, trade.Time);
+        }
+
+        private static OkxAPIProcessor Processor(AnsweringHandler handler)
+        {
+            return new OkxAPIProcessor("key-1", "secret-1", "pass-1", null) { RequestClient = new RequestClient(new HttpClient(handler)) };
+        }
+
+        private static void AssertSigned(SentRequest request, string signedAfterTimestamp)
+        {
+            var timestamp = request.Headers["OK-ACCESS-TIMESTAMP"];
+            Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}\.\d{3}Z$", timestamp);
+            Assert.Equal("key-1", request.Headers["OK-ACCESS-KEY"]);
+            Assert.Equal("pass-1", request.Headers["OK-ACCESS-PASSPHRASE"]);
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("secret-1"));
+            var expected = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(timestamp + signedAfterTimestamp)));
+            Assert.Equal(expected, request.Headers["OK-ACCESS-SIGN"]);
+        }
+
+        private class SentRequest
+        {
+            public Uri Uri { get; set; }
+            public Dictionary<string, string> Headers { get; set; }
+            public string Body { get; set; }
+        }
+
+        /// <summary>Keeps each request and answers it with the given JSON.</summary>
+        private class AnsweringHandler : HttpMessageHandler
+        {
+            private readonly string _answer;
+            private readonly HttpStatusCode _status;
+
+            public AnsweringHandler(string answer, HttpStatusCode status = HttpStatusCode.OK)
+            {
+                _answer = answer;
+                _status = status;
+            }
+
+            public List<SentRequest> Requests { get; } = new List<SentRequest>();
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Requests.Add(new SentRequest
+                {
+                    Uri = request.RequestUri,
+                    Headers = request.Headers.ToDictionary(a => a.Key, a => string.Join(",", a.Value)),
+                    Body = request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)
+                });
+                return new HttpResponseMessage(_status) { Content = new StringContent(_answer, Encoding.UTF8, "application/json") };
+            }
+        }
+    }
+}
