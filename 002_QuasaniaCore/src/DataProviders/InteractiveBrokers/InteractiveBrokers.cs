@@ -11,7 +11,6 @@ using Quasania.Core.DataProviders.InteractiveBrokers.Models;
 using Quasania.Core.DataProviders.InteractiveBrokers.Models.Request;
 using Quasania.Core.DataProviders.InteractiveBrokers.Models.Response;
 using Quasania.Core.Enums;
-using Quasania.Core.Extensions;
 using Quasania.Core.Interfaces;
 using Quasania.Model.Model;
 
@@ -103,6 +102,9 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
                 _isServerPaperSupported = options.ConnectionType == IBConnectionType.Server;
                 _isBrokerSupported = options.ConnectionType == IBConnectionType.App;
                 configuration.IsTestMode = _isServerPaperSupported;
+                configuration.Host = options.Host;
+                configuration.Port = options.Port;
+                configuration.ClientId = options.ClientId;
             }
 
             try
