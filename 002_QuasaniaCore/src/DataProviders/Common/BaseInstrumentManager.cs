@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Data;
-using Newtonsoft.Json;
+using System.Xml.Serialization;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.ViewModels;
@@ -63,7 +64,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _instrument = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -74,7 +75,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _selectedType = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -129,6 +130,9 @@ namespace Quasania.Core.DataProviders.Common
 
         #endregion
 
+        /// <summary>Raised after the search text or the type changed and the list was filtered.</summary>
+        public event EventHandler FilterChanged;
+
         #region Methods
 
         public abstract Task FetchInstruments();
@@ -154,16 +158,22 @@ namespace Quasania.Core.DataProviders.Common
 
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
-        /// <summary>Applies the search text and type again.</summary>
-        protected void FilterChanged()
+        /// <summary>Applies the search text and type again and raises FilterChanged.</summary>
+        protected void OnFilterChanged()
         {
             InstrumentsView?.Refresh();
+            FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>
+        /// <summary>
+        /// The provider's own data of an instrument, kept in Instrument.ProviderData as XML, the form
+        /// the clients read it back in.
+        /// </summary>
         protected string Serialize(object providerData)
         {
-            return JsonConvert.SerializeObject(providerData);
+            using var writer = new StringWriter();
+            new XmlSerializer(providerData.GetType()).Serialize(writer, providerData);
+            return writer.ToString();
         }
 
         #endregion

@@ -1,0 +1,54 @@
+namespace Quasania.Core.DataProviders.Common
+{
+    /// <summary>
+    /// The KuCoin client's names: its sub-accounts (the keys of the client's SubAccounts), the
+    /// account types of its balance messages and the values of its book and instrument types.
+    /// </summary>
+    public static partial class Constants
+    {
+        /// <summary>The data provider's Code; the order updates look instruments up by it.</summary>
+        public const string KucoinProvider = "Kucoin";
+
+        /// <summary>Orders per page when the client pages through order lists.</summary>
+        public const int DefaultPageSize = 500;
+
+        public static class Kucoin
+        {
+            /// <summary>The stored type of the KuCoin futures instruments.</summary>
+            public const string Future = FUTURES;
+
+            /// <summary>The side of a futures book change that is an ask.</summary>
+            public const string Ask = "sell";
+
+            public static class Subaccounts
+            {
+                public static class Spot
+                {
+                    public const string DataProviderID = "Spot";
+                }
+
+                public static class Margin
+                {
+                    public const string DataProviderID = "Margin";
+                }
+
+                public static class Futures
+                {
+                    public const string DataProviderID = "Future";
+                }
+            }
+
+            /// <summary>Account types as the exchange names them in accounts and balance events.</summary>
+            public static class AccountTypes
+            {
+                public const string Trade = "trade";
+                public const string Margin = "margin";
+            }
+
+            public static class HeaderAttrs
+            {
+                public const string recWindow = HeaderKeyRecvWindow;
+            }
+        }
+    }
+}
