@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Quasania.Core.Classes;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Kucoin.Models;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
@@ -37,6 +38,11 @@ namespace Quasania.Core.DataProviders.Kucoin
         private bool _isTest = false;
         private KucoinConnectionOptions _options;
         private bool _isBroeker = false;
+
+        /// <summary>
+        /// The name the connection's log lines start with.
+        /// </summary>
+        private string ClassName => GetType().Name;
         public override IDataProviderClient Client
         {
             get { return _client; }
@@ -96,8 +102,8 @@ namespace Quasania.Core.DataProviders.Kucoin
                 {
                     // Set before configuring, so the support flags follow the latest options even
                     // when the connection then fails.
-                    _isTest = option.ConnectionType == ConnectionTypes.Client;
-                    _isBroeker = option.ConnectionType == ConnectionTypes.Broker;
+                    _isTest = option.ConnectionType == ConnectionType.Client;
+                    _isBroeker = option.ConnectionType == ConnectionType.Broker;
                     config.ApiKey = option.APIKey;
                     config.SecretKey = option.APISecret;
                     config.Passphrase = option.APIPassphrase;

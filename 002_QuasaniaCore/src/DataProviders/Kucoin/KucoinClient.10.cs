@@ -28,7 +28,6 @@ using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Core.ViewModels;
 using Quasania.Core.ViewModels.DataSeries;
-using Quasania.Core.ViewModels.Trade;
 
 namespace Quasania.Core.DataProviders.Kucoin;
 
@@ -52,9 +51,9 @@ public partial class KucoinClient : CommonClient {
                 _positionCollection.Add(value.Symbol, new Position());
             }
             Position position = _positionCollection[value.Symbol];
-            position.Instrument = await GetNativeInstrument(value.Symbol, TerminalType.Futures);
+            position.Instrument = await GetNativeInstrument(value.Symbol, Constants.FUTURES);
             if (position.Instrument == null) {
-                position.Instrument = await TryCreateInstrument(value.Symbol, TerminalType.Futures);
+                position.Instrument = await TryCreateInstrument(value.Symbol, Constants.FUTURES);
                 if (position.Instrument == null) {
                     LogController.Print($"KuCoin: {value.Symbol} received instrument is null", true);
                     return;
@@ -125,13 +124,13 @@ public partial class KucoinClient : CommonClient {
 
             if (order != null)
             {
-                order.OrderState = GetOrderState(value.Type, 0, 0);
+                order.OrderState = ParseOrderState(value.Type, 0, 0);
                 order.AccountType = AccountType.Demo;
                 if (order.OrderType == OrderType.Limit)
                 {
                     order.LimitPrice = value.OrderPrice ?? 0;
                     order.StopPrice = value.StopPrice ?? 0;
-                    if (value.Type == KucoinOrderState.Change)
+                    if (value.Type == KucoinWebsocketOrderType.Change)
                     {
                         // After a change, the state comes from a REST query. Status "active" is
                         // reported as Filled and clears the stop price, while any other result,
@@ -152,7 +151,7 @@ public partial class KucoinClient : CommonClient {
                 else if (order.OrderType == OrderType.Market)
                 {
                     order.StopPrice = value.StopPrice ?? 0;
-                    if (value.Type == KucoinOrderState.Change)
+                    if (value.Type == KucoinWebsocketOrderType.Change)
                     {
                         BaseApiResponse<OrderFuture> result = await GetOrder(value.OrderId);
                         if (result.Data != null && result.Data.Status == "active")
@@ -168,7 +167,7 @@ public partial class KucoinClient : CommonClient {
                 } else if (order.OrderType == OrderType.Unknown)
                 {
                     // Unknown-type orders skip the query, and every change marks them Filled.
-                    if (value.Type == KucoinOrderState.Change)
+                    if (value.Type == KucoinWebsocketOrderType.Change)
                     {
                         order.OrderState = OrderState.Filled;
                         order.StopPrice = 0;
@@ -199,7 +198,7 @@ public partial class KucoinClient : CommonClient {
             Type = order.Instrument.Type == "FUTURES"
                 ? KucoinMarketType.Futures
                 : KucoinMarketType.Margin,
-            Side = GetAction(order.OrderAction),
+            Side = GetKucoinSide(order.OrderAction),
             Symbol = order.Instrument.Symbol,
             Price = order.StopPrice
         };
@@ -226,8 +225,8 @@ public partial class KucoinClient : CommonClient {
                 // Other time-in-force values take the user's setting.
                 switch (request.TimeInForce)
                 {
-                    case KucoinTimeInForce.Fok:
-                    case KucoinTimeInForce.Ioc:
+                    case KucoinTimeInForce.FOK:
+                    case KucoinTimeInForce.IOC:
                         request.PostOnly = false;
                         break;
                     default:
@@ -415,7 +414,7 @@ public partial class KucoinClient : CommonClient {
                 // through unchanged.
                 switch (request.TimeInForce)
                 {
-                    case KucoinTimeInForce.Gtc:
+                    case KucoinTimeInForce.GTC:
                         request.TimeInForce = null;
                         break;
                 }
@@ -432,7 +431,7 @@ public partial class KucoinClient : CommonClient {
 
         try
         {
-            BaseApiResponse<OrderResponse> response = await RequestOrder(request, order.OrderType, commonTradingOptions.Margin);
+            BaseApiResponse<OrderResponse> response = await CreateOrder(request, order.OrderType, commonTradingOptions.Margin);
             // Only code 101000 is treated as acceptance. The exchange order id is stored as Sid so
             // that stream updates can match the order.
             if (response.Code == 101000)

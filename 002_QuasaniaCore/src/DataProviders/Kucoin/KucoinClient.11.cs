@@ -16,11 +16,11 @@ public partial class KucoinClient : CommonClient
     /// Requests of any type other than SubmitOrderRequest are ignored without error, and the task
     /// completes at once.
     /// </summary>
-    public async override Task HandleSubmitOrderRequest(IRequest request)
+    public async Task HandleSubmitOrderRequest(IRequest request)
     {
         if (request is SubmitOrderRequest orderRequest)
         {
-            await SubmitOrder(orderRequest.Order, orderRequest.TradingOptions);
+            await RequestOrderAsync(orderRequest.TradingOptions, orderRequest.Order);
         }
     }
 
@@ -28,7 +28,7 @@ public partial class KucoinClient : CommonClient
     /// Being async void, exceptions thrown after the first await cannot be observed by the caller
     /// and the caller cannot wait for the snapshot or the subscription.
     /// </summary>
-    public async override void SubscribeDepthsAndBooks(IRequest request, Action<string, OrderBookResult, int?> callback)
+    public async void SubscribeDepthsAndBooks(IRequest request, Action<string, OrderBookResult, int?> callback)
     {
         if (request is DepthDataRequest depthRequest)
         {
@@ -36,12 +36,12 @@ public partial class KucoinClient : CommonClient
             var symbol = depthRequest.Symbol;
             var levels = depthRequest.Levels;
 
-            if (this.client == null)
+            if (this._webSocketClient == null)
             {
-                this.client = new DisposableKucoinWebSocketClient(this);
+                this._webSocketClient = new DisposableKucoinWebSocketClient(this);
             }
 
-            _serviceDepthCallbackRequests.TryAdd(callback, request);
+            _subscriptionRequestsByDepthCallback.TryAdd(callback, request);
 
             ConcurrentDictionary<string, Guid> identifierGuids;
             ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> concurrentDictionary;
@@ -52,13 +52,13 @@ public partial class KucoinClient : CommonClient
             {
                 identifierGuids = _depthFuturesSubscriptions;
                 concurrentDictionary = _depthFuturesCallbacks;
-                concurrentDictionary2 = _servicesDepthFuturesSnapshot;
+                concurrentDictionary2 = _futuresOrderBooks;
             }
             else
             {
                 identifierGuids = _depthSpotSubscriptions;
                 concurrentDictionary = _depthSpotCallbacks;
-                concurrentDictionary2 = _servicesDepthSpotSnapshot;
+                concurrentDictionary2 = _spotOrderBooks;
             }
 
             // The lock object, update count and price dictionaries are replaced or cleared on
@@ -77,7 +77,7 @@ public partial class KucoinClient : CommonClient
                 // Throws if the instrument has no multiplier.
                 multiplier = exInfo.Instrument.Multiplier!.Value;
             }
-            OrderBook orderBookForSymbol = await this.GetOrderBookForSymbolUpdate(marketType, symbol, multiplier);
+            OrderBook orderBookForSymbol = await this.GetOrderBookSnapShotAsync(symbol, marketType, multiplier);
             // Every new listener gets a fresh REST snapshot first, marked as a new book and capped
             // at the global snapshot limit.
             callback(depthRequest.Symbol, new OrderBookResult()
@@ -98,8 +98,8 @@ public partial class KucoinClient : CommonClient
                 }
                 // A public token is fetched before each new socket connection because the connect
                 // call needs it.
-                var publicToken = await this._apiProcessor.ProcessPostRequest<BulletPublicResponse>(KucoinEndpoints.WebSocket.GetPublicToken(marketType), (int)KucoinAPIVersion.Default);
-                var identifier = client.ConnectToDepthWebSocket(_servicesDepthWebSocketUrl,
+                var publicToken = await this._apiProcessor.ProcessPostRequest<BulletPrivateResponse>(KucoinEndpoints.WebSocket.GetPublicToken(marketType), (int)KucoinAPIVersion.Default);
+                var identifier = _webSocketClient.ConnectToDepthWebSocket(_userSocketMessages,
                     marketType,
                     symbol,
                     this.IsTestMode,

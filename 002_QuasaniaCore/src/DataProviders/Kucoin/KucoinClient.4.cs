@@ -5,18 +5,12 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Kucoin.Models.Account;
+using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
-using Quasania.Core.DataProviders.Kucoin.Models.WebSocketMessages;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
-using Quasania.Utils.Extensions;
-using static Quasania.Core.DataProviders.Common.CommonRestIUpdateSocket;
-using static Quasania.Core.DataProviders.Common.CommonRestMarketDepth;
-using static Quasania.Core.DataProviders.Common.CommonRestTrades;
-using static Quasania.Core.DataProviders.Common.CommonRestOrder;
 
 namespace Quasania.Core.DataProviders.Kucoin
 {
@@ -332,7 +326,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                     new StringContent(
                         JsonConvert.SerializeObject(orderRequest),
                         System.Text.Encoding.UTF8,
-                        KucoinConstants.ContentTypeValue),
+                        Constants.JsonMedia),
                     null
                     );
 

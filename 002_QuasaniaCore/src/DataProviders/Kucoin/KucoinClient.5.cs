@@ -5,13 +5,10 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Kucoin.Authentication;
 using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
-using Quasania.Core.DataProviders.Models;
 using Quasania.Core.Enums;
-using Quasania.Core.Utils;
 
 namespace Quasania.Core.DataProviders.Kucoin
 {
@@ -28,7 +25,7 @@ namespace Quasania.Core.DataProviders.Kucoin
             // number, so walking all stop orders means incrementing page until the returned list
             // runs out.
             var endpoint = KucoinEndpoints.Account.GetFutureStopOrders(page, Constants.DefaultPageSize);
-            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderFuture>>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderFuture>>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         /// <summary>
@@ -37,8 +34,8 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         public async Task<BaseCollectionResponse<OpenOrderResponseSpot>> GetActiveSpotOrders(string symbol)
         {
-            var endpoint = KucoinEndpoints.Account.GetActiveSpotOrders(symbol);
-            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<OpenOrderResponseSpot>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            var endpoint = KucoinEndpoints.Account.GetMarginOrders(symbol);
+            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<OpenOrderResponseSpot>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         /// <summary>
@@ -48,19 +45,19 @@ namespace Quasania.Core.DataProviders.Kucoin
         public async Task<BaseApiResponse<OrderListData<OrderSpot>>> GetSpotOrders(int page)
         {
             var endpoint = KucoinEndpoints.Account.GetSpotOrders(page, Constants.DefaultPageSize);
-            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderSpot>>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderSpot>>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         public async Task<BaseCollectionResponse<OpenOrderResponseSpot>> GetOpenSpotOrders(string symbol)
         {
             var endpoint = KucoinEndpoints.Account.GetOpenSpotOrders(symbol);
-            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<OpenOrderResponseSpot>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<OpenOrderResponseSpot>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         public async Task<BaseApiResponse<OrderListData<OrderSpot>>> GetSpotStopOrders(int page)
         {
             var endpoint = KucoinEndpoints.Account.GetSpotStopOrders(page, Constants.DefaultPageSize);
-            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderSpot>>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderSpot>>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         /// <summary>
@@ -69,7 +66,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         public async Task<BaseCollectionResponse<PositionResponse>> GetPositionsList()
         {
             var endpoint = KucoinEndpoints.Account.GetPositionsList();
-            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<PositionResponse>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<PositionResponse>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
         #region Market
@@ -81,7 +78,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <returns>An instruments response containing trading pair information</returns>
         public async Task<InstrumentsResponse> GetSymbolsAsync(KucoinMarketType marketType)
         {
-            return await this._apiProcessor.ProcessGetRequest<InstrumentsResponse>(KucoinEndpoints.General.AllSymbol(marketType), rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<InstrumentsResponse>(KucoinEndpoints.General.AllSymbol(marketType), (int)RateLimiteTypeRest.Others);
         }
         /// <summary>
         /// The same symbol code can resolve differently per market type, so marketType is required
@@ -89,7 +86,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         public async Task<InstrumentResponse> GetSymbolDetailsAsync(KucoinMarketType marketType, string symbolCode)
         {
-            return await this._apiProcessor.ProcessGetRequest<InstrumentResponse>(KucoinEndpoints.General.SymbolInfo(marketType, symbolCode), rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<InstrumentResponse>(KucoinEndpoints.General.SymbolInfo(marketType, symbolCode), (int)RateLimiteTypeRest.Others);
         }
         #endregion Market
 
@@ -99,7 +96,7 @@ namespace Quasania.Core.DataProviders.Kucoin
             // The account overview endpoint is built with an empty argument rather than a named
             // currency, so the request carries no currency filter.
             var ep = KucoinEndpoints.Account.GetAccountOverview("");
-            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<FutureAccountOverviewResponse>>(ep, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<FutureAccountOverviewResponse>>(ep, (int)RateLimiteTypeRest.Others);
         }
 
         public async Task<BaseApiResponse<KucoinLeverageData>> GetFutureLeverage(string symbol)
@@ -107,7 +104,7 @@ namespace Quasania.Core.DataProviders.Kucoin
             // Only the symbol is passed; the exchange returns the leverage currently set for that
             // one futures symbol, wrapped in the common response envelope.
             var endpoint = KucoinEndpoints.Account.GetFutureLeverage(symbol);
-            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<KucoinLeverageData>>(endpoint, rateLimitWeight: (int)RateLimiteTypeRest.Others);
+            return await this._apiProcessor.ProcessGetRequest<BaseApiResponse<KucoinLeverageData>>(endpoint, (int)RateLimiteTypeRest.Others);
         }
 
     }

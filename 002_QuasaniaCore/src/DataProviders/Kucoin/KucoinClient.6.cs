@@ -48,16 +48,14 @@ public partial class KucoinClient : CommonClient
         var getCandlesticksRequest = request as GetFutureKlinesCandleSticksRequest;
         if (getCandlesticksRequest != null)
         {
-            var klineCandleStickResponse = await GetCandleSticksAsync(getCandlesticksRequest.Symbol!, getCandlesticksRequest.Interval,
-                getCandlesticksRequest.From, getCandlesticksRequest.EndTime);
+            var klineCandleStickResponse = await GetCandleSticksAsync(getCandlesticksRequest);
             return klineCandleStickResponse;
         }
 
         var getSpotCandlesticksRequest = request as GetSpotKlinesCandleSticksRequest;
         if (getSpotCandlesticksRequest != null)
         {
-            var klineCandleStickResponse = await GetCandleSticksAsync(getSpotCandlesticksRequest.Symbol!, getSpotCandlesticksRequest.Interval,
-                getSpotCandlesticksRequest.From, getSpotCandlesticksRequest.EndTime);
+            var klineCandleStickResponse = await GetCandleSticksAsync(getSpotCandlesticksRequest);
             return klineCandleStickResponse;
         }
 
@@ -78,7 +76,7 @@ public partial class KucoinClient : CommonClient
     {
         try
         {
-            var leverageResponse = await GetFuturesLeverageFromApi(instrument.Symbol);
+            var leverageResponse = await GetFutureLeverage(instrument.Symbol);
 
             // Only code 200000 with non-null data is accepted; any other reply, or an exception,
             // falls through to the webpage parser.
@@ -116,7 +114,7 @@ public partial class KucoinClient : CommonClient
 
     public async Task<BaseApiResponse<OrderFuture>> GetOrderStatusAsync(string orderId)
     {
-        var endpoint = KucoinEndpoints.Account.GetOrderInfo(orderId);
+        var endpoint = KucoinEndpoints.Account.GetFutureOrder(orderId);
         return await _apiProcessor.ProcessGetRequest<BaseApiResponse<OrderFuture>>(
             endpoint,
             RequestWeight.None);
@@ -140,29 +138,29 @@ public partial class KucoinClient : CommonClient
             foreach (var ask in snapshot.Asks)
             {
                 ask.Size *= contractMultiplier;
-                AddOrUpdateOrderBookQuote(ask, true);
+                UpdatePriceLevel(ask, true);
             }
 
             foreach (var bid in snapshot.Bids)
             {
                 bid.Size *= contractMultiplier;
-                AddOrUpdateOrderBookQuote(bid, false);
+                UpdatePriceLevel(bid, false);
             }
         }
         else
         {
-            // Only the spot branch records the snapshot's sequence in _lastSequence; the futures
-            // branch leaves the previous value in place.
-            _lastSequence = snapshot.Sequence;
+            // Only the spot branch records the snapshot's sequence in _spotOrderBookSequenceId; the
+            // futures branch leaves the previous value in place.
+            _spotOrderBookSequenceId = snapshot.Sequence;
             foreach (var ask in snapshot.Asks)
-                AddOrUpdateOrderBookQuote(ask, true);
+                UpdatePriceLevel(ask, true);
             foreach (var bid in snapshot.Bids)
-                AddOrUpdateOrderBookQuote(bid, false);
+                UpdatePriceLevel(bid, false);
         }
 
-        // FillOrderBook builds the result from the quotes added above; the local orderBook only
+        // ReworkOrderBook builds the result from the quotes added above; the local orderBook only
         // supplies the level count of 400.
-        return FillOrderBook(orderBook);
+        return ReworkOrderBook(orderBook);
     }
 
     public async Task<BaseApiResponse<AccountsResponse>> GetSpotAccountBalance(string currency)

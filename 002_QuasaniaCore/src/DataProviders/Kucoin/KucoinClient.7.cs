@@ -10,15 +10,10 @@ using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models;
-using Quasania.Core.DataProviders.Kucoin.Models.Error;
-using Quasania.Core.DataProviders.Kucoin.Models.Request.BaseForRequest;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
-using Quasania.Core.DataProviders.Kucoin.Models.Response.BaseForResponse;
 using Quasania.Core.DataProviders.Kucoin.Models.Response.Error;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
-using Quasania.Core.DataProviders.Kucoin.Utils;
 using Quasania.Core.UI.Windows;
-using Quasania.Core.Utils.Extensions;
 
 namespace Quasania.Core.DataProviders.Kucoin
 {
@@ -31,7 +26,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         public async Task<BaseApiResponse<SymbolsWithOpenOrderResponse>> GetSymbolsWithOpenOrders()
         {
-            EndpointData endpoint = KucoinEndpoints.Account.GetSymbolsWitOpenOrders();
+            EndpointData endpoint = KucoinEndpoints.Account.GetSymbolsWitOpenSpotOrders();
 
             BaseApiResponse<SymbolsWithOpenOrderResponse> response = await _apiProcessor.ProcessGetRequest<BaseApiResponse<SymbolsWithOpenOrderResponse>>(endpoint);
             
@@ -66,7 +61,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 
                 foreach (var instrumentTicker in response.Instruments.Ticker)
                 {
-                    instrumentTickersResponse.InstrumentTickers.Add(ConvertTickerResponseToInstrumentTicker(instrumentTicker, KucoinMarketType.Futures));
+                    instrumentTickersResponse.InstrumentTickers.Add(CreateInstrumentTicker(instrumentTicker, KucoinMarketType.Futures));
                 }
             }
             catch { }

@@ -16,18 +16,18 @@ namespace Quasania.Core.DataProviders.Kucoin
 		private async Task GetPrimaryDataSharedAsync()
 		{
 			List<OpenOrderResponseSpot> ordersSpotAll = [];
-			var resultSymbol = await GetOpenOrderSymbolsAsync();
+			var resultSymbol = await GetSymbolsWithOpenOrders();
 			foreach (var symbol in resultSymbol.Data.Symbols)
 			{
-				var resultOrder = await GetOpenOrderAsync(symbol);
+				var resultOrder = await GetOpenSpotOrders(symbol);
 				ordersSpotAll.AddRange(resultOrder.Data);
 			}
 			foreach (var order in ordersSpotAll)
 			{
-				await GetOrderDetailSharedAsync(order);
+				await UpdateOrderAsyncMargin(order);
 			}
 			List<OrderSpot> ordersSpotDone = [];
-			var resultSpotDone = await GetOrderAsync(1);
+			var resultSpotDone = await GetSpotOrders(1);
 			ordersSpotDone.AddRange(resultSpotDone.Data.Items);
 			// Page 1 always runs, even when TotalPage is zero; later pages only run when page 1
 			// reports more than one page.
@@ -37,74 +37,74 @@ namespace Quasania.Core.DataProviders.Kucoin
 				// TotalPage changed by a later page moves the end of the loop.
 				for (int currentPage = 2; currentPage <= resultSpotDone.Data.TotalPage; currentPage++)
 				{
-					resultSpotDone = await GetOrderAsync(currentPage);
+					resultSpotDone = await GetSpotOrders(currentPage);
 					ordersSpotDone.AddRange(resultSpotDone.Data.Items);
 				}
 			}
 			foreach (var order in ordersSpotDone)
 			{
-				await GetOrderDetailSharedAsync(order);
+				await UpdateOrderAsyncSpot(order);
 			}
 			List<OrderFuture> ordersFutureDone = [];
-			var resultFutureDone = await GetFuturesOrderByStatusAsync(1);
+			var resultFutureDone = await GetFutureOrders(1);
 			ordersFutureDone.AddRange(resultFutureDone.Data.Items);
 			if (resultFutureDone.Data.TotalPage > 1)
 			{
 				for (int currentPage = 2; currentPage <= resultFutureDone.Data.TotalPage; currentPage++)
 				{
-					resultFutureDone = await GetFuturesOrderByStatusAsync(currentPage);
+					resultFutureDone = await GetFutureOrders(currentPage);
 					ordersFutureDone.AddRange(resultFutureDone.Data.Items);
 				}
 			}
 			foreach (var order in ordersFutureDone)
 			{
-				await GetOrderDetailSharedAsync(order, false);
+				await UpdateOrderAsyncFuture(order, false);
 			}
 			// Reuses the futures list for stop orders; clearing it keeps finished futures orders
 			// from getting a second detail call with true.
 			ordersFutureDone.Clear();
-			resultFutureDone = await GetUntriggerStopOrderAsync(1);
+			resultFutureDone = await GetFutureStopOrders(1);
 			ordersFutureDone.AddRange(resultFutureDone.Data.Items);
 			if (resultFutureDone.Data.TotalPage > 1)
 			{
 				for (int currentPage = 2; currentPage <= resultFutureDone.Data.TotalPage; currentPage++)
 				{
-					resultFutureDone = await GetUntriggerStopOrderAsync(currentPage);
+					resultFutureDone = await GetFutureStopOrders(currentPage);
 					ordersFutureDone.AddRange(resultFutureDone.Data.Items);
 				}
 			}
 			foreach (var order in ordersFutureDone)
 			{
-				await GetOrderDetailSharedAsync(order, true);
+				await UpdateOrderAsyncFuture(order, true);
 			}
 
 			// Holds the open orders of every symbol from GetHfOpenOrderSymbolsAsync before any
 			// details load, so all symbols are listed first.
 			List<OpenOrderResponseSpot> ordersFutureAll = [];
-			var resultSymbolFuture = await GetHfOpenOrderSymbolsAsync();
+			var resultSymbolFuture = await GetSymbolsWithOpenStopOrders();
 			foreach (var symbol in resultSymbolFuture.Data.Symbols)
 			{
-				var resultOrder = await GetHfOpenOrderAsync(symbol);
+				var resultOrder = await GetActiveSpotOrders(symbol);
 				ordersFutureAll.AddRange(resultOrder.Data);
 			}
 			foreach (var order in ordersFutureAll)
 			{
-				await GetOrderDetailSharedAsync(order);
+				await UpdateOrderAsyncMargin(order);
 			}
 			List<OrderSpot> ordersSpot = [];
-			var resultSpot = await GetHfOrderAsync(1);
+			var resultSpot = await GetSpotStopOrders(1);
 			ordersSpot.AddRange(resultSpot.Data.Items);
 			if (resultSpot.Data.TotalPage > 1)
 			{
 				for (int currentPage = 2; currentPage <= resultSpot.Data.TotalPage; currentPage++)
 				{
-					resultSpot = await GetHfOrderAsync(currentPage);
+					resultSpot = await GetSpotStopOrders(currentPage);
 					ordersSpot.AddRange(resultSpot.Data.Items);
 				}
 			}
 			foreach (var order in ordersSpot)
 			{
-				await GetOrderDetailSharedAsync(order);
+				await UpdateOrderAsyncSpot(order);
 			}
 		}
 	}

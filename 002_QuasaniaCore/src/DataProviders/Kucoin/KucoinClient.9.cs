@@ -14,19 +14,14 @@ using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models;
-using Quasania.Core.DataProviders.Kucoin.Static;
 using Quasania.Core.ViewModels.DataSeries;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
 using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 using Quasania.Chart.Interfaces;
-using Quasania.Core.CommandHandlers.Command.DataSeries;
-using Quasania.Core.Common.Extension;
-using Quasania.Core.ViewModels.TradingManager;
+using Quasania.Core.Helpers;
 using Quasania.Model.Model;
 using AccountType = Quasania.Core.Enums.AccountType;
-using Account = Quasania.Core.Market.Account;
-using TimeFrameFactory = Quasania.Core.ViewModels.DataSeries.TimeFrameFactory;
 
 namespace Quasania.Core.DataProviders.Kucoin;
 
@@ -43,11 +38,11 @@ public partial class KucoinClient : CommonClient {
                 // clearing _positionCollection fails.
                 _positionCollection.Add(item.Symbol, position);
 
-                position.Instrument = await GetNativeInstrument(item.Symbol, AccountType.FUTURES.GetDescriptionFromEnumValue());
+                position.Instrument = await GetNativeInstrument(item.Symbol, EnumHelper.Description(AccountType.FUTURES));
                 // If the instrument is not found locally, the session connection is asked to
                 // create it. When neither yields one, the multiplier access below throws.
                 if (position.Instrument == null && Session.Instance.GetConnection(ConnectionId) is ConnectionBase client) {
-                    position.Instrument = await client.CreateInstrument(item.Symbol, AccountType.FUTURES.GetDescriptionFromEnumValue());
+                    position.Instrument = await client.CreateInstrument(item.Symbol, EnumHelper.Description(AccountType.FUTURES));
                 }
 
                 // Quantity is contracts times multiplier. For example, 10 contracts at multiplier
@@ -83,17 +78,17 @@ public partial class KucoinClient : CommonClient {
     /// Get a list of accounts.
     /// </summary>
     private async Task GetCurrentAccountBalance() {
-        var balance = await GetFutureAccountOverview();
+        var balance = await GetFuturesAccountOverview();
         if (balance.Data != null) {
             var asset = new Asset {
                 Balance = balance.Data.AvailableBalance,
                 AssetName = balance.Data.Currency,
-                SubAccount = TradingType.Futures.GetDescriptionFromEnumValue(),
+                SubAccount = EnumHelper.Description(KucoinMarketType.Futures),
             };
 
             // The sub-account key is the TradingType description, and SubAccounts must already
             // hold an entry for it, or the indexer throws.
-            SubAccounts[TradingType.Futures.GetDescriptionFromEnumValue()].AddAsset(asset);
+            SubAccounts[EnumHelper.Description(KucoinMarketType.Futures)].AddAsset(asset);
 
             AssetChanged?.Invoke(
                 this,
@@ -114,15 +109,15 @@ public partial class KucoinClient : CommonClient {
 
         // Only account ids tagged with the Spot enum name are read. Each one makes a separate
         // request.
-        foreach (var item in _accountIdList.Where(p => p.Value == TradingType.Spot.ToString())) {
-            var asset = await GetAccount(item.Key);
+        foreach (var item in _subAccountsById.Where(p => p.Value == KucoinMarketType.Spot.ToString())) {
+            var asset = await GetSpotAccountBalance(item.Key);
             var a = new Asset {
                 Balance = asset.Data.Available.Value,
                 AssetName = asset.Data.Currency,
-                SubAccount = TradingType.Spot.GetDescriptionFromEnumValue(),
+                SubAccount = EnumHelper.Description(KucoinMarketType.Spot),
             };
 
-            SubAccounts[TradingType.Spot.GetDescriptionFromEnumValue()].AddAsset(a);
+            SubAccounts[EnumHelper.Description(KucoinMarketType.Spot)].AddAsset(a);
 
             AssetChanged?.Invoke(
                 this,
@@ -136,7 +131,7 @@ public partial class KucoinClient : CommonClient {
 
         #region margin
 
-        var margin = await GetMarginAccounts();
+        var margin = await GetMarginAccountsAsync();
 
         if (margin.Data != null) {
             // Margin currencies with a zero total balance are skipped.
@@ -144,10 +139,10 @@ public partial class KucoinClient : CommonClient {
                 var asset = new Asset {
                     Balance = item.Available.Value,
                     AssetName = item.Currency,
-                    SubAccount = TradingType.Margin.GetDescriptionFromEnumValue(),
+                    SubAccount = EnumHelper.Description(KucoinMarketType.Margin),
                 };
 
-                SubAccounts[TradingType.Margin.GetDescriptionFromEnumValue()].AddAsset(asset);
+                SubAccounts[EnumHelper.Description(KucoinMarketType.Margin)].AddAsset(asset);
 
                 AssetChanged?.Invoke(
                     this,
@@ -170,7 +165,7 @@ public partial class KucoinClient : CommonClient {
         var endPoint = KucoinEndpoints.Account.ModifySpotOrder();
         HttpContent content = new StringContent(JsonConvert.SerializeObject(parameters), Encoding.UTF8, MediaTypeNames.Application.Json);
 
-        return await _apiProcessor.ProcessPostRequest<BaseApiResponse<OrderResponse>>(endPoint, false, content);
+        return await _apiProcessor.ProcessPostRequest<BaseApiResponse<OrderResponse>>(endPoint, content: content);
     }
 
     /// <summary>
@@ -188,14 +183,14 @@ public partial class KucoinClient : CommonClient {
             // applied.
             if (data.Data.ClientOid == null) {
                 order = _orderCollection.Values.FirstOrDefault(
-                    t => t.Instrument.ID == data.Data.Symbol
+                    t => t.Instrument.Symbol == data.Data.Symbol
                          && t.Sid == data.Data.OrderId);
             } else if (_orderCollection.ContainsKey(data.Data.ClientOid)) {
                 order = _orderCollection[data.Data.ClientOid];
             }
 
             if (order != null) {
-                if (data.Data.Type == KucoinWebsocketOrderType.canceled) {
+                if (data.Data.Type == KucoinWebsocketOrderType.Canceled) {
                     // A cancel can arrive while the order is being replaced under the same client
                     // id. After the wait, the event is dropped if the order's Sid no longer
                     // matches the cancelled OrderId, so the newer order is not cancelled.
@@ -205,18 +200,18 @@ public partial class KucoinClient : CommonClient {
                     }
                 }
 
-                if (order.Instrument.Type == AccountType.FUTURES.GetDescriptionFromEnumValue()) {
+                if (order.Instrument.Type == EnumHelper.Description(AccountType.FUTURES)) {
                     if (order.IsMargin) {
                         switch (data.Data.Type) {
-                            case KucoinWebsocketOrderType.canceled:
+                            case KucoinWebsocketOrderType.Canceled:
                                 order.Quantity = data.Data.FilledSize ?? 0;
                                 break;
-                            case KucoinWebsocketOrderType.filled:
+                            case KucoinWebsocketOrderType.Filled:
                                 order.Quantity = data.Data.MatchSize ?? 0;
                                 order.FillPrice = data.Data.MatchPrice ?? 0;
                                 break;
-                            case KucoinWebsocketOrderType.match:
-                            case KucoinWebsocketOrderType.update:
+                            case KucoinWebsocketOrderType.Match:
+                            case KucoinWebsocketOrderType.Update:
                                 order.Quantity = data.Data.FilledSize ?? 0;
                                 break;
                             default:
@@ -235,9 +230,9 @@ public partial class KucoinClient : CommonClient {
 
                 // An order already in Execute state is not moved back by a later cancel message.
                 // Every other combination is applied and raised as a status change.
-                if (order.OrderState != OrderState.Execute || GetOrderState(data.Data.Type, 0, 0) != OrderState.Cancelled) {
+                if (order.OrderState != OrderState.Execute || ParseOrderState(data.Data.Type, 0, 0) != OrderState.Cancelled) {
                     order.AccountType = AccountType.FUTURES;
-                    order.OrderState = GetOrderState(data.Data.Type, data.Data.FilledSize ?? 0, data.Data.RemainSize ?? 0);
+                    order.OrderState = ParseOrderState(data.Data.Type, data.Data.FilledSize ?? 0, data.Data.RemainSize ?? 0);
                     if (order.OrderState == OrderState.Execute) {
                         var timestamp = data.Data.OrderTime;
                         // Timestamps above 10^12 are taken as finer than milliseconds and divided
@@ -259,13 +254,13 @@ public partial class KucoinClient : CommonClient {
                         }
                     } else if (order.OrderType == OrderType.Limit) {
                         order.LimitPrice = data.Data.Price ?? 0;
-                    } else if (data.Data.OrderType == KucoinOrderType.stop) {
+                    } else if (data.Data.OrderType == KucoinOrderType.Stop) {
                         order.StopPrice = 0;
                     }
 
-                    if (data.Data.OrderType == KucoinOrderType.limit || data.Data.OrderType == KucoinOrderType.market) {
+                    if (data.Data.OrderType == KucoinOrderType.Limit || data.Data.OrderType == KucoinOrderType.Market) {
                         order.OrderType = OrderType.Limit;
-                    } else if (data.Data.OrderType == KucoinOrderType.stop) {
+                    } else if (data.Data.OrderType == KucoinOrderType.Stop) {
                         order.OrderType = OrderType.StopMarket;
                     }
 
@@ -289,13 +284,13 @@ public partial class KucoinClient : CommonClient {
                 var position = new Position();
                 _positionCollection.Add(response.Symbol, position);
 
-                position.Instrument = await GetNativeInstrument(response.Symbol, AccountType.FUTURES.GetDescriptionFromEnumValue());
+                position.Instrument = await GetNativeInstrument(response.Symbol, EnumHelper.Description(AccountType.FUTURES));
                 // A missing multiplier falls back to 1 here, so the quantity equals the contract
                 // count.
                 position.Quantity = response.CurrentQty * (position.Instrument.Multiplier ?? 1);
                 position.MarketPosition = position.Quantity < 0 ? MarketPosition.Short : MarketPosition.Long;
                 position.Quantity = Math.Abs(position.Quantity);
-                position.AverageEntryPrice = response.AvgEntryPrice;
+                position.AverageEntryPrice = (double)response.AvgEntryPrice;
                 PositionChanged(this,
                     new PositionChangedResponse {
                         Position = position
@@ -315,7 +310,7 @@ public partial class KucoinClient : CommonClient {
                 position.MarketPosition = position.Quantity < 0 ? MarketPosition.Short : MarketPosition.Long;
 
                 position.Quantity = Math.Abs(position.Quantity);
-                position.AverageEntryPrice = response.AvgEntryPrice;
+                position.AverageEntryPrice = (double)response.AvgEntryPrice;
 
                 PositionChanged(this,
                     new PositionChangedResponse {

@@ -8,13 +8,10 @@ using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
-using Quasania.Core.DataProviders.Kucoin.Models.Service.Response;
 using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Market;
-using Quasania.Core.Models;
-using Quasania.Core.Models.Service;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.Kucoin;
@@ -23,14 +20,7 @@ public partial class KucoinClient : CommonClient
 {
     private async Task<BaseApiResponse<OrderFuture>> GetOrder(string orderId)
     {
-        return await _apiProcessor.InvokeRequest<OrderFuture>(HttpMethod.Get, 
-            $"/api/v1/orders/{orderId}", null, KucoinURIType.Spot, isPrivate: true);
-    }
-
-    private async Task<BaseCollectionResponse<OpenOrderResponseSpot>> GetOrderSpot(string orderId)
-    {
-        return await _apiProcessor.InvokeCollectionRequest<BaseCollectionResponse<OpenOrderResponseSpot>, OpenOrderResponseSpot>
-            (HttpMethod.Get, $"/api/v1/hf/orders/{orderId}", null, KucoinURIType.Spot, isPrivate: true);
+        return await GetOrderStatusAsync(orderId);
     }
 
     public override async Task CancelOrder(IRequest request)
@@ -56,19 +46,19 @@ public partial class KucoinClient : CommonClient
         //1min, 3min, 5min, 15min, 30min, 1hour, 2hour, 4hour, 6hour, 8hour, 12hour, 1day, 1week
         if (timeValue == 1 && timeType == "min")
         {
-            return KlineInterval.One;
+            return KlineInterval.OneMinute;
         }
         if (timeValue == 3 && timeType == "min")
         {
-            return KlineInterval.Three;
+            return KlineInterval.ThreeMinutes;
         }
         if (timeValue == 5 && timeType == "min")
         {
-            return KlineInterval.Five;
+            return KlineInterval.FiveMinutes;
         }
         if (timeValue == 15 && timeType == "min")
         {
-            return KlineInterval.Fifteen;
+            return KlineInterval.FifteenMinutes;
         }
         if (timeValue == 30 && timeType == "min")
         {
@@ -80,39 +70,39 @@ public partial class KucoinClient : CommonClient
         }
         if (timeValue == 2 && timeType == "hour")
         {
-            return KlineInterval.TwoHour;
+            return KlineInterval.TwoHours;
         }
         if (timeValue == 4 && timeType == "hour")
         {
-            return KlineInterval.FourHour;
+            return KlineInterval.FourHours;
         }
         if (timeValue == 6 && timeType == "hour")
         {
-            return KlineInterval.SixHour;
+            return KlineInterval.SixHours;
         }
         if (timeValue == 8 && timeType == "hour")
         {
-            return KlineInterval.EightHour;
+            return KlineInterval.EightHours;
         }
         if (timeValue == 12 && timeType == "hour")
         {
-            return KlineInterval.TwelveHour;
+            return KlineInterval.TwelveHours;
         }
         if (timeValue == 1 && timeType == "day")
         {
-            return KlineInterval.Day;
+            return KlineInterval.OneDay;
         }
         if (timeValue == 1 && timeType == "week")
         {
-            return KlineInterval.Week;
+            return KlineInterval.OneWeek;
         }
         if (timeValue == 1 && timeType == "month")
         {
-            return KlineInterval.Month;
+            return KlineInterval.OneMonth;
         }
         // Any pair not listed, such as 3 hours or 2 days, falls back to the one-minute interval
         // instead of failing, so a typo in timeType silently yields one-minute candles.
-        return KlineInterval.One;
+        return KlineInterval.OneMinute;
     }
     
     private KucoinInstrument CreateInstrument(KucoinInstrument instrumentV1, double tickSize, KucoinMarketType marketType)
@@ -471,11 +461,11 @@ public partial class KucoinClient : CommonClient
         double depth = 1)
     {
         // Depth is fixed at 20 levels here; the depth parameter does not affect it.
-        OrderBook orderBook = new OrderBook(symbol, 20, "WSS-Kucoin");
+        OrderBook orderBook = new OrderBook { Levels = 20 };
 
 
         GetOrderBookRequest request = new GetOrderBookRequest(symbol);
-        BaseApiResponse<OrderBookLevel2Response> response;
+        BaseApiResponse<KucoinOrderBookSnapshot> response;
 
 
         if (marketType == KucoinMarketType.Spot)
@@ -571,78 +561,22 @@ public partial class KucoinClient : CommonClient
     }
     public override async Task ChangeOrder(IRequest request)
     {
-        // The cast throws if the request is not a ModifyOrderRequest, unlike CancelOrder, which
-        // ignores other request types.
-        await ModifyOrder((ModifyOrderRequest)request);
+        await AmendOrder(request);
     }
 
 
     public override async Task<double> GetLeverage(Instrument instrument)
     {
-        BaseApiResponse<MarginMode> result = await _apiProcessor.InvokeRequest<MarginMode>(
-            HttpMethod.Get, 
-            $"/api/v2/position?symbol={instrument.NameFull}",
-            null,
-            KucoinURIType.Futures,
-            isPrivate: true
-        );
-
-        // Leverage comes from the child margin mode of the position response; a null Data throws
-        // here.
-        return result.Data.ChildrenMarginMode.Leverage;
+        return await GetLeverageAsync(instrument);
     }
 
     public override async Task<bool> ChangeInitialLeverage(Instrument instrument, double leverage)
     {
-        // The cast truncates fractional leverage, so 2.9 is sent as 2.
-        ChangeInitialLeverageRequest request = new(instrument.NameFull, (int)leverage);
-
-        BaseApiResponse<ChangeInitialLeverageResponse> response = await _apiProcessor.
-            InvokeRequest<ChangeInitialLeverageResponse>(HttpMethod.Post,
-            "/api/v2/changeCrossUserLeverage", request, KucoinURIType.Futures, request.ContentType);
-
-        return response.Data.Result;
+        return await AmendLeverage(instrument, leverage);
     }
 
     public override async Task<bool> Connect(IRequest request)
     {
-        BaseApiResponse<WebsocketConnection> apiResponse = await _apiProcessor.GetPublicWebSocketConnection();
-        IConnection connection = apiResponse.Data;
-    
-
-
-   
-
-        // The app processor is configured lazily, once, from the keys saved by Configure, so
-        // Configure must run before Connect.
-        if (_appApiProcessor is null)
-        {
-            ConfigureProcessor(new ClientConfiguration(_apiKey, _secretKey, CacheTime, ConnectionId));
-        }
-
-        //spot -----
-        List<string> topicsSpot = new List<string>() { "BTC-USDT", "ETH-USDT" };
-
-        if(topicsSpot.Any())
-        {
-            await _appApiProcessor.SubscriptionTickerV1(topicsSpot);             
-        }
-
-        return true;
-    }
-
-
-    public async Task<Guid> ConnectToUserDataWebSocket()
-    {
-        Guid connectionId = Guid.NewGuid();
-        BaseApiResponse<WebsocketConnection> apiResponse = await _apiProcessor.GetPrivateWebSocketConnection();
-        IConnection connection = apiResponse.Data;
-        connection.Id = connectionId;
-        Notificator.Log(TraceLevel.Info, "Connection to UserDataWebSocket");
-        // The connection is given its Guid before connecting, so the returned id matches what the
-        // handlers see; the notificator is attached only after connecting.
-        await _apiProcessor.ConnectToWebSocketAsync(connection, true);
-        _apiProcessor.OrdersWebSocketHandlersManager.SetNotificator(Notificator);
-        return connectionId;
+        return await ConnectToUserData();
     }
 }

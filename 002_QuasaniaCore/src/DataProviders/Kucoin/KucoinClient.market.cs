@@ -8,9 +8,9 @@ using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
 using Quasania.Core.DataProviders.Kucoin.Models.Response;
-using Quasania.Core.DataProviders.Kucoin.Models.Validator;
 using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 using Quasania.Core.DataProviders.Kucoin.WebSockets;
 using Quasania.Core.Enums;
@@ -66,9 +66,9 @@ namespace Quasania.Core.DataProviders.Kucoin
             // Handlers are wired before Configure runs, so every message type has a target once
             // the sockets are set up.
             _userSocketMessages.DepthMessageHandler = KucoinWebSocketDepthHandler;
-            _userSocketMessages.OrdersMessageHandler = KucoinWebSocketOrderHandler;
-            _userSocketMessages.StopOrdersMessageHandler = KucoinWebSocketStopOrderHandler;
-            _userSocketMessages.PositionMessageHandler = KucoinWebSocketPositionHandler;
+            _userSocketMessages.OrdersMessageHandler = OnOrderResponse;
+            _userSocketMessages.StopOrdersMessageHandler = UpdateOrder;
+            _userSocketMessages.PositionMessageHandler = UpdatePosition;
             _userSocketMessages.WalletFutureMessageHandler = KucoinWebSocketWalletFutureHandler;
             _userSocketMessages.WalletSpotMessageHandler = KucoinWebSocketWalletSpotHandler;
 
@@ -85,7 +85,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 
             // Futures messages carry one change per message. Spot messages carry lists of ask and
             // bid changes.
-            if (response.Category == SymbolCategory.Future)
+            if (response.Category == KucoinMarketType.Future)
             {
                 // A book is created the first time a symbol is seen, with 100 levels. TryAdd
                 // leaves any book another thread added first in place.
@@ -106,7 +106,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                 };
                 // The side comes from the change type. Only a type equal to the ask constant
                 // counts as an ask; any other value is applied as a bid.
-                DeleteOrAddOrUpdate(bookOrderInfo, isAsk);
+                UpdatePriceLevel(bookOrderInfo, isAsk);
             }
             else // Spot
             {
@@ -121,11 +121,11 @@ namespace Quasania.Core.DataProviders.Kucoin
                 // update path.
                 foreach (var item in response.Orders.Changes.Asks.Where(a => true))
                 {
-                    DeleteOrAddOrUpdate(item, true);
+                    UpdatePriceLevel(item, true);
                 }
                 foreach (var item in response.Orders.Changes.Bids.Where(a => true))
                 {
-                    DeleteOrAddOrUpdate(item, false);
+                    UpdatePriceLevel(item, false);
                 }
                 // This holds the last sequence end applied, overwritten on every spot message
                 // whatever its symbol.
@@ -136,7 +136,7 @@ namespace Quasania.Core.DataProviders.Kucoin
             // so subscribers are handled one message at a time.
             lock (_depthLock)
             {
-                var callbacks = response.Category == SymbolCategory.Future ? _depthFuturesCallbacks[response.Symbol] : _depthSpotCallbacks[response.Symbol];
+                var callbacks = response.Category == KucoinMarketType.Future ? _depthFuturesCallbacks[response.Symbol] : _depthSpotCallbacks[response.Symbol];
 
                 foreach (var callback in callbacks)
                 {
@@ -150,7 +150,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                         _lastProcessTime = currentTime;
 
                         //  CLONE THE ORDER BOOK BEFORE SENDING TO UI
-                        var orderBookToSend = CloneOrderBook(response.Category == SymbolCategory.Future ? _futuresOrderBooks[response.Symbol] : _spotOrderBooks[response.Symbol]);
+                        var orderBookToSend = CloneOrderBook(response.Category == KucoinMarketType.Future ? _futuresOrderBooks[response.Symbol] : _spotOrderBooks[response.Symbol]);
                         // IsIncrement is set even though the snapshot is the full cloned book. The
                         // third callback argument is always null here.
                         var resultToSend = new OrderBookResult { Snapshot = orderBookToSend, IsIncrement = true };
@@ -323,8 +323,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <param name="request">Request with</param>
         private async Task<KlineCandleStickResponse> GetKlinesCandleSticksSource(GetKlinesCandleSticksRequest request)
         {
-            var item = await _requestClient.SendRequest<KlineCandleStickResponse>(request);
-            return item;
+            return await GetCandleSticksAsync(request);
         }
 
         #endregion
@@ -337,7 +336,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <returns></returns>
         private async Task<BaseCollectionResponse<PositionResponse>> GetCurrentPositions()
         {
-            return await SendKucoinRequestList<PositionResponse>(new KucoinGetPositionsRequest());
+            return await GetPositionsList();
         }
 
         #endregion
@@ -345,42 +344,12 @@ namespace Quasania.Core.DataProviders.Kucoin
         #region Trade API endpoints
 
         /// <summary>
-        /// Send request to create an order
-        /// </summary>
-        /// <param name="request">Create order request with parameter to send</param>
-        /// <param name="orderType">Order type to create</param>
-        /// <param name="isTpSlOrder">Is a special order</param>
-        private async Task<BaseApiResponse<OrderResponse>> CreateOrder(CreateOrderRequest request, OrderType orderType, bool isTpSlOrder = false)
-        {
-            // Take-profit and stop-loss orders skip the validator and are sent as they are. All
-            // other orders go through the validator, which builds and sends the request for the
-            // given order type.
-            if (isTpSlOrder)
-            {
-                return await _requestClient.SendRequest<BaseApiResponse<OrderResponse>>(request);
-            }
-            var validator = new CreateOrderRequestValidator(request, orderType);
-            var item = await validator.ConfigureOrderRequest();
-            return item;
-        }
-
-        /// <summary>
         /// Get all symbols on which there are open orders
         /// </summary>
         /// <returns>Set of unique symbols on which there are open orders</returns>
         private async Task<BaseApiResponse<SymbolsWithOpenOrderResponse>> GetSymbolsWithOpenedOrdersSpot()
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<SymbolsWithOpenOrderResponse>>(new KucoinGetSymbolsWithOpenOrdersSpotRequest());
-            return response;
-        }
-
-        /// <summary>
-        /// Get all symbols on which there are open orders
-        /// </summary>
-        /// <returns>Set of unique symbols on which there are open orders</returns>
-        private async Task<BaseApiResponse<SymbolsWithOpenOrderResponse>> GetSymbolsWithOpenedOrdersFuture()
-        {
-            return await _requestClient.SendRequest<BaseApiResponse<SymbolsWithOpenOrderResponse>>(new KucoinGetSymbolsWithOpenOrdersFutureRequest());
+            return await GetSymbolsWithOpenOrders();
         }
 
         /// <summary>
@@ -388,7 +357,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         private async Task<BaseCollectionResponse<OpenOrderResponseSpot>> GetOpenOrdersSpot(string symbol)
         {
-            return await SendKucoinRequestList<OpenOrderResponseSpot>(new GetOpenOrdersRequestSpot { Symbol = symbol });
+            return await GetOpenSpotOrders(symbol);
         }
 
         /// <summary>
@@ -398,8 +367,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <returns>Response</returns>
         private async Task<BaseApiResponse<OrderListData<OrderFuture>>> GetOrdersDataProviderAsyncFuture(int selectedPage = 1)
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<OrderListData<OrderFuture>>>(new KucoinGetOrdersRequestFuture { CurrentPage = selectedPage });
-            return response;
+            return await GetFutureOrders(selectedPage);
         }
 
         /// <summary>
@@ -409,31 +377,10 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <returns>Response</returns>
         private async Task<BaseApiResponse<OrderListData<OrderSpot>>> GetOrdersDataProviderAsyncSpot(int selectedPage = 1)
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<OrderListData<OrderSpot>>>(new KucoinGetOrdersRequestSpot { CurrentPage = selectedPage });
-            return response;
+            return await GetSpotOrders(selectedPage);
         }
 
-        /// <summary>
-        /// Request for fills listing for the spot market
-        /// </summary>
-        /// <param name="selectedPage">The page to select</param>
-        /// <returns>Response</returns>
-        private async Task<BaseApiResponse<OrderListData<OrderSpot>>> GetFillsDataProviderAsyncSpot(int selectedPage = 1)
-        {
-            var response = await _requestClient.SendRequest<BaseApiResponse<OrderListData<OrderSpot>>>(new KucoinGetFillsRequestSpot { CurrentPage = selectedPage });
-            return response;
-        }
 
-        /// <summary>
-        /// Request for filss listing for the futures market
-        /// </summary>
-        /// <param name="selectedPage">The page to select</param>
-        /// <returns>Response</returns>
-        private async Task<BaseApiResponse<OrderListData<OrderFuture>>> GetFillsDataProviderAsyncFuture(int selectedPage = 1)
-        {
-            var response = await _requestClient.SendRequest<BaseApiResponse<OrderListData<OrderFuture>>>(new KucoinGetFillsRequestFuture { CurrentPage = selectedPage });
-            return response;
-        }
 
         /// <summary>
         /// Get Isolated Margin Risk Limit
@@ -441,8 +388,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <param name="symbol">Symbol to query</param>
         private async Task<BaseApiResponse<KucoinLeverageData>> GetIsolatedMarginRiskLimit(string symbol)
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<KucoinLeverageData>>(new KucoinIsolatedMarginRiskLimitRequest { Symbol = symbol });
-            return response;
+            return await GetFutureLeverage(symbol);
         }
 
         /// <summary>
@@ -451,8 +397,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <param name="request">Request with parameters</param>
         private async Task<BaseApiResponse<object>> ChangeIsolatedMarginRiskLimit(KucoinChangeLeverageRequest request)
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<object>>(request);
-            return response;
+            return await ChangeFutureLeverage(request);
         }
 
         /// <summary>
@@ -461,8 +406,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <returns></returns>
         private async Task<BaseApiResponse<FutureAccountOverviewResponse>> GetAllFoutureAccounts()
         {
-            var response = await _requestClient.SendRequest<BaseApiResponse<FutureAccountOverviewResponse>>(new KucoinGetAccountOverviewRequest());
-            return response;
+            return await GetFuturesAccountOverview();
         }
 
         /// <summary>
@@ -470,7 +414,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         private async Task<BaseCollectionResponse<AccountsResponse>> GetAllSpotAccounts()
         {
-            return await SendKucoinRequestList<AccountsResponse>(new KucoinGetAllAccountsRequest());
+            return await GetAccounts();
         }
 
         /// <summary>
@@ -479,7 +423,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// <param name="id">ID of the account</param>
         private async Task<BaseApiResponse<AccountsResponse>> GetAllSpotAccountsDetail(string id)
         {
-            return await _requestClient.SendRequest<BaseApiResponse<AccountsResponse>>(new KucoinGetAccountsRequest { Id = id });
+            return await GetSpotAccountBalance(id);
         }
 
         /// <summary>
@@ -487,7 +431,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         /// </summary>
         private async Task<BaseApiResponse<MarginAccountsResponse>> GetAllMarginSpotAccounts()
         {
-            return await _requestClient.SendRequest<BaseApiResponse<MarginAccountsResponse>>(new KucoinGetAllMarginAccountsRequest());
+            return await GetMarginAccountsAsync();
         }
         #endregion
     }

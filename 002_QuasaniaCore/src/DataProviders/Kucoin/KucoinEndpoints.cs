@@ -437,6 +437,22 @@ namespace Quasania.Core.DataProviders.Kucoin
             }
 
             /// <summary>
+            /// The finished spot orders, one page of them.
+            /// </summary>
+            public static EndpointData GetSpotOrders(int currentPage = 1, int pageSize = 500)
+            {
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/orders?status=done&pageSize={pageSize}&currentPage={currentPage}"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+            }
+
+            /// <summary>
+            /// The information of the API key the request is signed with.
+            /// </summary>
+            public static EndpointData GetApiKeyInfo()
+            {
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/user/api-key"), EndpointSecurityType.Private, false);
+            }
+
+            /// <summary>
             /// Leverage is read from the position record for the symbol.
             /// </summary>
             public static EndpointData GetFutureLeverage(string symbol)

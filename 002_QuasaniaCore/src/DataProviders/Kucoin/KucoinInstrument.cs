@@ -67,7 +67,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 
 		//Minimum order quantity
 		[JsonProperty("baseMinSize")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? BaseMinSize { get; set; }
 
@@ -88,18 +88,18 @@ namespace Quasania.Core.DataProviders.Kucoin
 		public string QuoteMaxSize { get; set; }
 
 		[JsonProperty("lotSize")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? LotSize { get; set; }
 
 		//Minimum order amount
 		[JsonProperty("minFunds")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? MinFunds { get; set; }
 
 		[JsonProperty("baseIncrement")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? BaseIncrement { get; set; }
 
@@ -111,7 +111,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 		public string QuoteIncrement { get; set; }
 
 		[JsonProperty("priceIncrement")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? PriceIncrement { get; set; }
 
@@ -120,7 +120,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 		/// for price rounding.
 		/// </summary>
 		[JsonProperty("tickSize")]
-		[JsonConverter(typeof(KucoinStringToDoubleConverter))]
+		[JsonConverter(typeof(StringToDoubleConverter))]
 		[Category("Provider specific")]
 		public double? TickSize { get; set; }
 

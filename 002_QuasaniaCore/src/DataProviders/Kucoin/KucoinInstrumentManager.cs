@@ -13,7 +13,6 @@ using Quasania.Core.Helpers;
 using Quasania.Core.UI.Windows;
 using Quasania.Model.Model;
 using Instrument = Quasania.Model.Model.Instrument;
-using InstrumentViewModel = Quasania.Core.DataProviders.Common.InstrumentViewModel;
 
 namespace Quasania.Core.DataProviders.Kucoin;
 
@@ -211,7 +210,7 @@ public class KucoinInstrumentManager : BaseInstrumentManager<KucoinInstrumentVie
         // Types without a table entry fall back to the enum description.
         instrumentDb.Type = TypeConvertTable.ContainsKey(providerInstrumentVm.Type)
             ? TypeConvertTable[providerInstrumentVm.Type]
-            : providerInstrumentVm.Type.Description();
+            : EnumHelper.Description(providerInstrumentVm.Type);
 
         instrumentDb.PriceIncrements = (providerInstrumentVm.TickSize).ToString();
         instrumentDb.ConnectionId = _connection.Id;

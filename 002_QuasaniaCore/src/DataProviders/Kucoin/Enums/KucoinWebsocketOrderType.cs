@@ -16,6 +16,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Enums
         [EnumMember(Value = "received")] Received,
         [EnumMember(Value = "triggered")] Triggered,
         [EnumMember(Value = "cancel")] Cancel,
-        [EnumMember(Value = "trade")] Trade
+        [EnumMember(Value = "trade")] Trade,
+        [EnumMember(Value = "change")] Change
     }
 }

@@ -1,4 +1,7 @@
 using Newtonsoft.Json;
+using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Kucoin.Enums;
+using Quasania.Core.Enums;
 
 namespace Quasania.Core.DataProviders.Kucoin.Models
 {
@@ -6,7 +9,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models
     /// Null ids are left out of the serialized body, so only the identifiers that were set are
     /// sent.
     /// </summary>
-    public class CancelOrderRequest
+    public class CancelOrderRequest : IRequest
     {
         private string orderId;
         private string clientOrderId;
@@ -30,5 +33,20 @@ namespace Quasania.Core.DataProviders.Kucoin.Models
             get => clientOrderId;
             set => clientOrderId = value;
         }
+
+        /// <summary>
+        /// The market of the order, which picks the cancel address; not sent.
+        /// </summary>
+        [JsonIgnore]
+        public KucoinMarketType MarketType { get; set; }
+
+        [JsonIgnore]
+        public string Symbol { get; set; }
+
+        [JsonIgnore]
+        public OrderType OrderType { get; set; }
+
+        [JsonIgnore]
+        public bool IsMargin { get; set; }
     }
 }

@@ -13,6 +13,7 @@ using Quasania.Core.DataProviders.Kucoin.Websockets.Request;
 using Quasania.Core.DataProviders.Utility;
 using Websocket.Client;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Text;
 using System.Security.Authentication;
 using System.Net.WebSockets;
@@ -444,7 +445,7 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
 
         public Guid ConnectToDepthWebSocket(UserDataWebSocketMessages messageEventHandler, 
                                             KucoinMarketType mt, string symbol, bool isTestMode, 
-                                            int levels, BulletPublicResponse token, double multiplier = 1)
+                                            int levels, BulletPrivateResponse token, double multiplier = 1)
         {
             Guard.AgainstNullOrEmpty(symbol, "Symbol can nor be null or empty");
 
@@ -462,7 +463,7 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
         /// <param name="symbol"></param>
         /// <param name="messageEventHandler"></param>
         public Guid ConnectToTradesWebSocket(WebSocketMessageHandler<KucoinTradeResponse> messageEventHandler, 
-                                            KucoinMarketType mt, string symbol, bool isTestMode, BulletPublicResponse token)
+                                            KucoinMarketType mt, string symbol, bool isTestMode, BulletPrivateResponse token)
         {
             Guard.AgainstNullOrEmpty(symbol, "Symbol can nor be null or empty");
             var userDataWebSocketMessage = new UserDataWebSocketMessages();

@@ -19,11 +19,11 @@ public class AccountsResponse
     public string Type { get; set; }
 
     [JsonProperty("balance")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? Balance { get; set; }
 
     [JsonProperty("available")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? Available { get; set; }
 
     /// <summary>

@@ -5,7 +5,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets
 {
     /// <summary>
     /// Futures balance message. Only AvailableBalance and WalletBalance are parsed to numbers
-    /// through KucoinStringToDoubleConverter; every other amount, the version and the timestamp
+    /// through StringToDoubleConverter; every other amount, the version and the timestamp
     /// stay as the raw JSON strings.
     /// </summary>
     public class KucoinFutureBalanceResponse
@@ -31,7 +31,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets
         /// apart from a real zero.
         /// </summary>
         [JsonProperty("availableBalance")]
-        [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double? AvailableBalance { get; set; }
 
         [JsonProperty("isolatedPosMargin")]
@@ -45,7 +45,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets
         /// produced.
         /// </summary>
         [JsonProperty("walletBalance")]
-        [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double? WalletBalance {get;set;}
 
         [JsonProperty("isolatedFundingFeeMargin")]

@@ -23,7 +23,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets
         /// produced.
         /// </summary>
         [JsonProperty("available")]
-        [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+        [JsonConverter(typeof(StringToDoubleConverter))]
         public double? Available { get; set; }
 
         [JsonProperty("hold")]

@@ -7,7 +7,7 @@ namespace Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 
 /// <summary>
 /// Deserialized from private order events on the socket. The numeric fields arrive as strings and
-/// go through KucoinStringToDoubleConverter, so each is null when the field is absent. Non-nullable
+/// go through StringToDoubleConverter, so each is null when the field is absent. Non-nullable
 /// enum fields fall back to their default member when missing, since NullValueHandling.Ignore
 /// leaves the property untouched.
 /// </summary>
@@ -43,7 +43,7 @@ public class OrderWebsocketResponse : IWebSocketResponse
     /// Отмененный объем ордера (заполняется после отмены)
     /// </summary>
     [JsonProperty("canceledSize", NullValueHandling = NullValueHandling.Ignore)]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? CanceledSize { get; set; }
 
     /// <summary>
@@ -86,42 +86,42 @@ public class OrderWebsocketResponse : IWebSocketResponse
     /// Объем ордера
     /// </summary>
     [JsonProperty("size")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? Size { get; set; }
 
     /// <summary>
     /// Исполненный объем ордера
     /// </summary>
     [JsonProperty("filledSize", NullValueHandling = NullValueHandling.Ignore)]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? FilledSize { get; set; }
 
     /// <summary>
     /// Цена ордера
     /// </summary>
     [JsonProperty("price")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? Price { get; set; }
 
     /// <summary>
     /// Цена матчинга
     /// </summary>
     [JsonProperty("matchPrice", NullValueHandling = NullValueHandling.Ignore)]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? MatchPrice { get; set; }
 
     /// <summary>
     /// Объем матчинга
     /// </summary>
     [JsonProperty("matchSize", NullValueHandling = NullValueHandling.Ignore)]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? MatchSize { get; set; }
 
     /// <summary>
     /// Оставшийся объем ордера
     /// </summary>
     [JsonProperty("remainSize", NullValueHandling = NullValueHandling.Ignore)]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? RemainSize { get; set; }
 
     /// <summary>

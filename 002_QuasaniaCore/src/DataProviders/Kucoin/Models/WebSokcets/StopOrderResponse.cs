@@ -16,7 +16,7 @@ public class StopOrderResponse
     public string OrderId { get; set; }
 
     [JsonProperty("orderPrice")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? OrderPrice { get; set; }
 
     [JsonProperty("orderType")]
@@ -36,7 +36,7 @@ public class StopOrderResponse
     public string Stop { get; set; }
 
     [JsonProperty("stopPrice")]
-    [JsonConverter(typeof(KucoinStringToDoubleConverter))]
+    [JsonConverter(typeof(StringToDoubleConverter))]
     public double? StopPrice { get; set; }
 
     [JsonProperty("stopPriceType", NullValueHandling = NullValueHandling.Ignore)]
