@@ -229,15 +229,11 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                         // throws here and the exception is logged by the catch below.
                         switch (topicArr[1])
                         {
-                            // 'spot' balance channel
-                            case "BALANCE":
-                                // For "/account/balance" this segment is "BALANCE" rather than
-                                // "SPOT:...". In that case topicArr[1] is "ACCOUNT", not
-                                // "BALANCE", so that message falls to the default case and is
-                                // dropped.
+                            // 'spot' balance channel, "/account/balance"
+                            case "ACCOUNT":
                                 var channel = topicArr[2].Split(':');
 
-                                if (channel[0] == "SPOT")
+                                if (channel[0] == "BALANCE")
                                 {
                                     var balanceSpotResponse = JsonConvert.DeserializeObject<KucoinPrivateWebsocketResponse<KucoinSpotBalanceResponse>>(message);
                                     webSocketMessageType.WalletSpotMessageHandler?.Invoke(balanceSpotResponse);
@@ -263,7 +259,8 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                                     webSocketMessageType.TradeMessageHandler?.Invoke(new KucoinTradeResponse(response));
                                 }
                                 break;
-                            case "POSITIONS":
+                            // "/contract/positionAll"
+                            case "CONTRACT":
                                 channel = topicArr[2].Split(':');
                                 if (channel[0] == "POSITIONALL")
                                 {
@@ -290,13 +287,13 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                                     webSocketMessageType.DepthMessageHandler?.Invoke(depthResponse);
                                     break;
                                 }
-                                else if (channel[0] == "STOPORDER")
+                                else if (channel[0] == "ADVANCEDORDERS")
                                 {
                                     var stopOrderResponse = JsonConvert.DeserializeObject<KucoinPrivateWebsocketResponse<StopOrderResponse>>(message);
                                     webSocketMessageType.StopOrdersMessageHandler?.Invoke(stopOrderResponse);
                                     break;
                                 }
-                                else if (channel[0] == "ORDER")
+                                else if (channel[0] == "TRADEORDERS")
                                 {
                                     var orderResponse = JsonConvert.DeserializeObject<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>>(message);
                                     webSocketMessageType.OrdersMessageHandler?.Invoke(orderResponse);
@@ -320,18 +317,19 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                                 }
                                 else
                                 {
-                                    webSocketMessageType.TradeMessageHandler?.Invoke(new KucoinTradeResponse(response));
+                                    // The spot order channels ("/spotMarket/tradeOrders" and
+                                    // "/spotMarket/advancedOrders") are routed with the spot case.
+                                    goto case "SPOT";
                                 }
-                                break;
                             case "SPOT":
                                 channel = topicArr[2].Split(':');
                                 switch (channel[0])
                                 {
-                                    case "ORDER":
+                                    case "TRADEORDERS":
                                         var orderResponse = JsonConvert.DeserializeObject<KucoinPrivateWebsocketResponse<OrderWebsocketResponse>>(message);
                                         webSocketMessageType.OrdersMessageHandler?.Invoke(orderResponse);
                                         break;
-                                    case "STOPORDER":
+                                    case "ADVANCEDORDERS":
                                         var stopOrderResponse = JsonConvert.DeserializeObject<KucoinPrivateWebsocketResponse<StopOrderResponse>>(message);
                                         webSocketMessageType.StopOrdersMessageHandler?.Invoke(stopOrderResponse);
                                         break;
