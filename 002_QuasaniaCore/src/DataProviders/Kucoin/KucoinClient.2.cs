@@ -71,9 +71,9 @@ public partial class KucoinClient : CommonClient
             MinLotSize = dataSeriesParams.Instrument.MinLotSize,
         };
 
-        // Leaves the request's market type as set, with no lookup by type name beyond this
-        // comparison; names other than "FUTURE" take the else branch.
-        if (dataSeriesParams.Instrument.Type.ToUpper() == "FUTURE")
+        // Spot instruments ask for the spot book; every other type takes the else branch and asks
+        // for the futures book.
+        if (dataSeriesParams.Instrument.Type.ToUpper() == "SPOT")
             depthDataRequest.MarketType = KucoinMarketType.Spot;
         else depthDataRequest.MarketType = KucoinMarketType.Futures;
 
@@ -147,9 +147,9 @@ public partial class KucoinClient : CommonClient
         DateTime endDate)
     {
 
-        // Both sides go through ToUpper, so any casing of "Perpetual" selects the futures candle
+        // Instruments stored with the manager's futures type, in any casing, get the futures candle
         // request and every other type falls to spot.
-        if (dataSeriesParams.Instrument.Type.ToUpper() == "Perpetual".ToUpper())
+        if (dataSeriesParams.Instrument.Type.ToUpper() == KucoinInstrumentManager.TypeConvertTable[KucoinMarketType.Futures])
         {
 
             return new GetFutureKlinesCandleSticksRequest()

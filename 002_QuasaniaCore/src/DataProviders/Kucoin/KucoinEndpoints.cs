@@ -263,12 +263,12 @@ namespace Quasania.Core.DataProviders.Kucoin
                 if (request.MarketType == KucoinMarketType.Futures)
                 {
                     var req = GetUrlQueryParams((GetFutureKlinesCandleSticksRequest)request);
-                    return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/kline/query{req}"), EndpointSecurityType.None, false);
+                    return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/kline/query?{req}"), EndpointSecurityType.None, false);
                 }
 
                 // Any market type other than Futures is treated as spot here.
                 var req2 = GetUrlQueryParams((GetSpotKlinesCandleSticksRequest)request);
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/candles{req2}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/candles?{req2}"), EndpointSecurityType.None, false);
             }
         }
 
