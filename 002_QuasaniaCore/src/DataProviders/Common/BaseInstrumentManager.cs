@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Data;
-using Newtonsoft.Json;
+using System.Xml.Serialization;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.ViewModels;
@@ -165,10 +166,15 @@ namespace Quasania.Core.DataProviders.Common
             FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>
+        /// <summary>
+        /// The provider's own data of an instrument, kept in Instrument.ProviderData as XML, the form
+        /// the clients read it back in.
+        /// </summary>
         protected string Serialize(object providerData)
         {
-            return JsonConvert.SerializeObject(providerData);
+            using var writer = new StringWriter();
+            new XmlSerializer(providerData.GetType()).Serialize(writer, providerData);
+            return writer.ToString();
         }
 
         #endregion

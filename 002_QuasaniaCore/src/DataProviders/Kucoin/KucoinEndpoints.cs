@@ -263,12 +263,12 @@ namespace Quasania.Core.DataProviders.Kucoin
                 if (request.MarketType == KucoinMarketType.Futures)
                 {
                     var req = GetUrlQueryParams((GetFutureKlinesCandleSticksRequest)request);
-                    return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/kline/query{req}"), EndpointSecurityType.None, false);
+                    return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/kline/query?{req}"), EndpointSecurityType.None, false);
                 }
 
                 // Any market type other than Futures is treated as spot here.
                 var req2 = GetUrlQueryParams((GetSpotKlinesCandleSticksRequest)request);
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/candles{req2}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/candles?{req2}"), EndpointSecurityType.None, false);
             }
         }
 
@@ -434,6 +434,22 @@ namespace Quasania.Core.DataProviders.Kucoin
             public static EndpointData GetFutureStopOrders(int currentPage = 1, int pageSize = 500)
             {
                 return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/stopOrders?pageSize={pageSize}&currentPage={currentPage}"), EndpointSecurityType.Private, false, null, KucoinMarketType.Futures.ToString());
+            }
+
+            /// <summary>
+            /// The finished spot orders, one page of them.
+            /// </summary>
+            public static EndpointData GetSpotOrders(int currentPage = 1, int pageSize = 500)
+            {
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/orders?status=done&pageSize={pageSize}&currentPage={currentPage}"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+            }
+
+            /// <summary>
+            /// The information of the API key the request is signed with.
+            /// </summary>
+            public static EndpointData GetApiKeyInfo()
+            {
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/user/api-key"), EndpointSecurityType.Private, false);
             }
 
             /// <summary>
