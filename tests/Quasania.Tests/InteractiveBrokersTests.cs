@@ -174,7 +174,7 @@ namespace Quasania.Tests
             Assert.Equal((MarketPosition.Short, 2d, 4790d), (positions[0].MarketPosition, positions[0].Quantity, positions[0].AverageEntryPrice));
             Assert.Equal(("STOCK", MarketPosition.Flat), (positions[1].Instrument.Type, positions[1].MarketPosition));
             Assert.Equal(new[] { ("USD", 1520.75, "DU123") }, assets.Select(a => (a.AssetName, a.Balance, a.SubAccount)));
-            Assert.Equal(new[] { (0d, -35.5), (12d, -35.5) }, accounts.Select(a => (a.Realized, a.Unrealized)));
+            Assert.Equal(new (double?, double?)[] { (0d, -35.5), (12d, -35.5) }, accounts.Select(a => (a.Realized, a.Unrealized)));
         }
     }
 }
