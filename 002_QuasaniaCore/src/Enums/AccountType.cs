@@ -30,6 +30,7 @@ namespace Quasania.Core.Enums
         Exchange,
         Demo,
         Real,
-        Htx
+        Htx,
+        Options
     }
 }

@@ -14,7 +14,7 @@ using Quasania.Core.Enums;
 /// </summary>
 public static class EnumHelper
 {
-	public static string Description(Enum value)
+	public static string Description(this Enum value)
 	{
 		var field = value.GetType().GetField(value.ToString());
 		return field?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();

@@ -20,5 +20,16 @@ namespace Quasania.Core.Market
         /// <summary>The instrument's last price as the provider reported it with the position.</summary>
         public double Price { get; set; }
         public DateTime EntryDate { get; set; }
+        public double AveragePrice { get; set; }
+        public double LiquidationPrice { get; set; }
+        public double BreakEvenPrice { get; set; }
+
+        /// <summary>The position's value in the quote currency as the provider set it.</summary>
+        public double Value { get; private set; }
+
+        public void SetValue(double value)
+        {
+            Value = value;
+        }
     }
 }
