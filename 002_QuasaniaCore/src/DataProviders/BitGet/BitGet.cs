@@ -7,6 +7,7 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.BitGet.Models;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
@@ -97,8 +98,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 // Demo turns on server-side paper trading and Live turns on broker trading. Any
                 // other connection type leaves both false. When Options is not a
                 // BitGetConnectionOptions, both flags keep the values from any earlier Connect.
-                _isServerSupported = options.ConnectionType == BitGetConnectionType.Demo;
-                _isBrokerSupported = options.ConnectionType == BitGetConnectionType.Live;
+                _isServerSupported = options.ConnectionType == ConnectionType.Demo;
+                _isBrokerSupported = options.ConnectionType == ConnectionType.Broker;
 
                 // ConnectionId was already set in the initializer, so this assignment repeats it.
                 config.ConnectionId = this.Id;

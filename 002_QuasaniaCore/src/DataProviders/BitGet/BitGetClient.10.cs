@@ -1,13 +1,11 @@
 using Newtonsoft.Json;
 using Quasania.Core.Classes;
 using Quasania.Core.Controllers;
-using Quasania.Core.DataProviders.BitGet.ExtensionMethods;
 using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.UI.Windows;
-using Quasania.Core.Utils;
 using Quasania.DB.DAL.Repositories.Instruments;
 
 namespace Quasania.Core.DataProviders.BitGet
@@ -33,20 +31,21 @@ namespace Quasania.Core.DataProviders.BitGet
 
                 // First throws when no list satisfies IsOwnInstrumentList; the general catch below
                 // turns that into a false return.
-                var instruments = instrumentLists.First(this.IsOwnInstrumentList).InstrumentInstrumentLists.Select(il => il.Instrument.Name).ToList();
+                var instruments = instrumentLists.First(this.IsOwnInstrumentList).InstrumentInstrumentLists.Select(il => il.Instrument.Symbol).ToList();
 
-                // Open orders are synced into local transactions before the live streams are
-                // opened.
+                // The order and position collections are reset and the user data stream opened,
+                // then open orders are synced into local transactions.
+                await this.RefetchBitgetOrders();
                 await this.TransactionsGetAsync(instruments);
-                await this.GetExchangeInstrumentsListAsync();
-                await this.GetAllCurrenciesAsync();
+                await this.GetInstrumentsInternal(null);
+                await this.GetAccount();
 
                 // One timestamp is taken so the value sent to each stream matches the one signed
                 // into its signature; both streams share it.
                 var seconds = DateTimeOffset.UtcNow;
 
-                this.websocketApi.ConnectToPositionsWebSocket(this.ApiKey, this.ApiSecret, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty));
-                this.websocketApi.ConnectToSpotMarginOrdersWebSocket(this.ApiKey, this.ApiSecret, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty), instruments);
+                this._UserDataClient.ConnectToPositionsWebSocket(this._userDataWsResult, this._UserDataMessagesHandler, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty));
+                this._UserDataClient.ConnectToSpotMarginOrdersWebSocket(this._userDataWsResult, this._UserDataMessagesHandler, false, seconds.ToUnixTimeSeconds(), this.GetSignature(seconds.ToUnixTimeSeconds(), "GET", "/user/verify", string.Empty), instruments);
 
                 return true;
             }
@@ -68,11 +67,11 @@ namespace Quasania.Core.DataProviders.BitGet
 
         public async Task TransactionsGetAsync(List<string> instruments)
         {
-            BitGetResponseWrapper<List<GetSpotOrdersResponseItem>> spotOrders = await this.SpotOrdersGetAsync();
-            BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper> spotPriceTriggeredOrders = await this.SpotPriceTriggeredOrdersGetAsync();
-            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>> futuresOrders = await this.FuturesOrdersGetAsync();
-            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>> futuresPriceTriggeredOrders = await this.FuturesPriceTriggeredOrdersGetAsync();
-            List<SpotMarginOrderResponseItem> spotMarginOrders = await this.SpotMarginOrdersGetAsync(instruments);
+            BitGetResponseWrapper<List<GetSpotOrdersResponseItem>> spotOrders = await this.GetAllSpotOrders();
+            BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper> spotPriceTriggeredOrders = await this.GetSpotPriceTriggeredOrders();
+            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>> futuresOrders = await this.GetFuturesOrders(null);
+            BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>> futuresPriceTriggeredOrders = await this.GetFuturesPriceTriggeredOrders();
+            List<SpotMarginOrderResponseItem> spotMarginOrders = await this.GetSpotMarginOrders(instruments);
 
             if (spotOrders is not null && spotOrders.Data.Any())
             {
@@ -82,7 +81,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     // marker or is not a GUID, so orders whose id is a plain GUID are skipped.
                     if (transaction.ClientOid.Contains("isolated_priceTriggerOrder") || !Guid.TryParse(transaction.ClientOid, out _))
                     {
-                        await this.TransactionUpdateAsync(transaction, "spot");
+                        await this.HandleOrdersSpot(transaction, "spot");
                     }
                 }
             }
@@ -91,7 +90,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 foreach (var transaction in spotPriceTriggeredOrders.Data.OrderList)
                 {
-                    await this.TransactionUpdateAsync(transaction, "spot");
+                    await this.HandleOrdersSpotPrice(transaction, "spot");
                 }
             }
 
@@ -101,7 +100,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 foreach (var transaction in futuresOrders.Data.EntrustedList)
                 {
-                    await this.TransactionUpdateAsync(transaction, "float-contract");
+                    await this.HandleOrdersFutures(transaction, BitGetConst.SWAP);
                 }
             }
 
@@ -109,7 +108,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 foreach (var transaction in futuresPriceTriggeredOrders.Data.EntrustedList)
                 {
-                    await this.TransactionUpdateAsync(transaction, "float-contract");
+                    await this.HandleOrdersFuturesPrice(transaction, BitGetConst.SWAP);
                 }
             }
 
@@ -121,7 +120,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 // is not a GUID.
                 if (transaction.ClientOid.Contains("isolated_priceTriggerOrder") && !Guid.TryParse(transaction.ClientOid, out _))
                 {
-                    await this.TransactionUpdateAsync(transaction, "spot");
+                    await this.HandleOrdersMargin(transaction, "spot");
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
 using System.Net;
@@ -5,19 +6,13 @@ using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
-using Quasania.Core.DataProviders.BitGet.Models.Response.Market;
-using Quasania.Core.DataProviders.BitGet.Models.Response.Order;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataProviders.Common.Request;
-using Quasania.Core.DataProviders.Common.Response.OrderActionResponse;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Interfaces.Market;
-using Quasania.Core.DataProviders.Interfaces.Queries;
-using Quasania.Core.DataProviders.Interfaces.Request;
-using Quasania.Core.DataProviders.Interfaces.Response;
-using Quasania.Core.DataProviders.Queries;
+using Quasania.Core.Enums;
 using Quasania.Core.Market;
+using QuantityType = Quasania.Core.Market.QntType;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
@@ -53,9 +48,9 @@ namespace Quasania.Core.DataProviders.BitGet
                 Side = (BitGetOrderSide)(order.OrderAction == OrderAction.Buy ? 0 : 1),
                 OrderType = (BitGetOrderType)(order.OrderType == OrderType.Limit ? 0 : 1),
                 Force = tradingOpts != null ? GetForce(tradingOpts.TimeInForce, tradingOpts.PostOnly) : GetForce(order.TimeInForce, false),
-                Size = Convert.ToDouble(Convert.ToDecimal(GetOrderSize(order))),
+                Size = Convert.ToDouble(Convert.ToDecimal(CalculateSize(order))),
                 ClientOid = order.Guid,
-                Price = order.OrderType == OrderType.Limit ? order.LimitPrice : (double?)null
+                Price = order.OrderType == OrderType.Limit ? order.LimitPrice : 0
             };
             // For quote-currency orders, QuoteQuantity comes from the size actually placed in the
             // request, so it matches what is sent.
@@ -70,7 +65,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 endpoint.Uri.AbsolutePath, endpoint.Uri.Query, bodyData);
 
             await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(endpoint,
-                HttpStatusCode.OK, new StringContent(bodyData, Encoding.UTF8, "application/json"), timestamp.ToString(),
+                (int)HttpStatusCode.OK, new StringContent(bodyData, Encoding.UTF8, "application/json"), timestamp.ToString(),
                 signature);
         }
         /// <summary>
@@ -130,7 +125,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
             await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(
                 endpoint,
-                HttpStatusCode.OK,
+                (int)HttpStatusCode.OK,
                 new StringContent(bodyData, Encoding.UTF8, "application/json"),
                 timestamp.ToString(),
                 signature
@@ -166,7 +161,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 Symbol = order.Instrument.Symbol,
                 QuoteSize =
                     (order.OrderAction == OrderAction.Buy && order.OrderType == OrderType.Market)
-                        ? Convert.ToDouble(Convert.ToDecimal(GetQuoteSize(order, order.Instrument.Type)))
+                        ? Convert.ToDouble(Convert.ToDecimal(GetMarketOrderQuoteSize(order, order.Instrument.Type)))
                         : null,
                 BaseSize =
                     (order.OrderAction == OrderAction.Buy && order.OrderType == OrderType.Market)
@@ -204,7 +199,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 endpoint.Uri.AbsolutePath, endpoint.Uri.Query, bodyData);
 
             await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(endpoint,
-                HttpStatusCode.OK, new StringContent(bodyData, Encoding.UTF8, "application/json"), timestamp.ToString(),
+                (int)HttpStatusCode.OK, new StringContent(bodyData, Encoding.UTF8, "application/json"), timestamp.ToString(),
                 signature);
         }
         #endregion
@@ -215,7 +210,7 @@ namespace Quasania.Core.DataProviders.BitGet
         /// nothing. The order is stored in _orderCollection before any checks, so it stays there
         /// even when validation throws.
         /// </summary>
-        public async Task EnterAsync(IRequest request)
+        public override async Task SubmitOrder(IRequest request)
         {
             if (request is SubmitOrderRequest submitOrderRequest)
             {
@@ -240,7 +235,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         // Reached for non-margin spot orders of any type other than Market or
                         // Limit. A margin order of a type other than Market, Limit, StopMarket or
                         // StopLimit falls through without being sent.
-                        await EnterSpotTriggerOrderAsync(submitOrderRequest.Order, submitOrderRequest.TradingOptions);
+                        await SubmitSpotPriceTriggeredOrder(submitOrderRequest.Order);
                     }
                     else if (submitOrderRequest.Order.OrderType == OrderType.StopMarket ||
                              submitOrderRequest.Order.OrderType == OrderType.StopLimit)
@@ -248,12 +243,12 @@ namespace Quasania.Core.DataProviders.BitGet
                         throw new BitGetException("Spot Order type not supported.");
                     }
                 }
-                else if (submitOrderRequest.Order.Instrument.Type.ToUpper() == "FUTURES")
+                else if (submitOrderRequest.Order.Instrument.Type.ToUpper() == BitGetConst.SWAP)
                 {
                     if (submitOrderRequest.Order.OrderType == OrderType.Market ||
                         submitOrderRequest.Order.OrderType == OrderType.Limit)
                     {
-                        await EnterFuturesOrderAsync(submitOrderRequest.Order, submitOrderRequest.TradingOptions);
+                        await CreateOrder(submitOrderRequest.Order, submitOrderRequest.TradingOptions);
                     }
                     else
                     {

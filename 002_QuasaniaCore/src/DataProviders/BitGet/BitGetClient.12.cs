@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
 using System;
 using System.Drawing;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Quasania.Core.DataProviders.BitGet.Enums;
-using Quasania.Core.DataProviders.BitGet.Enums.MessageTypes.Private.Response;
 using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
@@ -14,9 +14,9 @@ using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Extensions;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.Enum;
+using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.Source.Controls;
+using QuantityType = Quasania.Core.Market.QntType;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
@@ -46,7 +46,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 TriggerPrice = order.StopPrice,
                 OrderType = order.OrderType == OrderType.StopLimit ? BitGetOrderType.limit : BitGetOrderType.market,
                 ExecutePrice = order.OrderType == OrderType.StopLimit ? order.LimitPrice : null,
-                Size = Convert.ToDouble(Convert.ToDecimal(FormatQuantity(order))),
+                Size = Convert.ToDouble(Convert.ToDecimal(CalculateSize(order))),
                 ClientOid = order.Guid
             };
 
@@ -71,7 +71,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
             await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(
                 endpoint,
-                (int)ProcessorCallingMemberType.Other,
+                (int)HttpStatusCode.OK,
                 new StringContent(json, Encoding.UTF8, "application/json"),
                 ts.ToString(), signature).ConfigureAwait(false);
         }

@@ -21,7 +21,6 @@ using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Core.Respository;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.BitGet
@@ -54,7 +53,7 @@ namespace Quasania.Core.DataProviders.BitGet
                             var fillPrice = 0.0;
                             var stopPrice = 0.0;
                             // Any side other than BUY is mapped to Sell.
-                            orderData.OrderAction = order.Side == TradeSide.BUY ? OrderAction.Buy : OrderAction.Sell;
+                            orderData.OrderAction = order.Side == BitGetOrderSide.Buy ? OrderAction.Buy : OrderAction.Sell;
                             if (orderData.OrderType == OrderType.Limit)
                             {
                                 if (orderData.OrderAction == OrderAction.Buy)
@@ -293,8 +292,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 var responses = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook orderBook;
-                var depthCache = responseItem.Arguments.InstType == BitGetInstType.spot? amt: ams;
-                responses = responseItem.Arguments.InstType == BitGetInstType.spot? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
+                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? amt: ams;
+                responses = responseItem.Arguments.InstType == BitGetProductType.SPOT? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
                 // The first message for an instrument creates its book. Later messages update the
                 // same cached instance.
                 if (!depthCache.ContainsKey(responseItem.Arguments.InstrumentId))
@@ -377,8 +376,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 var responses = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook orderBook;
-                var depthCache = responseItem.Arguments.InstType == BitGetInstType.spot? amt: ams;
-                responses = responseItem.Arguments.InstType == BitGetInstType.spot? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
+                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? amt: ams;
+                responses = responseItem.Arguments.InstType == BitGetProductType.SPOT? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
                 if (!depthCache.ContainsKey(responseItem.Arguments.InstrumentId))
                 {
                     // A book created here is limited to 75 levels. A book first created by the
@@ -473,7 +472,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
         public async override Task<bool> Connect(IRequest request)
         {
-            var result = await ApiConnect(request);
+            var result = await ConnectAsync();
             return result;
         }
 
@@ -484,7 +483,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
         public override async Task<IResponse> GetTickers(IRequest request)
         {
-            return await GetTickersInternal(request);
+            return await GetInstrumentTickersResponse(request);
         }
 
         public override async Task<IResponse> GetHistoricalData(IRequest request)
@@ -503,9 +502,9 @@ namespace Quasania.Core.DataProviders.BitGet
             return efa.ConnectToTradesWebSocket(
                 new WebSocketMessageHandler<BitGetResponse<TradeResponseItem>>((response) =>
                 {
-                    OnMessageReceived(response, liveCallbackList);
+                    ProcessTradeResponse(response, liveCallbackList, instrument);
                 }), instrument.Symbol,
-                marketType == BitGetMarketType.Spot ? BitGetEndpoints.SpotEndpoint : BitGetEndpoints.UsdFuturesEndpoint, IsTestMode);
+                marketType == BitGetMarketType.Spot ? BitGetProductType.SPOT : BitGetProductType.USDTFUTURES, IsTestMode);
         }
 
         protected override object GetProviderMarketType(string marketType)
@@ -539,7 +538,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
         public async override Task ChangeOrder(IRequest request)
         {
-            _ = await ChangeOrderInternal(request);
+            await ChangeOrderHandler(request);
         }
 
         public override async Task<double> GetLeverage(Model.Model.Instrument instrument)
@@ -558,7 +557,7 @@ namespace Quasania.Core.DataProviders.BitGet
             }).ConfigureAwait(false);
             if (result != null && result.Instruments != null && result.Instruments.Any())
             {
-                var currentInstrument = result.Instruments.FirstOrDefault(x=> !string.IsNullOrEmpty(x.Symbol) && x.Symbol.Equals(instrument.SymbolForData));
+                var currentInstrument = result.Instruments.FirstOrDefault(x=> !string.IsNullOrEmpty(x.Symbol) && x.Symbol.Equals(instrument.Symbol));
             }
             return toReturn;
         }
@@ -570,17 +569,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 return false;
             }
 
-            // The category is always USDT futures. Leverage is truncated toward zero by the int
-            // cast, so 12.7 becomes 12 and values below 1 become 0.
-            var request = new BitGetSetLeverageRequest()
-            {
-                Category = BitGetCategory.USDT_FUTURES,
-                Leverage = (int)leverage,
-                Symbol = instrument.Symbol
-            };
-            
-            // Success means only that the call returned a non-null response.
-            return await ChangeInitialLeverageInternal(request) != null;
+            // Leverage is set for the USDT futures product with USDT as margin coin.
+            return await SetLeverage(instrument, leverage);
         }
 
         public override void Disconnect()
@@ -652,6 +642,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 return new SpotDepthRequest()
                 {
+                    MarketType = BitGetMarketType.Spot,
                     Symbol = dataSeriesParams.Instrument.Symbol,
                     Limit = 50
                 };
@@ -660,6 +651,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // case.
             return new FuturesDepthRequest()
             {
+                MarketType = BitGetMarketType.Futures,
                 Symbol = dataSeriesParams.Instrument.Symbol,
                 ProductType = "usdt-futures",
                 Limit = 50

@@ -2,16 +2,15 @@ using System.Collections.Concurrent;
 using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
-using Quasania.Core.DataProviders.BitGet.WebSocket;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Holdings;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Market;
-using Quasania.Core.Types;
+using MarketType = Quasania.Core.DataProviders.BitGet.Enums.BitGetMarketType;
+using QuantityType = Quasania.Core.Market.QntType;
 
 namespace Quasania.Core.DataProviders.BitGet;
 
@@ -171,100 +170,11 @@ public partial class BitGetClient : CommonClient
         }
     }
 
-    public override async Task SubmitOrder(IRequest request)
-    {
-        if (request is not OrderRequest orderRequest)
-        {
-            return;
-        }
-
-        Order order = orderRequest.Order;
-
-        // Only StopLimit and StopMarket go through the trigger-order endpoints. Every other order
-        // type is placed as a regular order.
-        if (order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.StopMarket)
-        {
-            await SubmitTriggeredOrder(orderRequest.Order);
-        }
-        else
-        {
-            await SubmitRegularOrder(orderRequest.Order);
-        }
-    }
-
-    async Task SubmitTriggeredOrder(Order order, ITradingOptions? tradingOptions = null)
-    {
-        // An order without an instrument is silently dropped. The same applies when building the
-        // request returns null or the response carries no data.
-        if (order.Instrument is null)
-        {
-            return;
-        }
-
-        switch (order.Instrument.Type)
-        {
-            case MarketType.Futures:
-                TriggeredFuturesOrderRequest? triggeredFuturesOrderRequest = GetTriggeredFuturesOrderRequest(order, tradingOptions);
-
-                if (triggeredFuturesOrderRequest is null)
-                {
-                    return;
-                }
-
-                Task<BitGetResponseWrapper<PlaceFuturesPriceTriggerOrderResponse>> futuresPriceTriggeredOrderResponse =
-                    _bitGetRestClient.PlaceFuturesPriceTriggerOrder(triggeredFuturesOrderRequest);
-
-                await futuresPriceTriggeredOrderResponse;
-
-                if (futuresPriceTriggeredOrderResponse.Result.Data is null)
-                {
-                    return;
-                }
-
-                // The placed order is fetched back by the exchange id before publishing, so
-                // listeners see the exchange's view of it rather than the local request.
-                Order? acceptedFuturesOrder = await GetPriceTriggeredFuturesOrderById(futuresPriceTriggeredOrderResponse.Result.Data.OrderId, order);
-
-                if (acceptedFuturesOrder is not null)
-                {
-                    PublishOrder(acceptedFuturesOrder);
-                }
-                break;
-            case MarketType.Spot:
-            // Margin trigger orders use the spot TP/SL endpoint.
-            case MarketType.Margin:
-                TriggeredSpotOrderRequest? triggeredSpotOrderRequest = GetTriggeredSpotOrderRequest(order, tradingOptions);
-                
-                if (triggeredSpotOrderRequest is null)
-                {
-                    return;
-                }
-
-                Task<BitGetResponseWrapper<PlaceTpslOrderResponse>> spotPriceTriggeredOrderResponse =
-                    _bitGetRestClient.PlaceTpslOrder(triggeredSpotOrderRequest);
-                
-                await spotPriceTriggeredOrderResponse;
-
-                if (spotPriceTriggeredOrderResponse.Result.Data is null)
-                {
-                    return;
-                }
-
-                Order? acceptedSpotOrder = await GetPriceTriggeredSpotOrderById(spotPriceTriggeredOrderResponse.Result.Data.OrderId, order);
-
-                if (acceptedSpotOrder is not null)
-                {
-                    PublishOrder(acceptedSpotOrder);
-                }
-                break;
-        }
-    }
-
     double GetMarketOrderSize(Order order, string symbol)
     {
         // Here a quote quantity is converted to base, and a base quantity passes through
         // unchanged.
-        if (order.QntType == QuantityType.QUOTE)
+        if (order.QntType == QuantityType.QuoteCurrency)
         {
             return GetQuoteValue(order, symbol);
         }
@@ -276,42 +186,12 @@ public partial class BitGetClient : CommonClient
     {
         // This is the inverse of GetMarketOrderSize: a base quantity passes through unchanged, and
         // any other type is converted.
-        if (order.QntType == QuantityType.BASE)
+        if (order.QntType == QuantityType.BaseCurrency)
         {
             return order.Quantity;
         }
 
         return GetQuoteValue(order, symbol);
-    }
-
-    async Task SubmitRegularOrder(Order order, ITradingOptions? tradingOptions = null)
-    {
-        if (order.Instrument is null)
-        {
-            return;
-        }
-
-        switch (order.Instrument.Type)
-        {
-            case MarketType.Futures:
-                Order? regularFuturesOrder = await AcceptFuturesOrder(order, GetFuturesOrderRequest(order));
-
-                if (regularFuturesOrder is not null)
-                {
-                    PublishOrder(regularFuturesOrder);
-                }
-
-                break;
-            case MarketType.Spot or MarketType.Margin:
-                Order? regularSpotOrder = await AcceptSpotOrder(order, GetSpotOrderRequest(order, tradingOptions));
-
-                if (regularSpotOrder is not null)
-                {
-                    PublishOrder(regularSpotOrder);
-                }
-
-                break;
-        }
     }
 
     static bool CompareDoubleDecimals(double num1, double num2, double maxTolerance = 1e-9)
@@ -325,28 +205,13 @@ public partial class BitGetClient : CommonClient
         return num1DecimalsCount > num2DecimalsCount;
     }
 
-    async Task SubmitMarginOrder(Order order, ITradingOptions? tradingOptions = null)
-    {
-        if (order.Instrument is null)
-        {
-            return;
-        }
-
-        Order? marginOrder = await AcceptSpotOrder(order, GetMarginOrderRequest(order, tradingOptions));
-
-        if (marginOrder is not null)
-        {
-            PublishOrder(marginOrder);
-        }
-    }
-
     double CalculateSize(Order order)
     {
         // A stop-limit buy is sized in quote currency, so a base quantity is converted to quote.
         // Every other order is sized in base, so a quote quantity is converted to base.
         if (order.OrderAction == OrderAction.BUY && order.OrderType == OrderType.StopLimit)
         {
-            if (order.QntType == QuantityType.BASE)
+            if (order.QntType == QuantityType.BaseCurrency)
             {
                 return GetQuoteFromBaseValue(order, order.Instrument!.Type);
             }
@@ -354,7 +219,7 @@ public partial class BitGetClient : CommonClient
             return order.QuoteQuantity;
         }
 
-        if (order.QntType == QuantityType.BASE)
+        if (order.QntType == QuantityType.BaseCurrency)
         {
             return order.Quantity;
         }
@@ -362,13 +227,12 @@ public partial class BitGetClient : CommonClient
         return GetQuoteValue(order, order.Instrument!.Type);
     }
 
-    BitGetTimeInForce GetTimeInForce(
+    BitGetTimeInForce GetForce(
         Quasania.Core.DataProviders.Common.Enums.TimeInForce timeInForce,
-        bool qntInQuote)
+        bool postOnly)
     {
-        // Whenever the quantity is in quote currency, PostOnly is returned whatever time in force
-        // was asked for.
-        if (qntInQuote)
+        // A post-only order is PostOnly whatever time in force was asked for.
+        if (postOnly)
         {
             return BitGetTimeInForce.PostOnly;
         }
@@ -390,7 +254,7 @@ public partial class BitGetClient : CommonClient
         if (order.OrderType == OrderType.Market || order.OrderType == OrderType.StopMarket
             && (order.OrderAction == OrderAction.SELL || order.OrderAction == OrderAction.SELL_SHORT))
         {
-            if (order.QntType == QuantityType.BASE)
+            if (order.QntType == QuantityType.BaseCurrency)
             {
                 return order.Quantity;
             }
@@ -403,84 +267,11 @@ public partial class BitGetClient : CommonClient
         return order.QuoteQuantity;
     }
 
-    public override async Task CancelOrder(IRequest request)
-    {
-        if (request is not CancelOrderRequest cancelOrderRequest)
-        {
-            return;
-        }
-
-        Order order = cancelOrderRequest.Order;
-
-        // An order with no instrument throws here rather than being ignored. Market types not
-        // listed are ignored.
-        switch (order.Instrument!.Type)
-        {
-            case MarketType.Futures:
-                await ProcessFuturesOrderCancelling(order);
-
-                break;
-            case MarketType.Spot:
-                await ProcessSpotOrderCancelling(order);
-
-                break;
-            case MarketType.Margin:
-                await ProcessMarginOrderCancelling(order);
-
-                break;
-        }
-    }
-
-    async Task<BitGetResponseWrapper<AccountResponse>> GetAccounts(IRequest request)
-    {
-        // The request must be a HoldingsRequest, otherwise this throws a null reference.
-        return await _bitGetRestClient.GetAccounts((request as HoldingsRequest)!.MarketType);
-    }
-
-    async Task<BitGetResponseWrapper<AccountResponse>> ChangeLeverage(ChangeLeverageRequest changeLeverageRequest)
-    {
-        return await _bitGetRestClient.ChangeLeverage(changeLeverageRequest);
-    }
-
     public override async Task<bool> InitAccount()
     {
-        // Holdings and open orders are loaded before the user-data stream starts. Live updates
-        // then apply on top of a loaded state.
-        await GetHoldings();
-        await GetOrders();
-
-        // Reconnect is enabled before subscribing so the user-data stream is restored after a
-        // drop.
-        _bitGetSocketClient.EnableReconnect();
-        _bitGetSocketClient.SubscribeToUserData(amu);
-
-        return true;
-    }
-
-    async Task GetHoldings()
-    {
-        // A missing data list in any response is treated as empty, so one failed asset query does
-        // not stop the others.
-        List<FuturesAssetsResponseItem> futuresHoldings =
-            (await GetFuturesHoldings()).Data ?? [];
-
-        List<CrossMarginAssetsResponseItem> marginHoldings =
-            (await GetMarginHoldings()).Data ?? [];
-
-        List<SpotAssetsResponseItem> spotHoldings =
-            (await GetSpotHoldings()).Data ?? [];
-
-        await ProcessHoldings(spotHoldings, marginHoldings, futuresHoldings);
-    }
-
-    async Task GetOrders()
-    {
-        // The four order lists are loaded one after another, regular orders before trigger orders
-        // for each market.
-        await GetFuturesOrders();
-        await GetFuturesPriceTriggeredOrders();
-        await GetSpotOrders();
-        await GetSpotPriceTriggeredOrders();
+        // Holdings and open orders are loaded before the user-data stream starts, as ConnectAsync
+        // does for a connection.
+        return await ConnectAsync();
     }
 
     static OrderAction GetOrderAction(BitGetOrderSide side)
@@ -496,51 +287,4 @@ public partial class BitGetClient : CommonClient
         };
     }
 
-    async Task<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>>> GetPlannedFuturesPositionsHoldings()
-    {
-        return await _bitGetRestClient.GetFuturesPriceTriggeredOrdersList();
-    }
-
-    async Task<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>>> GetOpenFuturesPositionsHoldings()
-    {
-        return await _bitGetRestClient.GetFuturesOpenOrdersList();
-    }
-
-    async Task<BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper>> GetPlannedSpotOrders()
-    {
-        return await _bitGetRestClient.GetPriceTriggeredSpotOrdersList();
-    }
-
-    async Task<BitGetResponseWrapper<List<GetSpotOrdersResponseItem>>> GetOpenSpotPositionsHoldings()
-    {
-        return await _bitGetRestClient.GetSpotOpenOrdersList();
-    }
-
-    async Task<BitGetResponseWrapper<List<SpotAssetsResponseItem>>> GetSpotHoldings()
-    {
-        BitGetResponseWrapper<List<SpotAssetsResponseItem>> spotHoldings = await _bitGetRestClient.GetSpotAssets();
-
-        return spotHoldings;
-    }
-
-    async Task<BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>>> GetMarginHoldings()
-    {
-        BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>> marginHoldings = await _bitGetRestClient.GetCrossMarginAssets();
-
-        return marginHoldings;
-    }
-
-    async Task<BitGetResponseWrapper<List<FuturesAssetsResponseItem>>> GetFuturesHoldings()
-    {
-        BitGetResponseWrapper<List<FuturesAssetsResponseItem>> futuresHoldings = await _bitGetRestClient.GetFuturesAssets();
-
-        return futuresHoldings;
-    }
-
-    async Task<BitGetResponseWrapper<List<PositionResponseItem>>> GetPositionsHoldings()
-    {
-        BitGetResponseWrapper<List<PositionResponseItem>> positionsHoldings = await _bitGetRestClient.GetPositionsHoldings();
-
-        return positionsHoldings;
-    }
 }

@@ -5,18 +5,20 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.Enums;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
-    public class BitGetClient : CommonClient
+    public partial class BitGetClient : CommonClient
     {
         /// <summary>
         /// Requests that are not a CancelOrderRequest are ignored without error. Orders are
@@ -33,20 +35,20 @@ namespace Quasania.Core.DataProviders.BitGet
                     // Margin orders go to the cross-margin cancel whatever their order type, so
                     // this check has to stay ahead of the order-type checks.
                     if (req.Order.IsMargin)
-                        await CancelSpotCrossOrder(req.Order.Guid, req.Order.Instrument.Symbol);
-                    else if (req.Order.OrderType == Market.OrderType.ExecutionInstruction.SimpleOrder || req.Order.OrderType == Market.OrderType.ExecutionInstruction.IOSOrder)
-                        await CancelSpotLimitOrder(req.Order.Guid, req.Order.Instrument.Symbol);
+                        await PostCancelMarginCrossOrder(req.Order.Guid, req.Order.Instrument.Symbol);
+                    else if (req.Order.OrderType == OrderType.Limit || req.Order.OrderType == OrderType.Market)
+                        await PostCancelSpotOrder(req.Order.Guid, req.Order.Instrument.Symbol);
                     else
-                        await CancelSpotPlanOrder(req.Order.Guid);
+                        await PostCancelSpotPriceTriggeredOrder(req.Order.Guid);
                 }
                 else
                 {
-                    // Only simple and IOS orders are cancelled as regular orders; every other
-                    // execution instruction is taken to be a trigger (plan) order.
-                    if (req.Order.OrderType == Market.OrderType.ExecutionInstruction.SimpleOrder || req.Order.OrderType == Market.OrderType.ExecutionInstruction.IOSOrder)
+                    // Only limit and market orders are cancelled as regular orders; every other
+                    // order type is taken to be a trigger (plan) order.
+                    if (req.Order.OrderType == OrderType.Limit || req.Order.OrderType == OrderType.Market)
                         await CancelFuturesLimitOrder(req.Order.Guid, req.Order.Instrument.Symbol);
                     else
-                        await CancelFuturesPlanOrder(req.Order.Guid, req.Order.Instrument.Symbol);
+                        await PostCancelFuturesOrder(req.Order.Instrument.Symbol, req.Order.Guid);
                 }
             }
         }
@@ -61,8 +63,8 @@ namespace Quasania.Core.DataProviders.BitGet
             ChangeLeverageRequest request = new ChangeLeverageRequest()
             {
                 Symbol = instrument.Symbol,
-                ProductType = EnumToStringConverters.ToStringOrDefault(BitGet.Models.ProductType.USDT_FUTURES),
-                MarginCoin = EnumToStringConverters.ToStringOrDefault(MarginCoin.USDT),
+                ProductType = BitGetFuturesProductType.UsdtFutures,
+                MarginCoin = SettleCoin,
                 Leverage = leverage
             };
             try
@@ -138,7 +140,7 @@ namespace Quasania.Core.DataProviders.BitGet
             Quasania.Core.DataProviders.BitGet.Models.Request.CancelFuturesPriceTriggeredOrderRequest request = new Quasania.Core.DataProviders.BitGet.Models.Request.CancelFuturesPriceTriggeredOrderRequest()
             {
                 Symbol = symbol,
-                ProductType = EnumToStringConverters.ToStringOrDefault(BitGet.Models.ProductType.USDT_FUTURES),
+                ProductType = BitGetFuturesProductType.UsdtFutures,
                 OrderIdList = new List<Quasania.Core.DataProviders.BitGet.Models.Request.OrderIdListItem>()
                 { new Quasania.Core.DataProviders.BitGet.Models.Request.OrderIdListItem(){ ClientOid = clientOid, OrderId = string.Empty } }
 

@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using Quasania.Core.Adapters;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
 using Quasania.Core.DataProviders.BitGet;
@@ -15,9 +14,9 @@ using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.Utils;
 using Quasania.Model.Model;
-using static Quasania.Core.Consts;
+using Quasania.Core.DataProviders.BitGet.Enums;
+using Quasania.Core.Helpers;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
@@ -37,7 +36,7 @@ namespace Quasania.Core.DataProviders.BitGet
             Order orderCopy = (Order)rt.Order.Clone();
             // Only USDT futures take the position or plan paths below; any other instrument type
             // goes to the spot branch, including margin orders on non-futures instruments.
-            if (rt.Order.Instrument.Type.ToUpper() == FuturesType.USDTFutures.GetDescription())
+            if (rt.Order.Instrument.Type.ToUpper() == FuturesType.USDTFutures.Description())
             {
                 if (!rt.Order.IsMargin)
                 {
@@ -46,31 +45,31 @@ namespace Quasania.Core.DataProviders.BitGet
                     {
                         // The old position is closed before the copy is placed, so the account
                         // never holds both the old and the amended order.
-                        await ClosePosition(rt.Order.Guid, rt.Order.Instrument.Symbol);
+                        await CancelFuturesLimitOrder(rt.Order.Guid, rt.Order.Instrument.Symbol);
                         orderCopy.Guid = GetOrderId();
                         // The copy is registered before it is sent, so status updates for the new
                         // id can find it. Dictionary.Add throws if the id is already present.
                         _orderCollection.Add(orderCopy.Guid, orderCopy);
-                        await SetupOrderStopLoss(orderCopy);
+                        await CreateOrder(orderCopy);
                     }
                     else
                     {
                         // Non-market, non-limit futures orders are plan orders, so they are
                         // cancelled rather than closed, and re-sent as price-triggered orders.
-                        await CancelOrder(rt.Order.Guid);
+                        await PostCancelFuturesOrder(rt.Order.Instrument.Symbol, rt.Order.Guid);
                         orderCopy.Guid = GetOrderId();
                         _orderCollection.Add(orderCopy.Guid, orderCopy);
-                        await SetupPriceTriggeredOrder(orderCopy);
+                        await EnterOrderFuturesPriceTriggeredOrder(orderCopy);
                     }
                 }
                 else
                 {
                     //Cancel last order
-                    await CancelOrderMargin(rt.Order.Guid, rt.Order.Instrument.Symbol);
+                    await PostCancelMarginCrossOrder(rt.Order.Guid, rt.Order.Instrument.Symbol);
                     // Margin orders are always cancelled and re-placed, whatever their order type.
                     orderCopy.Guid = GetOrderId();
                     _orderCollection.Add(orderCopy.Guid, orderCopy);
-                    await SetupOrderDealMargin(orderCopy);
+                    await EnterOrderFutures(orderCopy);
                 }
             }
             else
@@ -78,18 +77,18 @@ namespace Quasania.Core.DataProviders.BitGet
                 if (rt.Order.OrderType == OrderType.Market || rt.Order.OrderType == OrderType.Limit)
                 {
                     //Cancel last order
-                    await CancelOrderSpot(rt.Order.Guid, rt.Order.Instrument.Symbol);
+                    await PostCancelSpotOrder(rt.Order.Guid, rt.Order.Instrument.Symbol);
                     orderCopy.Guid = GetOrderId();
                     _orderCollection.Add(orderCopy.Guid, orderCopy);
-                    await SetupOrderSpot(orderCopy);
+                    await EnterOrderAsync(orderCopy);
                 }
                 else
                 {
                     //Cancel last order
-                    await CancelOrderSpotPriceTriggered(rt.Order.Guid, rt.Order.Instrument.Symbol);
+                    await PostCancelSpotPriceTriggeredOrder(rt.Order.Guid);
                     orderCopy.Guid = GetOrderId();
                     _orderCollection.Add(orderCopy.Guid, orderCopy);
-                    await SetupOrderSpotPriceTriggered(orderCopy);
+                    await SubmitSpotPriceTriggeredOrder(orderCopy);
                 }
             }
         }
@@ -108,9 +107,9 @@ namespace Quasania.Core.DataProviders.BitGet
                 _positionCollection = new Dictionary<string, Position>();
                 // The socket client is created once and reused on every refetch, so it keeps the
                 // keys it was first built with.
-                if (bitgetUserDataWs == null)
+                if (_UserDataClient == null)
                 {
-                    bitgetUserDataWs = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, ConsoleWriteLineHandler);
+                    _UserDataClient = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, aml);
                 }
                 // Without an API key there is nothing to sign, so the stream is not opened. The
                 // method still reports success.
@@ -119,11 +118,11 @@ namespace Quasania.Core.DataProviders.BitGet
                     // One timestamp is taken and used both as the sent value and inside the
                     // signature, so the two always agree.
                     DateTimeOffset now = DateTimeOffset.UtcNow;
-                    _userDataWsResult = bitgetUserDataWs.ConnectToUserDataWebSocket(
-                        OnUserDataReceivedHandle,
-                        authorized: false,
+                    _userDataWsResult = _UserDataClient.ConnectToUserDataWebSocket(
+                        _UserDataMessagesHandler,
+                        false,
                         now.ToUnixTimeSeconds(),
-                        GetSignature(now.ToUnixTimeSeconds(), "GET", "/users/self/verify")
+                        GetSignature(now.ToUnixTimeSeconds(), "GET", "/user/verify")
                     );
                 }
 
@@ -143,8 +142,8 @@ namespace Quasania.Core.DataProviders.BitGet
         private async Task HandleOrdersFutures(GetFuturesOrdersResponseItem item, string marginCoin)
         {
             var order = new Order();
-            order.OrderState = bitgetState(item.Status);
-            order.OrderAction = bitgetSide(item.Side);
+            order.OrderState = GetStatus(item.Status);
+            order.OrderAction = GetOrderAction(item.Side);
             order.Guid = item.ClientOid;
             // The client order id is the dictionary key, so records without one are ignored before
             // any lookup is done.
@@ -168,7 +167,7 @@ namespace Quasania.Core.DataProviders.BitGet
             order.OrderInitDate = item.CreateTime;
             // The size is taken as-is when positive. Otherwise it is scaled by the instrument's
             // unit value.
-            order.Quantity = item.Size > 0 ? item.Size : item.Size * order.Instrument.UnitValue;
+            order.Quantity = item.Size > 0 ? item.Size : item.Size * (order.Instrument.Multiplier ?? 1);
             order.AccountType = AccountType.Spot;
             order.OrderType = OrderType.Limit;
             order.LimitPrice = item.Price;
@@ -190,8 +189,8 @@ namespace Quasania.Core.DataProviders.BitGet
         private async Task HandleOrdersFuturesPrice(GetFuturesPriceTriggeredOrdersResponseItem item, string marginCoin)
         {
             var order = new Order();
-            order.OrderState = bitgetState(item.PlanStatus);
-            order.OrderAction = bitgetSide(item.Side);
+            order.OrderState = GetStatus(item.PlanStatus);
+            order.OrderAction = GetOrderAction(item.Side);
             order.Guid = item.ClientOid;
             if (string.IsNullOrEmpty(order.Guid))
                 return;
@@ -231,8 +230,8 @@ namespace Quasania.Core.DataProviders.BitGet
         private async Task HandleOrdersSpot(GetSpotOrdersResponseItem item, string marginCoin)
         {
             var order = new Order();
-            order.OrderState = bitgetState(item.Status);
-            order.OrderAction = bitgetSide(item.Side);
+            order.OrderState = GetStatus(item.Status);
+            order.OrderAction = GetOrderAction(item.Side);
             order.Guid = item.ClientOid;
             if (string.IsNullOrEmpty(order.Guid))
                 return;
@@ -254,7 +253,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // For example, a size of 2 at a base price of 30 gives a quote quantity of 60.
             order.QuoteQuantity = (double)(item.Size * item.BasePrice);
             order.AccountType = AccountType.Spot;
-            if (item.OrderType == OrderType.Market)
+            if (item.OrderType == BitGetOrderType.Market)
             {
                 order.OrderType = OrderType.Market;
                 if (item is not null)
@@ -263,7 +262,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     order.StopPrice = item.PriceAvg;
                 }
             }
-            if (item.OrderType == OrderType.Limit)
+            if (item.OrderType == BitGetOrderType.Limit)
             {
                 order.OrderType = OrderType.Limit;
                 order.LimitPrice = item.PriceAvg;
@@ -285,8 +284,8 @@ namespace Quasania.Core.DataProviders.BitGet
         private async Task HandleOrdersMargin(SpotMarginOrderResponseItem item, string marginCoin)
         {
             var order = new Order();
-            order.OrderState = bitgetState(item.Status);
-            order.OrderAction = bitgetSide(item.Side);
+            order.OrderState = GetStatus(item.Status);
+            order.OrderAction = GetOrderAction(item.Side);
             order.Guid = item.ClientOid;
             if (string.IsNullOrEmpty(order.Guid))
                 return;
@@ -310,7 +309,7 @@ namespace Quasania.Core.DataProviders.BitGet
             order.QuoteQuantity = (double)(item.Size * item.QuoteSize);
             order.IsMargin = true;
             order.AccountType = AccountType.Spot;
-            if (item.OrderType == OrderType.Market)
+            if (item.OrderType == BitGetOrderType.Market)
             {
                 order.OrderType = OrderType.Market;
                 if (item is not null)
@@ -319,7 +318,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     order.StopPrice = item.PriceAverage;
                 }
             }
-            if (item.OrderType == OrderType.Limit)
+            if (item.OrderType == BitGetOrderType.Limit)
             {
                 order.OrderType = OrderType.Limit;
                 order.LimitPrice = item.Price;
@@ -339,8 +338,8 @@ namespace Quasania.Core.DataProviders.BitGet
         private async Task HandleOrdersSpotPrice(GetSpotPriceTriggeredOrderResponseItem item, string marginCoin)
         {
             var order = new Order();
-            order.OrderState = bitgetState(item.PlanStatus);
-            order.OrderAction = bitgetSide(item.Side);
+            order.OrderState = GetStatus(item.Status);
+            order.OrderAction = GetOrderAction(item.Side);
             order.Guid = item.ClientOid;
             if (string.IsNullOrEmpty(order.Guid))
                 return;
@@ -361,7 +360,7 @@ namespace Quasania.Core.DataProviders.BitGet
             order.Quantity = item.Size;
             order.OrderType = OrderType.Limit;
             order.OrderType = OrderType.StopLimit;
-            order.LimitPrice = item.Price ?? 0;
+            order.LimitPrice = item.ExecutePrice;
             order.StopPrice = item.TriggerPrice;
             _orderCollection.Add(order.Guid, order);
             OrderStatusChanged.Invoke(

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.Models.Request;
 using Quasania.Core.DataProviders.BitGet.Models.Response;
 using Quasania.Core.DataProviders.Common;
@@ -33,7 +34,7 @@ namespace Quasania.Core.DataProviders.BitGet
 			// break the match. A GET has no body, so an empty body is signed.
 			string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, string.Empty);
 
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<AccountResponse>?>(endpoint, HttpStatusCode.OK, "get account details",
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<AccountResponse>?>(endpoint, (int)HttpStatusCode.OK, "get account details",
 				[signature, unixDate.ToString()]);
 
 			return result;
@@ -61,7 +62,7 @@ namespace Quasania.Core.DataProviders.BitGet
 				// moments of the time it carries.
 				string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, null);
 
-				var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>?>>(endpoint, HttpStatusCode.OK, "get margin assets",
+				var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, "get margin assets",
 					[signature, unixDate.ToString()]);
 
 				return result;
@@ -96,7 +97,7 @@ namespace Quasania.Core.DataProviders.BitGet
 			// the missing body of a GET.
 			string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, null);
 
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesAssetsResponseItem>?>>(endpoint, HttpStatusCode.OK, "get Futures assets",
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesAssetsResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, "get Futures assets",
 				[signature, unixDate.ToString()]);
 
 			return result;
@@ -116,7 +117,7 @@ namespace Quasania.Core.DataProviders.BitGet
 			var endpoint = BitGetEndpoints.GetFuturesSymbols(productType);
 			// Contract lists are public market data, so this request is sent unsigned and without
 			// the signature and timestamp arguments.
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesContractsResponseItem>?>>(endpoint, HttpStatusCode.OK, "get Futures symbols");
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesContractsResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, "get Futures symbols");
 
 			return result;
 		}
@@ -132,7 +133,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
 			// Each candle comes back as a raw list of strings. Positions and number parsing are
 			// left to the caller.
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<List<string>>?>>(endpoint, HttpStatusCode.OK, "get Futures candlesticks");
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<List<string>>?>>(endpoint, (int)HttpStatusCode.OK, "get Futures candlesticks");
 
 			return result;
 		}
@@ -155,7 +156,7 @@ namespace Quasania.Core.DataProviders.BitGet
 			// exactly what gets signed.
 			string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, null);
 
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>?>>(endpoint, HttpStatusCode.OK, "get Futures orders",
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, "get Futures orders",
 				[signature, unixDate.ToString()]);
 
 			return result;
@@ -175,7 +176,7 @@ namespace Quasania.Core.DataProviders.BitGet
 			long unixDate = reqDate.ToUnixTimeMilliseconds();
 			string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, string.Empty);
 
-			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>?>>(endpoint, HttpStatusCode.OK, $"get Futures plan (trigger) orders",
+			var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, $"get Futures plan (trigger) orders",
 				[signature, unixDate.ToString()]);
 
 			return result;
@@ -198,10 +199,10 @@ namespace Quasania.Core.DataProviders.BitGet
 		{
 			var order = new Order()
 			{
-				OrderState = SetOrderState(item.Status),
+				OrderState = GetStatus(item.Status),
 				OrderAction = GetOrderAction(item.Side),
 				Guid = item.ClientOid,
-				Id = item.OrderId,
+				RealId = item.OrderId,
 			};
 
 			// The instrument is first looked up among known instruments. Creating one is only
@@ -265,7 +266,7 @@ namespace Quasania.Core.DataProviders.BitGet
 				long unixDate = reqDate.ToUnixTimeMilliseconds();
 				string signature = GetSignature(unixDate, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query, null);
 
-				var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>?>>(endpoint, HttpStatusCode.OK, "get current spot orders",
+				var result = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<CrossMarginAssetsResponseItem>?>>(endpoint, (int)HttpStatusCode.OK, "get current spot orders",
 				[signature, unixDate.ToString()]);
 
 				return result;

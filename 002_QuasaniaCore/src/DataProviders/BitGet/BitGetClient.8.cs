@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.WebSockets;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,7 +15,7 @@ public partial class BitGetClient : CommonClient
 {
     public async Task<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>>> GetFuturesPriceTriggeredOrders()
     {
-        var endpointData = BitGetEndpoints.GetFuturesPriceTriggeredOrders(apiEnvironment: EndpointEnvironment.SandBox);
+        var endpointData = BitGetEndpoints.GetFuturesPriceTriggeredOrders(null, DEFAULT_FUTURES_PRODUCT);
         // The signature and the timestamp header must both come from this single timestamp value.
         // Computing them at different moments would make the signature cover a different time from
         // the one sent.
@@ -27,7 +28,7 @@ public partial class BitGetClient : CommonClient
 
         // The signature and the timestamp are passed positionally as extra header values for the
         // processor. Swapping their order would send each in the other's place.
-        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>>>(endpointData, (int)RegionalBinanceServerAddresses.USEastCoast, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
+        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesPriceTriggeredOrdersResponseItem>>>(endpointData, (int)HttpStatusCode.OK, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
 
         return response;
     }
@@ -38,13 +39,13 @@ public partial class BitGetClient : CommonClient
     /// <returns></returns>
     public async Task<BitGetResponseWrapper<List<FuturesTickerResponseItem>>> GetFuturesTickers()
     {
-        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesTickerResponseItem>>>(BitGetEndpoints.GetFuturesTickers(null, EndpointEnvironment.SandBox),
-            (int)RegionalBinanceServerAddresses.USEastCoast, "BitGetDataStream");
+        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<FuturesTickerResponseItem>>>(BitGetEndpoints.GetFuturesTickers(DEFAULT_FUTURES_PRODUCT, IsTestMode),
+            (int)HttpStatusCode.OK, "BitGetDataStream");
 
         return response;
     }
 
-    public async Task<IResponse?> GetInstruments(IRequest request)
+    private async Task<BitGetInstrumentResponse> GetInstrumentsInternal(IRequest request)
     {
         var allInstruments = new BitGetInstrumentResponse();
 
@@ -55,22 +56,22 @@ public partial class BitGetClient : CommonClient
             allInstruments.Instruments = new List<BitGetInstrument>();
 
             // Спот
-            var spotContracts = await GetSpotInstruments(request);
+            var spotContracts = await GetSpotSymbols();
 
             // Деривативы
-            var response = await GetFuturesInstruments(request);
+            var response = await GetFuturesSymbols(DEFAULT_FUTURES_PRODUCT);
 
             // If either fetch returns null or throws, the catch below swallows it and the method
             // still returns the instruments added so far, possibly an empty list. Callers cannot
             // tell a failure from an exchange with no instruments.
             foreach (var spotContract in spotContracts!.Data)
             {
-                allInstruments.Instruments.Add(ConvertSpotToInstrument(spotContract));
+                allInstruments.Instruments.Add(ConvertBitgetSpotToInstrument(spotContract));
             }
 
             foreach (var futuresContract in response!.Data)
             {
-                allInstruments.Instruments.Add(ConvertFuturesToInstrument(futuresContract));
+                allInstruments.Instruments.Add(ConvertBitgetFuturesToInstrument(futuresContract));
             }
         }
         catch (Exception exception)
@@ -95,7 +96,7 @@ public partial class BitGetClient : CommonClient
 
         var signature = GetSignature(unixTimestamp, endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, endpointData.Uri.Query);
 
-        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<PositionResponseItem>>>(endpointData, (int)RegionalBinanceServerAddresses.USEastCoast, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
+        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<PositionResponseItem>>>(endpointData, (int)HttpStatusCode.OK, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
 
         return response;
     }
@@ -145,7 +146,7 @@ public partial class BitGetClient : CommonClient
 
         var signature = GetSignature(unixTimestamp, endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, endpointData.Uri.Query);
 
-        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<SpotAssetsResponseItem>>>(endpointData, (int)RegionalBinanceServerAddresses.USEastCoast, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
+        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<SpotAssetsResponseItem>>>(endpointData, (int)HttpStatusCode.OK, "BitGetDataStream", new object[] { signature, unixTimestamp.ToString() });
 
         return response;
     }
@@ -157,7 +158,7 @@ public partial class BitGetClient : CommonClient
     public async Task<BitGetResponseWrapper<List<List<string>>>> GetSpotCandleSticks(IRequest request)
     {
         // This request sends no signature or timestamp, unlike the account calls above.
-        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<List<string>>>>(BitGetEndpoints.GetSpotCandleSticks(request), (int)RegionalBinanceServerAddresses.USEastCoast, "BitGetDataStream");
+        var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<List<string>>>>(BitGetEndpoints.GetSpotCandleSticks(request), (int)HttpStatusCode.OK, "BitGetDataStream");
 
         return response;
     }

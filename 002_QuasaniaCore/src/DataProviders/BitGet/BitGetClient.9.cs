@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text.Json;
@@ -12,8 +13,6 @@ using Quasania.Core.DataProviders.BitGet.Models.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Interfaces;
 using Websocket.Client;
-using CommonError = Quasania.Core.DataProviders.Common.CommonError;
-using OrderType = Quasania.Core.DataProviders.Common.OrderType;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
@@ -32,14 +31,14 @@ namespace Quasania.Core.DataProviders.BitGet
         public async Task<List<SpotMarginOrderResponseItem>> GetSpotMarginOrders(List<string> currencies)
         {
             var orders = new List<SpotMarginOrderResponseItem>();
-            var endpoint = BitGetEndpoints.GetSpotMarginCurrencies();
-            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<SpotMarginCurrencyResponseItem>>>(endpoint, ErrType.CommonError, CommonError.Processor_ApiCallSuccessNonEmptyArray);
+            var endpoint = BitGetEndpoints.GetSpotMarginCurrencies(null);
+            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<SpotMarginCurrencyResponseItem>>>(endpoint, (int)HttpStatusCode.OK, "get margin currencies");
 
             // Each currency gets its own signed request. A fresh timestamp and signature are made
             // per iteration, so a slow loop never reuses a stale signature.
             foreach (var currency in currencies)
             {
-                endpoint = BitGetEndpoints.GetSpotMarginOrders(marginCurrency: currency);
+                endpoint = BitGetEndpoints.GetSpotMarginOrders(null, currency);
                 var timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 // The signature covers the method, path and query of this exact endpoint, so it
                 // must be computed after the endpoint is built. The same timestamp must be sent
@@ -49,7 +48,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 {
                 // The signature and timestamp are passed in this order, matching the other signed
                 // calls in this class.
-                var wrapped = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<SpotMarginOrdersResponseWrapper<SpotMarginOrderResponseItem>>>(endpoint, ErrType.CommonError, CommonError.Processor_ApiCallSuccessNonEmptyArray, new[] { signature, timestamp.ToString() });
+                var wrapped = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<SpotMarginOrdersResponseWrapper<SpotMarginOrderResponseItem>>>(endpoint, (int)HttpStatusCode.OK, "get signed spot data", new[] { signature, timestamp.ToString() });
                 orders.AddRange(wrapped.Data!.OrderList);
                 } catch (Exception)
                 {
@@ -69,10 +68,10 @@ namespace Quasania.Core.DataProviders.BitGet
         /// </summary>
         public async Task<BitGetResponseWrapper<List<GetSpotOrdersResponseItem>>> GetAllSpotOrders()
         {
-            var endpoint = BitGetEndpoints.GetSpotOrders();
+            var endpoint = BitGetEndpoints.GetSpotOrders(null);
             var timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             var signature = GetSignature(timestamp, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query);
-            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<GetSpotOrdersResponseItem>>>(endpoint, ErrType.CommonError, CommonError.Processor_ApiCallSuccessNonEmptyArray, new[] { signature, timestamp.ToString() });
+            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<List<GetSpotOrdersResponseItem>>>(endpoint, (int)HttpStatusCode.OK, "get signed spot data", new[] { signature, timestamp.ToString() });
             return response;
         }
 
@@ -82,10 +81,10 @@ namespace Quasania.Core.DataProviders.BitGet
         /// </summary>
         public async Task<BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper>> GetSpotPriceTriggeredOrders()
         {
-            var endpoint = BitGetEndpoints.GetSpotPriceTriggeredOrders();
+            var endpoint = BitGetEndpoints.GetSpotPriceTriggeredOrders(null);
             var timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             var signature = GetSignature(timestamp, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, endpoint.Uri.Query);
-            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper>>(endpoint, ErrType.CommonError, CommonError.Processor_ApiCallSuccessNonEmptyArray, new[] { signature, timestamp.ToString() });
+            var response = await _apiProcessor.ProcessGetRequest<BitGetResponseWrapper<GetSpotPriceTriggeredOrderResponseWrapper>>(endpoint, (int)HttpStatusCode.OK, "get signed spot data", new[] { signature, timestamp.ToString() });
             return response;
         }
 
@@ -98,7 +97,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // Spot
             var spotResponse = await GetSpotTickers(request);
             var response = new BitGetInstrumentTickersResponse { InstrumentTickers = new List<BitGetInstrumentTicker>() };
-            var futureResponse = await GetFuturesTickers(request);
+            var futureResponse = await GetFuturesTickers();
             foreach (var ticker in spotResponse.Data)
             {
                 var instrument = new BitGetInstrumentTicker

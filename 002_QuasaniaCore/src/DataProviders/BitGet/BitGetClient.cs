@@ -5,31 +5,23 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Quasania.Chart.Interfaces;
-using Quasania.Chart.Series;
-using Quasania.Chart.ViewModels;
 using Quasania.Core.Controllers;
-using Quasania.Core.DataProviders.BitGet.Request;
-using Quasania.Core.DataProviders.BitGet.Response;
+using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.WebSockets;
-using Quasania.Core.DataProviders.BitGet.WebSockets.Request;
 using Quasania.Core.DataProviders.BitGet.WebSockets.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Common.Response.Order;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Request;
-using Quasania.Core.DataProviders.Response;
 using Quasania.Core.Enums;
+using Quasania.Core.Helpers;
 using Quasania.Core.ViewModels;
-using Quasania.Core.ViewModels.Chart;
 using Quasania.Core.ViewModels.DataSeries;
-using Quasania.Core.ViewModels.Instrument;
-using Quasania.Core.ViewModels.Utils;
-using Quasania.Core.Views.Controls.Utils;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
+    using Extensions = Quasania.Core.Enums;
+
     public partial class BitGetClient : CommonClient
     {
 
@@ -45,17 +37,18 @@ namespace Quasania.Core.DataProviders.BitGet
         private Guid _AccountProviderId;
         /// <summary>
         /// Handlers are attached before the optional configuration runs, so messages that arrive
-        /// during configuration are not lost. SubAccounts is then replaced with the Swap, Futures
-        /// and Options entries, which drops anything configuration may have put there.
+        /// during configuration are not lost. SubAccounts is then replaced with the Swap, Futures,
+        /// Options, Spot and Cross entries (the balance handlers write to Spot, Futures and Cross),
+        /// which drops anything configuration may have put there.
         /// </summary>
         public BitGetClient(ClientConfiguration configuration = null)
         {
             _UserDataMessagesHandler = new UserDataWebSocketMessages();
-            _UserDataMessagesHandler.SnapshotMessageHandler += OnSnapshotMessage;
-            _UserDataMessagesHandler.UpdateMessageHandler += OnUpdateMessage;
-            _UserDataMessagesHandler.SpotOrdersMessageHandler += OnSpotOrdersMessage;
+            _UserDataMessagesHandler.SnapshotMessageHandler += OnDepthIncreasedFutures;
+            _UserDataMessagesHandler.UpdateMessageHandler += OnDepthUpdatedFutures;
+            _UserDataMessagesHandler.SpotOrdersMessageHandler += OnSpotOrderChange;
             _UserDataMessagesHandler.SpotPriceTriggeredOrdersMessageHandler += OnSpotPriceTriggeredOrdersMessage;
-            _UserDataMessagesHandler.FuturesOrdersMessageHandler += OnFuturesOrdersMessage;
+            _UserDataMessagesHandler.FuturesOrdersMessageHandler += OnFuturesOrderChange;
             _UserDataMessagesHandler.FuturesPriceTriggeredOrdersMessageHandler += OnFuturesPriceTriggeredOrdersMessage;
             _UserDataMessagesHandler.PositionsMessageHandler += OnPositionsMessage;
             _UserDataMessagesHandler.MarginCrossOrdersMessageHandler += OnMarginCrossOrdersMessage;
@@ -67,9 +60,11 @@ namespace Quasania.Core.DataProviders.BitGet
                 Configure(configuration);
             }
             SubAccounts = new Dictionary<string, Market.SubAccount>(){
-                { Extensions.AccountType.Swap.GetDescription(), new Market.SubAccount(){Name = Extensions.AccountType.Swap.GetDescription()}},
-                { Extensions.AccountType.Futures.GetDescription(), new Market.SubAccount(){Name = Extensions.AccountType.Futures.GetDescription()}},
-                { Extensions.AccountType.Options.GetDescription(), new Market.SubAccount(){Name = Extensions.AccountType.Options.GetDescription()}}
+                { Extensions.AccountType.Swap.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Swap.Description()}},
+                { Extensions.AccountType.Futures.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Futures.Description()}},
+                { Extensions.AccountType.Options.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Options.Description()}},
+                { Extensions.AccountType.Spot.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Spot.Description()}},
+                { Extensions.AccountType.Cross.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Cross.Description()}}
             };
         }
 
@@ -89,7 +84,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         Market.Asset asset;
                         // The indexer throws KeyNotFoundException if the sub-account key is
                         // absent. The per-item catch then drops that item silently.
-                        if (!SubAccounts[Extensions.AccountType.Cross.GetDescription()].ContainsAsset(item.Coin))
+                        if (!SubAccounts[Extensions.AccountType.Cross.Description()].ContainsAsset(item.Coin))
                         {
                             if (item.Available == 0)
                             {
@@ -98,12 +93,12 @@ namespace Quasania.Core.DataProviders.BitGet
                             asset = new Market.Asset();
                             asset.AssetName = item.Coin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Cross.GetDescription();
-                            SubAccounts[Extensions.AccountType.Cross.GetDescription()].AddAsset(asset);
+                            asset.SubAccount = Extensions.AccountType.Cross.Description();
+                            SubAccounts[Extensions.AccountType.Cross.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Cross.GetDescription()].GetAsset(item.Coin);
+                            asset = SubAccounts[Extensions.AccountType.Cross.Description()].GetAsset(item.Coin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
@@ -132,7 +127,7 @@ namespace Quasania.Core.DataProviders.BitGet
         /// </summary>
         public override string[] GetSupportedTypes()
         {
-            return new string[] { AccountType.Spot.GetDescription(), AccountType.Swap.GetDescription() };
+            return new string[] { AccountType.Spot.Description(), AccountType.Swap.Description() };
         }
 
         /// <summary>
@@ -174,7 +169,7 @@ namespace Quasania.Core.DataProviders.BitGet
                             {
                                 order.Quantity = item.BaseSize > 0 ? item.BaseSize : item.BaseSize * 16;
                             }
-                            order.OrderState = ConvertOrderState(item.Status);
+                            order.OrderState = GetStatus(item.Status);
                             order.AccountType = AccountType.Cross;
                             // long.Parse throws on a missing or non-numeric order id. The catch
                             // then discards the whole item, including the state change already
@@ -253,7 +248,7 @@ namespace Quasania.Core.DataProviders.BitGet
                             // comes only from HoldSide. For example, a total of -3 on a short side
                             // gives Quantity 3 and Short.
                             position.Quantity = (double)item.Total;
-                            position.MarketPosition = item.HoldSide == BitGetHoldSide.Long ? MarketPosition.Long : MarketPosition.Short;
+                            position.MarketPosition = item.HoldSide == PositionHoldSide.Long ? MarketPosition.Long : MarketPosition.Short;
                             position.Quantity = Math.Abs(position.Quantity);
                             // .Result blocks this handler until the instrument lookup finishes.
                             // The fallback below tries to create the instrument, and the item is
@@ -357,17 +352,17 @@ namespace Quasania.Core.DataProviders.BitGet
                     try
                     {
                         Market.Asset asset;
-                        if (!SubAccounts[Extensions.AccountType.Futures.GetDescription()].ContainsAsset(item.MarginCoin))
+                        if (!SubAccounts[Extensions.AccountType.Futures.Description()].ContainsAsset(item.MarginCoin))
                         {
                             asset = new Market.Asset();
                             asset.AssetName = item.MarginCoin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Futures.GetDescription();
-                            SubAccounts[Extensions.AccountType.Futures.GetDescription()].AddAsset(asset);
+                            asset.SubAccount = Extensions.AccountType.Futures.Description();
+                            SubAccounts[Extensions.AccountType.Futures.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Futures.GetDescription()].GetAsset(item.MarginCoin);
+                            asset = SubAccounts[Extensions.AccountType.Futures.Description()].GetAsset(item.MarginCoin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
@@ -402,7 +397,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     try
                     {
                         Market.Asset asset;
-                        if (!SubAccounts[Extensions.AccountType.Spot.GetDescription()].ContainsAsset(item.Coin))
+                        if (!SubAccounts[Extensions.AccountType.Spot.Description()].ContainsAsset(item.Coin))
                         {
                             if (item.Available == 0)
                             {
@@ -411,12 +406,12 @@ namespace Quasania.Core.DataProviders.BitGet
                             asset = new Market.Asset();
                             asset.AssetName = item.Coin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Spot.GetDescription();
-                            SubAccounts[Extensions.AccountType.Spot.GetDescription()].AddAsset(asset);
+                            asset.SubAccount = Extensions.AccountType.Spot.Description();
+                            SubAccounts[Extensions.AccountType.Spot.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Spot.GetDescription()].GetAsset(item.Coin);
+                            asset = SubAccounts[Extensions.AccountType.Spot.Description()].GetAsset(item.Coin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
@@ -484,7 +479,7 @@ namespace Quasania.Core.DataProviders.BitGet
                             {
                                 order.Quantity = item.Size;
                             }
-                            order.OrderState = ConvertOrderState(item.Status);
+                            order.OrderState = GetStatus(item.Status);
                             order.AccountType = AccountType.Futures;
                             order.RealId = long.Parse(item.OrderId);
                             if (order.OrderState == OrderState.Filled)
@@ -567,7 +562,7 @@ namespace Quasania.Core.DataProviders.BitGet
                                         order.Quantity = Math.Round(item.Size / item.TriggerPrice, 8);
                                     }
                                 }
-                                order.OrderState = ConvertOrderState(item.Status);
+                                order.OrderState = GetStatus(item.Status);
                                 order.AccountType = AccountType.Spot;
                                 order.RealId = long.Parse(item.OrderId);
                                 if (order.OrderState == OrderState.Filled)

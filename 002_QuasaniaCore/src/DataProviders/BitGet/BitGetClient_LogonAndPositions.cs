@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
@@ -18,61 +19,8 @@ namespace Quasania.Core.DataProviders.BitGet;
 
 public partial class BitGetClient : CommonClient
 {       
-    public override async Task GetPositions()
-    {
-        var positionResult = await GetFuturesPositions();
-        
-        if (positionResult != null && positionResult.Data.Count > Zero)
-        {
-            foreach (var positionItem in 
-                     positionResult.Data.Where(p => p.Total > 0))
-            {
-                // A symbol already in the collection is skipped, so repeated calls never refresh
-                // quantity, side or prices of a known position.
-                if (_positionCollection.ContainsKey(positionItem.Symbol) == false)
-                {
-                    var position = new Position();
-                    // The position is registered before its instrument is resolved, so a symbol
-                    // whose instrument cannot be loaded stays in the collection without an
-                    // instrument and is not retried on later calls.
-                    _positionCollection.Add(positionItem.Symbol, position);
-                    position.Quantity = positionItem.Total;
-                    // Buy hold side maps to the first MarketPosition value and every other side to
-                    // the second.
-                    position.MarketPosition = (MarketPosition)(positionItem.HoldSide == BitGetHoldSide.buy ? Zero : One);
 
-                    position.Instrument = await GetNativeInstrument(positionItem.Symbol);
-                    
-                    if (position.Instrument == null)
-                        position.Instrument = await TryCreateInstrument(positionItem.Symbol);
-
-                    if (position.Instrument == null)
-                    {
-                        LogController.Print("Instrument for Position "+positionItem.Symbol+" cannot be downloaded", true);
-                        continue;
-                    }
-
-                    position.AverageEntryPrice = positionItem.OpenPriceAvg;
-                    position.Unrealized = positionItem.UnrealizedPnL;
-                    
-                    PositionChanged?.Invoke(this, new PositionChangedResponse {Position = position});
-
-                    var param = new DataSeriesParamsEmpty
-                    {
-                        DataSeriesType = DataSeriesType.Candle,          
-                        DataSeriesValue = 1,                          
-                        Instrument = position.Instrument                  
-                    };
-
-                    // Each newly loaded position gets a live one-minute candle subscription on its
-                    // instrument.
-                    SubscribeToLive(GetLiveDataRequest(param), UpdateLive);                                                               
-                }
-            }
-        }
-    }
-
-    public override async Task GetAccount()
+    public async Task GetAccount()
     {
         // Sub-accounts are cleared first so assets from a previous call do not remain alongside
         // fresh balances.
@@ -177,7 +125,7 @@ public partial class BitGetClient : CommonClient
         }
     }
     
-    public override async Task CreateOrder(Order order, ITradingOptions? options = null)
+    public async Task CreateOrder(Order order, ITradingOptions? options = null)
     {
         var executionOptions = options as CommonTradingOptions;
         
@@ -185,12 +133,12 @@ public partial class BitGetClient : CommonClient
         
         // For plain quantity orders the quote value is filled in before validation; quote-quantity
         // orders get theirs after the request size is derived.
-        if (order.QntType == OrderQuantityType.Quantity)
+        if (order.QntType == QntType.BaseCurrency)
             order.QuoteQuantity = order.Quantity * GetOrderPrice(order);
 
         // MinLotSize must have a value here; the null-forgiving access throws if the instrument
         // has none.
-        if (!CheckOrder(order.Quantity, order.Instrument.MinLotSize!.Value))
+        if (!CreateOrderSizeChecker(order.Quantity, order.Instrument.MinLotSize!.Value, false))
             throw new BitGetException($"Order quantity is incompatible with instrument min lot size {order.Instrument.MinLotSize}");
         
         var request = new SubmitFuturesOrderRequest
@@ -200,7 +148,7 @@ public partial class BitGetClient : CommonClient
             MarginCoin = SettleCoin,
         };
 
-        request.Size = order.QntType == OrderQuantityType.Quantity ? 
+        request.Size = order.QntType == QntType.BaseCurrency ? 
             order.Quantity :
             GetQuoteValue(order, order.Instrument.Type);
         
@@ -223,7 +171,7 @@ public partial class BitGetClient : CommonClient
 
         // For quote-quantity orders the size is known only after GetQuoteValue, so QuoteQuantity
         // is recomputed here from the size actually submitted.
-        if (order.QntType is OrderQuantityType.QuoteQuantity)
+        if (order.QntType is QntType.QuoteCurrency)
             order.QuoteQuantity = request.Size * GetOrderPrice(order);
 
         // The signature covers this exact JSON string, so the body posted must be this same
@@ -236,7 +184,7 @@ public partial class BitGetClient : CommonClient
         var signature = GetSignature(timestamp, endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, 
             endpoint.Uri.Query, jsonRequest);
 
-        await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(endpoint, (int)BitGetErrors.Etc,
+        await _apiProcessor.ProcessPostRequest<BitGetResponseWrapper<OrderIdsResponse>>(endpoint, (int)HttpStatusCode.OK,
             new StringContent(jsonRequest, Encoding.UTF8, "application/json"), timestamp.ToString(), signature);
     }
 }

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Quasania.Core.Attributes;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Enums;
-using Quasania.Core.Errors;
 using Quasania.Core.Helpers;
 
 namespace Quasania.Core.DataProviders.BitGet

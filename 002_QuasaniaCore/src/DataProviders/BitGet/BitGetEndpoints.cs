@@ -113,7 +113,7 @@ namespace Quasania.Core.DataProviders.BitGet
         /// <summary>
         /// Only the product type is put in the query. The request and coin arguments are not used.
         /// </summary>
-        public static EndpointData GetPositions(IRequest request, string product, string coin, bool isTestMode = false)
+        public static EndpointData GetPositions(IRequest request, string product, string coin = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
@@ -124,7 +124,7 @@ namespace Quasania.Core.DataProviders.BitGet
             return endpointData;
         }
 
-        public static EndpointData GetSpotOrders(IRequest request, bool isTestMode = false)
+        public static EndpointData GetSpotOrders(IRequest request = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
@@ -152,7 +152,7 @@ namespace Quasania.Core.DataProviders.BitGet
         /// <summary>
         /// Unlike the other margin endpoints, this one is unsigned.
         /// </summary>
-        public static EndpointData GetSpotMarginCurrencies(IRequest request, bool isTestMode = false)
+        public static EndpointData GetSpotMarginCurrencies(IRequest request = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
@@ -163,7 +163,7 @@ namespace Quasania.Core.DataProviders.BitGet
             return endpointData;
         }
 
-        public static EndpointData GetSpotPriceTriggeredOrders(IRequest request, bool isTestMode = false)
+        public static EndpointData GetSpotPriceTriggeredOrders(IRequest request = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
@@ -174,11 +174,11 @@ namespace Quasania.Core.DataProviders.BitGet
             return endpointData;
         }
 
-        public static EndpointData GetFuturesOrders(IRequest request, string product, bool isTestMode = false)
+        public static EndpointData GetFuturesOrders(IRequest request, string productType, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
-                Uri = new Uri($"{_restBaseUrl}/mix/order/orders-pending?productType={product}"),
+                Uri = new Uri($"{_restBaseUrl}/mix/order/orders-pending?productType={productType}"),
                 SecurityType = EndpointSecurityType.Signed,
                 HttpMethod = HttpMethod.Get,
             };
@@ -189,11 +189,11 @@ namespace Quasania.Core.DataProviders.BitGet
         /// The query fixes the plan type to normal_plan, so only that kind of pending trigger order
         /// is listed.
         /// </summary>
-        public static EndpointData GetFuturesPriceTriggeredOrders(IRequest request, string product, string coin, bool isTestMode = false)
+        public static EndpointData GetFuturesPriceTriggeredOrders(IRequest request, string productType, string coin = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
-                Uri = new Uri($"{_restBaseUrl}/mix/order/orders-plan-pending?productType={product}&planType=normal_plan"),
+                Uri = new Uri($"{_restBaseUrl}/mix/order/orders-plan-pending?productType={productType}&planType=normal_plan"),
                 SecurityType = EndpointSecurityType.Signed,
                 HttpMethod = HttpMethod.Get,
             };
@@ -222,7 +222,7 @@ namespace Quasania.Core.DataProviders.BitGet
             return endpointData;
         }
 
-        public static EndpointData CreateFuturesOrder(IRequest request, bool isTestMode = false)
+        public static EndpointData CreateFuturesOrder(IRequest request = null, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {

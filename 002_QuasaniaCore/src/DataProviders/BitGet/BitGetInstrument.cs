@@ -3,7 +3,6 @@ using System;
 using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Models;
-using Quasania.Core.Enum;
 
 namespace Quasania.Core.DataProviders.BitGet
 {

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Quasania.Chart.Annotations;
+using Quasania.Core.Annotations;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.Common.Models;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.WebSockets;
 using Quasania.Core.DataProviders.BitGet.WebSockets.Response;
 using Quasania.Core.DataProviders.Common.Enums;
@@ -21,6 +22,7 @@ namespace Quasania.Core.DataProviders.BitGet
     {
         private const int MaxReconnectionAttempts = 3;
         private const int ReconnectionDelayMs = 1000;
+        private const int KeepAliveTimerSecs = 30;
         private Timer _keepAliveTimer;
         private readonly string _apiSecret;
         private readonly string _apiKey;
