@@ -95,7 +95,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
             if (Options is BitGetConnectionOptions options)
             {
-                // Demo turns on server-side paper trading and Live turns on broker trading. Any
+                // Demo turns on server-side paper trading and Broker turns on broker trading. Any
                 // other connection type leaves both false. When Options is not a
                 // BitGetConnectionOptions, both flags keep the values from any earlier Connect.
                 _isServerSupported = options.ConnectionType == ConnectionType.Demo;

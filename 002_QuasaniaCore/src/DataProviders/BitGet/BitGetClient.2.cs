@@ -53,7 +53,7 @@ namespace Quasania.Core.DataProviders.BitGet
                             var fillPrice = 0.0;
                             var stopPrice = 0.0;
                             // Any side other than BUY is mapped to Sell.
-                            orderData.OrderAction = order.Side == BitGetOrderSide.Buy ? OrderAction.Buy : OrderAction.Sell;
+                            orderData.OrderAction = order.Side == BitGetOrderSide.buy ? OrderAction.Buy : OrderAction.Sell;
                             if (orderData.OrderType == OrderType.Limit)
                             {
                                 if (orderData.OrderAction == OrderAction.Buy)

@@ -50,7 +50,7 @@ public partial class BitGetClient : CommonClient
             QuoteAsset = instrument.QuoteCoin,
             Type = BitGetMarketType.UsdtFutures,
             Notional = instrument.MinTradeUsdt,
-            MinLotSize = Math.Pow(10, instrument.VolumePlace),
+            MinLotSize = 1.0 / Math.Pow(10, instrument.VolumePlace),
             TickSize = 1.0 / Math.Pow(10, instrument.PricePlace)
         };
     }

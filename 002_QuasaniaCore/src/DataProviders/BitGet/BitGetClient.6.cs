@@ -253,7 +253,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // For example, a size of 2 at a base price of 30 gives a quote quantity of 60.
             order.QuoteQuantity = (double)(item.Size * item.BasePrice);
             order.AccountType = AccountType.Spot;
-            if (item.OrderType == BitGetOrderType.Market)
+            if (item.OrderType == BitGetOrderType.market)
             {
                 order.OrderType = OrderType.Market;
                 if (item is not null)
@@ -262,7 +262,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     order.StopPrice = item.PriceAvg;
                 }
             }
-            if (item.OrderType == BitGetOrderType.Limit)
+            if (item.OrderType == BitGetOrderType.limit)
             {
                 order.OrderType = OrderType.Limit;
                 order.LimitPrice = item.PriceAvg;
@@ -309,7 +309,7 @@ namespace Quasania.Core.DataProviders.BitGet
             order.QuoteQuantity = (double)(item.Size * item.QuoteSize);
             order.IsMargin = true;
             order.AccountType = AccountType.Spot;
-            if (item.OrderType == BitGetOrderType.Market)
+            if (item.OrderType == BitGetOrderType.market)
             {
                 order.OrderType = OrderType.Market;
                 if (item is not null)
@@ -318,7 +318,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     order.StopPrice = item.PriceAverage;
                 }
             }
-            if (item.OrderType == BitGetOrderType.Limit)
+            if (item.OrderType == BitGetOrderType.limit)
             {
                 order.OrderType = OrderType.Limit;
                 order.LimitPrice = item.Price;

@@ -230,14 +230,14 @@ namespace Quasania.Core.DataProviders.BitGet
 
 			// Only market and limit plan orders set an order type and prices. Any other type keeps
 			// the defaults of a new Order.
-			if (item.OrderType == BitGetOrderType.Market)
+			if (item.OrderType == BitGetOrderType.market)
 			{
 				order.OrderType = Core.Enums.OrderType.Market;
 				// A market plan order carries only the trigger price. It has no limit price.
 				order.StopPrice = item.TriggerPrice;
 			}
 
-            if (item.OrderType == BitGetOrderType.Limit)
+            if (item.OrderType == BitGetOrderType.limit)
             {
                 order.OrderType = Core.Enums.OrderType.Limit;
 				// A limit plan order carries both prices: the execute price as the limit and the

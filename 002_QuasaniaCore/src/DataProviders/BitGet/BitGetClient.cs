@@ -20,6 +20,7 @@ using Quasania.Core.ViewModels.DataSeries;
 
 namespace Quasania.Core.DataProviders.BitGet
 {
+    // The sub-account names below come from the terminal's AccountType.
     using Extensions = Quasania.Core.Enums;
 
     public partial class BitGetClient : CommonClient
@@ -151,7 +152,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         {
                             var fillPrice = 0.0;
                             var orderPrice = 0.0;
-                            order.OrderAction = item.Side == BitGetOrderSide.Buy ? OrderAction.Buy : OrderAction.Sell;
+                            order.OrderAction = item.Side == BitGetOrderSide.buy ? OrderAction.Buy : OrderAction.Sell;
                             // For limit orders the quantity follows the order side. Buys take the
                             // quote-side size and sells take the base-side size.
                             if (order.OrderType == OrderType.Limit)
