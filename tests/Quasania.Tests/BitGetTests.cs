@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Quasania.Core.DataProviders.BitGet;
+using Quasania.Core.DataProviders.BitGet.Enums;
+using Quasania.Core.DataProviders.BitGet.Models;
+using Quasania.Core.DataProviders.BitGet.WebSockets.Response;
+using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.Enums;
+using Quasania.Core.Interfaces;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
+
+namespace Quasania.Tests
+{
+    /// <summary>
+    /// The BitGet connection and client as the program joins them, answering from the exchange's
+    /// JSON. The client's constructor builds WPF trading options, so the client is made without it
+    /// and configured; its processor sends through a handler that answers in place of the
+    /// exchange.
+    /// </summary>
+    public class BitGetTests
+    {
+        private const string Key = "bg-key";
+        private const string Secret = "bg-secret";
+        private const string Passphrase = "bg-phrase";
+
+        [Theory]
+        [InlineData("SPOT", "/api/v2/spot/market/candles", "1h", null)]
+        [InlineData("SWAP", "/api/v2/mix/market/candles", "1H", "USDT-FUTURES")]
+        public async Task Candles_PublicRequestAndAnswerGiveTheSeriesOldestFirst(string type, string path, string granularity, string productType)
+        {
+            var exchange = new Exchange(_ => (HttpStatusCode.OK,
+                "{\"code\":\"00000\",\"msg\":\"success\",\"requestTime\":1700000000000,\"data\":[" +
+                "[\"1700003600000\",\"36010.5\",\"36100\",\"35990\",\"36050.25\",\"12.5\",\"450000\",\"450000\"]," +
+                "[\"1700000000000\",\"36000\",\"36020\",\"35900.5\",\"36010.5\",\"8\",\"288000\",\"288000\"]]}"));
+            var (connection, client) = Connect(exchange);
+            var start = new DateTime(2023, 11, 14, 22, 0, 0, DateTimeKind.Utc);
+            var series = new DataSeriesParams
+            {
+                Instrument = new Instrument { Symbol = "BTCUSDT", Type = type },
+                DataSeriesType = DataSeriesType.Hour,
+                DataSeriesValue = 1,
+                SelectedType = type
+            };
+
+            var candles = (await connection.GetHistoricalData(client.GetHistoricalDataRequest(series, start, start.AddHours(2)))).ToList();
+
+            var request = exchange.Requests.Single();
+            Assert.Equal("https://api.bitget.com" + path, request.Uri.GetLeftPart(UriPartial.Path));
+            var query = request.Uri.Query;
+            Assert.Contains("symbol=BTCUSDT", query);
+            Assert.Contains("granularity=" + granularity, query);
+            Assert.Contains("startTime=1699999200000", query);
+            Assert.Contains("endTime=1700006400000", query);
+            Assert.Contains("limit=100", query);
+            Assert.Equal(productType != null, query.Contains("productType=" + productType));
+            Assert.False(request.Headers.ContainsKey(BitGetApiProcessor.AccessSignHeader));
+
+            Assert.Equal(2, candles.Count);
+            Assert.Equal(new DateTime(2023, 11, 14, 22, 13, 20, DateTimeKind.Utc), candles[0].Time);
+            Assert.Equal(new double?[] { 36000, 36020, 35900.5, 36010.5, 8 }, new[] { candles[0].Open, candles[0].High, candles[0].Low, candles[0].Close, candles[0].Volume });
+            Assert.Equal(36050.25, candles[1].Close);
+        }
+
+        [Fact]
+        public async Task Instruments_SpotSymbolsAndFuturesContractsBecomeInstrumentsWithTickers()
+        {
+            var exchange = new Exchange(request => (HttpStatusCode.OK, request.Uri.AbsolutePath switch
+            {
+                "/api/v2/spot/public/symbols" => "{\"code\":\"00000\",\"data\":[{\"symbol\":\"BTCUSDT\",\"baseCoin\":\"BTC\",\"quoteCoin\":\"USDT\",\"minTradeAmount\":\"0\",\"pricePrecision\":\"2\",\"quantityPrecision\":\"4\",\"quotePrecision\":\"6\",\"status\":\"online\",\"minTradeUSDT\":\"5\",\"sellLimitPriceRatio\":\"0.05\",\"orderQuantity\":\"200\",\"openTime\":\"1532454360000\"}]}",
+                "/api/v2/mix/market/contracts" => "{\"code\":\"00000\",\"data\":[{\"symbol\":\"ETHUSDT\",\"baseCoin\":\"ETH\",\"quoteCoin\":\"USDT\",\"minTradeNum\":\"0.01\",\"volumePlace\":\"2\",\"pricePlace\":\"1\",\"minTradeUSDT\":\"5\",\"symbolStatus\":\"normal\"}]}",
+                "/api/v2/spot/market/tickers" => "{\"code\":\"00000\",\"data\":[{\"symbol\":\"BTCUSDT\",\"lastPr\":\"36000.5\",\"baseVolume\":\"1200.5\"}]}",
+                "/api/v2/mix/market/tickers" => "{\"code\":\"00000\",\"data\":[{\"symbol\":\"ETHUSDT\",\"lastPr\":\"2000.1\",\"baseVolume\":\"900\"}]}",
+                _ => "{\"code\":\"40404\",\"data\":null}"
+            }));
+            var (connection, _) = Connect(exchange);
+
+            var instruments = (await connection.GetInstruments()).Cast<BitGetInstrument>().ToList();
+            var tickers = (await connection.GetTickers()).Cast<BitGetInstrumentTicker>().ToList();
+
+            var spot = instruments.Single(a => a.Type == BitGetMarketType.Spot);
+            Assert.Equal(("BTCUSDT", "BTC", "USDT"), (spot.Symbol, spot.BaseAsset, spot.QuoteAsset));
+            Assert.Equal(0.01, spot.TickSize, 10);
+            Assert.Equal(0.0001, spot.MinLotSize, 10);
+            Assert.Equal(5, spot.Notional);
+
+            var futures = instruments.Single(a => a.Type == BitGetMarketType.UsdtFutures);
+            Assert.Equal("ETHUSDT", futures.Symbol);
+            Assert.Equal(0.1, futures.TickSize, 10);
+            Assert.Equal(0.01, futures.MinLotSize, 10);
+            Assert.Contains(exchange.Requests, a => a.Uri.Query == "?productType=USDT-FUTURES" && a.Uri.AbsolutePath == "/api/v2/mix/market/contracts");
+
+            // The instrument manager pairs tickers and instruments by symbol and market type.
+            var spotTicker = tickers.First(a => a.Symbol == "BTCUSDT" && a.MarketType == spot.Type);
+            Assert.Equal((36000.5, 1200.5), (spotTicker.LastPrice, spotTicker.Volume));
+            var futuresTicker = tickers.Single(a => a.Symbol == "ETHUSDT" && a.MarketType == futures.Type);
+            Assert.Equal(2000.1, futuresTicker.LastPrice);
+        }
+
+        [Fact]
+        public async Task SignedRequests_CarryKeyPassphraseTimestampAndTheSignatureOfWhatIsSent()
+        {
+            var exchange = new Exchange(request => (HttpStatusCode.OK, request.Method == HttpMethod.Get
+                ? "{\"code\":\"00000\",\"data\":[{\"coin\":\"USDT\",\"available\":\"1500.25\",\"frozen\":\"0\",\"locked\":\"0\",\"limitAvailable\":\"0\",\"uTime\":\"1700000000000\"}]}"
+                : "{\"code\":\"00000\",\"data\":{\"orderId\":\"1\",\"clientOid\":\"QCL_1\"}}"));
+            var (_, client) = Connect(exchange);
+
+            var assets = await client.GetSpotAssets();
+            await client.PostCancelSpotOrder("QCL_1", "BTCUSDT");
+
+            Assert.Equal(1500.25, assets.Data.Single(a => a.Coin == "USDT").Available);
+
+            var get = exchange.Requests[0];
+            Assert.Equal("https://api.bitget.com/api/v2/spot/account/assets", get.Uri.AbsoluteUri);
+            AssertSigned(get, "GET", "/api/v2/spot/account/assets", "");
+
+            var post = exchange.Requests[1];
+            Assert.Equal("https://api.bitget.com/api/v2/spot/trade/cancel-replace-order", post.Uri.AbsoluteUri);
+            Assert.Equal("{\"symbol\":\"BTCUSDT\",\"clientOid\":\"QCL_1\",\"tpslType\":\"normal\"}", post.Body);
+            AssertSigned(post, "POST", "/api/v2/spot/trade/cancel-replace-order", post.Body);
+        }
+
+        [Fact]
+        public async Task ErrorAnswer_BecomesABitGetExceptionWithTheExchangeCode()
+        {
+            var exchange = new Exchange(_ => (HttpStatusCode.BadRequest, "{\"code\":\"40037\",\"msg\":\"Apikey does not exist\",\"requestTime\":1700000000000,\"data\":null}"));
+            var (_, client) = Connect(exchange);
+
+            var error = await Assert.ThrowsAsync<BitGetException>(() => client.GetSpotAssets());
+
+            Assert.Contains("40037", error.Message);
+            Assert.Contains("Apikey does not exist", error.Message);
+        }
+
+        /// <summary>
+        /// Submitting builds the order window's trading options (WPF) and does not run here; the
+        /// cancel routes by market and order type.
+        /// </summary>
+        [Theory]
+        [InlineData("SWAP", false, OrderType.Limit, "/api/v2/mix/order/cancel-order", "{\"clientOid\":\"QCL_7\",\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\",\"marginCoin\":\"USDT\"}")]
+        [InlineData("SWAP", false, OrderType.StopLimit, "/api/v2/mix/order/cancel-plan-order", "{\"orderIdList\":[{\"orderId\":\"\",\"clientOid\":\"QCL_7\"}],\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\"}")]
+        [InlineData("SPOT", false, OrderType.Market, "/api/v2/spot/trade/cancel-replace-order", "{\"symbol\":\"ETHUSDT\",\"clientOid\":\"QCL_7\",\"tpslType\":\"normal\"}")]
+        [InlineData("SPOT", false, OrderType.StopMarket, "/api/v2/spot/trade/modify-plan-order", "{\"clientOid\":\"QCL_7\"}")]
+        [InlineData("SPOT", true, OrderType.Limit, "/api/v2/margin/crossed/batch-cancel-order", "{\"symbol\":\"ETHUSDT\",\"orderId\":null,\"clientOid\":\"QCL_7\"}")]
+        public async Task Orders_CancelGoesToTheEndpointOfTheOrdersMarketAndType(string type, bool isMargin, OrderType orderType, string path, string body)
+        {
+            var exchange = new Exchange(_ => (HttpStatusCode.OK, "{\"code\":\"00000\",\"data\":{\"orderId\":\"1\",\"clientOid\":\"QCL_7\"}}"));
+            var (_, client) = Connect(exchange);
+            var order = new Order
+            {
+                Guid = "QCL_7",
+                Instrument = new Instrument { Symbol = "ETHUSDT", Type = type },
+                OrderType = orderType,
+                IsMargin = isMargin
+            };
+
+            await client.CancelOrder(new CancelOrderRequest { Order = order });
+
+            var request = exchange.Requests.Single();
+            Assert.Equal("https://api.bitget.com" + path, request.Uri.AbsoluteUri);
+            Assert.Equal(body, request.Body);
+            AssertSigned(request, "POST", path, body);
+        }
+
+        [Fact]
+        public async Task Leverage_ChangeIsPostedForTheUsdtFuturesProduct()
+        {
+            var exchange = new Exchange(_ => (HttpStatusCode.OK, "{\"code\":\"00000\",\"data\":{\"symbol\":\"ETHUSDT\",\"marginCoin\":\"USDT\"}}"));
+            var (_, client) = Connect(exchange);
+
+            var changed = await client.ChangeInitialLeverage(new Instrument { Symbol = "ETHUSDT", Type = "SWAP" }, 10);
+
+            Assert.True(changed);
+            var request = exchange.Requests.Single();
+            Assert.Equal("https://api.bitget.com/api/v2/mix/account/set-leverage", request.Uri.AbsoluteUri);
+            var body = JsonConvert.DeserializeObject<Dictionary<string, object>>(request.Body);
+            Assert.Equal(("ETHUSDT", "USDT-FUTURES", "USDT", "10"), ((string)body["symbol"], (string)body["productType"], (string)body["marginCoin"], (string)body["leverage"]));
+        }
+
+        [Fact]
+        public void StreamMessages_DepthAndOrderPushesAreReadOnTheChannelsTheClientSubscribes()
+        {
+            var depth = JsonConvert.DeserializeObject<BitGetResponse<DepthResponse>>(
+                "{\"action\":\"snapshot\",\"arg\":{\"instType\":\"SPOT\",\"channel\":\"books5\",\"instId\":\"BTCUSDT\"}," +
+                "\"data\":[{\"asks\":[[\"36001.5\",\"0.25\"],[\"36002\",\"1\"]],\"bids\":[[\"36000\",\"0.5\"]],\"checksum\":0,\"seq\":42,\"ts\":\"1700000000000\"}],\"ts\":1700000000001}");
+            var order = JsonConvert.DeserializeObject<BitGetResponse<SpotOrderResponseItem>>(
+                "{\"action\":\"snapshot\",\"arg\":{\"instType\":\"SPOT\",\"channel\":\"orders\",\"instId\":\"default\"}," +
+                "\"data\":[{\"instId\":\"BTCUSDT\",\"orderId\":\"1\",\"clientOid\":\"QCL_9\",\"size\":\"0.5\",\"newSize\":\"0.5\",\"notional\":\"0\",\"orderType\":\"limit\",\"force\":\"gtc\",\"side\":\"buy\",\"fillPrice\":\"36000\",\"tradeId\":\"2\",\"baseVolume\":\"0.2\",\"fillTime\":\"1700000000000\",\"fillFee\":\"0\",\"fillFeeCoin\":\"BTC\",\"tradeScope\":\"T\",\"accBaseVolume\":\"0.2\",\"priceAvg\":\"36000\",\"status\":\"partially_filled\",\"cTime\":\"1700000000000\",\"uTime\":\"1700000000000\",\"feeDetail\":[]}],\"ts\":1700000000001}");
+
+            // The socket subscribes Depth5 and routes a snapshot on Books5 of the spot book.
+            Assert.Equal((BitGetMessageAction.SNAPSHOT, BitGetWebSocketChannel.Depth5, PortType.SpotDepth), (depth.Action, depth.Arguments.Channel, depth.Arguments.InstType));
+            Assert.Equal(BitGetWebSocketChannel.Books5, depth.Arguments.Channel);
+            Assert.Equal("BTCUSDT", depth.Arguments.InstrumentId);
+            Assert.Equal(new[] { "36001.5", "0.25" }, depth.Data[0].Asks[0]);
+            Assert.Equal(42, depth.Data[0].Sequence);
+
+            Assert.Equal((BitGetWebSocketChannel.Order, BitGetProductType.SPOT), (order.Arguments.Channel, order.Arguments.InstType));
+            var item = order.Data.Single();
+            Assert.Equal(("QCL_9", BitGetOrderStatus.PartiallyFilled, BitGetOrderSide.buy, BitGetOrderType.limit, BitGetTimeInForce.Normal),
+                (item.ClientOid, item.Status, item.Side, item.OrderType, item.Force));
+            Assert.Equal(0.5, item.Size);
+        }
+
+        private static void AssertSigned(Sent request, string method, string path, string body)
+        {
+            Assert.Equal(Key, request.Headers[BitGetApiProcessor.AccessKeyHeader]);
+            Assert.Equal(Passphrase, request.Headers[BitGetApiProcessor.AccessPassphraseHeader]);
+            var timestamp = request.Headers[BitGetApiProcessor.AccessTimestampHeader];
+            Assert.InRange(long.Parse(timestamp), DateTimeOffset.UtcNow.AddMinutes(-1).ToUnixTimeMilliseconds(), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(Secret));
+            var expected = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(timestamp + method + path + body)));
+            Assert.Equal(expected, request.Headers[BitGetApiProcessor.AccessSignHeader]);
+        }
+
+        /// <summary>
+        /// The connection with its client, configured with keys; the client sends through the
+        /// given exchange.
+        /// </summary>
+        private static (BitGet Connection, OfflineBitGetClient Client) Connect(Exchange exchange)
+        {
+            var client = (OfflineBitGetClient)RuntimeHelpers.GetUninitializedObject(typeof(OfflineBitGetClient));
+            client.Configure(new BitGetClientConfiguration { ApiKey = Key, SecretKey = Secret, Passphrase = Passphrase });
+            client.SendThrough(exchange);
+            var connection = (BitGet)RuntimeHelpers.GetUninitializedObject(typeof(BitGet));
+            connection.Client = client;
+            return (connection, client);
+        }
+
+        private sealed class OfflineBitGetClient : BitGetClient
+        {
+            public void SendThrough(HttpMessageHandler handler)
+            {
+                _apiProcessor.RequestClient = new RequestClient(new HttpClient(handler));
+            }
+        }
+
+        private sealed class Sent
+        {
+            public HttpMethod Method;
+            public Uri Uri;
+            public Dictionary<string, string> Headers;
+            public string Body;
+        }
+
+        /// <summary>
+        /// Records each request and answers it with the status and JSON the test gives.
+        /// </summary>
+        private sealed class Exchange : HttpMessageHandler
+        {
+            private readonly Func<Sent, (HttpStatusCode, string)> _answer;
+
+            public Exchange(Func<Sent, (HttpStatusCode, string)> answer)
+            {
+                _answer = answer;
+            }
+
+            public List<Sent> Requests { get; } = new List<Sent>();
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                var sent = new Sent
+                {
+                    Method = request.Method,
+                    Uri = request.RequestUri,
+                    Headers = request.Headers.ToDictionary(a => a.Key, a => string.Join(",", a.Value)),
+                    Body = request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)
+                };
+                Requests.Add(sent);
+                var (status, json) = _answer(sent);
+                return new HttpResponseMessage(status) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
+            }
+        }
+    }
+}
