@@ -31,6 +31,7 @@ namespace Quasania.Core.Enums
         Demo,
         Real,
         Htx,
-        Margin
+        Margin,
+        Options
     }
 }
