@@ -36,6 +36,9 @@ namespace Quasania.Core.DataProviders.Common
 
         #endregion
 
+        /// <summary>Raised after the search text or the type filtered the list again.</summary>
+        public event EventHandler FilterChanged;
+
         protected BaseInstrumentManager(ConnectionBase connection)
         {
             Connection = connection;
@@ -63,7 +66,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _instrument = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -74,7 +77,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _selectedType = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -155,9 +158,10 @@ namespace Quasania.Core.DataProviders.Common
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
         /// <summary>Applies the search text and type again.</summary>
-        protected void FilterChanged()
+        protected void OnFilterChanged()
         {
             InstrumentsView?.Refresh();
+            FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>

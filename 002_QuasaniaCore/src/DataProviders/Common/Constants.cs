@@ -4,7 +4,7 @@ namespace Quasania.Core.DataProviders.Common
     /// Names and values the provider clients share: instrument type codes, response types and
     /// the headers of signed REST requests.
     /// </summary>
-    public static class Constants
+    public static partial class Constants
     {
         #region Instrument types
 

@@ -1,0 +1,11 @@
+namespace Quasania.Core.Enums
+{
+    /// <summary>
+    /// The side of an order on the exchange.
+    /// </summary>
+    public enum OrderSide
+    {
+        Buy,
+        Sell
+    }
+}
