@@ -4,16 +4,14 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Quasania.Core.Classes;
-using Quasania.Core.Common;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
-using Quasania.Core.DataProviders.Htx.Streams;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
-using Quasania.Core.Extensions;
 using Quasania.Core.Interfaces;
 
 namespace Quasania.Core.DataProviders.Htx
@@ -79,8 +77,8 @@ namespace Quasania.Core.DataProviders.Htx
             {
                 // Test and Spot are separate connection types, so at most one of these flags is
                 // true and the pair decides server paper support and broker support.
-                _isTestMode = htxConnectionOptions.ConnectionType == Enums.HtxConnectionType.Test;
-                _isSpot = htxConnectionOptions.ConnectionType == Enums.HtxConnectionType.Spot;
+                _isTestMode = htxConnectionOptions.ConnectionType == ConnectionType.ServerPaper;
+                _isSpot = htxConnectionOptions.ConnectionType == ConnectionType.Broker;
 
                 config.ApiKey = htxConnectionOptions.APIKey;
                 config.SecretKey = htxConnectionOptions.APISecret;
@@ -114,7 +112,7 @@ namespace Quasania.Core.DataProviders.Htx
                     // Raised even though the value did not change, so bound views refresh after
                     // the Connecting status.
                     OnPropertyChanged(nameof(IsConnected));
-                    UI.Windows.MessageBoxWindow.Show("Data provider client connection error: " + Client.Message, "");
+                    Core.UI.Windows.MessageBoxWindow.Show("Data provider client connection error: " + Client.Message, "");
                     Controllers.LogController.Print("Htx client connection error: " + Client.Message, true);
                     return false;
                 }

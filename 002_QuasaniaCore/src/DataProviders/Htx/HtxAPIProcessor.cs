@@ -9,7 +9,6 @@ using System.Web;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Collections.Specialized;
-using Quasania.Common.Lib;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Enums;
@@ -21,7 +20,7 @@ namespace Quasania.Core.DataProviders.Htx;
 
 /// <summary>
 /// Routes Get/Post/Put/Delete calls through RequestClient, which must be set before any request;
-/// signs ApiKey endpoints with an HMAC query signature, and caches parsed answers when a cache
+/// signs ApiKey and Parameters endpoints with an HMAC query signature, and caches parsed answers when a cache
 /// manager was supplied.
 /// </summary>
 public class HtxAPIProcessor : IAPIProcessor
@@ -67,10 +66,10 @@ public class HtxAPIProcessor : IAPIProcessor
         Console.WriteLine($"{reqM} --- {responseMessage.StatusCode}");
         // A success is only parsed when the response type is JSON; any other response type is
         // raised as an error even on a 2xx status.
-        if (!responseMessage.IsSuccessStatusCode || responseType != ResponseType.JSON)
+        if (!responseMessage.IsSuccessStatusCode || responseType != Constants.ResponseTypes.Json)
         {
             HtxError error = null;
-            if (responseType == ResponseType.JSON)
+            if (responseType == Constants.ResponseTypes.Json)
             {
                 try
                 {
@@ -171,6 +170,7 @@ public class HtxAPIProcessor : IAPIProcessor
                 responseMessage = await RequestClient.SignedDeleteRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
                 break;
             case EndpointSecurityType.ApiKey:
+            case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Delete);
                 // Unlike the other verbs, this branch sends a PUT to the signed DELETE URI.
                 responseMessage = await RequestClient.PutRequest(uri);
@@ -200,6 +200,7 @@ public class HtxAPIProcessor : IAPIProcessor
                 httpResponseMessage = await RequestClient.SignedPostRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
                 break;
             case EndpointSecurityType.ApiKey:
+            case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Post);
                 httpResponseMessage = await RequestClient.PostRequest(uri, content);
                 break;
@@ -228,6 +229,7 @@ public class HtxAPIProcessor : IAPIProcessor
                 httpResponseMessage = await RequestClient.SignedGetRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
                 break;
             case EndpointSecurityType.ApiKey:
+            case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Get);
                 httpResponseMessage = await RequestClient.GetRequest(uri);
                 break;
@@ -258,6 +260,7 @@ public class HtxAPIProcessor : IAPIProcessor
                 httpResponseMessage = await RequestClient.SignedPostRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
                 break;
             case EndpointSecurityType.ApiKey:
+            case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Put);
                 httpResponseMessage = await RequestClient.PutRequest(uri);
                 break;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
-using Quasania.Core.Algo;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
@@ -15,7 +14,6 @@ using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Market;
-using Quasania.DAL.Models.Params;
 using Quasania.Model;
 
 namespace Quasania.Core.DataProviders.Htx
@@ -299,13 +297,13 @@ namespace Quasania.Core.DataProviders.Htx
             var endpoint = HtxEndpoints.Trade.SwitchPositionMode();
 
             // Asks the exchange to switch futures positions to dual-side mode.
-            var content = new StringContent($"{{[\"position_mode\"]: \"dual_side\"}}", Encoding.UTF8, "application/json");
-            await _apiProcessor.ProcessPostRequest<object>(endpoint, HttpMethod.Post, content);
+            var content = new StringContent("{\"position_mode\": \"dual_side\"}", Encoding.UTF8, "application/json");
+            await _apiProcessor.ProcessPostRequest<object>(endpoint, content: content);
         }
         /// <summary>
         /// Only SubmitOrderRequest is handled; other request types are ignored without error.
         /// </summary>
-        public override async Task Invoke(IRequest request)
+        public override async Task SubmitOrder(IRequest request)
         {
             switch (request)
             {

@@ -11,26 +11,22 @@ using Quasania.Chart.Interfaces;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.Enums;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Htx.Enums;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Request.Custom;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
-using Quasania.Core.DataProviders.Htx.QuasaniaExtentions;
 using Quasania.Core.DataProviders.Htx.WebSockets;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Core.Services;
-using Quasania.Core.ViewModels.Elements.Terminal.Orders;
-using Quasania.Core.ViewModels.Windows.Layouts.Terminals;
-using Quasania.Core.Views.Controls.Layouts;
-using Quasania.Core.Views.Controls.Layouts.DashboardPanels;
 using Quasania.Model.Model;
 using TimeZoneConverter;
+using MarketType = Quasania.Core.DataProviders.Htx.Enums.MarketType;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -80,12 +76,12 @@ namespace Quasania.Core.DataProviders.Htx
                 var time = tick.Time.ToLocalTime();
                 candles.Add(
                     new Candle(time, tick.Price, tick.Price, tick.Price, tick.Price,
-                        instrument.Type == Constants.Spot ? tick.Amount : tick.Quantity, isTradeBar: true,
-                        isRealtime: false));
+                        instrument.Type == Constants.SPOT ? tick.Amount : tick.Quantity, isTick: true,
+                        isLive: false));
 
                 // The last-price cache is overwritten on every tick, so after the loop it holds
                 // the price of the final tick in the batch.
-                if (instrument.Type.ToUpper() == Constants.Future)
+                if (instrument.Type.ToUpper() == Constants.FUTURE)
                 {
                     _futureLastPrices.AddOrUpdate(instrument.Symbol, (double)tick.Price,
                         (key, price) => (double)tick.Price);
@@ -107,108 +103,6 @@ namespace Quasania.Core.DataProviders.Htx
                     Application.Current.Dispatcher.InvokeAsync(() => itemSubscribed(instrument.Symbol, candles));
                 }
             }
-        }
-
-        /// <summary>
-        /// Opens a socket and waits for it to connect. In private mode the client is stored in cci
-        /// and the private channels are subscribed. In public mode it is registered under a new
-        /// Guid in subscribedMarketMarkets. The Guid is returned in both modes, but only the public
-        /// path stores it.
-        /// </summary>
-        private async Task<Guid> CreateWebSocket()
-        {
-            var timestamp = DateTime.UtcNow;
-            var channelKey = Guid.NewGuid();
-            var webSocketUrl = !IsPrivate ? _publicWebSocketConnectionUrl : _privateWebSocketConnectionUrl;
-            var webSocket = new DisposableHtxWebSocketClient(webSocketUrl,
-                new MarketClient(_logger, _publicWebSocketConnectionUrl, _apiUrl, _privateWebSocketConnectionUrl,
-                    IsTestMode), _apiKey, _secretKey, IsPrivate, _requestClient.QuasaniaOptions);
-
-            webSocket.Connect();
-
-            // Polls every 100 ms with no timeout, so this await finishes only once the connection
-            // check reports true.
-            while (webSocket.CheckConnectionService() == false)
-            {
-                await Task.Delay(100);
-            }
-
-            if (IsPrivate)
-            {
-                cci = webSocket;
-
-                if (IsPrivate)
-                {
-                    await SubscribePrivateWebSocket();
-                }
-            }
-            else
-            {
-                subscribedMarketMarkets.Add(channelKey, new SubscribedMarket());
-                subscribedMarketMarkets[channelKey].HtxWebSocketClient = webSocket;
-            }
-
-            return channelKey;
-        }
-
-        /// <summary>
-        /// Attaches the private-event handlers and then subscribes to the account, order,
-        /// trade-clearing and position channels on cci. cci must be set before this is called.
-        /// </summary>
-        private async Task SubscribePrivateWebSocket()
-        {
-            var webSocket = cci;
-            webSocket.OrdersUpdated += OnOrderUpdated;
-            webSocket.TradesUpdated += OnTradeUpdated;
-            webSocket.AccountsUpdated += details => { _logger.Log($"[Update]Account: {details.Data.First().Balance}"); };
-            webSocket.PositionsUpdated += OnPositionUpdated;
-
-            await webSocket.Subscribe(new HtxSockSubscribePrvMessage("accounts.update#1"));
-
-            await webSocket.Subscribe(new HtxSockSubscribePrvMessage("orders#*"));
-
-            await webSocket.Subscribe(new HtxSockSubscribePrvMessage("trade.clearing#*"));
-
-            await webSocket.Subscribe(new HtxSockSubscribePrvMessage("positions.update#1"));
-        }
-        
-        /// <summary>
-        /// Called only when spot margin is enabled (ccj). It adds the cross-loan channel on top of
-        /// the private channels.
-        /// </summary>
-        private async Task SubscribePrivateSpotMarginWebSocket()
-        {
-            var webSocket = cci;
-            webSocket.SpotMarginLoans += OnSpotMarginLoan;
-
-            await webSocket.Subscribe(new HtxSockSubscribePrvMessage("cross.loan#*"));
-        }
-
-        /// <summary>
-        /// Connected is null while reconnecting. The connection flags are set to true at the end
-        /// even when cci is null and no reconnect was attempted.
-        /// </summary>
-        private async Task ReconnectHTX()
-        {
-            Connected = null;
-            if (cci != null)
-            {
-                cci.Reconnect();
-                while (cci.CheckConnectionService() == false)
-                {
-                    await Task.Delay(100);
-                }
-
-                // A reconnected socket needs its private channels subscribed again, and the
-                // spot-margin channel is added only when ccj is set.
-                await SubscribePrivateWebSocket();
-                if (ccj)
-                    await SubscribePrivateSpotMarginWebSocket();
-            }
-
-            Connected = true;
-            MarketDataConnected = true;
-            IsConnectionMarketDataInitialized = true;
         }
 
         /// <summary>
@@ -271,47 +165,6 @@ namespace Quasania.Core.DataProviders.Htx
             return Math.Abs(BitConverter.ToInt64(Guid.NewGuid().ToByteArray(), 0)).ToString();
         }
 
-        public override async Task CancelOrder(IRequest request)
-        {
-            var htxCancelOrderRequest = request as HtxCancelOrderRequest;
-
-            var htxOrderResponse = htxCancelOrderRequest.Order.Instrument.Type?.ToLower() == Constants.Future
-                ? await CancelSpotOrder(new HtxCancelSpotOrderRequest()
-                {
-                    Method = string.Empty,
-                    Instrument = htxCancelOrderRequest.Order.Instrument,
-                    OrderIdExternal = htxCancelOrderRequest.Order.IdExternal
-                })
-                : await CancelSpotOrder(new HtxCancelSpotOrderRequest()
-                {
-                    Method = string.Empty,
-                    Instrument = htxCancelOrderRequest.Order.Instrument,
-                    OrderIdExternal = htxCancelOrderRequest.Order.IdExternal
-                });
-
-            htxCancelOrderRequest.Order.Status = OrderState.Filled;
-            htxCancelOrderRequest.Order.StatusText = _orderStateDescriptionProvider.Get(htxCancelOrderRequest.Order.Status);
-            htxCancelOrderRequest.Order.Updated = DateTime.UtcNow;
-        }
-
-        /// <summary>
-        /// The replacement order is created from the same Order instance, which CancelOrder has
-        /// just updated with a new status and timestamp.
-        /// </summary>
-        public override async Task ChangeOrder(IRequest request)
-        {
-            var htxChangeOrderRequest = request as HtxChangeOrderRequest;
-            var order = htxChangeOrderRequest.Order;
-
-            // This cancel must finish before the replacement is sent.
-            await CancelOrder(htxChangeOrderRequest);
-
-            var replaceOrder = await CreateOrder(new HtxCreateOrderRequest()
-            {
-                Order = order
-            });
-        }
-
         /// <summary>
         /// Rebuilds SubAccounts from scratch on every call. The SpotMargin entry exists only when
         /// the configuration enables spot margin, which is why Disconnect clears it only under ccj.
@@ -347,99 +200,6 @@ namespace Quasania.Core.DataProviders.Htx
         }
         
         /// <summary>
-        /// In private mode this loads balances into the portfolio, then resubscribes known markets
-        /// and the private channels. It always returns true.
-        /// </summary>
-        public override async Task<bool> Connect(IRequest request)
-        {
-            if (IsPrivate)
-            {
-                var resultAuthorization = false;
-
-                // Retries authorization every 2 seconds with no attempt limit, so Connect does not
-                // return until authorization succeeds. The first attempt also waits 2 seconds.
-                while (!resultAuthorization)
-                {
-                    await Task.Delay(2000);
-                    resultAuthorization = await Task.Run(async () => { return await Authorization(); });
-                }
-            }
-
-            if (IsPrivate && ccj)
-            {
-                var marginAccounts = await GetMarginAccountsBalanceV2(new QueryMarginAccountBalanceRequest());
-                foreach (var marginAccount in marginAccounts.Data)
-                {
-                    // Isolated margin accounts carry a symbol and are keyed as symbol, slash,
-                    // upper-case currency, for example "btcusdt/USDT". Accounts without a symbol
-                    // are keyed by the upper-case currency alone.
-                    if (marginAccount.Symbol != null)
-                    {
-                        foreach (var list in marginAccount.CurrencyBalances)
-                        {
-                            InsertItemPortfolio(Constants.SpotMargin,
-                                string.Concat(marginAccount.Symbol, Constants.ForwardSlash,
-                                    list.Currency.ToUpper()), (decimal)list.Balance,
-                                (decimal)list.AvailableForWithdrawal);
-                        }
-                    }
-                    else
-                    {
-                        if (marginAccount.CurrencyBalances != null)
-                        {
-                            foreach (var list in marginAccount.CurrencyBalances)
-                            {
-                                InsertItemPortfolio(Constants.SpotMargin, list.Currency.ToUpper(),
-                                    (decimal)list.Balance, (decimal)list.AvailableForWithdrawal);
-                            }
-                        }
-                    }
-                }
-            }
-            else if (IsPrivate && !ccj)
-            {
-                var spotAccountBalance = await GetSpotAccountBalance(new QueryAccountBalanceRequest());
-                if (spotAccountBalance.Data != null)
-                {
-                    foreach (var accountBalance in spotAccountBalance.Data)
-                    {
-                        foreach (var list in accountBalance.List)
-                        {
-                            // One portfolio entry is inserted for each element of list.Type, all
-                            // under the same currency key.
-                            foreach (var text in list.Type)
-                            {
-                                InsertItemPortfolio(Constants.Cash, list.Currency.ToUpper(), text.Trade, text.Frozen);
-                            }
-                        }
-                    }
-                }
-            }
-
-            // Rebuilds one subscription request from every market already registered, so that
-            // market data resumes after a connect.
-            var subscribe = new SpotMarketSubscriptionRequest();
-            foreach (var itemSubscribed in subscribedMarketMarkets)
-            {
-                subscribe.Markets.Add(itemSubscribed.Value.Market);
-            }
-
-            if (subscribe.Markets.Count > 0)
-            {
-                await SubcribeMarketDataWebSockets(subscribe);
-            }
-
-            if (IsPrivate)
-            {
-                await SubscribePrivateWebSocket();
-                if (ccj)
-                    await SubscribePrivateSpotMarginWebSocket();
-            }
-
-            return true;
-        }
-
-        /// <summary>
         /// Clears local positions, orders and sub-account contents before closing the market-data
         /// sockets. The private socket is disposed only in private mode.
         /// </summary>
@@ -448,7 +208,7 @@ namespace Quasania.Core.DataProviders.Htx
             _positionCollection?.Clear();
             _orderCollection?.Clear();
 
-            SubAccounts[Constants.PortfolioOptions].Clear();
+            SubAccounts[Constants.Cash].Clear();
             SubAccounts[Constants.PositionsCategory].Clear();
             if (ccj)
                 SubAccounts[Constants.SpotMargin].Clear();
@@ -477,34 +237,46 @@ namespace Quasania.Core.DataProviders.Htx
                 MinLotSize = dataSeriesParams.Instrument.MinLotSize,
             };
 
-            if (dataSeriesParams.Instrument.Type.ToUpper() == Constants.Spot)
+            if (dataSeriesParams.Instrument.Type.ToUpper() == Constants.SPOT)
             {
                 depthDataRequest.MarketType = MarketType.Spot;
             }
             else
             {
-                depthDataRequest.MarketType = MarketType.Swap;
+                depthDataRequest.MarketType = MarketType.Future;
             }
 
             return depthDataRequest;
         }
 
         /// <summary>
-        /// Ex: https://api.hbdm.com/index/market/history/kline?period=1min&size=200&symbol=BTC_NW
+        /// Spot candles come from the spot websocket's one-shot kline request, swap candles from
+        /// the swap kline endpoint; both are returned oldest first with the request's symbol.
         /// </summary>
         public override async Task<IResponse> GetHistoricalData(IRequest request)
         {
-            // Every request is sent through the futures kline call with a 20-second timeout.
-            var historicalDataRequest = request as HtxHistoricalCandlesRequest;
-            var res = await GetFutureKlineDataLines(historicalDataRequest, timeout: 20000);
-            var data = res.List.ToList();
-
-            return new GetHistoricalDataResponse()
+            List<HtxSpotWsKlineItem> klines = null;
+            string symbol = null;
+            if (request is HtxSpotWsKlineRequest spotRequest)
             {
-                Symbol = historicalDataRequest.Symbol,
-                Data = data.Select(d => d as ICandle).ToList(),
-                Result = APIResult.Successful,
-            };
+                CreateWebSocketClient();
+                klines = await cci.RequestSpotKlinesAsync(spotRequest);
+                symbol = spotRequest.Symbol;
+            }
+            else if (request is HtxSwapKlineRequest swapRequest)
+            {
+                klines = (await GetSwapKlines(swapRequest))?.Data;
+                symbol = swapRequest.ContractCode;
+            }
+
+            var response = new HistoricalDataResponse { IsSucceed = klines != null };
+            foreach (var kline in klines?.OrderBy(k => k.Time) ?? Enumerable.Empty<HtxSpotWsKlineItem>())
+            {
+                kline.Symbol = symbol;
+                response.Candles.Add(kline);
+            }
+
+            return response;
         }
 
         /// <summary>
@@ -516,7 +288,7 @@ namespace Quasania.Core.DataProviders.Htx
         {
             var kline = ConvertTimeFrame(period: dataSeriesParams.DataSeriesValue,
                 timeType: dataSeriesParams.DataSeriesType.ToAbbr());
-            if (dataSeriesParams.Instrument.Type.Equals(Constants.Spot, StringComparison.CurrentCultureIgnoreCase))
+            if (dataSeriesParams.Instrument.Type.Equals(Constants.SPOT, StringComparison.CurrentCultureIgnoreCase))
             {
                 return new HtxSpotWsKlineRequest
                 {
@@ -542,47 +314,6 @@ namespace Quasania.Core.DataProviders.Htx
         }
 
         /// <summary>
-        /// Loads spot, swap and coin-margined instruments in that order. If a step throws,
-        /// instruments added so far are kept, Error is set, and Result still reads Successful.
-        /// </summary>
-        public override async Task<IResponse> GetInstruments(IRequest request)
-        {
-            var response = new GetInstrumentsResponse()
-            {
-                Result = APIResult.Successful,
-                Data = new List<Instrument>()
-            };
-
-            try
-            {
-                // Spot symbols are listed in descending symbol order.
-                var spotResult = (await GetSpotSymbols()).Data.OrderByDescending(i => i.Symbol);
-                var swapContractInfos = (await GetSwapContractInfos()).Data;
-                var cmfContracts = await GetCmfContractsInfo();
-                var cfmMarkets = cmfContracts.Data.Select(c => c.Symbol).ToArray();
-                var cmfContractInfos = await GetCmfMarketContractInfo();
-
-                response.Data.AddRange(spotResult.Select(hsOrder =>
-                    CreateInstrument(hsOrder, MarketType.Spot) as Instrument));
-
-                response.Data.AddRange(swapContractInfos.Select(hsOrder =>
-                    CreateInstrument(hsOrder, MarketType.Swap) as Instrument));
-                
-                // Only coin-margined contracts whose symbol appears in the contract list are
-                // added.
-                response.Data.AddRange(cmfContractInfos.Data.Where(c => cfmMarkets.Contains(c.Symbol)).Select(hsOrder =>
-                    CreateInstrument(hsOrder, MarketType.Cmf) as Instrument));
-            }
-            catch (Exception e)
-            {
-                response.Error = new ErrorResult() { Message = e.Message };
-                _logger.Log(MessageType.Error, e);
-            }
-
-            return response;
-        }
-
-        /// <summary>
         /// Fills an HtxInstrument from the market object that matches marketType. Any other
         /// combination, including MarketType.Cmf, returns an instrument with only Type set.
         /// </summary>
@@ -590,7 +321,7 @@ namespace Quasania.Core.DataProviders.Htx
             HtxSpotMarketSymbol symbolInfo = null)
         {
             var instrument = new HtxInstrument() { Type = marketType };
-            if (marketType == MarketType.Swap)
+            if (marketType == MarketType.Future)
             {
                 if (marketInfo is HtxSwapContractInfo htxSwapContractInfo)
                 {
@@ -649,7 +380,7 @@ namespace Quasania.Core.DataProviders.Htx
                     instrument.Cd = htxSpotSymbolInfo.Cd;
                     instrument.Ce = htxSpotSymbolInfo.Ce;
                     // The minimum order amount and value are copied only when symbolInfo is
-                    // passed. GetInstruments never passes it, so they stay unset there.
+                    // passed; GetInstruments passes the pair's market symbol when it has one.
                     if (symbolInfo != null)
                     {
                         instrument.Minoa = symbolInfo.MinOrderAmount;
@@ -661,266 +392,5 @@ namespace Quasania.Core.DataProviders.Htx
             return instrument;
         }
 
-        /// <summary>
-        /// Branches on order type. IOC orders go out as market orders and are marked Filled locally
-        /// right away. Stop types go through the stop endpoint. Every other type is sent as a limit
-        /// order at the order price. Each branch sends a fresh Guid as the client order id and
-        /// stores it in IdExternal.
-        /// </summary>
-        public async Task<HtxOrderResponse> CreateSpotOrder(HtxCreateOrderRequest request)
-        {
-            var orderSide = request.Order.Action == OrderAction.Buy
-                ? Constants.SpotOrderSides.Buy
-                : Constants.SpotOrderSides.Sell;
-
-            switch (request.Order.Type)
-            {
-                case OrderType.IOC:
-                {
-                    var htxOrderRequest = new HtxCreateSpotOrderRequest
-                    {
-                        AccountId = request.Order.PortfolioId,
-                        OrderType = request.Order.Action == OrderAction.Buy
-                            ? SpotOrderTypesValues.BuyMarket
-                            : SpotOrderTypesValues.SellMarket,
-                        OrderIdEcternal = Guid.NewGuid().ToString(),
-                        Call = orderSide + Constants.Underscore + request.Order.Type
-                    };
-
-                    var createSpotOrderResult = await base.CreateSpotOrder(htxOrderRequest);
-
-                    var order = new HtxOrder
-                    {
-                        Price = request.Order.Price,
-                        Amount = request.Order.Size,
-                        Symbol = request.Order.Symbol,
-                        Instrument = request.Instrument
-                    };
-
-                    var newOrderDateTime = DateTime.Now;
-                    order.OrderIdExternal = createSpotOrderResult.Data;
-                    order.Action = request.Order.Action;
-                    order.Type = request.Order.Type;
-                    // This status is set from the request result alone, not from a fill report.
-                    order.Status = OrderState.Filled;
-                    order.StatusText = _orderStateDescriptionProvider.Get(order.Status);
-                    order.Updated = newOrderDateTime;
-                    order.AccountId = htxOrderRequest.AccountId;
-                    order.IdExternal = htxOrderRequest.OrderIdEcternal;
-                    return new HtxOrderResponse
-                    {
-                        Result = APIResult.Successful,
-                        Order = order
-                    };
-                }
-                case OrderType.StopLimitIfTouched:
-                case OrderType.Untriggered:
-                {
-                    var htxOrderRequest = new HtxCreateSpotStopOrderRequest
-                    {
-                        OrderIdEcternal = Guid.NewGuid().ToString(),
-                        OrderType = OrderSideTypes.SingleStopLimiteMarket,
-                        OrderSide = request.Order.Action == OrderAction.Buy
-                            ? TriggerOrderSides.BuyMarket
-                            : TriggerOrderSides.SellMarket,
-                        OrderSizeAmount = request.Order.Size.ToString(CultureInfo.InvariantCulture),
-                        Direction = TriggerOrderSides.DirectionBuy
-                    };
-                    var createSpotOrderResult = await base.CreateSpotStopOrder(htxOrderRequest);
-
-                    var order = new HtxOrder
-                    {
-                        Price = request.Order.Price,
-                        Amount = request.Order.Size,
-                        Symbol = request.Order.Symbol,
-                        Instrument = request.Instrument
-                    };
-
-                    order.OrderIdExternal = createSpotOrderResult.Data;
-                    order.Action = request.Order.Action;
-                    order.Type = request.Order.Type;
-                    order.Status = OrderState.PendingNew;
-                    order.StatusText = _orderStateDescriptionProvider.Get(order.Status);
-                    order.Updated = DateTime.Now;
-                    // The stop request sets no AccountId, so this copies the request's default
-                    // value.
-                    order.AccountId = htxOrderRequest.AccountId;
-                    order.IdExternal = htxOrderRequest.OrderIdEcternal;
-                    return new HtxOrderResponse
-                    {
-                        Result = APIResult.Successful,
-                        Order = order
-                    };
-                }
-                default:
-                {
-                    var htxOrderRequest = new HtxCreateSpotOrderRequest
-                    {
-                        AccountId = request.Order.PortfolioId,
-                        Amount = request.Order.Size,
-                        OrderType = request.Order.Action == OrderAction.Buy
-                            ? SpotOrderTypesValues.BuyLimit
-                            : SpotOrderTypesValues.SellLimit,
-                        OrderIdEcternal = Guid.NewGuid().ToString(),
-                        Price = request.Order.Price
-                    };
-
-                    var createSpotOrderResult = await base.CreateSpotOrder(htxOrderRequest);
-
-                    var order = new HtxOrder
-                    {
-                        Price = request.Order.Price,
-                        Amount = request.Order.Size,
-                        Symbol = request.Order.Symbol,
-                        Instrument = request.Instrument
-                    };
-
-                    order.OrderIdExternal = createSpotOrderResult.Data;
-                    order.Action = request.Order.Action;
-                    order.Type = request.Order.Type;
-                    order.Status = OrderState.PendingNew;
-                    order.StatusText = _orderStateDescriptionProvider.Get(order.Status);
-                    order.Updated = DateTime.Now;
-                    order.AccountId = htxOrderRequest.AccountId;
-                    order.IdExternal = htxOrderRequest.OrderIdEcternal;
-                    return new HtxOrderResponse
-                    {
-                        Result = APIResult.Successful,
-                        Order = order
-                    };
-                }
-            }
-        }
-
-        /// <summary>
-        /// Switches cross mode first, waits 2.1 seconds, then sets isolated mode to dual_side.
-        /// Failures are only logged, so callers cannot tell whether either switch took effect.
-        /// </summary>
-        public async Task SwitchPositionMode()
-        {
-            try
-            {
-                await SelectCrossPositionMode(new HtxPositionModeForCrossRequest()
-                    { PosMode = CrossPositionMode.execution });
-                await Task.Delay(2100);
-                await SelectIsolatedPositionMode(new HtxPositionModeForIsolatedRequest() { PosMode = "dual_side" });
-            }
-            catch (Exception e)
-            {
-                _logger.Log(MessageType.Error, e);
-            }
-        }
-
-        public async Task<HtxOrderResponse> CreateSpotStopOrder(Quasania.Core.DataProviders.Htx.Models.Request.Quasania.Core.DataProviders.Htx.Models.Request.HtxCreateSpotStopOrderRequest request)
-        {
-            var createSpotOrderResult = await base.CreateSpotStopOrder(request);
-
-            var order = new HtxOrder
-            {
-                OrderIdExternal = createSpotOrderResult.Data,
-                Status = OrderState.PendingNew,
-                StatusText = _orderStateDescriptionProvider.Get(OrderState.PendingNew),
-                Updated = DateTime.UtcNow
-            };
-
-            return new HtxOrderResponse
-            {
-                Result = APIResult.Successful,
-                Order = order
-            };
-        }
-
-        /// <summary>
-        /// Returns null when spot margin is not configured, so callers must handle a null response.
-        /// </summary>
-        public async Task<HtxMarginOrderResponse> CreateSpotAutoMarginOrder(HtxCreateMarginOrderRequest request)
-        {
-            if (!ccj)
-                return null;
-            
-            var htxOrderRequest = new HtxCreateMarginOrderRequest
-            {
-                AccountId = request.Order.PortfolioId,
-                Amount = request.Order.Size,
-                OrderType = request.Order.Action == OrderAction.Buy
-                    ? SpotOrderTypesValues.BuyMarket
-                    : SpotOrderTypesValues.SellMarket,
-                OrderIdEcternal = Guid.NewGuid().ToString(),
-                Price = request.Order.Price,
-                Symbol = request.Order.Symbol,
-                Side = request.Order.Action == OrderAction.Buy ? "buy" : "sell",
-            };
-
-            var createSpotOrderResult = await base.CreateSpotAutoMarginOrder(htxOrderRequest);
-
-            var order = new HtxOrder
-            {
-                Price = request.Order.Price,
-                Amount = request.Order.Size,
-                Symbol = request.Order.Symbol,
-                Instrument = request.Instrument
-            };
-
-            var newOrderDateTime = DateTime.Now;
-            order.OrderIdExternal = createSpotOrderResult.Data;
-            order.Action = request.Order.Action;
-            order.Type = request.Order.Type;
-            // The margin order is sent as a market order and marked Filled from the request
-            // result.
-            order.Status = OrderState.Filled;
-            order.StatusText = _orderStateDescriptionProvider.Get(order.Status);
-            order.Updated = newOrderDateTime;
-            order.AccountId = htxOrderRequest.AccountId;
-            order.IdExternal = htxOrderRequest.OrderIdEcternal;
-            return new HtxMarginOrderResponse
-            {
-                Result = APIResult.Successful,
-                Order = order
-            };
-        }
-
-        /// <summary>
-        /// Sends the prebuilt futures order from the request. ToHtxOrder turns the result into the
-        /// local order response.
-        /// </summary>
-        public async Task<HtxOrderResponse> CreateFutureOrder(HtxCreateOrderRequest request)
-        {
-            var futureOrderRequest = request.HtxFutureOrder;
-            var createFutureOrderResult = await base.CreateFutureOrder(futureOrderRequest);
-            var orderCreated = futureOrderRequest.ToHtxOrder(request, createFutureOrderResult, _orderStateDescriptionProvider);
-
-            return orderCreated;
-        }
-
-        public async Task<HtxOrderResponse> CreateFutureTriggerOrder(HtxCreateOrderRequest request)
-        {
-            var futureOrderRequest = request.HtxFutureOrder;
-            var createFutureOrderResult = await base.CreateFutureTriggerOrder(futureOrderRequest);
-            var orderCreated = futureOrderRequest.ToHtxOrder(request, createFutureOrderResult, _orderStateDescriptionProvider);
-
-            return orderCreated;
-        }
-
-        /// <summary>
-        /// The returned order carries only the exchange id and a Filled status. No symbol, price or
-        /// size is set.
-        /// </summary>
-        public async Task<HtxOrderResponse> CancelSpotOrder(HtxCancelSpotOrderRequest request)
-        {
-            var htxOrderResponse = await base.CancelSpotOrder(request);
-
-            var order = new HtxOrder()
-            {
-                OrderIdExternal = htxOrderResponse.Data,
-                Status = OrderState.Filled,
-                StatusText = _orderStateDescriptionProvider.Get(OrderState.Filled),
-            };
-
-            return new HtxOrderResponse()
-            {
-                Result = APIResult.Successful,
-                Order = order
-            };
-        }
     }
 }

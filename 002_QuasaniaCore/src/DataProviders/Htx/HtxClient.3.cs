@@ -9,23 +9,14 @@ using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Htx.Enums;
-using Quasania.Core.DataProviders.Htx.Helpers;
 using Quasania.Core.DataProviders.Htx.Models.Request;
-using Quasania.Core.DataProviders.Htx.Models.Request.Account;
 using Quasania.Core.DataProviders.Htx.Models.Request.Custom;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.WebSockets;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Interfaces.Common.Request;
 using Quasania.Core.Helpers;
-using OrderType = Quasania.Core.DataProviders.Common.Enums.OrderType;
 using Quasania.Core.Market;
-using AnalyticsAPI.AnalyticsConfiguration.Enums;
-using CurrencyType = Quasania.Core.DataProviders.Common.Enums.CurrencyType;
-using OrderSide = Quasania.Core.DataProviders.Common.Enums.OrderSide;
-using OrderStatus = Quasania.Core.DataProviders.Common.Enums.OrderStatus;
-using PositionSide = Quasania.Core.DataProviders.Common.Enums.PositionSide;
 using TimeInForce = Quasania.Core.DataProviders.Common.Enums.TimeInForce;
 using MarketType = Quasania.Core.DataProviders.Htx.Enums.MarketType;
 using Quasania.Model.Model;
@@ -37,251 +28,42 @@ public partial class HtxClient : CommonClient
 {
     private static readonly DateTime _epochTime = new DateTime(2003, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-    public async Task<HtxOrderResponse> CancelSpotStopOrder(HtxCancelSpotStopOrderRequest request)
-    {
-        return await _KrakenRestClient.CancelSpotStopOrder(request);
-    }
-
-    public async Task<HtxOrderResponse> CancelFutureOrder(HtxCancelFutureOrderRequest request)
-    {
-        return await _KrakenRestClient.CancelFutureOrder(request);
-    }
-
-    public async Task<HtxOrderResponse> CancelFutureStopOrder(HtxCancelFutureStopOrderRequest request)
-    {
-        return await _KrakenRestClient.CancelFutureStopOrder(request);
-    }
-
     public async Task<BaseCollectionResponse<RepayResult>> RepayLoanRequest(HtxRepayLoanRequest request)
     {
-        return await _KrakenRestClient.RepayLoanRequest(request);
-    }
-
-    public async Task<HtxFutureStopOrdersResponse> GetActiveFutureStopOrders(
-        int pageIndex = 1,
-        int pageSize = 50)
-    {
-        return await _KrakenRestClient.GetActiveFutureStopOrders(pageIndex, pageSize);
+        return await RepayLoanEndPoint(request);
     }
 
     public override async Task<IResponse> GetTickers(IRequest request)
     {
-        var responseList = await GetFuturesTickers();
-
-        return new TickerResponse
-        {
-            Symbols = responseList.ToArray()
-        };
+        return await GetTode();
     }
 
+    /// <summary>
+    /// Loads the balances, the open futures positions and the open orders by REST.
+    /// </summary>
     public override async Task<bool> InitAccount()
     {
+        await UpdateAccountBalance();
+        await UpdateAccountSoteData();
+        await LoadOpenOrders();
         bool response = true;
 
         return response;
     }
 
     /// <summary>
-    /// Only limit, stop-limit, stop-entry and market orders for ExchangeType.BinanceFutures are
-    /// sent. Symbols containing "BTC_ERC" are skipped. In every skipped or failed case, the event
-    /// still fires with an empty response that carries only RequestOrderID.
-    /// </summary>
-    public override async Task SubmitOrder(IRequest request)
-    {
-        var response = await Task.FromResult(new OrderCreateResponse());
-
-        const string btcSymbol = "BTC_ERC";
-
-        if (request.OrderType == OrderType.Limit)
-        {
-            if (request.Exchange == ExchangeType.BinanceFutures)
-            {
-                if (!request.Symbol.Contains(btcSymbol))
-                {
-                    // The position side maps Short to "SHORT", and both Long and any other value
-                    // to "BOTH". The client order id gets the current UTC tick count appended, so
-                    // it differs per call.
-                    var req = new FuturesOrderRequest
-                    {
-                        OrderSide = request.OrderSide == OrderSide.Sell ? "SELL" : "BUY",
-                        Symbol = request.Symbol,
-                        Price = (decimal)request.Price,
-                        Quantity = (decimal)request.Quantity,
-                        TimeInForce = "GTC",
-                        Type = "LIMIT",
-                        PositionSide = request.PositionSide == PositionSide.Long ? "BOTH" : (request.PositionSide == PositionSide.Short ? "SHORT" : "BOTH"),
-                        NewClientOrderId = "dorrora@@" + DateTime.UtcNow.Ticks,
-                    };
-
-                    var statusResponse = await PlaceFuturesOrder<OrderDetailsResponse>(req);
-
-                    // The response is only filled in when the exchange returns a positive order
-                    // id; otherwise the empty response is kept.
-                    if (statusResponse != null && statusResponse.OrderId > 0)
-                    {
-                        response = new OrderCreateResponse
-                        {
-                            OrderId = statusResponse.OrderId.ToString(),
-                            ClOrderId = statusResponse.ClientOrderId,
-                            TransactionTime = statusResponse.UpdatedTime
-                        };
-                    }
-                }
-            }
-        }
-        else if (request.OrderType == OrderType.StopLimit)
-        {
-            if (request.Exchange == ExchangeType.BinanceFutures)
-            {
-                if (!request.Symbol.Contains(btcSymbol))
-                {
-                    var req = new FuturesOrderRequest
-                    {
-                        OrderSide = request.OrderSide == OrderSide.Sell ? "SELL" : "BUY",
-                        Symbol = request.Symbol,
-                        Price = (decimal)request.Price,
-                        Quantity = (decimal)request.Quantity,
-                        StopPrice = (decimal)request.StopPrice,
-                        TimeInForce = "GTC",
-                        Type = "STOP",
-                        PositionSide = request.PositionSide == PositionSide.Long ? "BOTH" : (request.PositionSide == PositionSide.Short ? "SHORT" : "BOTH"),
-                        NewClientOrderId = "dorrora@@" + DateTime.UtcNow.Ticks
-                    };
-
-                    var statusResponse = await PlaceFuturesOrder<OrderDetailsResponse>(req);
-
-                    if (statusResponse != null && statusResponse.OrderId > 0)
-                    {
-                        response = new OrderCreateResponse
-                        {
-                            OrderId = statusResponse.OrderId.ToString(),
-                            ClOrderId = statusResponse.ClientOrderId,
-                            TransactionTime = statusResponse.UpdatedTime
-                        };
-                    }
-                }
-            }
-        }
-        else if (request.OrderType == OrderType.StopEntry)
-        {
-            if (request.Exchange == ExchangeType.BinanceFutures)
-            {
-                if (!request.Symbol.Contains(btcSymbol))
-                {
-                    var req = new FuturesOrderRequest
-                    {
-                        OrderSide = request.OrderSide == OrderSide.Sell ? "SELL" : "BUY",
-                        Symbol = request.Symbol,
-                        Price = (decimal)request.Price,
-                        Quantity = (decimal)request.Quantity,
-                        StopPrice = (decimal)request.StopPrice,
-                        TimeInForce = "GTC",
-                        Type = "TAKE_PROFIT",
-                        PositionSide = request.PositionSide == PositionSide.Long ? "BOTH" : (request.PositionSide == PositionSide.Short ? "SHORT" : "BOTH"),
-                        NewClientOrderId = "dorrora@@" + DateTime.UtcNow.Ticks
-                    };
-
-                    var statusResponse = await PlaceFuturesOrder<OrderDetailsResponse>(req);
-
-                    if (statusResponse != null && statusResponse.OrderId > 0)
-                    {
-                        response = new OrderCreateResponse
-                        {
-                            OrderId = statusResponse.OrderId.ToString(),
-                            ClOrderId = statusResponse.ClientOrderId,
-                            TransactionTime = statusResponse.UpdatedTime
-                        };
-                    }
-                }
-            }
-        }
-        else if (request.OrderType == OrderType.Market)
-        {
-            if (request.Exchange == ExchangeType.BinanceFutures)
-            {
-                if (!request.Symbol.Contains(btcSymbol))
-                {
-                    var req = new FuturesOrderRequest
-                    {
-                        OrderSide = request.OrderSide == OrderSide.Sell ? "SELL" : "BUY",
-                        Symbol = request.Symbol,
-                        Price = (decimal)request.Price,
-                        Quantity = (decimal)request.Quantity,
-                        TimeInForce = "GTC",
-                        Type = "MARKET",
-                        PositionSide = request.PositionSide == PositionSide.Long ? "BOTH" : (request.PositionSide == PositionSide.Short ? "SHORT" : "BOTH"),
-                        NewClientOrderId = "dorrora@@" + DateTime.UtcNow.Ticks
-                    };
-
-                    var statusResponse = await PlaceFuturesOrder<OrderDetailsResponse>(req);
-
-                    if (statusResponse != null && statusResponse.OrderId > 0)
-                    {
-                        response = new OrderCreateResponse
-                        {
-                            OrderId = statusResponse.OrderId.ToString(),
-                            ClOrderId = statusResponse.ClientOrderId,
-                            TransactionTime = statusResponse.UpdatedTime
-                        };
-                    }
-                }
-            }
-        }
-
-        // The caller's RequestOrderID is copied onto the response so listeners can match the event
-        // to the order they submitted.
-        response.RequestOrderID = request.Order.RequestOrderID;
-
-        OrderCreatedEvent?.Invoke(this, response);
-    }
-
-    /// <summary>
-    /// The instrument type is upper-cased and mapped before the call, so "swap" and "SWAP" are
-    /// treated the same.
+    /// The leverage of the instrument's swap contract, or the account's when the contract has none.
     /// </summary>
     public override async Task<double> GetLeverage(Instrument instrument)
     {
-        var instrumentType = GetProviderMarketType(instrument.Type.ToUpper()).ToString();
-        var response = await _KrakenRestClient.GetLeverageRate(instrument.Symbol, instrumentType);
-        // With no leverage response, the value comes from the cross position limit rate instead.
-        if (response == null)
-        {
-            var leverage = await GetCrossPositionLimitRate(instrument);
-            return leverage;
-        }
-        // Among the returned leverage tiers, the highest LevelRate is reported.
-        var max = response.Data.Select(a => a.LevelRate).Max();
-        return max;
+        return await GetHtxInstrumentLeverage(instrument);
     }
 
     public override async Task<bool> ChangeInitialLeverage(
         Instrument instrument,
         double leverage)
     {
-        var instrumentType = GetProviderMarketType(instrument.Type.ToUpper()).ToString();
-
-        return await _KrakenRestClient.ChangeLeverage(instrument.Symbol, instrumentType, leverage);
-    }
-
-    /// <summary>
-    /// The handler is async void and swallows every exception, so a logging failure never reaches
-    /// the socket's message loop.
-    /// </summary>
-    public async void ConnectionStatusMessageHandler(HtxConnectionStatusResponse response)
-    {
-        try
-        {
-            if (_eventLogger != null)
-                _eventLogger.LogInformation("Htx status.", new EventLogModel
-                {
-                    Exchange = response.Exchange.ToString(),
-                    Method = response.EventMessageType,
-                    Message = response.Status
-                });
-        }
-        catch
-        {
-        }
+        return await SetMarginCrossLeverage(instrument, leverage);
     }
 
     private void ResetPosition()
@@ -458,57 +240,8 @@ public partial class HtxClient : CommonClient
 
         var marketType = (MarketType)GetProviderMarketType(instrument.Type.ToUpper());
 
-        return cci.ConnectToTradesWebSocket(msgHandler: response =>
-        {
-            // Each trade becomes its own one-trade candle rather than being merged into a time
-            // bucket. Open, high, low and close all take the trade price, so a trade at 64000.5
-            // gives a candle of 64000.5/64000.5/64000.5/64000.5.
-            List<Candle> candles = new List<Candle>();
-
-            foreach (var trade in response.Data)
-            {
-                #region Prep Candle
-
-                Candle candle = new Candle();
-
-                // The price is converted to decimal and rounded to 14 places, so every OHLC field
-                // holds the same rounded value.
-                candle.Close = decimal.Round((decimal)trade.Price, 14);
-
-                candle.Date = DateTimeOffset.FromUnixTimeMilliseconds(trade.Timestamp).UtcDateTime;
-
-                candle.High = decimal.Round((decimal)trade.Price, 14);
-
-                candle.Low = decimal.Round((decimal)trade.Price, 14);
-
-                candle.Open = decimal.Round((decimal)trade.Price, 14);
-
-                candle.Volume = decimal.Round((decimal)trade.Amount, 14);
-
-                candle.TimeFrame = TimeFrame.Live;
-
-                // Traded always holds the full quantity. At most one of TradedBuy or TradedSell
-                // also holds it, and both stay 0 when the taker side is neither "buy" nor "sell"
-                // in any letter case.
-                candle.Traded = trade.Quantity;
-
-                candle.TradedBuy = trade.TakerSide.Equals("buy", StringComparison.OrdinalIgnoreCase)
-                    ? trade.Quantity
-                    : 0;
-
-                candle.TradedSell = trade.TakerSide.Equals("sell", StringComparison.OrdinalIgnoreCase)
-                    ? trade.Quantity
-                    : 0;
-
-                candles.Add(candle);
-
-                #endregion Prep Candle
-            }
-
-            // The same array copy goes to every callback. With no trades in the batch, the
-            // callbacks get an empty array.
-            liveCallbackList?.ForEach(each => each.Invoke(symbol, candles.ToArray()));
-        },
+        // Each trade batch becomes one-trade candles for every callback in the shared list.
+        return cci.ConnectToTradesWebSocket(new p { kg = this, aor = liveCallbackList, aoh = symbol, aoo = instrument }.aos,
         marketType,
         IsTestMode,
         new SymbolInfo { MarketType = marketType.ToString(), Symbol = symbol });
@@ -542,12 +275,12 @@ public partial class HtxClient : CommonClient
     }
 
     /// <summary>
-    /// Matching ignores letter case. "SWAP" maps to futures, "SPOT" maps to spot, and any other
+    /// Matching ignores letter case. "FUTURE" maps to futures, "SPOT" maps to spot, and any other
     /// value gives null.
     /// </summary>
     protected override object GetProviderMarketType(string marketType)
     {
-        if (marketType.ToUpper() == "SWAP")
+        if (marketType.ToUpper() == "FUTURE")
             return MarketType.Future;
 
         if (marketType.ToUpper() == "SPOT")

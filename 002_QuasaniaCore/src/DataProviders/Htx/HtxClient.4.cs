@@ -10,32 +10,20 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using Quasania.Core.Controllers;
-using Quasania.Core.Controllers.WorkspaceController;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Htx.Models.ApiResponse;
+using Quasania.Core.DataProviders.Htx.Enums;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Request;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Response;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Response.OfFuture;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Response.OfSpot;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Response.OfSwap;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Supreme.Extensions;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.Market.Account;
-using Quasania.Core.Market.Request;
-using Quasania.Core.Market.Response;
-using Quasania.Core.Model;
 using Quasania.Model.Model;
 using Instrument = Quasania.Model.Model.Instrument;
 using OrderState = Quasania.Core.Enums.OrderState;
-using static Quasania.Core.DataProviders.Htx.Extensions.HtxExtensions;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -50,7 +38,7 @@ namespace Quasania.Core.DataProviders.Htx
             var order = new Order
             {
                 AccountType = AccountType.Htx,
-                OrderState = ConvertState(item),
+                OrderState = GetOrderState(item),
                 OrderAction = ConvertSide(item.OrderSide),
                 Guid = item.ClientOrderId,
                 IsMargin = isMargin,
@@ -61,13 +49,13 @@ namespace Quasania.Core.DataProviders.Htx
             if (!string.IsNullOrEmpty(item.ClientOrderId) && !item.ClientOrderId.Contains("SettlementApi"))
             {
                 order.Instrument = 
-                    await GetNativeInstrument(item.Symbol, TradingPlatform) ??
-                    await TryCreateInstrument(item.Symbol, TradingPlatform);      
+                    await GetNativeInstrument(item.Symbol, Constants.SPOT) ??
+                    await TryCreateInstrument(item.Symbol, Constants.SPOT);      
 
                 order.Sid = item.ClientOrderId;
                 order.OrderInitDate = DateTimeOffset.FromUnixTimeMilliseconds(item.LastActTime).DateTime;
 
-                var timeInForce = ConvertTimeInForceToCommon(item.TimeInForce);
+                var timeInForce = GetTimeInForce(item.TimeInForce);
                 order.TimeInForce = timeInForce;
 
                 if (item.OrderType == HtxOrderType.StopLimit)
@@ -118,12 +106,12 @@ namespace Quasania.Core.DataProviders.Htx
             var order = new Order
             {
                 AccountType = AccountType.Htx,
-                OrderState = ConvertState(item),
+                OrderState = GetOrderState(item),
                 OrderAction = ConvertSide(item.Direction),
                 Guid = item.ClientOrderId?.ToString() ?? item.OrderIdStr,
                 Instrument =
-                    await GetNativeInstrument(item.ContractCode, TradingPlatform) ??
-                    await TryCreateInstrument(item.ContractCode, TradingPlatform)
+                    await GetNativeInstrument(item.ContractCode, Constants.FUTURE) ??
+                    await TryCreateInstrument(item.ContractCode, Constants.FUTURE)
             };
 
             if (order.Instrument is null)
@@ -174,12 +162,12 @@ namespace Quasania.Core.DataProviders.Htx
             var order = new Order
             {
                 AccountType = AccountType.Htx,
-                OrderState = ConvertState(item),
+                OrderState = GetOrderState(item),
                 OrderAction = ConvertSide(item.Direction),
                 Guid = item.OrderId,
                 Instrument =
-                    await GetNativeInstrument(item.ContractCode, TradingPlatform) ??
-                    await TryCreateInstrument(item.ContractCode, TradingPlatform)
+                    await GetNativeInstrument(item.ContractCode, Constants.FUTURE) ??
+                    await TryCreateInstrument(item.ContractCode, Constants.FUTURE)
             };
 
             // Unlike the plain futures overload, the trigger check comes before the instrument
@@ -266,104 +254,5 @@ namespace Quasania.Core.DataProviders.Htx
             return response;
         }
         #endregion
-
-        /// <summary>
-        /// Updates older than the trading socket's connection are dropped, since those orders are
-        /// expected to be known already; with no socket client the cutoff is the current time, so
-        /// every order created before now is dropped.
-        /// </summary>
-        private async void HandleFutureOrderUpdate(HtxFutureOrderUpdate afo)
-        {
-            if (DateTimeOffset.FromUnixTimeMilliseconds(afo.OrderCreatedAt) < (_wsTradingClient?.ConnectionTime ?? DateTimeOffset.UtcNow))
-            {
-                return;
-            }
-
-            lock (_ordersLock)
-            {
-                // A record may be stored under the exchange order id or under the client id, so
-                // both keys are tried before the update is treated as a new order.
-                if (_orderCollection.TryGetValue(afo.OrderId, out var order)
-                || _orderCollection.TryGetValue(afo.ClientOrderId, out order))
-                {
-                    order.IsMargin = true;
-                    order.OrderState = ConvertState(afo);
-                    order.OrderAction = ConvertSide(afo.Direction!);
-                    // Quantity is rebuilt from contracts only once something has filled; for
-                    // example 3 contracts with a minimum lot size of 0.01 give 0.03, and at a
-                    // price of 2000 a quote quantity of 60.
-                    if (afo.FilledAmount > 0 && order.Instrument is not null)
-                    {
-                        order.Quantity = (double)afo.Volume!.Value * order.Instrument.MinLotSize.GetValueOrDefault();
-                        if (afo.Price > 0)
-                        {
-                            order.QuoteQuantity = (double)afo.Volume * order.Instrument.MinLotSize.GetValueOrDefault() * (double)afo.Price;
-                        }
-                    }
-
-                    BroadcastOrder(order);
-                    // A cancelled order is broadcast first and then removed under both its Sid and
-                    // its Guid, because either key may have been used when it was stored.
-                    if (order.OrderState is OrderState.Cancelled)
-                    {
-                        _orderCollection.RemoveConcurrent(order.Sid);
-                        _orderCollection.RemoveConcurrent(order.Guid);
-                    }
-
-                    return;
-                }
-            }
-
-            // Runs outside the lock, because an await cannot appear inside a lock block; the order
-            // is not in the collection at this point, so it is added as new.
-            await AddOrderAsync(afo);
-        }
-
-        private async Task HandleFutureStopOrderUpdate(HtxFutureStopOrder item)
-        {
-            if (DateTimeOffset.FromUnixTimeMilliseconds(item.CreatedAt) < (_wsTradingClient?.ConnectionTime ?? DateTimeOffset.UtcNow))
-            {
-                return;
-            }
-
-            // Stop orders that carry a client id are added as new records rather than matched
-            // against existing ones.
-            if (item.OrderSource == "stop" && item.ClientOrderId.HasValue)
-            {
-                await AddOrderAsync(item);
-                return;
-            }
-
-            lock (_ordersLock)
-            {
-                // The lookup tries the order id, then the client id as text, then the string form
-                // of the order id; an update that matches none of them is ignored.
-                if (!_orderCollection.TryGetValue(item.OrderId, out var order)
-                && !(item.ClientOrderId.HasValue
-                && _orderCollection.TryGetValue(item.ClientOrderId.Value.ToString(), out order))
-                && !_orderCollection.TryGetValue(item.OrderIdStr, out order))
-                {
-                    return;
-                }
-
-                // When a stop order triggers, the record is turned into a stop limit carrying the
-                // order price, unless it is one already.
-                if (item.OrderSource == "trigger_order" && order.OrderType != OrderType.StopLimit)
-                {
-                    order.OrderType = ConvertOrderType(nameof(OrderType.StopLimit));
-                    order.LimitPrice = (double)item.OrderPrice;
-                }
-
-                order.OrderState = ConvertState(item);
-
-                BroadcastOrder(order);
-
-                if (order.OrderState == OrderState.Cancelled)
-                {
-                    _orderCollection.RemoveConcurrent(order.Sid);
-                    _orderCollection.RemoveConcurrent(order.Guid);
-                }
-            }
-        }
     }
 }

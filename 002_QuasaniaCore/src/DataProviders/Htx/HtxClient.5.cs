@@ -11,20 +11,14 @@ using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
-using Quasania.Core.DataProviders.Htx.Util;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Core.Services;
 using Quasania.Model.Model;
-using CandlePeriod = Quasania.Core.Enums.CandlePeriod;
 using OrderAction = Quasania.Core.Enums.OrderAction;
 using OrderState = Quasania.Core.Enums.OrderState;
-using OrderStatus = Quasania.Core.Enums.OrderStatus;
 using OrderType = Quasania.Core.Enums.OrderType;
 using Response = Quasania.Core.DataProviders.Common.Response;
-using SessionState = Quasania.Core.Enums.SessionState;
 using TimeInForce = Quasania.Core.DataProviders.Common.Enums.TimeInForce;
-using WorkingSide = Quasania.Core.Enums.WorkingSide;
 
 namespace Quasania.Core.DataProviders.Htx;
 
@@ -60,7 +54,7 @@ public partial class HtxClient : CommonClient
                         Guid = GetOrderId(null!),
                         Sid = htsOrderUpdate.OrderIdStr,
                         Instrument =
-                            await GetNativeInstrument(htsOrderUpdate.ContractCode, "btcusdt"),
+                            await GetNativeInstrument(htsOrderUpdate.ContractCode, Constants.FUTURE),
                         Quantity = (double)htsOrderUpdate.Volume,
                         OrderInitDate = DateTimeOffset.FromUnixTimeMilliseconds(htsOrderUpdate.CreatedAt).DateTime,
                         OrderAction = htsOrderUpdate.Direction == "buy" ? OrderAction.BUY : OrderAction.SELL
@@ -279,9 +273,9 @@ public partial class HtxClient : CommonClient
                 HtxEndpoints.Trade.GetActiveSpotOrders());
     }
 
-    private async Task<HtxFutureOpenOrdersResponse> GetActiveFutureOrders(int page, int pageSize)
+    private async Task<HtxFutureOpenOrdersResponse> GetActiveFutureOrders(int pageIndex, int pageSize)
     {
-        var endpoint = HtxEndpoints.Trade.GetActiveFutureOrders(page, pageSize);
+        var endpoint = HtxEndpoints.Trade.GetActiveFutureOrders(pageIndex, pageSize);
         return await _apiProcessor.ProcessPostRequest<HtxFutureOpenOrdersResponse>(endpoint);
     }
 
@@ -289,15 +283,15 @@ public partial class HtxClient : CommonClient
     /// Unlike GetActiveFutureOrders, paging is sent in the JSON body rather than through the
     /// endpoint.
     /// </summary>
-    private async Task<HtxFutureStopOrdersResponse> GetActiveFutureStopOrders(int page, int pageSize)
+    private async Task<HtxFutureStopOrdersResponse> GetActiveFutureStopOrders(int pageIndex, int pageSize)
     {
         var endpoint = HtxEndpoints.Trade.GetActiveFutureStopOrders();
-        var request = new { PageIndex = page, PageSize = pageSize };
+        var request = new { PageIndex = pageIndex, PageSize = pageSize };
         // Null properties are left out of the body; the anonymous object here has none.
         var content = new StringContent(JsonConvert.SerializeObject(request,
             new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), Encoding.UTF8,
             "application/json");
-        return await _apiProcessor.ProcessPostRequest<HtxFutureStopOrdersResponse>(endpoint, content);
+        return await _apiProcessor.ProcessPostRequest<HtxFutureStopOrdersResponse>(endpoint, content: content);
     }
 
     #endregion

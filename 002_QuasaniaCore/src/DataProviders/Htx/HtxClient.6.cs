@@ -5,22 +5,13 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using Quasania.Core.Configuration.AppConfig;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Extensions;
-using Quasania.Core.DataProviders.Common.ResponseModels;
 using Quasania.Core.DataProviders.Htx.Enums;
-using Quasania.Core.DataProviders.Htx.Extensions;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
-using Quasania.Core.DataProviders.Htx.Models.WebSockets.Abstract;
-using Quasania.Core.DataProviders.Htx.Preferences;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Models;
-using Quasania.Core.Trading.Accounts.Models;
-using Quasania.Core.Utilities;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -29,9 +20,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseCollectionResponse<HtxSpotStopOrder>> GetActiveSpotStopOrders()
         {
             var response = await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<HtxSpotStopOrder>>(
-                HtxEndpoints.Trade.GetActiveSpotStopOrders(),
-                (int)MarketType.COPYTRADE,
-                Resources.HtxResources.GET_ACTIVE_SPOT_STOP_ORDERS_TAG);
+                HtxEndpoints.Trade.GetActiveSpotStopOrders());
 
             return response;
         }
@@ -39,9 +28,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseApiResponse<CrossMarginAccountData>> GetCrossMarginAccountBalance()
         {
             var response = await _apiProcessor.ProcessGetRequest<BaseApiResponse<CrossMarginAccountData>>(
-                HtxEndpoints.Account.GetCrossMarginAccountBalance(),
-                (int)MarketType.COPYTRADE,
-                Resources.HtxResources.CROSS_MARGIN_ACCOUNT_BALANCE_TAG);
+                HtxEndpoints.Account.GetCrossMarginAccountBalance());
 
             return response;
         }
@@ -49,9 +36,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseCollectionResponse<HtxFutureAccountInfo>> GetAccountInfo()
         {
             var response = await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<HtxFutureAccountInfo>>(
-                HtxEndpoints.Account.GetAccountInfo(),
-                (int)MarketType.COPYTRADE,
-                Resources.HtxResources.FUTURE_ACCOUNT_BALANCE_TAG);
+                HtxEndpoints.Account.GetAccountInfo());
 
             return response;
         }
@@ -59,9 +44,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseApiResponse<HtxAssetValuation>> GetBalanceValuation(string valuationCurrency)
         {
             var response = await _apiProcessor.ProcessGetRequest<BaseApiResponse<HtxAssetValuation>>(
-                HtxEndpoints.Account.GetBalanceValuation(valuationCurrency),
-                (int)MarketType.COPYTRADE,
-                Resources.HtxResources.BALANCE_VALUATION_TAG);
+                HtxEndpoints.Account.GetBalanceValuation(valuationCurrency));
 
             return response;
         }
@@ -72,8 +55,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             var response = await _apiProcessor.ProcessPostRequest<BaseCollectionResponse<HtxCrossPositionLimitItem>>(
                 endpointData,
-                (int)MarketType.COPYTRADE,
-                new StringContent(
+                content: new StringContent(
                     Newtonsoft.Json.JsonConvert.SerializeObject(crossPositionLimitRequest),
                     Encoding.UTF8,
                     Resources.HtxResources.APPLICATION_JSON_TAG));
@@ -81,7 +63,7 @@ namespace Quasania.Core.DataProviders.Htx
             return response;
         }
 
-        public override async Task<IResponse> GetInstruments()
+        public override async Task<IResponse> GetInstruments(IRequest request)
         {
             var result = new BaseCollectionResponse<HtxInstrument>()
             {
@@ -104,7 +86,7 @@ namespace Quasania.Core.DataProviders.Htx
                     var futureTickersDict = futureTickers.Data
                        .OfType<HtxFuturesTickerInfo>()
                        .ToDictionary(
-                        t => t.Symbol, t => t);
+                        t => t.ContractCode, t => t);
 
                     foreach (var instrument in futureInstruments.Data)
                     {
@@ -117,9 +99,9 @@ namespace Quasania.Core.DataProviders.Htx
                                 MarketType.Future,
                                 null);
 
-                            // Tickers are keyed by symbol but looked up by contract code. A
-                            // contract with no matching ticker is still listed, with Minov left as
-                            // CreateInstrument set it.
+                            // Tickers are keyed and looked up by contract code. A contract with no
+                            // matching ticker is still listed, with Minov left as CreateInstrument
+                            // set it.
                             if (futureTickersDict.TryGetValue(instrument.ContractCode, out var ticker))
                             {
                                 // Minimum order value is the last price times the contract size.
@@ -135,7 +117,7 @@ namespace Quasania.Core.DataProviders.Htx
                 }
 
                 // Spot pairs are always appended after futures, so futures come first in the list.
-                var instrumentsInfoSpot = await GetInstrumentsInfoSpot(MarketType.SPOT);
+                var instrumentsInfoSpot = await GetInstrumentsInfoSpot(MarketType.Spot);
 
                 var symbolsMarketSpot = await GetInstrumentsMarketSymbolSpot();
 
@@ -150,7 +132,7 @@ namespace Quasania.Core.DataProviders.Htx
 
                         var instrumentInfo = CreateInstrument(
                             instrument,
-                            MarketType.SPOT,
+                            MarketType.Spot,
                             symbolMarketSpot);
 
                         result.Data.Add(instrumentInfo);
@@ -166,19 +148,10 @@ namespace Quasania.Core.DataProviders.Htx
 
         public async Task<BaseCollectionResponse<HtxSwapContractInfo>> GetInstrumentsInfoFuture(MarketType marketType)
         {
-            var endpointData = GetEndpointData(
-                    marketType,
-                    EndpointType.Instruments,
-                    string.Empty);
-
-            // Limits the contract list to the swap contract type.
-            var query =
-                $"?contract_type={Resources.HtxResources.CONTRACT_TYPE_SWAP_TAG}";
+            var endpointData = HtxEndpoints.General.GetInstrumentsInfo(marketType);
 
             var response = await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<HtxSwapContractInfo>>(
-               endpointData,
-               (int)marketType,
-               query);
+               endpointData);
 
             return response;
         }

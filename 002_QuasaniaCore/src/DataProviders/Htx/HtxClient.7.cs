@@ -1,37 +1,17 @@
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Htx.Clients;
-using Quasania.Core.DataProviders.Htx.Utils;
 using System.Net.WebSockets;
 using Websocket.Client;
 using Quasania.Core.DataProviders.Htx.Enums;
-using Quasania.Core.DataProviders.Interface.Common;
 using Quasania.Model.Model;
-using Quasania.Core.Models;
 using System.Reactive.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using Quasania.Core.Converters;
-using Quasania.Entity.Entities.Asset;
-using Quasania.Core.AppInfrastructure;
-using CSharpAPI;
-using Quasania.Core.BLL;
-using Quasania.Core.DAL;
-using Quasania.Entity.Entities.Trade;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Utils;
-using Quasania.Entity.Entities.Order;
-using Quasania.Core.Utils;
-using static Quasania.Core.AppInfrastructure.AppGlobal;
 using Quasania.Chart.Chart;
-using Quasania.Core.DataProviders.Common.Clients;
 using System.Web;
-using Quasania.Core.DataProviders.Models.Requests;
-using Quasania.Core.DataProviders.Common.WebSockets;
-using Quasania.Core.DataProviders.Htx.Converters;
-using Quasania.Core.Services.Interfaces;
-using Quasania.Core.Services;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -42,7 +22,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// path, while the generic argument fixes how the body is read.
         /// </summary>
         public async Task<BaseCollectionResponse<HtxSwapContractInfo>?>
-            GetInstrumentWithMarginsInfo(MarketType marketType = MarketType.SwapUSDT)
+            GetInstrumentWithMarginsInfo(MarketType marketType = MarketType.Future)
         {
             return await this._apiProcessor.ProcessGetRequest<BaseCollectionResponse<HtxSwapContractInfo>>(
                 HtxEndpoints.General.GetInstrumentsInfo(marketType)

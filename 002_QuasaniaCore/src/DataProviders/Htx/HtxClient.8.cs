@@ -6,19 +6,12 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.Response.Error;
-using Quasania.Core.Account;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Htx.Models.Websocket;
-using Quasania.Core.DataProviders.Htx.Websocket;
 using Quasania.Core.Enums;
-using Quasania.Core.Extensions;
 using Quasania.Core.Helpers;
 using Quasania.Core.Market;
-using Quasania.Core.Model;
 using Quasania.Core.UI.Windows;
 using Quasania.Model.Model;
-using ApiClient = Quasania.Core.DataProviders.Htx.Misc.ApiClient;
-using SpotClient = Quasania.Core.DataProviders.Htx.Websocket.SpotClient;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -27,8 +20,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseCollectionResponse<HtxSpotTickerInfo>?> GetSpotTickers()
         {
             return await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<HtxSpotTickerInfo>>(
-                url: HtxEndpoints.General.GetTickersSpot(),
-                endpoint: "[MARKET]GetSpotTickers");
+                HtxEndpoints.General.GetTickersSpot());
         }
 
         /// <summary>

@@ -15,10 +15,8 @@ using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
-using Quasania.Core.Extensions;
 using Quasania.Model.Model;
 using Quasania.Core.ViewModels.DataSeries;
-using Quasania.Core.Globals;
 
 namespace Quasania.Core.DataProviders.Htx
 {
@@ -46,10 +44,10 @@ namespace Quasania.Core.DataProviders.Htx
                     else
                         this._positionCollection.Add(x.ContractCode, p);
                     // Attach Instrument
-                    p.Instrument = await GetNativeInstrument(x.ContractCode, "futures");
+                    p.Instrument = await GetNativeInstrument(x.ContractCode, Constants.FUTURE);
                     if (p.Instrument == null)
                     {
-                        p.Instrument = await TryCreateInstrument(x.ContractCode, "futures");
+                        p.Instrument = await TryCreateInstrument(x.ContractCode, Constants.FUTURE);
                         
                         if (p.Instrument == null)
                         {
@@ -195,10 +193,10 @@ namespace Quasania.Core.DataProviders.Htx
                     else
                         this._positionCollection.Add(item.ContractCode, pos);
 
-                    pos.Instrument = await GetNativeInstrument(item.ContractCode, "futures");
+                    pos.Instrument = await GetNativeInstrument(item.ContractCode, Constants.FUTURE);
                     if (pos.Instrument == null)
                     {
-                        pos.Instrument = await TryCreateInstrument(item.ContractCode, "futures");
+                        pos.Instrument = await TryCreateInstrument(item.ContractCode, Constants.FUTURE);
 
                         if (pos.Instrument == null)
                         {

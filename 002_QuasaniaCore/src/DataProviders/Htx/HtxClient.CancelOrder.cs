@@ -9,6 +9,7 @@ using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.Enums;
 using Quasania.Core.Market;
 
 namespace Quasania.Core.DataProviders.Htx
@@ -71,7 +72,7 @@ namespace Quasania.Core.DataProviders.Htx
                                     // The margin loan is settled only after the cancel returns
                                     // Data. If the cancel fails, the exception is thrown first and
                                     // no settlement is attempted.
-                                    await CloseOpenMarginPositions(order);
+                                    await RepayAndWithdraw(order);
                                 }
                                 
                             }
@@ -152,8 +153,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             return await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(
                 endpoint,
-                HttpMethod.Post.ToString(),
-                new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+                content: new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
         }
 
         /// <summary>
@@ -167,8 +167,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             return await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(
                 endpoint,
-                HttpMethod.Post.ToString(),
-                new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+                content: new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
         }
 
         /// <summary>
@@ -180,8 +179,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             return await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(
                 endpoint,
-                HttpMethod.Post.ToString(),
-                new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+                content: new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
         }
 
         /// <summary>
@@ -193,8 +191,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             return await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(
                 endpoint,
-                HttpMethod.Post.ToString(),
-                new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+                content: new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
         }
     }
 }

@@ -25,7 +25,6 @@ public partial class HtxClient
         // in the shape of the request.
         return await _apiProcessor.ProcessPostRequest<BaseApiResponse<HtxChangeLeverageRequest>>(
             endpoint,
-            HttpMethod.Post.ToString(),
-            new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+            content: new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
     }
 }

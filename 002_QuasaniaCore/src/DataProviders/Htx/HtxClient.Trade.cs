@@ -9,7 +9,6 @@ using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Common.Results;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
@@ -21,7 +20,6 @@ using Quasania.Core.Helpers;
 using Quasania.Core.Market;
 using Quasania.Model.Model;
 using AccountType = Quasania.Core.Enums.AccountType;
-using Trade = Quasania.Core.DataProviders.Htx.Enums.Trade;
 
 namespace Quasania.Core.DataProviders.Htx;
 
@@ -80,7 +78,7 @@ public partial class HtxClient : CommonClient
 
                 #region create
 
-                await CreateOrder(backupOrder, commonTradingOptions);
+                await SubmitOrder(backupOrder, commonTradingOptions);
 
                 #endregion
             }
@@ -92,7 +90,7 @@ public partial class HtxClient : CommonClient
     }
 
     /// <inheritdoc />
-    public override async Task<bool> Connect()
+    public override async Task<bool> Connect(IRequest request)
     {
         try
         {
@@ -111,7 +109,7 @@ public partial class HtxClient : CommonClient
                 var accounts = await GetAccounts();
                 // The map is cleared before refilling, so account types from a previous key do not
                 // survive a reconnect.
-                _accountTypes.Clear();
+                _accountMappings.Clear();
 
                 if (accounts?.Data != null)
                 {
@@ -121,14 +119,15 @@ public partial class HtxClient : CommonClient
                         // the casing the exchange returns. Blank or null types are skipped.
                         var accountType = account.Type?.Trim().ToLowerInvariant();
                         if (!string.IsNullOrEmpty(accountType))
-                            _accountTypes[account.Id] = accountType;
+                            _accountMappings[account.Id] = accountType;
                     }
                 }
 
                 await SubscribeToUserData();
+                await InitAccount();
 
                 if (_switchPositionMode)
-                    await SwitchPositionMode();
+                    await SetPositionMode();
             }
 
             // True means the setup calls did not throw; failures are reported through Message and
@@ -149,15 +148,16 @@ public partial class HtxClient : CommonClient
         if (_userDataMessages == null)
         {
             _userDataMessages = new UserDataWebSocketMessages();
-            _userDataMessages.PositionMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>>(PositionMessageHandler);
-            _userDataMessages.FutureAccountMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>>(FutureAccountMessageHandler);
-            _userDataMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(FutureOrderMessageHandler);
-            _userDataMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureTriggerOrderUpdate>>(FutureTriggerOrderMessageHandler);
-            _userDataMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>>(SpotOrderMessageHandler);
-            _userDataMessages.SpotAccountMessageHandler = new WebSocketMessageHandler<HtxSpotAccountUpdate>(SpotAccountMessageHandler);
+            _userDataMessages.PositionMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxPositionUpdate>>(BindPosition);
+            _userDataMessages.FutureAccountMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureAccountUpdate>>(_htxMessages_FutureAccountMessageHandler);
+            _userDataMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(ProcessFutureOrderUpdate);
+            _userDataMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<BaseCollectionResponse<HtxFutureTriggerOrderUpdate>>(ProcessFutureTriggerOrderUpdate);
+            _userDataMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<BaseApiResponse<HtxSpotOrderUpdate>>(ListenPrivateSpotOrderChannel);
+            _userDataMessages.SpotAccountMessageHandler = new WebSocketMessageHandler<HtxSpotAccountUpdate>(_htxMessages_SpotAccountMessageHandler);
             _userDataMessages.ConnectionStatusHandler = new WebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
         }
 
+        _subscribedToBalanceAndPositionWebsocket = true;
         return _webSocketClient.ConnectToUserDataWebSockets(_userDataMessages);
     }
 
@@ -184,9 +184,8 @@ public partial class HtxClient : CommonClient
     {
         var endpoint = HtxEndpoints.Trade.CreateFutureOrder();
         string payload = JsonConvert.SerializeObject(request);
-        var response = await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(endpoint, Timeouts.Trading,
-            new StringContent(payload, Encoding.UTF8, Constants.ContentTypeJson),
-            null);
+        var response = await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(endpoint,
+            content: new StringContent(payload, Encoding.UTF8, Constants.JsonMedia));
 
         return response;
     }
@@ -201,9 +200,8 @@ public partial class HtxClient : CommonClient
     {
         var endpoint = HtxEndpoints.Trade.CreateFutureTriggerOrder();
         string payload = JsonConvert.SerializeObject(request);
-        var response = await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(endpoint, Timeouts.Trading,
-            new StringContent(payload, Encoding.UTF8, "application/json"),
-            null);
+        var response = await _apiProcessor.ProcessPostRequest<HtxOrderResponse>(endpoint,
+            content: new StringContent(payload, Encoding.UTF8, "application/json"));
 
         return response;
     }
@@ -217,7 +215,7 @@ public partial class HtxClient : CommonClient
         Order futureOrder = new Order();
         futureOrder.AccountType = AccountType.Spot;
         futureOrder.OrderState = GetOrderState(spotOrder);
-        futureOrder.OrderAction = GetOrderAction(spotOrder.Type);
+        futureOrder.OrderAction = ConvertSide(spotOrder.Type);
         futureOrder.Guid = spotOrder.ClientOrderId;
         futureOrder.IsMargin = isMargin;
 
@@ -227,11 +225,11 @@ public partial class HtxClient : CommonClient
             return;
 
         var instrument =
-            await GetNativeInstrument(spotOrder.Symbol, Constants.MarketTypeFutures);
+            await GetNativeInstrument(spotOrder.Symbol, Constants.SPOT);
 
         if (instrument == null)
             instrument =
-                await TryCreateInstrument(spotOrder.Symbol, Constants.MarketTypeFutures);
+                await TryCreateInstrument(spotOrder.Symbol, Constants.SPOT);
 
         futureOrder.Instrument = instrument;
 

@@ -10,17 +10,17 @@ using Quasania.Core.DataProviders.Htx.Models.WebSockets;
 using Quasania.Core.DataProviders.Htx.WebSockets;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Market;
-using HtxDepthApiResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxDepthTick>;
+using HtxDepthApiResponse = Quasania.Core.DataProviders.Htx.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxDepthTick>;
 using OrderBook = Quasania.Core.DataProviders.Common.OrderBooks.OrderBook;
 using OrderBookResult = Quasania.Core.DataProviders.Common.OrderBooks.OrderBookResult;
 using HtxOrderBookLevel = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxOrderBookLevel;
 using HtxDepthTick = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxDepthTick;
 using HtxSpotAccountUpdate = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxSpotAccountUpdate;
-using HtxSpotOrderUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxSpotOrderUpdate>;
-using HtxPositionUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxPositionUpdate>;
-using HtxFutureAccountUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxFutureAccountUpdate>;
+using HtxSpotOrderUpdateResponse = Quasania.Core.DataProviders.Htx.BaseApiResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxSpotOrderUpdate>;
+using HtxPositionUpdateResponse = Quasania.Core.DataProviders.Htx.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxPositionUpdate>;
+using HtxFutureAccountUpdateResponse = Quasania.Core.DataProviders.Htx.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxFutureAccountUpdate>;
 using HtxFutureOrderUpdate = Quasania.Core.DataProviders.Htx.Models.WebSockets.HtxFutureOrderUpdate;
-using HtxFutureTriggerOrderUpdateResponse = Quasania.Core.DataProviders.Htx.Models.Response.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.Response.HtxFutureTriggerOrderUpdate>;
+using HtxFutureTriggerOrderUpdateResponse = Quasania.Core.DataProviders.Htx.BaseCollectionResponse<Quasania.Core.DataProviders.Htx.Models.Response.HtxFutureTriggerOrderUpdate>;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 
 namespace Quasania.Core.DataProviders.Htx
@@ -63,11 +63,11 @@ namespace Quasania.Core.DataProviders.Htx
             // configuration already has somewhere to deliver messages.
             _htxMessages.DepthMessageHandler = new WebSocketMessageHandler<HtxDepthApiResponse>(DepthMessageHandler);
             _htxMessages.SpotAccountMessageHandler = new WebSocketMessageHandler<HtxSpotAccountUpdate>(_htxMessages_SpotAccountMessageHandler);
-            _htxMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<HtxSpotOrderUpdateResponse>(_htxMessages_SpotOrderMessageHandler);
-            _htxMessages.PositionMessageHandler = new WebSocketMessageHandler<HtxPositionUpdateResponse>(PositionMessageHandler);
+            _htxMessages.SpotOrderMessageHandler = new WebSocketMessageHandler<HtxSpotOrderUpdateResponse>(ListenPrivateSpotOrderChannel);
+            _htxMessages.PositionMessageHandler = new WebSocketMessageHandler<HtxPositionUpdateResponse>(BindPosition);
             _htxMessages.FutureAccountMessageHandler = new WebSocketMessageHandler<HtxFutureAccountUpdateResponse>(_htxMessages_FutureAccountMessageHandler);
-            _htxMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(_htxMessages_FutureOrderMessageHandler);
-            _htxMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<HtxFutureTriggerOrderUpdateResponse>(_htxMessages_FutureTriggerOrderMessageHandler);
+            _htxMessages.FutureOrderMessageHandler = new WebSocketMessageHandler<HtxFutureOrderUpdate>(ProcessFutureOrderUpdate);
+            _htxMessages.FutureTriggerOrderMessageHandler = new WebSocketMessageHandler<HtxFutureTriggerOrderUpdateResponse>(ProcessFutureTriggerOrderUpdate);
             _htxMessages.ConnectionStatusHandler = new WebSocketMessageHandler<HtxConnectionStatusResponse>(ConnectionStatusMessageHandler);
 
             #endregion
@@ -90,7 +90,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseCollectionResponse<HtxSpotSymbolInfo>> GetInstrumentsInfoSpot(MarketType mt)
         {
-            var data = await GetAsync<BaseCollectionResponse<HtxSpotSymbolInfo>>(Constants.EndPoints.Public.Symbols(mt));
+            var data = await GetSpotInstrumentsInfo(mt);
 
             // Only Spot and Margin results are filtered down to symbols whose state is
             // Constants.SymbolOrderStateOnline. Other market types return every symbol as
@@ -112,18 +112,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseCollectionResponse<HtxSpotMarketSymbol>> GetInstrumentsMarketSymbolSpot()
         {
-            return await GetAsync<BaseCollectionResponse<HtxSpotMarketSymbol>>(Constants.EndPoints.Public.SymbolsMarket(), authenticationRequired: false);
-        }
-
-        /// <summary>
-        /// Get usdt based and coin based perpetual contract and delivery contract information.
-        /// </summary>
-        /// <remarks>
-        /// Weight(IP): 1
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxSwapContractInfo>> GetInstrumentsInfoFuture(MarketType mt)
-        {
-            return await GetAsync<BaseCollectionResponse<HtxSwapContractInfo>>(Constants.EndPoints.Public.ContractInfo(mt));
+            return await GetInstrumentsSpot();
         }
 
         /// <summary>
@@ -134,19 +123,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseCollectionResponse<HtxSpotTickerInfo>> GetTickersSpot()
         {
-            // This call is charged 2 against the local request limiter.
-            return await GetAsync<BaseCollectionResponse<HtxSpotTickerInfo>>(Constants.EndPoints.Market.AllMarketTickers, requestLimitCost: 2);
-        }
-
-        /// <summary>
-        /// Big-promotion area, 1000X amplification USDT-based perp contract.
-        /// </summary>
-        /// <remarks>
-        /// Weight(IP): 1
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxFuturesTickerInfo>> GetTickersFutures()
-        {
-            return await GetAsync<BaseCollectionResponse<HtxFuturesTickerInfo>>(Constants.EndPoints.Public.SwapBlockTickers, requestLimitCost: 1);
+            return await GetSpotTickers();
         }
 
         /// <summary>
@@ -158,18 +135,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<HtxSwapKlineResponse> GetKlinesCandlesticks(HtxSwapKlineRequest request)
         {
-            return await GetAsync<HtxSwapKlineResponse>(Constants.EndPoints.Market.KLineData, request, requestLimitCost: 1);
-        }
-
-        /// <summary>
-        /// Get all accounts of the current user.
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 1
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxSpotAccountData>> GetAccounts()
-        {
-            return await SendRequestAsync<BaseCollectionResponse<HtxSpotAccountData>>(Constants.EndPoints.Private.Account);
+            return await GetSwapKlines(request);
         }
 
         /// <summary>
@@ -180,7 +146,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseApiResponse<HtxSpotAccountData>> GetAccountBalance(long accountId)
         {
-            return await SendRequestAsync<BaseApiResponse<HtxSpotAccountData>>(Constants.EndPoints.Private.AccountBalance(accountId));
+            return await GetAccountBalanceTrading(accountId);
         }
 
         /// <summary>
@@ -191,7 +157,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseApiResponse<CrossMarginAccountData>> GetCrossMarginAccountInfo()
         {
-            return await SendRequestAsync<BaseApiResponse<CrossMarginAccountData>>(Constants.EndPoints.Private.CrossAccountInfo, requestLimitCost: 5);
+            return await GetCrossMarginAccountBalance();
         }
 
         /// <summary>
@@ -202,7 +168,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseCollectionResponse<HtxFutureAccountInfo>> GetFutureAccountOverviewInformation()
         {
-            return await SendRequestAsync<BaseCollectionResponse<HtxFutureAccountInfo>>(Constants.EndPoints.Private.AccountInfo, requestLimitCost: 5);
+            return await GetAccountInfo();
         }
 
         /// <summary>
@@ -211,83 +177,7 @@ namespace Quasania.Core.DataProviders.Htx
         public async Task<BaseApiResponse<HtxAssetValuation>> GetFutureBalanceValuation(string valuationAsset = "USDT")
         {
             // The valuation asset defaults to USDT when the caller gives none.
-            return await SendRequestAsync<BaseApiResponse<HtxAssetValuation>>(Constants.EndPoints.Private.AssetValuation, new() { ["valuation_asset"] = valuationAsset });
-        }
-
-        /// <summary>
-        /// Query positions of all crossed margin accounts.
-        /// This endpoint is suitable for brokers and arbitrage users who need to batch acquire cross position data.
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 10 
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxPosition>> GetPositions()
-        {
-            return await SendRequestAsync<BaseCollectionResponse<HtxPosition>>(Constants.EndPoints.Private.Positions, requestLimitCost: 10);
-        }
-
-        /// <summary>
-        /// Query single order details
-        /// Use order ID to query order information.
-        /// If this order does not exist, an error will be returned;if the current order may need to be queried through the endpoint: Get History Matching Results,  an error still needs to be returned.
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 1
-        /// </remarks>
-        public async Task<BaseApiResponse<HtxSpotOrder>> GetOrderDetails(string orderId)
-        {
-            return await SendRequestAsync<BaseApiResponse<HtxSpotOrder>>(Constants.EndPoints.Private.OrderById(orderId));
-        }
-
-        /// <summary>
-        /// Query All open orders
-        /// Query all open orders, managed orders need to be queried separately through the endpoint: Get Active Trigger Orders.
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 1
-        /// </remarks>
-        public async Task<HtxFutureOpenOrdersResponse> GetActiveFutureOrders(int pageIndex = 1, int pageSize = 50)
-        {
-            // Page numbers start at 1. Both values are sent as strings in the request parameters.
-            return await SendRequestAsync<HtxFutureOpenOrdersResponse>(Constants.EndPoints.Private.Openorders, new()
-            {
-                ["page_index"] = pageIndex.ToString(),
-                ["page_size"] = pageSize.ToString()
-            }, requestLimitCost: 1);
-        }
-        /// <summary>
-        /// Get current unfilled orders based on field sorting. Use "order-id" with "submitted-at" fields as the page turning marker.
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 1
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxSpotOrder>> GetActiveSpotOrders()
-        {
-            return await SendRequestAsync<BaseCollectionResponse<HtxSpotOrder>>(Constants.EndPoints.Private.OpenOrders);
-        }
-
-        /// <summary>
-        /// Get spot stop orders
-        /// </summary>
-        /// <remarks>
-        /// Weight(UID): 1
-        /// </remarks>
-        public async Task<BaseCollectionResponse<HtxSpotStopOrder>> GetActiveSpotStopOrders()
-        {
-            return await SendRequestAsync<BaseCollectionResponse<HtxSpotStopOrder>>(Constants.EndPoints.Private.StopOrdersOpen);
-        }
-
-        /// <summary>
-        /// Switch leverage rate.
-        /// </summary>
-        /// <remarks>
-        /// Weight: 20
-        /// </remarks>
-        public async Task<BaseApiResponse<HtxChangeLeverageRequest>> ChangeFutureLeverage(HtxChangeLeverageRequest request)
-        {
-            // Leverage changes are counted against the limit for order creation and cancellation
-            // requests, not the general request limit.
-            return await SendRequestAsync<BaseApiResponse<HtxChangeLeverageRequest>>(Constants.EndPoints.Private.SwitchLeverageRate, request, limitCreationAndCancelationRequests: true);
+            return await GetBalanceValuation(valuationAsset);
         }
 
         /// <summary>
@@ -298,7 +188,7 @@ namespace Quasania.Core.DataProviders.Htx
         /// </remarks>
         public async Task<BaseCollectionResponse<HtxCrossPositionLimitItem>> GetFutureLeverage(HtxCrossPositionLimitRequest request)
         {
-            return await SendRequestAsync<BaseCollectionResponse<HtxCrossPositionLimitItem>>(Constants.EndPoints.Private.UserLeverage, request);
+            return await GetCrossPositionLimit(request);
         }
 
         #region Websocket
@@ -586,27 +476,6 @@ namespace Quasania.Core.DataProviders.Htx
             {
 
             }
-        }
-
-        /// <summary>
-        /// Forwards a futures order push as an OrderChanged event, with the raw update serialized
-        /// into Content. There is no try/catch here, so a null Content or a failure in OrderFilter
-        /// mapping escapes this handler.
-        /// </summary>
-        private async void _htxMessages_FutureOrderMessageHandler(HtxFutureOrderUpdate a)
-        {
-            OrderChanged?.Invoke(this, new OrderChangedResponse()
-            {
-                Request = Constants.RequestLogTypeMarketType.Future,
-                Symbol = a.Content.Symbol,
-                OrderId = a.Content.OrderId,
-                ExchangeOrderId = a.Content.ClientOrderId,
-                Leverage = a.Content.LeverRate,
-                Side = OrderFilter.OrderSide(a.Content.Direction),
-                OrderType = OrderFilter.OrderType(a.Content.OrderPriceType),
-                Status = OrderFilter.OrderStatus(a.Content.Status),
-                Content = System.Text.Json.JsonSerializer.Serialize(a)
-            });
         }
 
         #endregion

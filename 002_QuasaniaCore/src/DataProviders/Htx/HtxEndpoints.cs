@@ -13,8 +13,7 @@ using Quasania.Core.DataProviders.Interfaces;
 namespace Quasania.Core.DataProviders.Htx;
 
 /// <summary>
-/// Endpoint paths are relative and carry no host. Spot, cross and futures paths belong under
-/// different base URLs, so the caller must pair each path with the right one.
+/// Endpoint paths are written without their host; Endpoint pairs each with its base URL.
 /// </summary>
 public class HtxEndpoints
 {
@@ -44,37 +43,34 @@ public class HtxEndpoints
         {
             // Any market type other than Spot or Future falls back to the spot symbol list.
             if (marketType == MarketType.Spot)
-                return new EndpointData("/v1/common/symbols", EndpointSecurityType.ApiKey);
+                return Endpoint("/v1/common/symbols", EndpointSecurityType.ApiKey);
             else if (marketType == MarketType.Future)
-                return new EndpointData("/linear-swap-api/v1/swap_contract_info", EndpointSecurityType.ApiKey);
+                return Endpoint("/linear-swap-api/v1/swap_contract_info", EndpointSecurityType.ApiKey);
             else
-                return new EndpointData("/v1/common/symbols", EndpointSecurityType.ApiKey);
+                return Endpoint("/v1/common/symbols", EndpointSecurityType.ApiKey);
         }
 
         public static EndpointData GetMarketSymbolSpot()
         {
-            // This path has no leading slash, unlike the others, so it depends on how the caller
-            // joins it to a base URL.
-            return new EndpointData("market/get-product-configs", EndpointSecurityType.ApiKey);
+            // This path has no leading slash, unlike the others; joined to the spot host's root it
+            // gives the same address.
+            return Endpoint("market/get-product-configs", EndpointSecurityType.ApiKey);
         }
 
         public static EndpointData GetTickersSpot()
         {
-            return new EndpointData("/market/tickers", EndpointSecurityType.ApiKey);
+            return Endpoint("/market/tickers", EndpointSecurityType.ApiKey);
         }
 
         public static EndpointData GetKlinesCandlesticks(HtxSwapKlineRequest request)
         {
-            // The query string has no leading "?", so the path below is followed directly by
-            // "key=value&…". If the request has no non-null members, the path gets nothing
-            // appended.
             var query = GetQueryStringWithoutNull(request);
-            return new EndpointData($"/linear-swap-ex/market/history/kline{query}", EndpointSecurityType.ApiKey);
+            return Endpoint($"/linear-swap-ex/market/history/kline?{query}", EndpointSecurityType.ApiKey);
         }
 
         public static EndpointData GetTickersSwap()
         {
-            return new EndpointData($"/linear-swap-ex/market/detail/batch_merged", EndpointSecurityType.ApiKey);
+            return Endpoint($"/linear-swap-ex/market/detail/batch_merged", EndpointSecurityType.ApiKey);
         }
     }
 
@@ -82,22 +78,22 @@ public class HtxEndpoints
     {
         public static EndpointData GetPublicStream()
         {
-            return new EndpointData($"/linear-swap-ws", EndpointSecurityType.ApiKey);
+            return Endpoint($"/linear-swap-ws", EndpointSecurityType.ApiKey, WebSocketPublicUrlFuture);
         }
 
         public static EndpointData GetSpotPublicStream()
         {
-            return new EndpointData($"/ws", EndpointSecurityType.ApiKey);
+            return Endpoint($"/ws", EndpointSecurityType.ApiKey, WebSocketPublicUrlSpot);
         }
 
         public static EndpointData GetPrivateStream()
         {
-            return new EndpointData($"/linear-swap-notification", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-notification", EndpointSecurityType.Parameters, WebSocketPublicUrlFuture);
         }
 
         public static EndpointData GetSpotPrivateStream()
         {
-            return new EndpointData($"/ws/v2", EndpointSecurityType.Parameters);
+            return Endpoint($"/ws/v2", EndpointSecurityType.Parameters, WebSocketPublicUrlSpot);
         }
     }
 
@@ -105,28 +101,28 @@ public class HtxEndpoints
     {
         public static EndpointData GetAccounts()
         {
-            return new EndpointData($"/v1/account/accounts", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/account/accounts", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetAccountBalance(long accountId)
         {
-            return new EndpointData($"/v1/account/accounts/{accountId}/balance", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/account/accounts/{accountId}/balance", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetAccountInfo()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_account_info", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_account_info", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetBalanceValuation(string valuationAsset = "USDT")
         {
             // valuationAsset is inserted without URL encoding. Defaults to USDT.
-            return new EndpointData($"/v2/account/valuation?valuationAsset={valuationAsset}", EndpointSecurityType.Parameters);
+            return Endpoint($"/v2/account/valuation?valuationAsset={valuationAsset}", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetCrossMarginAccountBalance()
         {
-            return new EndpointData($"/v1/cross-margin/accounts/balance", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/cross-margin/accounts/balance", EndpointSecurityType.Parameters);
         }
     }
 
@@ -134,103 +130,113 @@ public class HtxEndpoints
     {
         public static EndpointData GetPositions()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_position_info", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_position_info", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetActiveFutureOrders(int pageIndex = 1, int pageSize = 50)
         {
             // Paging defaults to page 1 with 50 orders per page. Both values are inserted into the
             // query as given.
-            return new EndpointData($"/linear-swap-api/v3/swap_cross_openorders?page_index={pageIndex}&page_size={pageSize}", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v3/swap_cross_openorders?page_index={pageIndex}&page_size={pageSize}", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetActiveFutureStopOrders()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_trigger_openorders", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_trigger_openorders", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetOrderDetails(string orderId)
         {
-            return new EndpointData($"/v1/order/orders/{orderId}", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/order/orders/{orderId}", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetActiveSpotOrders()
         {
-            return new EndpointData($"/v1/order/openOrders", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/order/openOrders", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetActiveSpotStopOrders()
         {
-            return new EndpointData($"/v1/algo-orders/openOrders", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/algo-orders/openOrders", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CreateSpotOrder()
         {
-            return new EndpointData($"/v1/order/orders/place", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/order/orders/place", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CreateSpotStopOrder()
         {
-            return new EndpointData($"/v2/algo-orders", EndpointSecurityType.Parameters);
+            return Endpoint($"/v2/algo-orders", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CreateSpotAutoMarginOrder()
         {
-            return new EndpointData($"/v1/account/transfer/primary-margin-subuser", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/account/transfer/primary-margin-subuser", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CreateFutureOrder()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_order", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_order", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CreateFutureTriggerOrder()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_trigger_order", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_trigger_order", EndpointSecurityType.Parameters);
         }
 
 
         public static EndpointData CancelSpotOrder(string orderId, string symbol)
         {
             // orderId and symbol are inserted into the path and query without encoding.
-            return new EndpointData($"/v1/order/orders/{orderId}/submitcancel?symbol={symbol}", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/order/orders/{orderId}/submitcancel?symbol={symbol}", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CancelSpotStopOrder()
         {
-            return new EndpointData($"/v2/algo-orders/cancellation", EndpointSecurityType.Parameters);
+            return Endpoint($"/v2/algo-orders/cancellation", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CancelFutureOrder()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_cancel", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_cancel", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData CancelFutureStopOrder()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_trigger_cancel", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_trigger_cancel", EndpointSecurityType.Parameters);
         }
 
 
         public static EndpointData SwitchPositionMode()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_switch_position_mode", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_switch_position_mode", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData RepayLoan()
         {
-            return new EndpointData($"/v1/account/history:repay", EndpointSecurityType.Parameters);
+            return Endpoint($"/v1/account/history:repay", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData SwitchCrossLeverage()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_switch_lever_rate", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_switch_lever_rate", EndpointSecurityType.Parameters);
         }
 
         public static EndpointData GetCrossPositionLimit()
         {
-            return new EndpointData($"/linear-swap-api/v1/swap_cross_position_limit", EndpointSecurityType.Parameters);
+            return Endpoint($"/linear-swap-api/v1/swap_cross_position_limit", EndpointSecurityType.Parameters);
         }
+    }
+
+    /// <summary>
+    /// Pairs a path with its host: a linear-swap path with the futures host, any other with the
+    /// spot host, unless the base URL is given.
+    /// </summary>
+    private static EndpointData Endpoint(string path, EndpointSecurityType securityType, string baseUrl = null)
+    {
+        baseUrl ??= path.StartsWith("/linear-swap") ? ApiFutureUrl : ApiSpotUrl;
+        return new EndpointData(new Uri(new Uri(baseUrl), path), securityType);
     }
 
     /// <summary>

@@ -13,7 +13,6 @@ using Quasania.Core.DataProviders.Htx.Enums;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Interfaces.Models;
 using Quasania.Core.Helpers;
 using Quasania.Model.Model;
 
@@ -21,6 +20,11 @@ namespace Quasania.Core.DataProviders.Htx
 {
     public class HtxInstrumentManager : BaseInstrumentManager<HtxInstrumentViewModel, HtxInstrument>
     {
+        /// <summary>
+        /// The prefix of the saved column layout of this list; not known from the tree.
+        /// </summary>
+        private const string PRODUCT_NAME = "Htx";
+
         private readonly Htx _htx;
 
         
@@ -37,8 +41,8 @@ namespace Quasania.Core.DataProviders.Htx
 
         public static readonly Dictionary<MarketType, string> TypeConvertTable = new Dictionary<MarketType, string>()
         {
-            { MarketType.Spot, "Spot" },
-            { MarketType.Futures, "Futures" }
+            { MarketType.Spot, "SPOT" },
+            { MarketType.Future, "FUTURE" }
         };
 
         public HtxInstrumentManager(Htx connection) : base(connection)
@@ -58,8 +62,8 @@ namespace Quasania.Core.DataProviders.Htx
         /// </summary>
         public override Task<List<Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
         {
-            MarketType matketType = MarketType.Futures;
-            if (type.ToUpper() == "ALL") matketType = MarketType.Futures;
+            MarketType matketType = MarketType.Future;
+            if (type.ToUpper() == "ALL") matketType = MarketType.Future;
             if (type.ToUpper() == "SPOT") matketType = MarketType.Spot;
 
             // With no symbol list, only the built-in defaults pass the filter; an empty list
@@ -145,7 +149,7 @@ namespace Quasania.Core.DataProviders.Htx
                                 // Notional is contract size times last price, e.g. a contract size
                                 // of 100 at a price of 0.5 gives 50. With no ticker it stays unset
                                 // and the view model falls back to its minimum order value.
-                                y.Notional = y.DataModel.ContractSize * y.LastPrice;
+                                y.Notional = (double)y.DataModel.ContractSize * y.LastPrice;
                             }
                         }
                     }
@@ -189,7 +193,7 @@ namespace Quasania.Core.DataProviders.Htx
         
         protected override void FillTypes()
         {
-            TypesItems = new ObservableCollection<string>() { "Spot", "Futures" };
+            TypesItems = new ObservableCollection<string>() { "Spot", "Future" };
             // The field is set directly, so no change notification or refilter runs for the
             // initial "Spot" selection.
             _selectedType = "Spot";

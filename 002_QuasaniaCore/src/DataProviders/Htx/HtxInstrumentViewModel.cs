@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Quasania.Chart.Annotations;
+using Quasania.Core.Annotations;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Htx.Enums;
 using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.UI.Resources;
 using Quasania.Core.UI.Windows;
 
 namespace Quasania.Core.DataProviders.Htx
@@ -62,7 +61,7 @@ namespace Quasania.Core.DataProviders.Htx
         {
             get
             {
-                if (DataModel.Type != MarketType.Futures)
+                if (DataModel.Type != MarketType.Future)
                 {
                     return DataModel.Bc;
                 }
@@ -73,7 +72,7 @@ namespace Quasania.Core.DataProviders.Htx
         {
             get
             {
-                if (DataModel.Type != MarketType.Futures)
+                if (DataModel.Type != MarketType.Future)
                 {
                     return DataModel.Qc;
                 }
@@ -104,7 +103,7 @@ namespace Quasania.Core.DataProviders.Htx
         {
             get
             {
-                if (DataModel.Type != MarketType.Futures)
+                if (DataModel.Type != MarketType.Future)
                 {
                     if (DataModel.Tpp is > 0)
                     {
@@ -128,7 +127,7 @@ namespace Quasania.Core.DataProviders.Htx
         {
             get
             {
-                if (DataModel.Type != MarketType.Futures)
+                if (DataModel.Type != MarketType.Future)
                 {
                     if (DataModel.Tap is > 0)
                     {

@@ -13,9 +13,11 @@ using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.Response.Error;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
 using Quasania.Core.DataProviders.Utility;
+using Newtonsoft.Json.Linq;
 using WebSocketSharp;
 using ErrorEventArgs = WebSocketSharp.ErrorEventArgs;
 using Timer = System.Timers.Timer;
+using MarketType = Quasania.Core.DataProviders.Htx.Enums.MarketType;
 
 namespace Quasania.Core.DataProviders.Htx.WebSockets;
 
@@ -64,7 +66,7 @@ public class AbstractHtxWebSocketClient
 
         var webSocketId = Guid.NewGuid();
 
-        if (type == MarketType.FUTURES)
+        if (type == MarketType.Future)
         {
             // The onConnected callback subscribes again after every successful connect or
             // reconnect, because a new connection does not carry earlier subscriptions.
@@ -101,7 +103,7 @@ public class AbstractHtxWebSocketClient
         webSocketMessages.ConnectionStatusHandler = HtxClient.ConnectionStatusMessageHandler;
 
         var webSocketId = Guid.NewGuid();
-        if (type == MarketType.FUTURES)
+        if (type == MarketType.Future)
         {
             ConnectToWebSocket(HtxEndpoints.WebSocket.GetPublicStream().Uri, webSocketId, webSocketMessages,
                 type, minLotSize);
@@ -138,7 +140,7 @@ public class AbstractHtxWebSocketClient
     public Guid ConnectToSpotWebSocket(Guid websocketId, UserDataWebSocketMessages userDataWebSocketMessages)
     {
         ConnectToWebSocket(HtxEndpoints.WebSocket.GetSpotPrivateStream().Uri, websocketId, userDataWebSocketMessages,
-            MarketType.SPOT);
+            MarketType.Spot);
 
         return websocketId;
     }
@@ -146,7 +148,7 @@ public class AbstractHtxWebSocketClient
     public Guid ConnectToFutureWebSocket(Guid websocketId, UserDataWebSocketMessages userDataWebSocketMessages)
     {
         ConnectToWebSocket(HtxEndpoints.WebSocket.GetPrivateStream().Uri, websocketId, userDataWebSocketMessages,
-            MarketType.FUTURES);
+            MarketType.Future);
         return websocketId;
     }
 
