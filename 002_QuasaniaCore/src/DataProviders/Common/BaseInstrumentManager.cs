@@ -38,6 +38,9 @@ namespace Quasania.Core.DataProviders.Common
 
         #endregion
 
+        /// <summary>Raised after the search text or the type filtered the list again.</summary>
+        public event EventHandler FilterChanged;
+
         protected BaseInstrumentManager(ConnectionBase connection)
         {
             Connection = connection;
@@ -47,9 +50,6 @@ namespace Quasania.Core.DataProviders.Common
             _instrument = _findHint;
             FillTypes();
         }
-
-        /// <summary>Raised after the search text or the type changed the filtered list.</summary>
-        public event EventHandler FilterChanged;
 
         #region Properties
 

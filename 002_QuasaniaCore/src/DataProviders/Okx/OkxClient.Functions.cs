@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Okx.Enums;
+using MarketType = Quasania.Core.DataProviders.Okx.Enums.MarketType;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Okx.Models.Response.Error;
 using Quasania.Core.Market;
