@@ -5,15 +5,12 @@ using System.Windows;
 using System.Windows.Media;
 
 using Quasania.Core.Attributes;
-using Quasania.Core.Cache.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.DataCalc;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.Market;
-using Quasania.Core.Market.Constructors;
-using Quasania.Core.Market.Enums;
 using Quasania.Chart;
 using Quasania.Chart.Classes;
 using Quasania.Custom.Indicators;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Quasania.Core.Attributes;
-using Quasania.Core.Collections;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataCalc;

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Quasania.Chart.Controls;
 using Quasania.Chart.Enums;
 using Quasania.Core.Attributes;
-using Quasania.Core.Category;
 using Quasania.Core.DataCalc;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
