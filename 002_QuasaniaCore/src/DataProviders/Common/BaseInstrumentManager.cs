@@ -36,6 +36,9 @@ namespace Quasania.Core.DataProviders.Common
 
         #endregion
 
+        /// <summary>Raised when the search text or type changes, after the list is filtered again.</summary>
+        public event EventHandler FilterChanged;
+
         protected BaseInstrumentManager(ConnectionBase connection)
         {
             Connection = connection;
@@ -63,7 +66,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _instrument = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -74,7 +77,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _selectedType = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -154,10 +157,11 @@ namespace Quasania.Core.DataProviders.Common
 
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
-        /// <summary>Applies the search text and type again.</summary>
-        protected void FilterChanged()
+        /// <summary>Applies the search text and type again and tells the list views.</summary>
+        protected void OnFilterChanged()
         {
             InstrumentsView?.Refresh();
+            FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>
