@@ -209,7 +209,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
 
             if (!fromError)
             {
-                socket.Close(CloseStatusCode.Empty);
+                socket.Close(CloseStatusCode.Normal);
             }
         }
         else

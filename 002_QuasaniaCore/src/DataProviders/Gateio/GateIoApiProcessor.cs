@@ -81,6 +81,9 @@ public class GateIoApiProcessor : IAPIProcessor
                 // request is sent.
                 response = await RequestClient.GetRequest(endpoint.Uri, new Dictionary<string, string> { { ApiKeyName, _apiKey }, { "page", args[0].ToString() }, { "limit", args[1].ToString() }, { "category", "PoSAndUnion" } });
                 break;
+            case EndpointSecurityType.SignRequest:
+                response = await RequestClient.GetRequest(endpoint.Uri, SignedHeaders(args));
+                break;
             case EndpointSecurityType.ApiTimeStamp:
                 throw new ArgumentOutOfRangeException();
             default:
@@ -117,6 +120,9 @@ public class GateIoApiProcessor : IAPIProcessor
             case EndpointSecurityType.Api:
                 // As with GET, args[0] and args[1] are required and become "page" and "limit".
                 response = await RequestClient.DeleteRequest(endpoint.Uri, new Dictionary<string, string> { { ApiKeyName, _apiKey }, { "page", args[0].ToString() }, { "limit", args[1].ToString() }, { "category", "PoSAndUnion" } });
+                break;
+            case EndpointSecurityType.SignRequest:
+                response = await RequestClient.DeleteRequest(endpoint.Uri, SignedHeaders(args));
                 break;
             case EndpointSecurityType.ApiTimeStamp:
                 throw new ArgumentOutOfRangeException();
@@ -157,6 +163,9 @@ public class GateIoApiProcessor : IAPIProcessor
                 // Both are required.
                 response = await RequestClient.PostRequest(endpoint.Uri, content, new Dictionary<string, string> { { ApiKeyName, _apiKey }, { "symbol", args[0].ToString() }, { "amount", args[1].ToString() }, { "category", "PoSAndUnion" } });
                 break;
+            case EndpointSecurityType.SignRequest:
+                response = await RequestClient.PostRequest(endpoint.Uri, content, SignedHeaders(args));
+                break;
             case EndpointSecurityType.ApiTimeStamp:
                 throw new ArgumentOutOfRangeException();
             default:
@@ -190,6 +199,9 @@ public class GateIoApiProcessor : IAPIProcessor
             case EndpointSecurityType.Api:
                 // The same two-element args rule applies here as for POST: "symbol" and "amount".
                 response = await RequestClient.PutRequest(endpoint.Uri, content, new Dictionary<string, string> { { ApiKeyName, _apiKey }, { "symbol", args[0].ToString() }, { "amount", args[1].ToString() }, { "category", "PoSAndUnion" } });
+                break;
+            case EndpointSecurityType.SignRequest:
+                response = await RequestClient.PutRequest(endpoint.Uri, content, SignedHeaders(args));
                 break;
             case EndpointSecurityType.ApiTimeStamp:
                 throw new ArgumentOutOfRangeException();
@@ -225,6 +237,9 @@ public class GateIoApiProcessor : IAPIProcessor
             case EndpointSecurityType.Api:
                 response = await RequestClient.PatchRequest(endpoint.Uri, new Dictionary<string, string> { { ApiKeyName, _apiKey }, { "symbol", args[0].ToString() }, { "amount", args[1].ToString() }, { "category", "PoSAndUnion" } }, content);
                 break;
+            case EndpointSecurityType.SignRequest:
+                response = await RequestClient.PatchRequest(endpoint.Uri, SignedHeaders(args), content);
+                break;
             case EndpointSecurityType.ApiTimeStamp:
                 throw new ArgumentOutOfRangeException();
             default:
@@ -241,6 +256,16 @@ public class GateIoApiProcessor : IAPIProcessor
     {
         get => _requestClient;
         set => _requestClient = value;
+    }
+
+    /// <summary>
+    /// The headers of a signed request (an endpoint of security type SignRequest): the API key,
+    /// and the timestamp and signature that the client computed for the request, in args[0] and
+    /// args[1].
+    /// </summary>
+    private Dictionary<string, string> SignedHeaders(object[] args)
+    {
+        return new Dictionary<string, string> { { "KEY", _apiKey }, { "Timestamp", args[0].ToString() }, { "SIGN", args[1].ToString() } };
     }
 
     /// <summary>

@@ -6,12 +6,10 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.GateIo.Models;
-using Quasania.Core.DataProviders.GateIo.Models.Private;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
 using Quasania.Core.DataProviders.Gateio;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Models.Response;
 
 namespace Quasania.Core.DataProviders.GateIo;
 public partial class GateIoClient : CommonClient
@@ -29,7 +27,7 @@ public partial class GateIoClient : CommonClient
         // differ across a second boundary.
         var now = DateTimeOffset.UtcNow;
         var timestamp = now.ToUnixTimeSeconds();
-        var sign = this.GateGenSign<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
+        var sign = this.GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -48,7 +46,7 @@ public partial class GateIoClient : CommonClient
         var endpoint = GateIoEndpoints.GetSpotAssets(IsTestMode);
         var now = DateTimeOffset.UtcNow;
         var timestamp = now.ToUnixTimeSeconds();
-        var sign = this.GateGenSign<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
+        var sign = this.GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -66,10 +64,10 @@ public partial class GateIoClient : CommonClient
         var timestamp = now.ToUnixTimeSeconds();
         // The false is passed as a literal rather than IsTestMode, so this call ignores the
         // client's test mode.
-        var endpoint = GateIoEndpoints.GetPositions("futures", false);
+        var endpoint = GateIoEndpoints.GetPositions(Constants.Settle, false);
         // The method "GET" and an empty query are fixed here rather than read from the endpoint,
         // so the signature only matches if this endpoint is a GET with no query string.
-        var sign = this.GateGenSign<object>("GET", endpoint.Uri.AbsolutePath, timestamp, "", null);
+        var sign = this.GetSignedStringValue<object>("GET", endpoint.Uri.AbsolutePath, timestamp, "", null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -86,10 +84,10 @@ public partial class GateIoClient : CommonClient
         var now = DateTimeOffset.UtcNow;
         var timestamp = now.ToUnixTimeSeconds();
         // As in GetPositionsAsync, a literal false is passed in place of IsTestMode.
-        var endpoint = GateIoEndpoints.GetPositionsForContract("futures", contract, false);
+        var endpoint = GateIoEndpoints.GetPositionsForContract(Constants.Settle, contract, false);
         // The same fixed "GET" and empty query as GetPositionsAsync; any query the contract adds
         // to the endpoint would not be covered by this signature.
-        var sign = this.GateGenSign<object>("GET", endpoint.Uri.AbsolutePath, timestamp, "", null);
+        var sign = this.GetSignedStringValue<object>("GET", endpoint.Uri.AbsolutePath, timestamp, "", null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -140,7 +138,7 @@ public partial class GateIoClient : CommonClient
         var endpoint = GateIoEndpoints.GetSpotOpenedOrders(IsTestMode);
         var now = DateTimeOffset.UtcNow;
         var timestamp = now.ToUnixTimeSeconds();
-        var sign = this.GateGenSign<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
+        var sign = this.GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -158,7 +156,7 @@ public partial class GateIoClient : CommonClient
 
         var now = DateTimeOffset.UtcNow;
         var timestamp = now.ToUnixTimeSeconds();
-        var sign = this.GateGenSign<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
+        var sign = this.GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query, null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;
@@ -181,7 +179,7 @@ public partial class GateIoClient : CommonClient
         // signed text differs in form from the rest. Substring(1) assumes the endpoint always
         // carries a query string; if Uri.Query were empty it would throw
         // ArgumentOutOfRangeException.
-        var sign = this.GateGenSign<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query.Substring(1), null);
+        var sign = this.GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, timestamp, endpoint.Uri.Query.Substring(1), null);
         var processor = _apiProcessor;
         var requestEndpoint = endpoint;
         var contentType = HttpEnum.Content;

@@ -1,4 +1,3 @@
-using Org.BouncyCastle.Ocsp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,20 +6,12 @@ using System.Threading.Tasks;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Gateio;
-using Quasania.Core.DataProviders.Gateio.Authentication;
-using Quasania.Core.DataProviders.GateIo.Authorize;
-using Quasania.Core.DataProviders.GateIo.Authorize.Requests;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Error;
-using Quasania.Core.DataProviders.GateIo.Models.Response.Instruments;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Models.Response.Orders.Requests;
-using Quasania.Core.DataProviders.GateIo.Models.Response.Orders.Requests.Requests;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Websockets;
-using Quasania.Core.DataProviders.Websockets.Models;
 using Quasania.Core.DataProviders;
 using Quasania.Core.UI.Windows;
 
@@ -28,25 +19,13 @@ namespace Quasania.Core.DataProviders.GateIo
 {
     public partial class GateIoClient : CommonClient
     {
-        #region Spot
-
-        public async Task<List<SpotTickerResponse>> GetSpotTickersAsync()
-        {
-            return await _apiProcessor.ProcessGetRequest<List<SpotTickerResponse>>(
-                uri: GateIoEndpoints.GetSpotTickers(IsTestMode),
-                authMethod: AssetType.GateIo,
-                translationID: MessageKeys.GateIo_0005);
-        }
-
-        #endregion
-
         #region Market
 
         /// <summary>
         /// Collects spot and USDT futures tickers into one response. If either request throws,
         /// nothing is returned.
         /// </summary>
-        public async Task<IResponse> SyncInstrumentsTickers()
+        public override async Task<IResponse> GetTickers(IRequest request)
         {
             GateIoInstrumentTickersResponse response = new GateIoInstrumentTickersResponse();
             response.InstrumentTickers = new List<GateIoInstrumentTicker>();
@@ -78,7 +57,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
             // Only USDT-settled futures are collected here; spot and futures tickers share one
             // list, told apart by MarketType.
-            var future = await GetFuturesTickersAsync("usdt");
+            var future = await GetFuturesTickers("usdt");
             foreach (var ticker in future)
             {
                 var model = new GateIoInstrumentTicker()
@@ -119,7 +98,7 @@ namespace Quasania.Core.DataProviders.GateIo
                 // Try to get instruments to verify API connection
                 try
                 {
-                    await SyncInstrumentsAsync();
+                    await GetInstruments(null);
                 }
                 catch (GateIoForbiddenException)
                 {
@@ -131,10 +110,10 @@ namespace Quasania.Core.DataProviders.GateIo
                 }
 
                 // Try to get account info to verify authentication
-                await GetSpotAccountsAsync();
+                await GetSpotAssetsAsync();
                 // Spot, USDT futures and BTC futures accounts are checked in turn; the first one
                 // that throws ends the test with a warning to the user.
-                await GetFuturesUsdtAccountsAsync();
+                await GetFuturesBalanceInformation();
                 await GetFuturesBtcAccountsAsync();
                 
                 return true;
@@ -152,52 +131,6 @@ namespace Quasania.Core.DataProviders.GateIo
                 MessageBoxWindow.Show(MessageKeys.Error_API_KEY_INVALID, "");
                 LogController.Print($"Test Connection (GateIo): {ex.Message}", true);
                 return false;
-            }
-        }
-
-        #endregion
-
-        #region Order Management
-
-        /// <summary>
-        /// Re-applies every open spot order, spot triggered order, futures order and qualifying
-        /// futures triggered order, in that order. Each amend is awaited before the next starts, so
-        /// one failing amend stops the orders after it.
-        /// </summary>
-        public async Task SyncCurrentOrdersAsync()
-        {
-            var response1 = await GetCurrentSpotOrdersAsync();
-            var response2 = await GetOpenPriceTriggeredOrdersAsync();
-            // Spot orders come back grouped, so the groups are flattened into one list before
-            // amending.
-            var spotOrderList = response1.SelectMany(x => x.Orders).ToList();
-            var spotTriggeredOrderList = response2;
-
-            var response3 = await GetCurrentFuturesOrdersAsync();
-            var response4 = await GetCurrentFuturesPriceTriggeredOrdersAsync();
-            var futureOrderList = response3;
-            // Only triggers with Strategy_type 0 are re-applied; futures triggered orders with any
-            // other strategy type are left untouched here.
-            var futureTriggeredOrderList = response4.Where(x => x.Trigger.Strategy_type == 0);
-
-            foreach (var order in spotOrderList)
-            {
-                await SubmitAmendSpotOrderAsync(order, "The order was modified.");
-            }
-
-            foreach (var triggeredOrder in spotTriggeredOrderList)
-            {
-                await SubmitAmendSpotTriggeredOrderAsync(triggeredOrder, "The order was modified.");
-            }
-
-            foreach (var order in futureOrderList)
-            {
-                await SubmitAmendFutureOrderAsync(order, "The order was modified.");
-            }
-
-            foreach (var triggeredOrder in futureTriggeredOrderList)
-            {
-                await SubmitAmendFuturePriceTriggeredOrderAsync(triggeredOrder, "The order was modified.");
             }
         }
 

@@ -17,7 +17,6 @@ using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Utility;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.Utilities;
 using Quasania.Core.ViewModels.DataSeries;
 using Quasania.Model.Model;
 using Instrument = Quasania.Model.Model.Instrument;
@@ -29,7 +28,7 @@ namespace Quasania.Core.DataProviders.GateIo
     {
         private async Task GetExistingPositions()
         {
-            var response = await GetPositions();
+            var response = await GetPositionsResponse();
             if (response != null)
             {
                 // Keeps any contract with a non-zero size of either sign, and also zero-size
@@ -48,12 +47,12 @@ namespace Quasania.Core.DataProviders.GateIo
                     // is stored; a size of -3 becomes a quantity of 3.
                     position.Quantity = Math.Abs(position.Quantity);
 
-                    position.Instrument = await GetNativeInstrument(pos.Contract);
+                    position.Instrument = await GetNativeInstrument(pos.Contract, Constants.FUTURE);
                     if (position.Instrument == null)
                     {
                         // Falls back to building the instrument when no native one is known; only
                         // if both return null is the contract skipped.
-                        position.Instrument = await TryCreateInstrument(pos.Contract);
+                        position.Instrument = await TryCreateInstrument(pos.Contract, Constants.FUTURE);
                     }
                     if (position.Instrument == null)
                     {
@@ -62,7 +61,7 @@ namespace Quasania.Core.DataProviders.GateIo
                     }
                     position.AverageEntryPrice = pos.MarkPrice;
                     position.Unrealized = pos.UnrealisedPnl;
-                    PositionChanged(this, new PositionChangedResponse
+                    PositionChanged?.Invoke(this, new PositionChangedResponse
                     {
                         Position = position
                     });
@@ -169,7 +168,7 @@ namespace Quasania.Core.DataProviders.GateIo
             // The same seconds timestamp feeds both the signature and the request header, so it
             // must not be read twice.
             var unixTimestampInSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            var sign = SignRequest<object>(e.HttpMethod.Method,
+            var sign = GetSignedStringValue<object>(e.HttpMethod.Method,
                 e.Uri.AbsolutePath,
                 unixTimestampInSeconds,
                 e.Uri.Query,
@@ -194,7 +193,7 @@ namespace Quasania.Core.DataProviders.GateIo
             var unixTimestampInSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             // The signed body is the same object serialized into the content below; both must use
             // identical JSON or the signature will not match.
-            var sign = SignRequest(e.HttpMethod.Method,
+            var sign = GetSignedStringValue(e.HttpMethod.Method,
                 e.Uri.AbsolutePath,
                 unixTimestampInSeconds,
                 e.Uri.Query,
@@ -211,7 +210,7 @@ namespace Quasania.Core.DataProviders.GateIo
             return res;
         }
 
-        public async Task SubmitOrder(IRequest requestt)
+        public override async Task SubmitOrder(IRequest requestt)
         {
             // Requests of any other type are ignored without error.
             if (requestt is SubmitOrderRequest soReq)

@@ -6,10 +6,7 @@ using System.Security.Cryptography;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Candles;
-using Quasania.Core.DataProviders.Common.Execution;
 using Quasania.Core.DataProviders.Common.OrderBooks;
-using Quasania.Core.DataProviders.Common.Trades;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models.Request;
 using Quasania.Core.DataProviders.Gateio;
@@ -26,7 +23,7 @@ namespace Quasania.Core.DataProviders.GateIo
         /// snapshot first. Exceptions are swallowed because this is async void and nothing can
         /// observe them.
         /// </summary>
-        public override async void Subscribe(IRequest request, Action<string, OrderBookResult, int?> action)
+        public override async void SubscribeToDepth(IRequest request, Action<string, OrderBookResult, int?> action)
         {
             try
             {
@@ -155,7 +152,7 @@ namespace Quasania.Core.DataProviders.GateIo
             var swithMode = GateIoEndpoints.SwitchAccountToSingleMode(IsTestMode);
             var currentTime = DateTimeOffset.UtcNow;
             var timestamp = currentTime.ToUnixTimeSeconds();
-            var signatureString = GetRequestSignature<object>(swithMode.HttpMethod.Method, swithMode.Uri.AbsolutePath, timestamp, swithMode.Uri.Query.Substring(1), null);
+            var signatureString = GetSignedStringValue<object>(swithMode.HttpMethod.Method, swithMode.Uri.AbsolutePath, timestamp, swithMode.Uri.Query.Substring(1), null);
             // The timestamp and signature are passed as the two signing values for a Sign-type
             // private request.
             var response = await _apiProcessor.ProcessPostRequest<object>(swithMode, (int)PrivateRequestType.Sign, null, new[] { timestamp.ToString(), signatureString });

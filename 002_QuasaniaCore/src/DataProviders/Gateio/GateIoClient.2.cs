@@ -16,11 +16,8 @@ using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Store;
 using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Json;
-using Quasania.Core.Utils;
 using Quasania.Chart.Classes;
 using Quasania.Chart.Interfaces;
 
@@ -28,126 +25,11 @@ namespace Quasania.Core.DataProviders.GateIo;
 
 public partial class GateIoClient : CommonClient
 {
-    #region Private utils
-
-    /// <summary>
-    /// Looks up a futures order by id, first in account transactions and then in finished orders;
-    /// only entries with a string "text" field are accepted.
-    /// </summary>
-    private async Task<FutureOrder> CheckFutureOrderStatuesAsync(long orderId)
-    {
-        CommonResult commonResult =
-            (
-                await GetAccountTransactionAsync(GateIoMarketType.Future)
-            ).SerializeTo<CommonResult>();
-        FutureOrder requestOrder = new FutureOrder();
-
-        if (commonResult.RequestResult ==
-            ResultType.Success)
-        {
-            var orders =
-                commonResult.Data.SerializeTo<List<JsonElement>>();
-
-            // Null array entries are skipped so TryGetProperty is never called on a null element.
-            foreach (var order in orders.Where(o => o.ValueKind != JsonValueKind.Null))
-            {
-                if (order.TryGetProperty("id", out JsonElement idElement) &&
-                    idElement.TryGetInt64(out long value) && value ==
-                    orderId)
-                {
-                    if (order.TryGetProperty("text", out JsonElement
-                            value2) &&
-                        value2.ValueKind == JsonValueKind.String)
-                    {
-                        order.TryGetProperty("finish_as", out JsonElement
-                            stateProperty);
-
-                        // The detailed order is fetched again by id so the returned object carries
-                        // the full order fields; OrderId, Status and UpdateTime are then
-                        // overwritten from the transaction entry.
-                        requestOrder = (await QueryFuturesOrderAsync(orderId, "orderId")).SerializeTo<FutureInstrumentResponse>().Adapt<FutureOrder>() ;
-                        requestOrder.OrderId = orderId;
-                        // The finish_as text is rewritten before parsing: "filled" becomes
-                        // FINISHED and "cancelled" becomes "CANCELED", then the whole string is
-                        // upper-cased; any other value must already match a GateIoOrderStatus name
-                        // or Enum.Parse throws.
-                        requestOrder.Status =
-                            (GateIoOrderStatus)Enum.Parse(typeof(GateIoOrderStatus),
-                                stateProperty.GetValueString()
-                                    .Replace("filled", GateIoOrderStatus.FINISHED.ToString())
-                                    .Replace("cancelled", "CANCELED")
-                                    .ToUpper());
-                        // finish_time is read with GetProperty, so an entry lacking it throws
-                        // instead of being skipped.
-                        requestOrder.UpdateTime =
-                            order.GetProperty("finish_time").GetInt64().ConvertTimestamp();
-
-                        return requestOrder;
-                    }
-                }
-            }
-
-            // Second pass over finished orders, reached only when the transaction list held no
-            // entry with this id and a string "text" field.
-            foreach (var order in (await GetAccountOrdersAsync(GateIoMarketType.Future, GateIoOrderStatus.FINISHED)).SerializeTo<CommonResult>().Data.SerializeTo<List<JsonElement>>()
-                               .Where(o => o.ValueKind != JsonValueKind.Null))
-            {
-                if (order.TryGetProperty("id", out JsonElement
-                        idElement) && idElement.TryGetInt64(out long value) &&
-                    value == orderId)
-                {
-                    if (order.TryGetProperty("text", out JsonElement value2) &&
-                        value2.ValueKind == JsonValueKind.String)
-                    {
-                        int executedQty =
-                            order.GetProperty("finished_size").GetValueInt();
-                        FutureOrder requestOrder2 = new FutureOrder
-                        {
-                            OrderId = orderId,
-                            Status = (GateIoOrderStatus)Enum.Parse(typeof(GateIoOrderStatus), order.GetProperty("state").GetValueString().ToUpper()),
-                            ExecutedQty = executedQty
-                        };
-
-                        // Only a FINISHED order is re-fetched in full; the re-fetched object
-                        // replaces requestOrder2, so OrderId and ExecutedQty set above are not
-                        // carried over.
-                        if (requestOrder2.Status == GateIoOrderStatus.FINISHED)
-                        {
-                            requestOrder2 = (await QueryFuturesOrderAsync(orderId, "orderId")).SerializeTo<FutureInstrumentResponse>()
-                                .Adapt<FutureOrder>();
-                        }
-
-                        return requestOrder2;
-                    }
-                }
-            }
-        }
-
-        // When the id is found in neither list, or the transaction request did not succeed, an
-        // empty FutureOrder is returned rather than null.
-        return requestOrder;
-    }
-
-    private async Task<FuturePriceTriggeredOrderResponse>
-        CheckFuturePriceTriggeredOrderStatuesAsync(long orderId)
-    {
-        CommonResult commonResult =
-            (
-                await GetPriceTriggeredOrdersAsync(GateIoMarketType
-                    .Future)).SerializeTo<CommonResult>();
-        // The triggered-order query result is not inspected; an empty response object is always
-        // returned.
-        FuturePriceTriggeredOrderResponse requestOrder = new FuturePriceTriggeredOrderResponse();
-
-        return requestOrder;
-    }
-    #endregion
-
     #region Private manual class's method
 
     /// <summary>
-    /// Fills UserInfo from the signed account detail call and returns whether the account could be
-    /// read.
+    /// Reads the key's account (its user id) from the signed account detail call and returns
+    /// whether the account could be read.
     /// </summary>
     public override async Task<bool> InitAccount()
     {
@@ -165,14 +47,8 @@ public partial class GateIoClient : CommonClient
                 {
                     accountDetailsResponse =
                         await ParseToSimpleResponse<AccountDetailsResponse>(response);
-                    base.UserInfo.CanTrade = accountDetailsResponse.IsValid;
-                    // Withdraw and deposit rights are both set from the same Transfer check,
-                    // inverted: they are true only when CheckPermission reports false.
-                    base.UserInfo.CanWithdraw =
-                        !accountDetailsResponse.CheckPermission(GateIoAPIPermission.Transfer);
-                    base.UserInfo.CanDeposit =
-                        !accountDetailsResponse.CheckPermission(GateIoAPIPermission.Transfer);
-                    base.UserInfo.IsValid = accountDetailsResponse.IsValid;
+                    // The user id names the private futures channels.
+                    _userId = accountDetailsResponse.UserId;
                     return true;
                 }
             }
@@ -181,54 +57,8 @@ public partial class GateIoClient : CommonClient
             }
         }
 
-        // Reached on a null response, a non-OK status or an exception; all four flags are cleared
-        // together so no partial rights remain.
-        base.UserInfo.CanTrade = base.UserInfo.CanWithdraw =
-            base.UserInfo.CanDeposit = base.UserInfo.IsValid = false;
+        // Reached on a null response, a non-OK status or an exception.
         return false;
-    }
-
-    public async Task<Guid> ConnectToSpotUserDataWebSocket()
-    {
-        GateIoWebSocket gateIoWebSocketClient =
-            CreateUserDataWebSocketClient();
-        ConcurrentDictionary<Guid, GateIoWebSocket> spotWebSocketClients =
-            accountSpotWebsocketClients;
-        Guid key =
-            gateIoWebSocketClient.Key;
-        // The client is registered before subscribing, so it is tracked even if a subscription
-        // call throws.
-        spotWebSocketClients.TryAdd(key, gateIoWebSocketClient);
-        // "!all" subscribes to order events for every pair rather than one symbol.
-        gateIoWebSocketClient.Subscribe(spotUserOrderWebSocketKey,
-            WebSocketChannelType.SpotOrder,
-            (
-                new List<string>
-                {
-                    "!all"
-                }));
-        gateIoWebSocketClient.Subscribe(spotUserBalanceWebSocketKey,
-            WebSocketChannelType.SpotBalance);
-        return gateIoWebSocketClient.Key;
-    }
-
-    public async Task<Guid> ConnectToFuturesUserDataWebSocket()
-    {
-        GateIoWebSocket gateIoWebSocketClient =
-            CreateFuturesUserDataWebSocketClient();
-        gateIoWebSocketClient.Subscribe(futureUserOrderWebSocketKey,
-            WebSocketChannelType.FutureOrder,
-            (
-                new List<string>
-                {
-                    "!all"
-                }));
-        gateIoWebSocketClient.Subscribe(futureUserBalanceWebSocketKey,
-            WebSocketChannelType.FutureBalance);
-        // Here registration happens after both subscriptions, the reverse of the spot method.
-        accountFuturesWebsocketClients.TryAdd(gateIoWebSocketClient.Key,
-            gateIoWebSocketClient);
-        return gateIoWebSocketClient.Key;
     }
 
     private async Task<AccountDetailsResponse> AccountDetailsAsync()
@@ -722,12 +552,12 @@ public partial class GateIoClient : CommonClient
     {
         // The subscription is matched by the message id, so responses with an unknown id are
         // ignored.
-        if (_depthSpotSubscriptions.Any(k => k.Value == response.Id))
+        if (_depthSpotSubscriptions.Any(k => k.Value == response.WebSocketId))
         {
             var
                 keyValuePair =
                     _depthSpotSubscriptions.First(k =>
-                        k.Value == response.Id);
+                        k.Value == response.WebSocketId);
             ConcurrentDictionary<string, OrderBook> orderBooks =
                 amt;
             OrderBook orderBook;
@@ -827,13 +657,13 @@ public partial class GateIoClient : CommonClient
             Thread.Sleep(50);
             // Parameters are the pair, depth 30 and a 100ms push interval.
             dqf.Subscribe(guid,
-                WebSocketChannelType.SpotOrderBookUpdate,
+                GateIoChannels.spot_order_book_update,
                 new List<string>
                 {
                     keyValuePair.Key,
                     30.ToString(),
                     "100ms"
-                }, incremental: true);
+                }, isLegacy: true);
         }
     }
     #endregion

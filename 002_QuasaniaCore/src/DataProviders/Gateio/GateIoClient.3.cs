@@ -11,7 +11,6 @@ using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Models.Response.Orders.Websockets;
 using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
@@ -22,41 +21,6 @@ namespace Quasania.Core.DataProviders.GateIo
     public partial class GateIoClient : CommonClient
     {
         #region Спотовые аккаунты
-
-        private async Task ConnectSpotWebSocketAsync()
-        {
-
-            // The demo application type selects the demo spot endpoint; every other type uses the
-            // live one.
-            dqf = new (
-              _config.ApplicationType == Model.Config.ConnectionConfig.BuisnessType.Demo ? WSDemoSpotUrl : WsSpotUrl);
-            // One handler serves all channels. A message is routed by its channel, and order
-            // channels are routed only for update events, so other events on those channels are
-            // ignored.
-            dqf.WebSocketMessageReceived += (a) =>
-            {
-                if (a.Channel == GateIoChannels.spot_order_book_update)
-                {
-                    OnSpotOrderBookUpdate(a);
-                }
-                if (a.Channel == GateIoChannels.spot_orders
-                 && a.Event == GateIoEventType.update) 
-                {
-                    OnSpotOrdersUpdate(a);  
-                }
-                if (a.Channel == GateIoChannels.spot_price_orders
-                && a.Event == GateIoEventType.update)
-                {
-                    OnSpotPriceOrdersUpdate(a);
-                }
-                
-            };
-            
-
-            dqf.Connect();
-
-
-        }
 
         #region  orderbook
 
@@ -158,10 +122,10 @@ namespace Quasania.Core.DataProviders.GateIo
                         snapshot.ClearOverflowBids(bidsedited);
                         // First() throws on an empty side after pruning. The catch below swallows
                         // that, so subscribers are then simply not notified for this message.
-                        var maxBidPrice = snapshot.Bids.OrderByDescending(x => x.Price).First().Price;
-                        var minAskPrice = snapshot.Asks.OrderBy(x => x.Price).First().Price;
-                        var minBidPrice = snapshot.Bids.OrderBy(x => x.Price).First().Price;
-                        var maxAskPrice = snapshot.Asks.OrderByDescending(x => x.Price).First().Price;
+                        var maxBidPrice = snapshot.Bids.OrderByDescending(x => x.Key).First().Key;
+                        var minAskPrice = snapshot.Asks.OrderBy(x => x.Key).First().Key;
+                        var minBidPrice = snapshot.Bids.OrderBy(x => x.Key).First().Key;
+                        var maxAskPrice = snapshot.Asks.OrderByDescending(x => x.Key).First().Key;
 
                         Console.WriteLine(
                             $"maxbid:{maxBidPrice} minBid: {minBidPrice} maxAsk: {maxAskPrice} minAsk: {minAskPrice}");
@@ -235,7 +199,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                 {
                                     order.Quantity = item.Amount;
                                 }
-                                order.OrderState = GetOrderStatus(item.FinishAs);
+                                order.OrderState = Convert(item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
@@ -455,7 +419,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                     // quantity.
                                     order.Quantity = item.Size > 0 ? item.Size : item.Size * -1;
                                 }
-                                order.OrderState = GetFutureOrderStatus(item.Status, item.FinishAs);
+                                order.OrderState = ConvertFinishAs(item.Status, item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
@@ -553,7 +517,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                     order.Quantity = item.Initial.Size;
                                 }
 
-                                order.OrderState = GetFuturesAutoOrderStatus(item.Status, item.FinishAs);
+                                order.OrderState = ConvertFinishAs(item.Status, item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
@@ -635,7 +599,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
                             // .Result blocks the socket callback until the instrument lookup
                             // finishes.
-                            var asset = GetNativeInstrument(item.Contract, "futures").Result;
+                            var asset = GetNativeInstrument(item.Contract, Constants.FUTURE).Result;
 
                             position.Instrument = asset;
                             position.Price = item.EntryPrice;
@@ -646,7 +610,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
                             if (position.Instrument == null)
                             {
-                                position.Instrument = TryCreateInstrument(item.Contract, "futures").Result;
+                                position.Instrument = TryCreateInstrument(item.Contract, Constants.FUTURE).Result;
                                 if (position.Instrument == null)
                                 {
                                     // The position stays in _positionCollection without an
@@ -765,7 +729,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
         public async Task<List<AccountCurrencyModel>> GetSpotAssets()
         {
-            var spotBalances = await _spotApi.ListSpotAccountsAsync();
+            var spotBalances = await GetSpotAssetsAsync();
 
             return spotBalances;
         }
@@ -775,13 +739,13 @@ namespace Quasania.Core.DataProviders.GateIo
     
         public async Task<FuturesBalanceInformation> GetFuturesAssets()
         {
-            var futureAsset = await _futuresApi.FuturesAccountAsync();
+            var futureAsset = await GetFuturesBalanceInformation();
             return futureAsset;
         }
 
         public async Task<object> GetMarginAssets()
         {
-            var marginAssets = await _spotApi.GetMarginAccountListAsync();
+            var marginAssets = await GetMarginAssetsAsync();
             return marginAssets;
         }
 
@@ -803,7 +767,7 @@ namespace Quasania.Core.DataProviders.GateIo
         #endregion
         private async Task LoadMarginAccountsAsync()
         {
-            var model = await _spotApi.GetMarginAccountListAsync();
+            var model = await GetMarginAssetsAsync();
         }
 
         private async Task LoadSpotOrdersAsync()
@@ -813,11 +777,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
         private async Task<List<GetSpotOrdersResponse>> GetSpotOrdersAsync()
         {
-            var orderd = await _spotApi.ListOrdersAsync(new GetOrdersRequest
-            {
-                CurrencyPair = "M_USDT",
- 
-            });
+            var orderd = await GetSpotOpenedOrdersAsync();
             return orderd;
         }
     }

@@ -18,7 +18,6 @@ using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Model.Model;
-using OrderStatus = Quasania.Core.Enums.OrderStatus;
 
 namespace Quasania.Core.DataProviders.GateIo
 {
@@ -62,74 +61,6 @@ namespace Quasania.Core.DataProviders.GateIo
             List<FuturePriceTriggeredOrderResponse> result = await strategy.GetFuturePriceTriggeredOrders();
 
             return result;
-        }
-
-        /// <summary>
-        /// A null order or any status other than the three listed raises no event.
-        /// </summary>
-        private async Task OrderUpdate(SpotOrder order, string instrumentName)
-        {
-            if (order?.Status == SpotOrderStatus.Opened)
-            {
-                OnOrderPlace?.Invoke(instrumentName, Convert(order));
-            }
-            else if (order?.Status == SpotOrderStatus.Closed)
-            {
-                await OnExecution?.Invoke(instrumentName, ConvertExecution(order));
-            }
-            else if (order?.Status == SpotOrderStatus.Cancelled)
-            {
-                OnOrderCancel?.Invoke(instrumentName, Convert(order));
-            }
-        }
-
-        /// <summary>
-        /// Finish raises the expired event, not execution. Canceled, Failed and Expired are all
-        /// reported as cancellations.
-        /// </summary>
-        private async Task OrderUpdate(SpotPriceTriggeredOrderResponse order, string instrumentName)
-        {
-            if (order.Status == SpotPriceTriggeredOrderStatus.Opened)
-            {
-                OnOrderPlace?.Invoke(instrumentName, Convert(order));
-            }
-            else if (order.Status == SpotPriceTriggeredOrderStatus.Finish)
-            {
-                OnOrderExpired?.Invoke(instrumentName, Convert(order));
-            } 
-            else if (order.Status == SpotPriceTriggeredOrderStatus.Canceled ||
-                order.Status == SpotPriceTriggeredOrderStatus.Failed ||
-                order.Status == SpotPriceTriggeredOrderStatus.Expired)
-            {
-                OnOrderCancel?.Invoke(instrumentName, Convert(order));
-            }
-        }
-
-        /// <summary>
-        /// Futures orders raise no cancel event. Only Open and Finished produce events.
-        /// </summary>
-        private async Task OrderUpdate(FutureOrder order, string instrumentName)
-        {
-            if (order?.Status == FutureOrderStatus.Open)
-            {
-                OnOrderPlace?.Invoke(instrumentName, Convert(order));
-            }
-            else if (order?.Status == FutureOrderStatus.Finished)
-            {
-                await OnExecution?.Invoke(instrumentName, ConvertExecution(order));
-            }
-        }
-
-        private async Task OrderUpdate(FuturePriceTriggeredOrderResponse order, string instrumentName)
-        {
-            if (order?.Status == FuturePriceTriggeredOrderStatus.Open)
-            {
-                OnOrderPlace?.Invoke(instrumentName, Convert(order));
-            }
-            else if (order?.Status == FuturePriceTriggeredOrderStatus.Finished)
-            {
-                await OnExecution?.Invoke(instrumentName, ConvertExecution(order));
-            }
         }
         #endregion
 
@@ -292,17 +223,17 @@ namespace Quasania.Core.DataProviders.GateIo
             };
 
         /// <summary>
-        /// The sign of size picks the side. Only a strictly positive size gives Sell, so zero and
-        /// negative sizes both give Buy.
+        /// The sign of size picks the side, as Gate signs a futures size: a strictly positive size
+        /// is a buy, zero and negative sizes a sell.
         /// </summary>
         private OrderAction Convert(double size)
         {
             if (size > 0)
             {
-                return OrderAction.Sell;
+                return OrderAction.Buy;
             }
 
-            return OrderAction.Buy;
+            return OrderAction.Sell;
         }
         #endregion
 

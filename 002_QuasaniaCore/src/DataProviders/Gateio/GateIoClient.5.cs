@@ -8,6 +8,7 @@ using Quasania.Core.DataProviders.Gateio;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Error;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
+using Quasania.Core.Enums;
 using Quasania.Core.Market;
 
 namespace Quasania.Core.DataProviders.GateIo
@@ -17,40 +18,6 @@ namespace Quasania.Core.DataProviders.GateIo
     /// </summary>
     public partial class GateIoClient : CommonClient
     {
-        public override async Task ExecuteAPIRequestAsync(Interfaces.IRequest request)
-        {
-            try
-            {
-                // Only cancel requests are handled; any other request type falls through and
-                // completes without doing anything.
-                switch (request)
-                {
-                    case CancelOrderRequest cancelRequest:
-                        switch (cancelRequest.Order.Instrument.Type)
-                        {
-                            case Constants.Spot:
-                                await CancelSpotOrder(cancelRequest.Order);
-                                break;
-                            case Constants.Futures:
-                                await CancelFutureOrder(cancelRequest.Order);
-                                break;
-                            default:
-                                // Instrument types other than spot and futures are rejected rather
-                                // than silently ignored.
-                                throw new ArgumentOutOfRangeException(nameof(cancelRequest.Order.Instrument.Type));
-                        }
-                        break;
-                }
-            }
-            catch (GateIoException ex)
-            {
-                // Exchange errors are rethrown as a plain Exception whose message joins the error
-                // text and its details on separate lines; the original exception is not kept as
-                // the inner exception.
-                throw new Exception(ex.Message + Environment.NewLine + ex.ErrorDetails);
-            }
-        }
-
         /// <summary>
         /// Cancels a futures order or a futures price triggered order by its client-assigned GUID
         /// </summary>
@@ -60,8 +27,8 @@ namespace Quasania.Core.DataProviders.GateIo
         {
             // Both lists are fetched before any cancel, so an order is matched against a snapshot
             // taken once per call.
-            List<FuturePriceTriggeredOrderResponse> triggeredOrders = await GetFuturesPriceTriggeredOrder();
-            List<FutureOrder> futureOrders = await GetFutureOrdersAsync();
+            List<FuturePriceTriggeredOrderResponse> triggeredOrders = await GetFuturesPriceTriggeredOpenedOrders();
+            List<FutureOrder> futureOrders = await GetFuturesOpenedOrders();
 
             // The order is cancelled only if its client tag appears in at least one of the two
             // lists; with neither, nothing is sent to the exchange.
@@ -106,7 +73,7 @@ namespace Quasania.Core.DataProviders.GateIo
             long timestamp = unixTimestamp.ToUnixTimeSeconds();
             // The signature covers the method, path, timestamp and query string; changing the
             // endpoint without re-signing would invalidate the request.
-            string signature = GenerateSignature<object>(endpoint.HttpMethod.Method,
+            string signature = GetSignedStringValue<object>(endpoint.HttpMethod.Method,
                 endpoint.Uri.AbsolutePath ?? "",
                 timestamp,
                 endpoint.Uri.Query);
@@ -127,7 +94,7 @@ namespace Quasania.Core.DataProviders.GateIo
             DateTimeOffset unixTimestamp = DateTimeOffset.UtcNow;
 
             long timestamp = unixTimestamp.ToUnixTimeSeconds();
-            string signature = GenerateSignature<object>(endpoint.HttpMethod.Method,
+            string signature = GetSignedStringValue<object>(endpoint.HttpMethod.Method,
                 endpoint.Uri.AbsolutePath ?? "",
                 timestamp,
                 endpoint.Uri.Query);
@@ -147,7 +114,7 @@ namespace Quasania.Core.DataProviders.GateIo
             DateTimeOffset unixTimestamp = DateTimeOffset.UtcNow;
 
             long timestamp = unixTimestamp.ToUnixTimeSeconds();
-            string signature = GenerateSignature<object>(endpoint.HttpMethod.Method,
+            string signature = GetSignedStringValue<object>(endpoint.HttpMethod.Method,
                 endpoint.Uri.AbsolutePath ?? "",
                 timestamp,
                 endpoint.Uri.Query);

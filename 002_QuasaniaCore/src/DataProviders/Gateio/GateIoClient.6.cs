@@ -1,21 +1,11 @@
 using AutoMapper;
-using Org.BouncyCastle.Asn1.Ocsp;
-using Org.BouncyCastle.Crypto.Paddings;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Gateio;
-using Quasania.Core.DataProviders.GateIo.Models.CrossMargin.WebSocketRequest;
-using Quasania.Core.DataProviders.GateIo.Models.Futures;
-using Quasania.Core.DataProviders.GateIo.Models.Futures.WebSocketRequest;
-using Quasania.Core.DataProviders.GateIo.Models.General;
 using Quasania.Core.DataProviders.GateIo.Models.Request;
-using Quasania.Core.DataProviders.GateIo.Models.Request.FuturesRequests;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Error;
-using Quasania.Core.DataProviders.GateIo.Models.Response.FuturesResponse;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Models.Response.SpotResponses;
-using Quasania.Core.DataProviders.GateIo.Models.Spot.WebSocketRequest;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
@@ -26,62 +16,22 @@ namespace Quasania.Core.DataProviders.GateIo;
 public partial class GateIoClient : CommonClient
 {
     #region Change Order/Position
-    public async Task CheckProcessRequest(IRequest request)
-    {
-        try
-        {
-            switch (request)
-            {
-                case ChangeOrderRequest changeOrderRequest:
-                    switch (changeOrderRequest.Order.Instrument.Type)
-                    {
-                        case MModel.Futures:
-                            // The clone is taken before the original is passed on, so the
-                            // replacement keeps the order's state from this point and only its
-                            // Guid differs.
-                            var newFuturesOrder = (Market.Order)changeOrderRequest.Order.Clone();
-                            await CreateFuturesPriceTriggeredOrder(changeOrderRequest.Order);
-
-                            // The copy goes out under a fresh id; the original Guid stays with the
-                            // order handed to the trigger call.
-                            newFuturesOrder.Guid = GetOrderId();
-                            await SendOrderRequest(newFuturesOrder);
-                            break;
-                        case MModel.Spot:
-                            var newSpotOrder = (Market.Order)changeOrderRequest.Order.Clone();
-                            await CreateSpotPriceTriggeredOrder(changeOrderRequest.Order);
-
-                            newSpotOrder.Guid = GetOrderId();
-                            await SendOrderRequest(newSpotOrder);
-                            break;
-                    }
-                    break;
-            }
-        }
-        catch (GateIoException ex)
-        {
-            // Error details are appended to the message because the rethrown plain Exception does
-            // not carry the GateIoException itself.
-            throw new Exception(ex.Message + Environment.NewLine + ex.ErrorDetails?.ToString());
-        }
-    }
-
     private async Task CancelSpotOrder(Market.Order order)
     {
         if (order.OrderType == OrderType.Limit)
         {
-            var spotOrders = await GetSpotOpenOrders();
+            var spotOrders = await GetSpotOpenedOrdersAsync();
             // Spot open orders come grouped per response; the order is matched by its Text field
             // against the local Guid, and the first match wins.
             var spotOrder = spotOrders.SelectMany(response => response.Orders).ToList().FirstOrDefault(o => o.Text == order.Guid);
             if (spotOrder == null)
                 throw new InvalidOperationException("Order " + order.Guid + " was not found.");
 
-            await CancelSpotOrderById(spotOrder.Id, spotOrder.CurrencyPair);
+            await DeleteSpotOrder(spotOrder.CurrencyPair, spotOrder.Id);
         }
         else if (order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.StopMarket)
         {
-            var triggeredOrders = await GetSpotPriceTriggeredOrders();
+            var triggeredOrders = await GetSpotPriceTriggeredOpenedOrdersAsync();
             // A Guid already holding "t-" is used whole; otherwise only its first 28 characters
             // follow the prefix. A Guid shorter than 28 characters throws
             // ArgumentOutOfRangeException here.
@@ -90,7 +40,7 @@ public partial class GateIoClient : CommonClient
             if (triggeredOrder == null)
                 throw new InvalidOperationException("Order " + order.Guid + " was not found.");
 
-            await CancelSpotPriceTriggeredOrder(triggeredOrder.Id);
+            await CancelOrderPriceTriggered(triggeredOrder.Id);
         }
         else
         {
@@ -109,7 +59,7 @@ public partial class GateIoClient : CommonClient
         unixTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         // Query[1..] drops the leading "?" so the signed string holds only the parameters; an
         // empty query would throw here.
-        signHash = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath ?? "", unixTimeSeconds, endpointData.Uri.Query[1..]);
+        signHash = GetSignedStringValue<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath ?? "", unixTimeSeconds, endpointData.Uri.Query[1..]);
         return await _apiProcessor.ProcessDeleteRequest<SpotOrder>(endpointData, (int)EApiTypes.GateIo, args: [unixTimeSeconds.ToString(), signHash]);
     }
 
@@ -127,7 +77,7 @@ public partial class GateIoClient : CommonClient
             endpointData = GateIoEndpoints.UpdateFuturesLeverage(instrument.Symbol, leverage, false);
 
             unixTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            signHash = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, unixTimeSeconds, endpointData.Uri.Query[1..]);
+            signHash = GetSignedStringValue<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, unixTimeSeconds, endpointData.Uri.Query[1..]);
             response = await _apiProcessor.ProcessPostRequest<FuturesPositionInformationResponse>(endpointData, (int)EApiTypes.GateIo, args: [unixTimeSeconds.ToString(), signHash]);
         }
         catch
@@ -172,12 +122,12 @@ public partial class GateIoClient : CommonClient
     public async Task<Guid> ConnectToFuturesUserDataWebSocket()
     {
         // The call is synchronous; the async wrapper only returns its connection id.
-        return _gateIoWebSocketClient.ConnectToFuturesUserDataWebSocket(_userId, IsTestMode);
+        return _gateIoWebSocketClient.ConnectToFuturesUserDataWebSocket(_userDataWebSocketMessages, IsTestMode, _userId);
     }
 
     public async Task<Guid> ConnectToSpotUserDataWebSocket()
     {
-        return _gateIoWebSocketClient.ConnectToSpotUserDataWebSocket(_userId, IsTestMode);
+        return _gateIoWebSocketClient.ConnectToSpotUserDataWebSocket(_userDataWebSocketMessages, IsTestMode);
     }
 
     #endregion

@@ -11,34 +11,20 @@ using System.Security.Cryptography;
 #region
 
 using System.Runtime.CompilerServices;
-using Quasania.Core.Brokerages;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Models.Request.Subscribe;
 using Quasania.Core.DataProviders.Common.OrderBooks;
-using Quasania.Core.DataProviders.Common.Orders.Interfaces;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Common.Websockets;
 using Quasania.Core.DataProviders.Gateio;
-using Quasania.Core.DataProviders.Gateio.Enums;
-using Quasania.Core.DataProviders.Gateio.Websockets.Response;
 using Quasania.Core.DataProviders.GateIo.Models;
-using Quasania.Core.DataProviders.GateIo.Models.Event;
 using Quasania.Core.DataProviders.GateIo.Models.Request;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Models.Websockets;
-using Quasania.Core.DataProviders.GateIo.Models.Websockets.Request;
-using Quasania.Core.DataProviders.GateIo.Models.Websockets.Response;
 using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Kraken.Models.Websockets.Response;
 using Quasania.Core.DataProviders.Utility;
-using Quasania.Core.DataProviders.Websockets;
-using Quasania.Core.DataProviders.Websockets.Models.Common;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.Model.Enums;
 using EndpointData = Quasania.Core.DataProviders.Common.EndpointData;
 using Instrument = Quasania.Model.Model.Instrument;
 using Order = Quasania.Core.Market.Order;
@@ -52,15 +38,11 @@ using System.Text;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Reactive.Linq;
-using Quasania.Core.Model.Extensions;
 
 #endregion
 
 using Quasania.Model.Model;
 using static Quasania.Core.DataProviders.Utility.Guard;
-using static Quasania.Core.DataProviders.JsonExtensions;
-using InstrumentCategory = Quasania.Core.DataProviders.Common.Orders.Interfaces.InstrumentCategory;
-using OrderSide = Quasania.Core.DataProviders.Common.Orders.Interfaces.OrderSide;
 
 #endregion
 
@@ -168,7 +150,7 @@ public partial class GateIoClient : CommonClient
                {
                     Console.WriteLine(
                          $"[WARN][{GetType()}][ProcessDepthQueue({symbol})] should've updated orderbook up to {_depthSnapshot.Id}, latest depth update record has {_depthUpdates.Min(it => it.LastUpdateOrderBookId)}");
-                    await _DepthSnapshotRequest(symbol);
+                    await PublicDepthSnapshotSpot(symbol);
                }
           }
           catch (Exception e)
@@ -182,8 +164,8 @@ public partial class GateIoClient : CommonClient
      }
 
      /// <summary>
-     /// Places a futures order. Contract and size are required; Text must be non-null, and its part
-     /// after the last '-' is used as the id in the endpoint. For example, "t-abc-42" gives "42".
+     /// Places a futures order. Contract and size are required and Text must be non-null; the
+     /// order goes to the settle currency of its contract, e.g. "BTC_USDT" to "usdt".
      /// </summary>
      public async Task<FutureOrder> CreateFutureOrders(CreateFutureOrderRequest request)
      {
@@ -192,14 +174,14 @@ public partial class GateIoClient : CommonClient
           
           var sid = request.Text.Split('-').TakeLast(1).First(); 
            
-          var endpointData = GateIoEndpoints.CreateFutureOrders(sid, IsTestMode); 
+          var endpointData = GateIoEndpoints.CreateFutureOrders(request.Contract.Split('_')[1].ToLower(), IsTestMode); 
           var timestamp = DateTimeOffset.UtcNow;
           // The signature uses Unix seconds. The same value is sent as a header, so both must come
           // from this one timestamp.
           var timeStamp = timestamp.ToUnixTimeSeconds();
           // The signed body is the same request that is serialised below. Changing either one
           // alone breaks the signature.
-          var endpointSignature = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, timeStamp, endpointData.Uri.Query, request); 
+          var endpointSignature = GetSignedStringValue<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, timeStamp, endpointData.Uri.Query, request); 
           var stringContent = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
           return await  _apiProcessor.ProcessPostRequest<FutureOrder>(endpointData, 73, stringContent,
                new object[] {timeStamp.ToString(), endpointSignature});
@@ -220,7 +202,7 @@ public partial class GateIoClient : CommonClient
           var idModelTimestamp = DateTimeOffset.UtcNow;
           var idModelTimestampUnix = idModelTimestamp.ToUnixTimeSeconds();
           var idModelEndpointSignature =
-               GenerateSignature(idModelEndpointData.HttpMethod.Method, idModelEndpointData.Uri.AbsolutePath, idModelTimestampUnix,
+               GetSignedStringValue(idModelEndpointData.HttpMethod.Method, idModelEndpointData.Uri.AbsolutePath, idModelTimestampUnix,
                     idModelEndpointData.Uri.Query, request); 
           var idModelStringContent = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
 
@@ -234,7 +216,7 @@ public partial class GateIoClient : CommonClient
                request.InitialModel.Contract.Split('_')[1].ToLower(), IsTestMode);
           var timestamp = DateTimeOffset.UtcNow;
           var timeStamp = timestamp.ToUnixTimeSeconds();
-          var endpointSignature = GenerateSignature<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, timeStamp, endpointData.Uri.Query, null);
+          var endpointSignature = GetSignedStringValue<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, timeStamp, endpointData.Uri.Query, null);
 
           return await _apiProcessor.ProcessGetRequest<SpotPriceTriggeredOrderResponse>(endpointData, 73, "",
                new object[] {timeStamp.ToString(), endpointSignature});
@@ -248,8 +230,8 @@ public partial class GateIoClient : CommonClient
     {
          Order order = new()
          {
-              OrderState = GetOrderState(futureOrder.Status),
-              OrderAction = GetOrderSide(futureOrder.Size),
+              OrderState = Convert(futureOrder.Status),
+              OrderAction = Convert(futureOrder.Size),
               Guid = futureOrder.Text
          }; 
 
@@ -265,7 +247,7 @@ public partial class GateIoClient : CommonClient
 
                    if (order.Instrument == null)
                    {
-                        LogController.Print($"Failed! Unable to create Instrument: {futureOrder.Contract}.", logError: true);
+                        LogController.Print($"Failed! Unable to create Instrument: {futureOrder.Contract}.", true);
                         return;
                    }
               }
@@ -300,8 +282,8 @@ public partial class GateIoClient : CommonClient
     {
          Order order = new()
          {
-              OrderState = GetFutureTriggeredOrderState(futureOrder.Status),
-              OrderAction = GetOrderSide(futureOrder.Initial.Size),
+              OrderState = Convert(futureOrder.Status),
+              OrderAction = Convert(futureOrder.Initial.Size),
               Guid = futureOrder.Initial.Text
          }; 
 
@@ -315,7 +297,7 @@ public partial class GateIoClient : CommonClient
 
                    if (order.Instrument == null)
                    {
-                        LogController.Print($"Failed! Unable to create Instrument: {futureOrder.Initial.Contract}.", logError: true);
+                        LogController.Print($"Failed! Unable to create Instrument: {futureOrder.Initial.Contract}.", true);
                         return;
                    }
               }
@@ -332,50 +314,6 @@ public partial class GateIoClient : CommonClient
               order.LimitPrice = futureOrder.Initial.Price;
               // Both limit and stop prices are set from the initial order's price.
               order.StopPrice = futureOrder.Initial.Price;
-              
-              _orderCollection.Add(order.Guid, order);
-
-              OrderStatusChanged.Invoke(this, new OrderStatusChangedResponse
-              {
-                   Order = order
-              });
-         }
-    }
-    
-     /// <summary>
-     /// The same conversion for a spot order report. Status is mapped with the triggered-order
-     /// state mapper.
-     /// </summary>
-     private async Task OrderStatusChangedResponseAsync(SpotOrder spotOrder, string instrumentExchange)
-    {
-         Order order = new()
-         {
-              OrderState = GetFutureTriggeredOrderState(spotOrder.Status),
-              OrderAction = GetOrderSide(spotOrder.Size),
-              Guid = spotOrder.Text
-         }; 
-
-         if (!string.IsNullOrEmpty(order.Guid))
-         {
-              order.Instrument = await GetNativeInstrument(spotOrder.Contract, instrumentExchange);
-              
-              if (order.Instrument == null)
-              {
-                   order.Instrument = await TryCreateInstrument(spotOrder.Contract, instrumentExchange.ToUpper());
-
-                   if (order.Instrument == null)
-                   {
-                        LogController.Print($"Failed! Unable to create Instrument: {spotOrder.Contract}.", logError: true);
-                        return;
-                   }
-              }
-              
-              order.Sid = spotOrder.Text;
-              order.OrderInitDate = spotOrder.CreateTime;
-              order.Quantity = spotOrder.Size > 0 ? spotOrder.Size : -spotOrder.Size;
-              order.OrderType = OrderType.Limit;
-              if (spotOrder.Price.HasValue)
-                   order.LimitPrice = spotOrder.Price.Value; 
               
               _orderCollection.Add(order.Guid, order);
 

@@ -8,24 +8,17 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Backtest;
-using Quasania.Core.DataProviders.Common.History;
-using Quasania.Core.DataProviders.Common.Message;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Gateio;
-using Quasania.Core.DataProviders.GateIo.Backtest;
 using Quasania.Core.DataProviders.GateIo.Models;
 using Quasania.Core.DataProviders.GateIo.Models.Request;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.Models.Response.Subscribing;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Utility;
 using Quasania.Core.Market;
-using Quasania.Core.Net;
-using Quasania.OrderFlowCalculators;
 using Quasania.Model.Model;
 using Quasania.Core.Controllers;
 
@@ -38,8 +31,8 @@ namespace Quasania.Core.DataProviders.GateIo
         private async Task UpdateMarginOrder(SpotOrder res, string nativeCode)
         {
             var order = new Order();
-            order.OrderState = GetOrderStatus(res.Status);
-            order.OrderAction = WhichOrder(res.Side);
+            order.OrderState = Convert(res.Status);
+            order.OrderAction = Convert(res.Side);
 
             order.Guid = res.Text;
             // Orders with no client text are dropped here, before any instrument lookup, because
@@ -71,7 +64,7 @@ namespace Quasania.Core.DataProviders.GateIo
                
                 // A market order that carries a price is mapped locally as a StopLimit order with
                 // that price as its stop. A market order without a price stays Market.
-                if (res.Type == GateIo.Enums.OrderType.Market)
+                if (res.Type == GateIo.Enums.SpotOrderType.Market)
                 {
                     order.OrderType = Core.Enums.OrderType.Market;
                     if (res.Price.HasValue)
@@ -81,7 +74,7 @@ namespace Quasania.Core.DataProviders.GateIo
                     }
                 }
                 // For limit orders a missing price becomes 0 through GetValueOrDefault.
-                if (res.Type == GateIo.Enums.OrderType.Limit)
+                if (res.Type == GateIo.Enums.SpotOrderType.Limit)
                 {
                     order.OrderType = Core.Enums.OrderType.Limit;
                     order.LimitPrice = res.Price .GetValueOrDefault();
@@ -100,13 +93,13 @@ namespace Quasania.Core.DataProviders.GateIo
         private async Task UpdatePriceTriggeredOrder(SpotPriceTriggeredOrderResponse res, string nativeCode)
         {
             var  order=new Order();
-            order.OrderState = GetPriceTriggerOrderStatus(res.Status);
-            order.OrderAction = WhichOrder(res.Put.Side);
+            order.OrderState = Convert(res.Status);
+            order.OrderAction = Convert(res.Put.Side);
 
             order.Guid = res.Put.Text;
             // Only triggered orders carry the exchange id here; spot orders are tracked by their
             // client text alone.
-            order.Id = res.Id;
+            order.RealId = res.Id;
 
             
             order.Instrument= await GetNativeInstrument(res.Market, nativeCode);
@@ -129,14 +122,14 @@ namespace Quasania.Core.DataProviders.GateIo
            
             
 
-            if (res.Put.Type == GateIo.Enums.OrderType.Market)
+            if (res.Put.Type == GateIo.Enums.SpotOrderType.Market)
             {
                 order.OrderType = Core.Enums.OrderType.Market;
                 order.OrderType = Core.Enums.OrderType.StopLimit;
                 order.LimitPrice = res.Trigger.Price;
                 order.StopPrice = res.Trigger.Price;
             }
-            if (res.Put.Type == GateIo.Enums.OrderType.Limit)
+            if (res.Put.Type == GateIo.Enums.SpotOrderType.Limit)
             {
                 order.OrderType = Core.Enums.OrderType.Limit;
                 order.OrderType = Core.Enums.OrderType.StopMarket;
@@ -166,7 +159,7 @@ namespace Quasania.Core.DataProviders.GateIo
             // The signature is computed over the same request object that is serialized next. The
             // timestamp string sent with the request must be this same value, or the signature
             // will not match.
-            var sign = GetSign(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp,request.Uri.Query, createSpotOrderRequest);
+            var sign = GetSignedStringValue(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp,request.Uri.Query, createSpotOrderRequest);
             var data = JsonConvert.SerializeObject(createSpotOrderRequest);
             Console.WriteLine(data);
             var content = new StringContent(data, Encoding.UTF8, "application/json");
@@ -185,7 +178,7 @@ namespace Quasania.Core.DataProviders.GateIo
             var request = GateIoEndpoints.PostSpotPriceTriggeredOrder(IsTestMode);
 
             var timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            var sign = GetSign(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp, request.Uri.Query, createSpotPriceTriggeredOrder);
+            var sign = GetSignedStringValue(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp, request.Uri.Query, createSpotPriceTriggeredOrder);
             var data = JsonConvert.SerializeObject(createSpotPriceTriggeredOrder);
             var content = new StringContent(data, Encoding.UTF8, "application/json");
 
@@ -199,7 +192,7 @@ namespace Quasania.Core.DataProviders.GateIo
             // The GET is signed with a fresh timestamp of its own; the POST's timestamp is not
             // reused.
             timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            sign = GetSign<object>(getRequest.HttpMethod.Method, getRequest.Uri.AbsolutePath, timestamp, getRequest.Uri.Query, null);
+            sign = GetSignedStringValue<object>(getRequest.HttpMethod.Method, getRequest.Uri.AbsolutePath, timestamp, getRequest.Uri.Query, null);
 
             var createSpotOrder = await _apiProcessor.ProcessGetRequest<SpotPriceTriggeredOrderResponse>(getRequest, this.GetHashCode(), null,timestamp.ToString(), sign);
 
@@ -305,7 +298,7 @@ namespace Quasania.Core.DataProviders.GateIo
             var timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             // Here the query string is signed without its leading '?', unlike the order calls,
             // which pass Uri.Query as it is.
-            var sign = GetSign<object>(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp, request.Uri.Query.Substring(1), null);
+            var sign = GetSignedStringValue<object>(request.HttpMethod.Method, request.Uri.AbsolutePath, timestamp, request.Uri.Query.Substring(1), null);
 
             var result = await _apiProcessor.ProcessGetRequest<AccountDetailsResponse>(request, this.GetHashCode(), "Content-Type", timestamp.ToString(), sign);
             return result;

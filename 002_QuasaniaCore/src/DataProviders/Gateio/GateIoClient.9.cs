@@ -1,27 +1,18 @@
 using System.Net;
+using System.Net.Http;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Gateio.HttpClients;
-using Quasania.Core.DataProviders.Gateio.WebSocketsClients.V4;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models;
 using Quasania.Core.DataProviders.GateIo.Models.Response;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
-using Quasania.Core.DataProviders.GateIo.WebSocketsClients.V4.Enums;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.QUARETECTrading;
-using Quasania.Core.DataProviders.RestApi.Model.Response.Orders;
 using Quasania.Model.Model;
-using InstrumentType = Quasania.Core.DataProviders.GateIo.Models.Response.InstrumentType;
 
 namespace Quasania.Core.DataProviders.GateIo;
 
 using Common;
 using Gateio;
-using GateIo.Exceptions;
 using GateIo.Models.Request;
-using RestApi.Model.Request;
-using RestApi.Model.Request.Orders;
-using RestApi.Model.Response;
 
 public partial class GateIoClient : CommonClient
 {
@@ -39,7 +30,7 @@ public partial class GateIoClient : CommonClient
         // Here the full Query, including its leading '?', goes into the signature, unlike the
         // order requests below. The result is sent as the signature header value, paired with the
         // same Unix-seconds timestamp it was computed from.
-        timestamp = GenerateSignature<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
+        timestamp = GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
             endpoint.Uri.Query, null);
         var response = await _apiProcessor.ProcessGetRequest<FuturesBalanceInformation>(endpoint, (int)HttpStatusCode.OK,
             "Failed to obtain futures balance information.",
@@ -49,14 +40,13 @@ public partial class GateIoClient : CommonClient
 
     public async Task<List<FutureOrder>> GetFuturesOpenedOrders()
     {
-        // The contract is always "btc_usdt" regardless of the caller, so only that contract's open
-        // orders are returned.
-        var endpoint = GateIoEndpoints.GetFutureOrders("btc_usdt", FutureOrderStatus.Open, IsTestMode);
+        // The open orders of the USDT-settled futures.
+        var endpoint = GateIoEndpoints.GetFutureOrders(Constants.Settle, FutureOrderStatus.Open, IsTestMode);
 
         long unixTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         // The query is passed without its leading '?' by slicing from index 1. This assumes the
         // endpoint always carries a query string, because Query[1..] throws on an empty query.
-        var timestamp = GenerateSignature<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
+        var timestamp = GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
             endpoint.Uri.Query[1..], null);
 
         var response = await _apiProcessor.ProcessGetRequest<List<FutureOrder>>(endpoint, (int)HttpStatusCode.OK,
@@ -68,10 +58,10 @@ public partial class GateIoClient : CommonClient
 
     public async Task<List<FuturePriceTriggeredOrderResponse>> GetFuturesPriceTriggeredOpenedOrders()
     {
-        var endpoint = GateIoEndpoints.GetFuturesPriceTriggeredOpenedOrders("btc_usdt", IsTestMode);
+        var endpoint = GateIoEndpoints.GetFuturesPriceTriggeredOpenedOrders(Constants.Settle, IsTestMode);
 
         long unixTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        var timestamp = GenerateSignature<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
+        var timestamp = GetSignedStringValue<object>(endpoint.HttpMethod.Method, endpoint.Uri.AbsolutePath, unixTimestamp,
             endpoint.Uri.Query[1..], null);
 
         var response =
@@ -117,7 +107,7 @@ public partial class GateIoClient : CommonClient
         return response;
     }
 
-    public async Task<IResponse> GetInstruments(IRequest request)
+    public override async Task<IResponse> GetInstruments(IRequest request)
     {
         // Created before the try block so a partial list is still returned on failure. If the
         // futures fetch throws, the spot instruments already added are kept, and the error is only
@@ -130,7 +120,7 @@ public partial class GateIoClient : CommonClient
             var spotInstruments = await GetSpotInstruments(request);
             foreach (var spotInstrument in spotInstruments)
             {
-                instrumentsResponse.Instruments.Add(ConvertSpotInstrument(spotInstrument));
+                instrumentsResponse.Instruments.Add(ParseToSpotInstrument(spotInstrument));
             }
 
             // Futures are always fetched with the USDT quote asset and appended after the spot
@@ -138,7 +128,7 @@ public partial class GateIoClient : CommonClient
             var futureInstruments = await GetFuturesInstruments(request, IRequest.USDT);
             foreach (var futureInstrument in futureInstruments)
             {
-                instrumentsResponse.Instruments.Add(ConvertFutureInstrument(futureInstrument));
+                instrumentsResponse.Instruments.Add(ParseToFutureInstrument(futureInstrument));
             }
         }
         catch (Exception ex)
@@ -158,7 +148,7 @@ public partial class GateIoClient : CommonClient
             long unixTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             // The method is fixed to GET and the query is signed as an empty string, so any query
             // parameters on this endpoint are not covered by the signature.
-            var timestamp = GenerateSignature<object>(HttpMethod.Get.Method, endpoint.Uri.AbsolutePath, unixTimestamp, "", null);
+            var timestamp = GetSignedStringValue<object>(HttpMethod.Get.Method, endpoint.Uri.AbsolutePath, unixTimestamp, "", null);
 
             var response = await _apiProcessor
                 .ProcessGetRequest<FuturesPositionInformationResponse>(endpoint, (int)HttpStatusCode.OK,

@@ -128,6 +128,16 @@ namespace Quasania.Core.DataProviders.Gateio
         }
 
 
+        /// <summary>The exchange's clock (public).</summary>
+        public static EndpointData GetServerTime()
+        {
+            return new EndpointData
+            {
+                Uri = new Uri(REST_BASE_URL + "/spot/time")
+            };
+        }
+
+
         #endregion  Market
 
         #region Websocket Endpoints
@@ -414,7 +424,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri($"{REST_BASE_URL}/spot/price_orders"),
+                Uri = new Uri($"{REST_BASE_URL}/spot/price_orders?status=open"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = HttpMethod.Get
             };
@@ -512,7 +522,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri($"{REST_BASE_URL}/futures/{settle}/price_orders"),
+                Uri = new Uri($"{REST_BASE_URL}/futures/{settle}/price_orders?status=open"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = HttpMethod.Get
             };

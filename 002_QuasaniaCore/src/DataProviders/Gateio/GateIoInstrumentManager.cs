@@ -2,7 +2,6 @@ using Quasania.Core.Classes;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Gate;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Instruments;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models;
@@ -22,7 +21,7 @@ namespace Quasania.Core.DataProviders.GateIo
     /// <summary>
     /// Loads Gate.io instruments with their latest prices and volumes, filters them for the picker
     /// UI, and converts them into the common Instrument model. Only spot and futures (shown as
-    /// LINEAR) are supported.
+    /// FUTURE, the type the common client reads) are supported.
     /// </summary>
     public class GateIoInstrumentManager : BaseInstrumentManager<GateIoInstrumentViewModel, GateIoInstrument>
     {
@@ -39,7 +38,7 @@ namespace Quasania.Core.DataProviders.GateIo
         ];
 
         private string _defaultInstrument = "ETH_USDT";
-        private string _defaultType = "LINEAR";
+        private string _defaultType = Constants.FUTURE;
 
         public GateIoInstrumentManager(Quasania.Core.DataProviders.Gate.Gate connection) : base(connection)
         {
@@ -119,9 +118,9 @@ namespace Quasania.Core.DataProviders.GateIo
         {
             TypesItems = new ObservableCollection<string>
             {
-               "SPOT","LINEAR"
+               "SPOT",Constants.FUTURE
             };
-            _selectedType = "LINEAR";
+            _selectedType = Constants.FUTURE;
         }
 
         /// <summary>
@@ -193,7 +192,7 @@ namespace Quasania.Core.DataProviders.GateIo
         }
 
         /// <summary>
-        /// Rows pass only when their type matches the selected SPOT or LINEAR tab. The indexer
+        /// Rows pass only when their type matches the selected SPOT or FUTURE tab. The indexer
         /// throws for a type that is not in TypeConvertTable.
         /// </summary>
         protected override bool FilterInstrument(object item)
@@ -227,7 +226,7 @@ namespace Quasania.Core.DataProviders.GateIo
         public static readonly Dictionary<GateIoMarketType, string> TypeConvertTable = new()
         {
             { GateIoMarketType.Spot, "SPOT" },
-            {GateIoMarketType.Futures, "LINEAR"}
+            {GateIoMarketType.Futures, Constants.FUTURE}
         };
 
     }

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Quasania.Chart.Annotations;
+using Quasania.Core.Annotations;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.GateIo.Enums;

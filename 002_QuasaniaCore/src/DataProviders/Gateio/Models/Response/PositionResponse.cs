@@ -75,7 +75,8 @@ public class PositionResponse {
     public string PnlFee { get; set; }
     
     [Newtonsoft.Json.JsonProperty("history_pnl")]
-    public string HistoryPnl { get; set; }
+    [Newtonsoft.Json.JsonConverter(typeof(StringToDoubleConverter))]
+    public double HistoryPnl { get; set; }
     
     [Newtonsoft.Json.JsonProperty("last_close_pnl")]
     public string LastClosePnl { get; set; }
