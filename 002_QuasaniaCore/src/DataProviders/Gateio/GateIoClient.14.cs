@@ -381,6 +381,36 @@ namespace Quasania.Core.DataProviders.GateIo
         #region Orders
 
         /// <summary>
+        /// The state of a pushed spot order, as the order updates read it: filled (or finished)
+        /// orders are Filled, cancelled ones Cancelled, open ones Submitted.
+        /// </summary>
+        private OrderState GetOrderStatus(SpotOrderFinishAsStatus finishAs) =>
+            finishAs switch
+            {
+                SpotOrderFinishAsStatus.Filled or SpotOrderFinishAsStatus.Finished => OrderState.Filled,
+                SpotOrderFinishAsStatus.Cancelled => OrderState.Cancelled,
+                _ => OrderState.Submitted
+            };
+
+        /// <summary>
+        /// The state of a pushed futures order: a finished order is Filled when it finished as
+        /// "filled", otherwise Cancelled; an open one is Submitted.
+        /// </summary>
+        private OrderState GetFutureOrderStatus(FuturePriceTriggeredOrderStatus status, string finishAs) =>
+            status == FuturePriceTriggeredOrderStatus.Finished
+                ? finishAs == "filled" ? OrderState.Filled : OrderState.Cancelled
+                : OrderState.Submitted;
+
+        /// <summary>
+        /// The state of a pushed futures price-triggered order: a finished one is Filled when it
+        /// succeeded (fired), otherwise Cancelled; one still waiting is Submitted.
+        /// </summary>
+        private OrderState GetFuturesAutoOrderStatus(FuturePriceTriggeredOrderStatus status, string finishAs) =>
+            status == FuturePriceTriggeredOrderStatus.Finished
+                ? finishAs == GateIoConstants.OrderFinishAs.Succeeded ? OrderState.Filled : OrderState.Cancelled
+                : OrderState.Submitted;
+
+        /// <summary>
         /// Places an order of the terminal: limit and market orders as spot or futures orders,
         /// stop orders as price-triggered orders whose put (spot) or initial (futures) order
         /// carries the limit price. The order goes out with its Guid as Gate's client text (a new

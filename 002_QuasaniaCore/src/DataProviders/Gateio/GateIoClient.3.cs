@@ -199,7 +199,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                 {
                                     order.Quantity = item.Amount;
                                 }
-                                order.OrderState = Convert(item.FinishAs);
+                                order.OrderState = GetOrderStatus(item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
@@ -419,7 +419,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                     // quantity.
                                     order.Quantity = item.Size > 0 ? item.Size : item.Size * -1;
                                 }
-                                order.OrderState = ConvertFinishAs(item.Status, item.FinishAs);
+                                order.OrderState = GetFutureOrderStatus(item.Status, item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
@@ -517,7 +517,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                     order.Quantity = item.Initial.Size;
                                 }
 
-                                order.OrderState = ConvertFinishAs(item.Status, item.FinishAs);
+                                order.OrderState = GetFuturesAutoOrderStatus(item.Status, item.FinishAs);
                                 order.AccountType = AccountType.Cash;
                                 order.RealId = item.Id;
                                 if (order.OrderState == OrderState.Filled)
