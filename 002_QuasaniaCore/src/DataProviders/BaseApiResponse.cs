@@ -15,6 +15,10 @@ public class BaseApiResponse<T> : IResponse
     [JsonProperty("data")]
     public T Data { get; set; }
 
+    /// <summary>The payload of exchanges that send it under "result".</summary>
+    [JsonProperty("result")]
+    public T Result { get; set; }
+
     [JsonProperty("msg")]
     public string? Msg { get; set; }
 

@@ -14,7 +14,7 @@ using Quasania.Core.Enums;
 /// </summary>
 public static class EnumHelper
 {
-	public static string Description(Enum value)
+	public static string Description(this Enum value)
 	{
 		var field = value.GetType().GetField(value.ToString());
 		return field?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
@@ -42,7 +42,7 @@ public static class EnumHelper
 	/// The unit letter of a series type as interval texts use it: "t", "s", "m", "h", "d", "w", "M"; empty for
 	/// types that are no time unit.
 	/// </summary>
-	public static string ToAbbr(DataSeriesType type)
+	public static string ToAbbr(this DataSeriesType type)
 	{
 		switch (type)
 		{

@@ -63,7 +63,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _instrument = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -74,7 +74,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _selectedType = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -154,10 +154,14 @@ namespace Quasania.Core.DataProviders.Common
 
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
+        /// <summary>Raised after the search text or the type changed and the list was filtered again.</summary>
+        public event EventHandler FilterChanged;
+
         /// <summary>Applies the search text and type again.</summary>
-        protected void FilterChanged()
+        protected void OnFilterChanged()
         {
             InstrumentsView?.Refresh();
+            FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>

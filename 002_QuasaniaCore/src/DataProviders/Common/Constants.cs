@@ -27,6 +27,14 @@ namespace Quasania.Core.DataProviders.Common
         public const string JsonMedia = "application/json";
 
         /// <summary>
+        /// The TLS version the exchanges' websockets are opened with.
+        /// </summary>
+        public static System.Security.Authentication.SslProtocols GetSecureProtocol()
+        {
+            return System.Security.Authentication.SslProtocols.Tls12;
+        }
+
+        /// <summary>
         /// The formats an API processor reads an answer in.
         /// </summary>
         public static class ResponseTypes
