@@ -33,6 +33,10 @@ public class BaseApiRequest<T> : IRequest where T : class
     [JsonProperty("nonce", NullValueHandling = NullValueHandling.Ignore)]
     public long Nonce { get; set; }
 
+    public BaseApiRequest()
+    {
+    }
+
     public BaseApiRequest(int id, string method, long nonce, string apiKey, T @params)
     {
         Id = id;

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Quasania.Core.DataProviders.Cryptocom.Enums;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Models.Response;
 
@@ -45,5 +46,11 @@ public class Instrument
     /// </summary>
     [JsonProperty("t")]
     public long TimeStamp { get; set; }
+
+    /// <summary>
+    /// The market the ticker was requested for; not part of the answer.
+    /// </summary>
+    [JsonIgnore]
+    public CryptocomMarketType MarketType { get; set; }
 
 }

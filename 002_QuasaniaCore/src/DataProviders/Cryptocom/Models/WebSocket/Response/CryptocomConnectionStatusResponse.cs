@@ -12,5 +12,6 @@ namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response
         public string? Message { get; set; }
         public SymbolInfo? SymbolInfo { get; set; }
         public WebsocketConnectionStatus Status { get; set; }
+        public string? Code { get; set; }
     }
 }

@@ -1,0 +1,10 @@
+namespace Quasania.Core.DataProviders.Cryptocom.Models.Enums
+{
+    /// <summary>
+    /// The format an exchange answers in.
+    /// </summary>
+    public enum CexDataFormat
+    {
+        Json
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quasania.Core.DataProviders.Cryptocom.Models
+{
+    /// <summary>
+    /// Marks the exchange's instrument model.
+    /// </summary>
+    public interface ICryptocomInstrument
+    {
+    }
+}
