@@ -16,7 +16,9 @@ namespace Quasania.Core.DataProviders.Cryptocom;
 public partial class CryptocomEndpoints
 {
     private const string MainHttpApiEndpoint = "https://api.crypto.com/exchange/v1/public";
-    private const string MainHttpAuthApiEndpoint = "https://api.crypto.com/exchange/v1/private";
+    // The private method names below start with "private/", so the private host is the version
+    // root they are joined to.
+    private const string MainHttpAuthApiEndpoint = "https://api.crypto.com/exchange/v1";
     private const string TestHttpApiEndpoint = "https://uat-api.3ona.co/exchange/v1/public";
 
     /// <summary>
@@ -119,7 +121,7 @@ public partial class CryptocomEndpoints
         var paramsQuery = QueryParamsString(request);
         if (request is GetKlinesCandlesticksRequest)
         {
-            return new EndpointData(new Uri($@"{MainHttpApiEndpoint}/candlestick{paramsQuery}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri($@"{MainHttpApiEndpoint}/get-candlestick?{paramsQuery}"), EndpointSecurityType.None);
         }
 
         return null;

@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.DataProviders.Cryptocom.Models.Response.Base;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response.Error;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Internal
@@ -339,6 +345,91 @@ namespace Quasania.Core.DataProviders.Cryptocom.Internal
         #endregion
 
         #endregion Public Method
+
+        #region Exchange requests
+
+        /// <summary>
+        /// The answer of load kept under key for the cache time, as the exchange's envelope.
+        /// </summary>
+        public async Task<GetResponse<T>> GetData<T>(string key, Func<Task<T>> load)
+        {
+            if (_useCache && CacheContains<GetResponse<T>>(key, out var cached))
+                return cached;
+
+            var data = new GetResponse<T> { Result = await load() };
+            if (_useCache)
+                _cacheManager.Add(data, key, _cacheTime);
+            return data;
+        }
+
+        /// <summary>
+        /// GET of a public endpoint with the request's JSON names as the query. With an expiration
+        /// time the answer is kept and reused for that long (one entry per address and time).
+        /// </summary>
+        public async Task<T> SendPublicRequest<T>(EndpointData endpoint, IRequest request, TimeSpan? expirationTime = null)
+            where T : class
+        {
+            var query = QueryString(request);
+            var uri = new Uri(string.IsNullOrEmpty(query) ? endpoint.Uri.AbsoluteUri : $"{endpoint.Uri.AbsoluteUri}?{query}");
+            var cacheKey = $"{typeof(T).Name}_{uri.AbsoluteUri}_{expirationTime}";
+            if (_useCache && expirationTime != null && CacheContains<T>(cacheKey, out var cached))
+                return cached;
+
+            var result = await ProcessGetRequest<T>(new EndpointData(uri, endpoint.SecurityType));
+            if (_useCache && expirationTime != null)
+                _cacheManager.Add(result, cacheKey, expirationTime.Value);
+
+            return result;
+        }
+
+        /// <summary>
+        /// POST of a private endpoint: the request gets the endpoint's method name (when it has
+        /// none), the key, a nonce and its signature. An endpoint with a tag keeps the answer's
+        /// result in PrivateCache under the tag.
+        /// </summary>
+        public async Task<T> SendPrivateRequest<T>(EndpointData endpoint, IRequest request)
+            where T : class
+        {
+            dynamic signed = request;
+            signed.Method = (string)signed.Method ?? endpoint.MethodName;
+            signed.ApiKey = _key;
+            signed.Nonce = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            signed.Signature = Signature?.Invoke((object)signed.Params ?? new object(), ((int)signed.Id).ToString(), (string)signed.Method, ((long)signed.Nonce).ToString());
+
+            var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, Constants.JsonMedia);
+            var result = await ProcessPostRequest<T>(new EndpointData(endpoint.Uri, endpoint.SecurityType), 5000, content);
+
+            if (!string.IsNullOrEmpty(endpoint.Tag))
+                PrivateCache[endpoint.Tag] = typeof(T).GetProperty("Result")?.GetValue(result) ?? result;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Signs a private request: params, id, method and nonce give the signature.
+        /// </summary>
+        public Func<object, string, string, string, string> Signature { get; set; }
+
+        /// <summary>
+        /// Results of private requests, by their endpoint's tag.
+        /// </summary>
+        public ConcurrentDictionary<string, object> PrivateCache { get; } = new ConcurrentDictionary<string, object>();
+
+        /// <summary>
+        /// The cache time in seconds; null when none is set.
+        /// </summary>
+        public double? PublicCacheTime => _cacheTime > TimeSpan.Zero ? _cacheTime.TotalSeconds : null;
+
+        private static string QueryString(IRequest request)
+        {
+            if (request == null)
+                return string.Empty;
+
+            var json = JObject.FromObject(request, JsonSerializer.Create(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
+            return string.Join("&", json.Properties().Select(p => $"{p.Name}={WebUtility.UrlEncode(p.Value.ToString())}"));
+        }
+
+        #endregion
 
         #region Private Method
 

@@ -9,25 +9,21 @@ using System.Security.Authentication;
 using System.Threading.Tasks;
 using System.Timers;
 using Quasania.Core.Controllers;
-using Quasania.Core.DataProviders.Binance.Constants;
-using Quasania.Core.DataProviders.Binance.Exceptions;
 using Quasania.Core.DataProviders.Common;
-using Quasania.Core.DataProviders.Common.Constants;
 using Quasania.Core.DataProviders.Common.Enums;
-using Quasania.Core.DataProviders.Common.Exceptions;
 using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
-using Quasania.Core.DataProviders.Cryptocom.Model;
 using Quasania.Core.DataProviders.Cryptocom.Models;
 using Quasania.Core.DataProviders.Cryptocom.Models.Shared;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Public;
 using Quasania.Core.DataProviders.Utility;
+using Quasania.Core.Helpers;
 using WebSocketSharp.Server;
 using WebSocketSharp;
+using Timer = System.Timers.Timer;
 
 namespace Quasania.Core.DataProviders.Cryptocom.Websockets
 {
@@ -145,7 +141,7 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
         {
             Guard.AgainstNullOrEmpty(symbol, "symbol");
 
-            var channelTopUrls = $"candlestick.{EnumExtension.GetDescription(interval)}.{symbol}";
+            var channelTopUrls = $"candlestick.{EnumHelper.Description(interval)}.{symbol}";
             Action<Guid> action = websocketId =>
             {
                 // Candles wait 500 ms after connect before subscribing. The other public streams
@@ -229,127 +225,7 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
                     Message = "Websocket opened",
                 });
             };
-            ws.OnMessage += (sender, e) =>
-            {
-                // Every frame is first parsed with a dynamic result only to read Method and Id.
-                // Frames with no method fall through and are ignored. The matching typed payload
-                // is deserialized again below from the same text, once the method and channel are
-                // known.
-                var response = JsonConvert.DeserializeObject<CryptocomResponse<dynamic>>(e.Data);
-
-                // ---- methods
-                if (!string.IsNullOrEmpty(response.Method))
-                {
-                    switch (response.Method)
-                    {
-                        // https://exchange-docs.crypto.com/derivatives_v1/index.html#public-heartbeat
-                        case CryptocomWebSocketMethods.Heartbeat:
-                            // The heartbeat reply must echo the Id of the incoming heartbeat, so
-                            // that the server can match it to its request. Heartbeats are not
-                            // passed on to any handler.
-                            var message = new WebsocketRequestPayload
-                            {
-                                Id = response.Id,
-                                Method = CryptocomWebSocketMethods.RespondHeartbeat,
-                                Nonce = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
-                            };
-
-                            ws.Send(JsonConvert.SerializeObject(message));
-                            return;
-                        // https://exchange-docs.crypto.com/spot/index.html#public-subscribe
-                        case CryptocomWebSocketMethods.Subscribe:
-                            // book = Depth, candlestick = Kline
-                            var klineResult = JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<object>>>(e.Data);
-                            // Subscribe acknowledgements can arrive without a result. These frames
-                            // are dropped here before the Channel lookup, which would otherwise
-                            // dereference null.
-                            if (klineResult.Result == null)
-                            {
-                                break;
-                            }
-                            switch (klineResult.Result.Channel)
-                            {
-                                case ReturnEventType.Trade:
-                                    var tradeEvent =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>>(e.Data);
-
-                                    messageEventHandler.TradeMessageHandler?.Invoke(tradeEvent);
-                                    break; // End-Trade
-                                case ReturnEventType.Book:
-
-                                    // https://exchange-docs.crypto.com/spot/index.html#book-instrument_name-depth
-                                    var bookSnapshotEvent =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookSnapshotResponse>>>(e.Data);
-
-                                    messageEventHandler.BookSnapshotMessageHandler?.Invoke(bookSnapshotEvent);
-                                    break; // Depth-Trade
-
-                                // https://exchange-docs.crypto.com/spot/index.html#book-instrument_name-depth
-                                case ReturnEventType.BookUpdate:
-
-                                    var bookUpdateEvent =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>>(e.Data);
-
-                                    messageEventHandler.BookUpdateMessageHandler?.Invoke(bookUpdateEvent);
-                                    // This case uses return while the others use break. The
-                                    // outcome is the same, because nothing runs after the outer
-                                    // switch.
-                                    return; // End-HandleBookUpdateEvent
-
-                                // User Balance
-                                // {"instrument_name":"user.balance@SPOT/PERP", "subscription":"user.balance","channel":"user.balance","data":[]}
-                                case ReturnEventType.Balance:
-
-                                    var balanceEvent =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<BalanceResponse>>>(e.Data);
-
-                                    messageEventHandler.BalanceMessageHandler?.Invoke(balanceEvent);
-                                    break; // End-Balance
-                                // User Balance
-                                // {"instrument_name":"user.position_balance@XLM_USD_PERP", "subscription":"user.position_balance","channel":"user.position_balance","data":[]}
-                                case ReturnEventType.Positions:
-
-                                    var balancePositionsEvent =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomPositionResponse>>>(e.Data);
-
-                                    messageEventHandler.PositionsMessageHandler?.Invoke(balancePositionsEvent);
-                                    break;
-
-                                // User Orders
-                                // {"instrument_name":"user.order", "subscription":"user.order","channel":"user.order","data":[]}
-                                case ReturnEventType.Orders:
-
-                                    var orderResponse =
-                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<OpenOrder>>>(e.Data);
-
-                                    messageEventHandler.OrdersMessageHandler?.Invoke(orderResponse);
-
-                                    break; // End-Orders
-                                default:
-
-                                    // Order channels can carry a suffix after the base name, so an
-                                    // exact match in the cases above misses them. Any channel that
-                                    // contains the orders name is routed to the orders handler.
-                                    var channel = klineResult.Result.Channel;
-                                    if (channel.Contains(ReturnEventType.Orders))
-                                    {
-                                        var res =
-                                            JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<OpenOrder>>>(e.Data);
-
-                                        messageEventHandler.OrdersMessageHandler?.Invoke(res);
-
-                                    }
-                                    break;
-                            }
-
-                            break; // End-Subscribe
-
-                        // Heartbeat
-                        case "public/respond-heartbeat":
-                            break;
-                    }
-                }
-            };
+            ws.OnMessage += (sender, e) => HandleMessage(e.Data, messageEventHandler, ws.Send);
 
             // example https://github.com/sta/websocket-sharp/blob/master/Example3/Chat.cs
             ws.OnError += (sender, e) =>
@@ -423,6 +299,132 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
 
             return ws.Id;
 
+        }
+
+        /// <summary>
+        /// Reads one frame of a socket: a heartbeat is answered through send, subscription data goes
+        /// to the handler of its channel.
+        /// </summary>
+        protected virtual void HandleMessage(string data, UserDataWebSocketMessages messageEventHandler, Action<string> send)
+        {
+            // Every frame is first parsed with a dynamic result only to read Method and Id.
+            // Frames with no method fall through and are ignored. The matching typed payload
+            // is deserialized again below from the same text, once the method and channel are
+            // known.
+            var response = JsonConvert.DeserializeObject<CryptocomResponse<dynamic>>(data);
+
+            // ---- methods
+            if (!string.IsNullOrEmpty(response.Method))
+            {
+                switch (response.Method)
+                {
+                    // https://exchange-docs.crypto.com/derivatives_v1/index.html#public-heartbeat
+                    case CryptocomWebSocketMethods.Heartbeat:
+                        // The heartbeat reply must echo the Id of the incoming heartbeat, so
+                        // that the server can match it to its request. Heartbeats are not
+                        // passed on to any handler.
+                        var message = new WebsocketRequestPayload
+                        {
+                            Id = response.Id,
+                            Method = CryptocomWebSocketMethods.RespondHeartbeat,
+                            Nonce = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
+                        };
+
+                        send(JsonConvert.SerializeObject(message));
+                        return;
+                    // https://exchange-docs.crypto.com/spot/index.html#public-subscribe
+                    case CryptocomWebSocketMethods.Subscribe:
+                        // book = Depth, candlestick = Kline
+                        var klineResult = JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<object>>>(data);
+                        // Subscribe acknowledgements can arrive without a result. These frames
+                        // are dropped here before the Channel lookup, which would otherwise
+                        // dereference null.
+                        if (klineResult.Result == null)
+                        {
+                            break;
+                        }
+                        switch (klineResult.Result.Channel)
+                        {
+                            case ReturnEventType.Trade:
+                                var tradeEvent =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomTradeResponseItem>>>(data);
+
+                                messageEventHandler.TradeMessageHandler?.Invoke(tradeEvent);
+                                break; // End-Trade
+                            case ReturnEventType.Book:
+
+                                // https://exchange-docs.crypto.com/spot/index.html#book-instrument_name-depth
+                                var bookSnapshotEvent =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookSnapshotResponse>>>(data);
+
+                                messageEventHandler.BookSnapshotMessageHandler?.Invoke(bookSnapshotEvent);
+                                break; // Depth-Trade
+
+                            // https://exchange-docs.crypto.com/spot/index.html#book-instrument_name-depth
+                            case ReturnEventType.BookUpdate:
+
+                                var bookUpdateEvent =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>>(data);
+
+                                messageEventHandler.BookUpdateMessageHandler?.Invoke(bookUpdateEvent);
+                                // This case uses return while the others use break. The
+                                // outcome is the same, because nothing runs after the outer
+                                // switch.
+                                return; // End-HandleBookUpdateEvent
+
+                            // User Balance
+                            // {"instrument_name":"user.balance@SPOT/PERP", "subscription":"user.balance","channel":"user.balance","data":[]}
+                            case ReturnEventType.Balance:
+
+                                var balanceEvent =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<BalanceResponse>>>(data);
+
+                                messageEventHandler.BalanceMessageHandler?.Invoke(balanceEvent);
+                                break; // End-Balance
+                            // User Balance
+                            // {"instrument_name":"user.position_balance@XLM_USD_PERP", "subscription":"user.position_balance","channel":"user.position_balance","data":[]}
+                            case ReturnEventType.Positions:
+
+                                var balancePositionsEvent =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomPositionResponse>>>(data);
+
+                                messageEventHandler.PositionsMessageHandler?.Invoke(balancePositionsEvent);
+                                break;
+
+                            // User Orders
+                            // {"instrument_name":"user.order", "subscription":"user.order","channel":"user.order","data":[]}
+                            case ReturnEventType.Orders:
+
+                                var orderResponse =
+                                    JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<OpenOrder>>>(data);
+
+                                messageEventHandler.OrdersMessageHandler?.Invoke(orderResponse);
+
+                                break; // End-Orders
+                            default:
+
+                                // Order channels can carry a suffix after the base name, so an
+                                // exact match in the cases above misses them. Any channel that
+                                // contains the orders name is routed to the orders handler.
+                                var channel = klineResult.Result.Channel;
+                                if (channel.Contains(ReturnEventType.Orders))
+                                {
+                                    var res =
+                                        JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<OpenOrder>>>(data);
+
+                                    messageEventHandler.OrdersMessageHandler?.Invoke(res);
+
+                                }
+                                break;
+                        }
+
+                        break; // End-Subscribe
+
+                    // Heartbeat
+                    case "public/respond-heartbeat":
+                        break;
+                }
+            }
         }
 
         private void RetryConnection()

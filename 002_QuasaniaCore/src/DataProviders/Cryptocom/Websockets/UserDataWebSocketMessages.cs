@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Concurrent;
+using Quasania.Core.DataProviders.Common.WebSockets;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
@@ -33,5 +36,34 @@ namespace Quasania.Core.DataProviders.Cryptocom.Websockets
         /// Carries connection state changes rather than market or account data.
         /// </summary>
         public WebSocketMessageHandler<CryptocomConnectionStatusResponse> ConnectionStatusHandler { get; set; }
+
+        /// <summary>
+        /// Id of the signed-in socket the account streams come from.
+        /// </summary>
+        public Guid AccountConnectionId { get; set; }
+
+        private readonly ConcurrentDictionary<string, IncomeWebSocketMessageAssignment> _assignments = new();
+
+        /// <summary>
+        /// Files a sent request under its channel; a later request on the channel replaces it.
+        /// </summary>
+        public void AssignIncomeMessageAssignment(IncomeWebSocketMessageAssignment assignment)
+        {
+            _assignments[assignment.Channel] = assignment;
+        }
+
+        /// <summary>
+        /// The state of the request filed under the channel; null when none is filed, unless
+        /// createIfMissing asks for a new, not subscribed one.
+        /// </summary>
+        public IncomeWebSocketMessageAssignment.Assignment GetAssignment(string channel, bool createIfMissing = false)
+        {
+            if (_assignments.TryGetValue(channel, out var assignment))
+            {
+                return assignment.State;
+            }
+
+            return createIfMissing ? new IncomeWebSocketMessageAssignment.Assignment() : null;
+        }
     }
 }
