@@ -9,6 +9,7 @@ using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
@@ -139,8 +140,8 @@ public class Cryptocom : ConnectionBase, IDataProvider
         {
             // Sandbox mode counts as server-side paper trading and also switches the client into
             // test mode, so the two flags always agree.
-            this.isServer = options.ConnectionType == CryptocomConnectionType.Sandbox;
-            this.isBroker = options.ConnectionType == CryptocomConnectionType.Broker;
+            this.isServer = options.ConnectionType == ConnectionType.Demo;
+            this.isBroker = options.ConnectionType == ConnectionType.Broker;
 
             // Without CryptocomConnectionOptions the client is configured with only the connection
             // id and no keys.
@@ -232,7 +233,7 @@ public class Cryptocom : ConnectionBase, IDataProvider
             return instruments.InstrumentTickers;
         }
 
-        return Enumerable.Empty<Quasania.Core.DataProviders.Bybit.Models.InstrumentTicker>();
+        return Enumerable.Empty<InstrumentTicker>();
     }
 
     public async Task<IEnumerable<IHistoricalCandle>> GetHistoricalData(IRequest request)

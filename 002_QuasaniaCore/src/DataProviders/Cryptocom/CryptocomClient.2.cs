@@ -20,6 +20,7 @@ using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Helpers;
 using Quasania.Core.Interfaces;
 using Quasania.Model.Model;
+using Instrument = Quasania.Model.Model.Instrument;
 
 namespace Quasania.Core.DataProviders.Cryptocom
 {
@@ -41,129 +42,6 @@ namespace Quasania.Core.DataProviders.Cryptocom
             return await cvt.AmendOrderWebSocketRequestAsync(baq, request, isAdvanced);
         }
 
-        /// <summary>
-        /// Cancel Order(This method cancels Spot & Advanced Spot and Futures/Swaps orders. and returns result)
-        /// </summary>
-        public async Task<BaseApiResponse<CancelOrderResponse>> CancelOrderInternal(BaseApiRequest<CancelOrderRequest> request, bool isAdvanced)
-        {
-            return await cvt.CancelOrderWebSocketRequestAsync(baq, request, isAdvanced);
-        }
-
-        /// <summary>
-        /// Replaces an order by cancelling the old one first and then creating the new one, so the
-        /// two orders never rest on the book together. If the cancel fails, the method returns and
-        /// nothing new is placed.
-        /// </summary>
-        public override async Task ChangeOrder(IRequest request)
-        {
-            if (request is ChangeOrderRequest cryptocomRequest)
-            {
-                var newInstrumentId = new InstrumentName(cryptocomRequest.To.Symbol, cryptocomRequest.To.MarketType);
-
-                // The instrument list is fetched on every call so the target symbol is checked
-                // against what the exchange currently offers.
-                var checkResponse = await GetInstrumentsInfo(null);
-
-                // The match is made on the provider form of the symbol, built from symbol plus
-                // market type, not on the bare symbol.
-                var newInstrument = checkResponse.Result.Data.FirstOrDefault(x => x.InstrumentName == newInstrumentId.ProviderSymbol);
-                if (newInstrument == null)
-                {
-                    new ErrorLogger().Log(new Exception($"New InstrumentName({newInstrumentId}) is not correct for API."));
-                    return;
-                }
-
-                var finalResponse = await CancelOrderInternal(BaseApiRequest<CancelOrderRequest>.CreateCancelOrderRequest(new CancelOrderRequest(cryptocomRequest.OrderId, cryptocomRequest.From.Symbol, cryptocomRequest.From.MarketType)), cryptocomRequest.IsAdvancedOrder);
-                // Any non-zero code counts as a failed cancel. The method stops here so no second
-                // order is opened while the first may still be live.
-                if (finalResponse.Code != 0)
-                {
-                    new ErrorLogger().Log(new Exception($"cancel previous order {cryptocomRequest.OrderId} failed."));
-                    return;
-                }
-
-                // The create result is discarded, so a failed create after a successful cancel
-                // leaves the caller with no order and no log entry from this method.
-                var _ = await CreateOrder(new CreateOrderRequest()
-                {
-                    Symbol = cryptocomRequest.To.Symbol,
-                    Side = cryptocomRequest.Side,
-                    Type = cryptocomRequest.OrderType,
-                    Price = cryptocomRequest.Price,
-                    Quantity = cryptocomRequest.Quantity,
-                    OrderClientId = cryptocomRequest.ClientOrderId,
-                    MarketType = cryptocomRequest.To.MarketType,
-                    StopPrice = cryptocomRequest.StopPrice
-                }, cryptocomRequest.IsAdvancedOrder);
-            }
-        }
-
-        /// <summary>
-        /// Earlier replacement flow with the opposite order of steps: the new order is created
-        /// first and the old one is cancelled only after the create succeeds.
-        /// </summary>
-        public async Task ChangeOrderOld(IRequest request)
-        {
-            if (request is ChangeOrderRequest cryptocomRequest)
-            {
-                var checkResponse = await GetInstrumentsInfo(null);
-
-                //new instrument exists
-                var newInstrument = checkResponse.Result.Data.FirstOrDefault(x => x.InstrumentName == cryptocomRequest.To.ProviderSymbol);
-
-                if (newInstrument == null)
-                {
-                    new ErrorLogger().Log(new Exception($"New instrument({cryptocomRequest.To.Symbol}) is not correct for API."));
-                    return;
-                }
-
-                //create the new order
-                CreateOrderRequest orderRequest = new CreateOrderRequest()
-                {
-                    MarketType = cryptocomRequest.To.MarketType,
-                    Symbol = cryptocomRequest.To.Symbol,
-                    OrderClientId = cryptocomRequest.ClientOrderId,
-                    Side = cryptocomRequest.Side,
-                    Type = cryptocomRequest.OrderType,
-                    Price = cryptocomRequest.Price,
-                    Quantity = cryptocomRequest.Quantity,
-                    StopPrice = cryptocomRequest.StopPrice
-                };
-                var apiModifyOrderResult = await CreateOrder(orderRequest, cryptocomRequest.IsAdvancedOrder);
-
-                // The old order is cancelled only when the new one was accepted with code 0, so a
-                // rejected create leaves the original order untouched.
-                if (apiModifyOrderResult.Code == 0)
-                {
-                    //CANCEL old one
-                    var oldOrderId = cryptocomRequest.OrderId;
-                    var apiCancelRes = this.CancelOrderInternal(BaseApiRequest<CancelOrderRequest>.CreateCancelOrderRequest(new CancelOrderRequest(oldOrderId, cryptocomRequest.From.Symbol, cryptocomRequest.From.MarketType)), cryptocomRequest.IsAdvancedOrder);
-
-                    if (apiCancelRes?.Result.Code == 0)
-                    {
-                        await ((DataProviders.Common.Binance)cryptocomRequest.CloneDataProvider).UpdateGridOrdesInDb(cryptocomRequest.OrderId, apiModifyOrderResult.Result, cryptocomRequest.From.Symbol, cryptocomRequest.Side, cryptocomRequest.To.Symbol, cryptocomRequest.PositionSide, cryptocomRequest.OrderType, cryptocomRequest.StopPrice);
-
-                        return;
-                    }
-                    else
-                    {
-                        new ErrorLogger().Log(new Exception($"Cannot cancel order({orderRequest.OrderClientId}) for API."));
-                        return;
-                    }
-                }
-                else
-                {
-                    new ErrorLogger().Log(new Exception($"Cannot amend order for API."));
-
-                    return;
-                }
-            }
-            else
-            {
-                new ErrorLogger().Log(new Exception($"Invalid request format"));
-                return;
-            }
-        }
         #endregion Orders
 
         #region Common
@@ -227,35 +105,14 @@ namespace Quasania.Core.DataProviders.Cryptocom
             // public-only client is left in place.
             if (cvt != null && IsPrivate == true)
             {
-                cvt.CloseWebSocketInstance(baq, force: false);
+                cvt.CloseWebSocketInstance(baq, fromError: false);
                 cvt.Dispose();
             }
         }
 
         /// <summary>
-        /// Connect to User Data Stream Web Socket(Private WebSocket).
-        /// </summary>
-        public async Task<Guid> ConnectToUserDataWebSocket()
-        {
-            return await cvt.ConnectToUserDataWebSocket(IsTestMode);
-        }
-
-        private async Task<GetInstrumentsInfoResponse> GetInstrumentsInfo(IRequest request)
-        {
-            return await RunAPIRequestAsync(() => HttpClient, ApiConfig.Local.GetInstrumentsInfoAPIEndpoint, null, async (response) => await HandleResponse<GetInstrumentsInfoResponse>(response), isTestMode: IsTestMode);
-        }
-
-        /// <summary>
-        /// Get Klines (Candlesticks)
-        /// </summary>
-        public async Task<KlineCandleStickResponse> GetKlinesCandlesticks(GetKlinesCandlesticksRequest request)
-        {
-            return await RunAPIRequestAsync(() => HttpClient, ApiConfig.Local.GetKlinesCandlesticksAPIEndpoint, request, async (response) => await HandleResponse<KlineCandleStickResponse>(response), isTestMode: IsTestMode);
-        }
-
-        /// <summary>
-        /// Unit abbreviations are case-sensitive: "m" is minutes and "M" is months, "h" is hours,
-        /// "D" is days and "W" is weeks.
+        /// Unit abbreviations are case-sensitive (as ToAbbr gives them): "m" is minutes and "M" is
+        /// months, "h" is hours, "d" is days and "w" is weeks.
         /// </summary>
         private KlineInterval ConvertToKlineInterval(int dataSeriesValue, string abbreviation)
         {
@@ -275,13 +132,13 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 return KlineInterval.H4;
             if (dataSeriesValue == 12 && abbreviation == "h")
                 return KlineInterval.H12;
-            if (dataSeriesValue == 1 && abbreviation == "D")
+            if (dataSeriesValue == 1 && abbreviation == "d")
                 return KlineInterval.D1;
             // Both one-week and two-week bars map to the seven-day interval, so two-week bars are
             // requested as single weeks.
-            if (dataSeriesValue == 1 && abbreviation == "W")
+            if (dataSeriesValue == 1 && abbreviation == "w")
                 return KlineInterval.D7;
-            if (dataSeriesValue == 2 && abbreviation == "W")
+            if (dataSeriesValue == 2 && abbreviation == "w")
                 return KlineInterval.D7;
             if (dataSeriesValue == 1 && abbreviation == "M")
                 return KlineInterval.MO1;
@@ -349,7 +206,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
 
         protected override void CloseWebSocketInstance(Guid guid)
         {
-            cvt.CloseWebSocketInstance(guid, force: false);
+            cvt.CloseWebSocketInstance(guid, fromError: false);
         }
         #endregion WebSocket
 
@@ -542,7 +399,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 else
                     depthBook = cvw[response.Result.InstrumentName];
 
-                foreach (var item in response.Result.Data.SelectMany(x => x.Asks))
+                foreach (var item in response.Result.Data.SelectMany(x => x.Update.Asks ?? new List<List<string>>()))
                 {
                     double price = default;
                     double quantity = default;
@@ -562,7 +419,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                     depthBook.Update(MarketDataType.Ask, price, quantity);
                 }
 
-                foreach (var item in response.Result.Data.SelectMany(x => x.Bids))
+                foreach (var item in response.Result.Data.SelectMany(x => x.Update.Bids ?? new List<List<string>>()))
                 {
                     double price = default;
                     double quantity = default;

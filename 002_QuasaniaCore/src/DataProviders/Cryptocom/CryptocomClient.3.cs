@@ -13,9 +13,11 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Converters;
 using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
@@ -29,11 +31,7 @@ using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Quasania.Core.OrderBooks;
-using Quasania.Core.ToDoRefactor;
-using Quasania.Core.ToDoRefactor.Constants;
 using Quasania.Model.Model;
-using Quasania.Constants;
 
 namespace Quasania.Core.DataProviders.Cryptocom;
 
@@ -110,9 +108,9 @@ public partial class CryptocomClient : CommonClient
 
         foreach (var item in cryptocomResponse.Result.Data)
         {
-            // Only orders whose client id carries this prefix are handled; all other exchange
-            // orders are ignored.
-            if (!item.ClientOrderId.StartsWith("3RACE")) continue;
+            // Only orders whose client id carries the terminal's prefix (GetOrderId) are handled;
+            // all other exchange orders are ignored.
+            if (!item.ClientOrderId.StartsWith(IdConverter.CLORDID)) continue;
 
             try
             {
@@ -178,21 +176,21 @@ public partial class CryptocomClient : CommonClient
                         order.Quantity = quantity;
                     }
 
-                    order.OrderState = DecodeOrderStatus(response.Status);
+                    order.OrderState = GetOrderState(response.Status);
                     order.AccountType = AccountType.Exchange;
                     order.RealId = id;
                     order.Sid = item.OrderId;
 
                     // A local stop-limit reported by the exchange as a plain limit order is
                     // switched to limit, so the price update below treats it as one.
-                    if (order.OrderType == OrderType.StopLimit && response.OrderType == CryptocomOrderType.Limit)
+                    if (order.OrderType == OrderType.StopLimit && response.OrderType == CryptocomOrderType.LIMIT)
                     {
                         order.OrderType = OrderType.Limit;
                     }
 
                     // Executed orders record fill time from the millisecond update time and the
                     // average price; open orders refresh their limit and stop prices instead.
-                    if (order.OrderState == OrderStates.Executed)
+                    if (order.OrderState == OrderState.Executed)
                     {
                         order.OrderFillDate = DateTimeOffset.FromUnixTimeMilliseconds(response.UpdateTime).DateTime;
                         order.FillPrice = price;

@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net.NetworkInformation;
+using System.Net.Http;
 using System.Net.WebSockets;
 using System.Text;
 using Newtonsoft.Json;
@@ -14,8 +15,8 @@ using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
-using Error = Quasania.Core.Enums.Error;
-using WebsocketConnectionStatus = Quasania.Core.DataProviders.WebSocket.WebsocketConnectionStatus;
+using WebsocketConnectionStatus = Quasania.Core.DataProviders.Common.Enums.WebsocketConnectionStatus;
+using Position = Quasania.Core.Market.Position;
 using CommonCancelOrderRequest = Quasania.Core.DataProviders.Common.Request.CancelOrderRequest;
 using CancelOrderRequest = Quasania.Core.DataProviders.Cryptocom.Models.Request.CancelOrderRequest;
 using CryptocomConnectionStatusResponse = Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response.CryptocomConnectionStatusResponse;
@@ -161,7 +162,7 @@ public partial class CryptocomClient : CommonClient
         var method = advanced ? CryptocomEndpoints.CancelOrderAdvancedMethodName : CryptocomEndpoints.CancelOrderMethodName;
         var newRequest = new BaseApiRequest<CancelOrderRequest>(1, method, request.Nonce, _apiKey, request.Params);
         newRequest.Signature = GetSignature(request.Params, ((int) RequestType.CancelOrder).ToString(), method, request.Nonce.ToString());
-        var content = new StringContent(JsonConvert.SerializeObject(newRequest), Encoding.UTF8, AppConstants.MediaType);
+        var content = new StringContent(JsonConvert.SerializeObject(newRequest), Encoding.UTF8, Constants.JsonMedia);
         return await _apiProcessor.ProcessPostRequest<BaseApiResponse<CancelOrderResponse>>(endpoint, (int) RequestType.CancelOrder, content);
     }
 
@@ -185,7 +186,7 @@ public partial class CryptocomClient : CommonClient
         // order.
         newOrder.Guid = Guid.NewGuid().ToString();
         newOrder.OrderState = OrderState.Placed;
-        await PlaceOrder(newOrder, null);
+        await SendSubmitOrderQuasania(newOrder, null);
     }
 
     private async Task<bool> ConnectUserData()
@@ -198,9 +199,9 @@ public partial class CryptocomClient : CommonClient
                 _orderCollection = new Dictionary<string, Order>();
                 _positionCollection = new Dictionary<string, Position>();
                 _assetCollection = new Dictionary<string, Asset>();
-                if (_userDataWebSocketClient == null) {
+                if (cvt == null) {
                     var cryptocomWebSocketClient = new DisposableCryptocomWebSocketClient(this);
-                    _userDataWebSocketClient = cryptocomWebSocketClient;
+                    cvt = cryptocomWebSocketClient;
                 }
                 // Without an API key the user-data socket is skipped and the connect still reports
                 // success.
@@ -220,7 +221,7 @@ public partial class CryptocomClient : CommonClient
     private async Task<Guid> ConnectToUserDataWebSocket()
     {
         return await Task.Run(async () => {
-            return _userDataWebSocketId = await _userDataWebSocketClient.ConnectToUserDataWebSocket(_listenKey, IsTestMode);
+            return baq = await cvt.ConnectToUserDataWebSocket(_privateSupportedWebSocketMessages, IsTestMode);
         });
     }
 

@@ -10,30 +10,19 @@ using Newtonsoft.Json;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.Cryptocom.Converters;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models;
-using Quasania.Core.DataProviders.Cryptocom.Models.Event;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.Shared;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Request;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Utility;
 using Quasania.Core.Enums;
 using Quasania.Model.Model;
-using Instrument = Quasania.Core.Market.Instrument;
 using KlineCandleStickResponse = Quasania.Core.DataProviders.Cryptocom.Models.Response.KlineCandleStickResponse;
-using MarketTrade = Quasania.Core.DataProviders.Cryptocom.Models.Shared.MarketTrade;
-using MarketType = Quasania.Core.Enums.MarketType;
 using Order = Quasania.Core.Market.Order;
 using OrderType = Quasania.Core.Enums.OrderType;
 using Position = Quasania.Core.DataProviders.Cryptocom.Models.Response.Position;
-using Setting = Quasania.Core.DataProviders.Instrument.Setting;
-using TradingSessionPeriod = Quasania.Core.Enums.TradingSessionPeriod;
-using TradingSessionStatus = Quasania.Core.Enums.TradingSessionStatus;
-using WSRequest = Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Request.WSRequest;
-using WSResponse = Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response.Response;
 
 namespace Quasania.Core.DataProviders.Cryptocom;
 
@@ -100,7 +89,7 @@ public partial class CryptocomClient : CommonClient
 
         // The advanced flag picks both the endpoint and the method name, and the signature covers
         // that method name.
-        var endpoint = advanced ? CryptocomEndpoints.CreateOrderAdvanced() : CryptocomEndpoints.CreateOrder();
+        var endpoint = advanced ? CryptocomEndpoints.CreateOrderAdvanced(obj, IsTestMode) : CryptocomEndpoints.CreateOrder(obj, IsTestMode);
 
         var method = advanced ? CryptocomEndpoints.CreateOrdersAdvancedMethodName :
             CryptocomEndpoints.CreateOrdersMethodName;
@@ -246,7 +235,7 @@ public partial class CryptocomClient : CommonClient
         return result;
     }
 
-    public async Task<IResponse> GetInstruments(IRequest request)
+    public override async Task<IResponse> GetInstruments(IRequest request)
     {
         var resp = new InstrumentsResponse();
         resp.Instruments = new List<CryptocomInstrument>();
@@ -274,7 +263,7 @@ public partial class CryptocomClient : CommonClient
 
     public async Task<GetInstrumentsInfoResponse> GetInstrumentsInfo(IRequest obj)
     {
-        var providerEndpoint = CryptocomEndpoints.GetInstrumentsInfo(obj, IsTestMode);
+        var providerEndpoint = CryptocomEndpoints.InstrumentsInfo(obj, IsTestMode);
         var result =
             await _apiProcessor
                 .ProcessGetRequest<GetInstrumentsInfoResponse>(

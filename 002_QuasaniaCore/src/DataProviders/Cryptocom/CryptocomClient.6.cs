@@ -1,8 +1,8 @@
 using System.Globalization;
+using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
 using System.Text.Json.Serialization;
-using Quasania.Core.Statics;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models;
@@ -10,14 +10,10 @@ using Quasania.Core.DataProviders.Cryptocom.Models.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.Shared;
-using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSocket.Response;
 using Quasania.Core.DataProviders.Extensions;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Utility;
-using Quasania.Core.Types;
-using Quasania.Core.Utils;
-using Quasania.Core.DataProviders.Cryptocom.Extensions;
 
 namespace Quasania.Core.DataProviders.Cryptocom
 {
@@ -142,8 +138,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                     new StringContent(
                         JsonConvert.SerializeObject(requestApi),
                         Encoding.UTF8,
-                        "application/json"),
-                        cancellationToken: default)
+                        "application/json"))
                 .ConfigureAwait(false);
 
             return response;
@@ -181,8 +176,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                     new StringContent(
                         JsonConvert.SerializeObject(requestApi),
                         Encoding.UTF8,
-                        "application/json"),
-                        cancellationToken: default)
+                        "application/json"))
                 .ConfigureAwait(false);
 
             return response;
@@ -246,7 +240,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 // A failure anywhere in the loop or the fetch is swallowed by the empty catch, so
                 // the caller gets whatever tickers were added before the failure, possibly an
                 // empty list, with no error.
-                foreach (var s in symbols.Result.Data)
+                foreach (var s in symbols.Result.Tickers)
                 {
                     var symbolInfo = new Models.InstrumentTicker()
                     {

@@ -12,26 +12,16 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Quasania.Chart.Interfaces;
 using Quasania.Core.Classes;
-using Quasania.Core.Classes.Utils;
 using Quasania.Core.Controllers;
-using Quasania.Core.DataProviders.Cryptocom.DataClasses.BalanceInformation;
-using Quasania.Core.DataProviders.Cryptocom.DataClasses.ChartInformation;
-using Quasania.Core.DataProviders.Cryptocom.DataClasses.OrderInformation;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.Shared;
-using Quasania.Core.DataProviders.Cryptocom.Models.Websocket.Requests;
-using Quasania.Core.DataProviders.Cryptocom.Utils;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
-using Quasania.Core.ErrorCodes;
-using Quasania.Core.Exceptions;
-using Quasania.Core.Extensions;
 using Quasania.Core.Market;
-using Quasania.Core.UI.Controls.MessageBox;
 using Quasania.Core.UI.Windows;
 using Quasania.Core.ViewModels.DataSeries;
 using Websocket.Client;
@@ -42,35 +32,6 @@ namespace Quasania.Core.DataProviders.Cryptocom;
 
 public partial class CryptocomClient : CommonClient
 {
-    protected override async Task<bool> OnConnectionOpened()
-    {
-        // The steps run in order and the first exception stops the rest, so a failing position
-        // refresh also skips orders and balances.
-        try
-        {
-            await RefreshPositions();
-            await GetOpenOrders();
-            await RefreshBalances();
-            await RefreshOdrders();
-            return true;
-        }
-        catch (QuasaniaException ex)
-        {
-            // Only QuasaniaException carries ErrorDetails; any other exception shows a generic
-            // message and logs only its Message.
-            MessageBoxWindow.Show($"Refresh orders and positions Error: {ex.ErrorDetails}", "");
-            LogController.Print($"Refresh orders and positions error: {ex.ErrorDetails}", true);
-        }
-        catch (Exception ex)
-        {
-            MessageBoxWindow.Show($"Unknown error during connection", "");
-            LogController.Print($"Refresh orders and positions error: {ex.Message}", true);
-        }
-
-        // Reached only after an exception; the caller gets false instead of the exception.
-        return false;
-    }
-
     private async Task GetOpenOrders()
     {
         var openOrders = new List<OpenOrder>();
@@ -93,7 +54,7 @@ public partial class CryptocomClient : CommonClient
         {
             // Standard open orders are processed with false and advanced ones with true; the list
             // is cleared in between and reused for the second request.
-            await ProcessOpenOrder(openOrder, false);
+            await HandleOrderState(openOrder, false);
         }
 
         openOrders.Clear();
@@ -113,7 +74,7 @@ public partial class CryptocomClient : CommonClient
 
         foreach (var openOrder in openOrders)
         {
-            await ProcessOpenOrder(openOrder, true);
+            await HandleOrderState(openOrder, true);
         }
     }
 

@@ -5,16 +5,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request.Custom;
 using Quasania.Core.DataProviders.Cryptocom.Models.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
 using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
-using Quasania.Core.DataProviders.Cryptocom.WebSockets;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Common.OrderBooks;
-using Quasania.Core.DataProviders.Common.Options;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.ViewModels.DataSeries;
 using Quasania.Chart.Interfaces;
@@ -183,54 +182,54 @@ namespace Quasania.Core.DataProviders.Cryptocom
 		/// Requests that are not SubmitOrderRequest are ignored silently. A TradingOptions that is
 		/// not CommonTradingOptions is passed on as null.
 		/// </summary>
-		public async Task SubmitOrder(IRequest request)
+		public override async Task SubmitOrder(IRequest request)
 		{
 			var submitRequest = request as Quasania.Core.DataProviders.Common.Request.SubmitOrderRequest;
 			if (submitRequest == null)
 				return;
 
 			var tradingOptions = submitRequest.TradingOptions as CommonTradingOptions;
-			await SubmitOrderInternal(submitRequest.Order, tradingOptions);
+			await SendSubmitOrderQuasania(submitRequest.Order, tradingOptions);
 		}
 
 		/// <summary>
 		/// Refreshes the spot and perpetual symbol lists on every call before subscribing.
 		/// </summary>
-		public async void SubscribeToDepth(IRequest req, Action<string, OrderBookResult, int?> callback)
+		public override async void SubscribeToDepth(IRequest req, Action<string, OrderBookResult, int?> callback)
 		{
 			var response = await GetInstruments(null);
 			var resp = response as InstrumentsResponse;
 
-            this._spotPairs = resp.Instruments.Where(x => x.type == "SPOT").Select(x => x.symbol).ToList();
-            this._futuresPairs = resp.Instruments.Where(x => x.type == "PERPETUAL").Select(x => x.symbol).ToList();
+            this._spotPairs = resp.Instruments.Where(x => x.Type == CryptocomMarketType.Spot).Select(x => x.Symbol).ToList();
+            this._futuresPairs = resp.Instruments.Where(x => x.Type == CryptocomMarketType.Perpetual).Select(x => x.Symbol).ToList();
 
 			var depthRequest = req as DepthDataRequest;
 			if (depthRequest != null)
 			{
-                if (_depthWebSocketClient == null)
+                if (cvt == null)
                 {
-                    _depthWebSocketClient = new DisposableCryptocomWebSocketClient(this);
+                    cvt = new DisposableCryptocomWebSocketClient(this);
                 }
 
                 // Callbacks are keyed by delegate, so registering the same callback again keeps
                 // the first request.
-                this._depthOrderBookCallbacks.TryAdd(callback, req);
+                this._depthCallbackToRequest.TryAdd(callback, req);
 
                 ConcurrentDictionary<string, Guid> dependenceRelation = null;
 				ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> callbackRelation = null;
 				ConcurrentDictionary<string, OrderBook> orderBookRelation = null;
-				// Only LinearFutures uses the futures maps. Every other market type goes to spot.
-				if (depthRequest.MarketType == Quasania.Core.Enums.MarketType.LinearFutures)
+				// Only the futures (derivatives) market uses the futures maps. Every other market type goes to spot.
+				if (depthRequest.MarketType == CryptocomMarketType.Futures)
 				{
 					dependenceRelation = _depthFuturesSubscriptions;
 					callbackRelation = _depthFuturesCallbacks;
-					orderBookRelation = _depthFuturesCollection;
+					orderBookRelation = futuresOrderBooks;
 				}
 				else
 				{
 					dependenceRelation = _depthSpotSubscriptions;
 					callbackRelation = _depthSpotCallbacks;
-					orderBookRelation = _depthSpotCollection;
+					orderBookRelation = spotOrderbooks;
 				}
 
 				// A new lock object is made on each call, so two concurrent calls do not share one
@@ -245,7 +244,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
 					{
 						callbackRelation.TryAdd(depthRequest.Symbol, callbacksList);
 					}
-					var guid = this._depthWebSocketClient.ConnectToDepthWebSocket(OnDepthWebSocketMessageReceived, depthRequest.MarketType, depthRequest.Symbol, this.IsTestMode, depthRequest.Levels);
+					var guid = this.cvt.ConnectToDepthWebSocket(_privateSupportedWebSocketMessages, depthRequest.MarketType, depthRequest.Symbol, this.IsTestMode, depthRequest.Levels);
 					dependenceRelation.TryAdd(depthRequest.Symbol, guid);
 				}
 				else

@@ -4,11 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.WebSockets;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
+using Quasania.Core.DataProviders.Cryptocom.Internal;
 using Quasania.Core.DataProviders.Cryptocom.Models;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request;
 using Quasania.Core.DataProviders.Cryptocom.Models.Request.Custom;
@@ -22,7 +25,11 @@ using Quasania.Core.DataProviders.Cryptocom.Websockets;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Helpers;
+using Quasania.Core.DataProviders.Extensions;
+using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
+using Position = Quasania.Core.DataProviders.Cryptocom.Models.Response.Position;
+using TimeInForce = Quasania.Core.DataProviders.Common.Enums.TimeInForce;
 
 namespace Quasania.Core.DataProviders.Cryptocom;
 
@@ -43,7 +50,30 @@ public partial class CryptocomClient : CommonClient
     private readonly ConcurrentDictionary<string, OrderBook> _futuresPerpOrderBooks = new ConcurrentDictionary<string, OrderBook>();
 
     private Guid _accountConnectionId;
+
+    // Set once the account streams are subscribed.
+    private bool AccountReady { get; set; }
+
     private const string PrivateConnectionApiKey = "ASKO";
+
+    // The exchange's own processor: the pieces call its request helpers besides IAPIProcessor.
+    private new APIProcessor _apiProcessor;
+
+    // The market-data and private sockets of the pieces (one client; baq is the private
+    // socket's id) and the order books of the depth streams: ams futures, amt spot, cvw the one
+    // a message is applied to; cvv and cvu are the futures and spot symbols.
+    private DisposableCryptocomWebSocketClient cvt;
+    private Guid baq;
+    private ConcurrentDictionary<string, OrderBook> cvw;
+    private ConcurrentDictionary<string, OrderBook> ams => futuresOrderBooks;
+    private ConcurrentDictionary<string, OrderBook> amt => spotOrderbooks;
+    private List<string> cvv => _futuresPairs;
+    private List<string> cvu => _spotPairs;
+    private List<string> _spotPairs = new List<string>();
+    private List<string> _futuresPairs = new List<string>();
+
+    private readonly object _lastCandleLock = new object();
+    private readonly ErrorLogger _logger = new ErrorLogger();
 
     public CryptocomClient(ClientConfiguration configuration = null)
     {
@@ -52,13 +82,13 @@ public partial class CryptocomClient : CommonClient
         // One message set serves both book data and account streams on the private socket.
         _privateSupportedWebSocketMessages = new UserDataWebSocketMessages
         {
-            BookSnapshotMessageHandler = BookSnapshotMessageHandler,
-            BookUpdateMessageHandler = BookUpdateMessageHandler,
+            BookSnapshotMessageHandler = UpdateSnapshotBooks,
+            BookUpdateMessageHandler = UpdateIncrementBooks,
             BalanceMessageHandler =
-                BalanceUpdateMessageHandler,
-            OrdersMessageHandler = OrderUpdateMessageHandler,
+                ProcessBalanceResponse,
+            OrdersMessageHandler = ProcessOpenOrdersResponse,
             PositionsMessageHandler =
-                PositionUpdateMessageHandler,
+                UpdatePositions,
             ConnectionStatusHandler =
                 ConnectionStatusMessageHandler
         };
@@ -72,13 +102,16 @@ public partial class CryptocomClient : CommonClient
         _apiKey = configuration.ApiKey;
         _secretKey = configuration.SecretKey;
         ConnectionId = configuration.ConnectionId;
+        IsTestMode = configuration.IsTestMode;
 
         // Each call builds a new processor with a fresh cache, so reconfiguring drops anything
         // cached before.
-        _apiProcessor = new ApiProcessor(configuration.ApiKey, configuration.SecretKey, new APICacheManager());
+        _apiProcessor = new APIProcessor(configuration.ApiKey, configuration.SecretKey, new APICacheManager());
         _apiProcessor.SetCacheTime(configuration.CacheTime);
         // The processor sends through the request client created in the constructor.
         _apiProcessor.RequestClient = _requestClient;
+        // Private requests are signed as GetSignature signs them.
+        _apiProcessor.Signature = GetSignature;
     }
 
     public override async Task<bool> Connect(IRequest request)
@@ -86,6 +119,7 @@ public partial class CryptocomClient : CommonClient
         var settings = new WebSocket2Settings("wss://stream.crypto.com/exchange/v1/user", 3000);
 
         _privateWebSocketClient = new DisposableCryptocomWebSocketClient(settings, false);
+        _privateWebSocketClient.Messages = _privateSupportedWebSocketMessages;
 
         _privateWebSocketClient.MessageReceived = async message =>
         {
@@ -100,43 +134,14 @@ public partial class CryptocomClient : CommonClient
 
         await _privateWebSocketClient.Start();
 
-        return true;
+        // The order, position and asset collections and, with an API key, the private socket of
+        // the account streams and amendments; a failure leaves its reason in Message.
+        return await ConnectUserData();
     }
 
     private object CreateInstruments(object data)
     {
         return 0.0;
-    }
-
-    public override async Task<IResponse> GetInstruments(IRequest request)
-    {
-        var Data = await _apiProcessor.GetData("INSTRUMENTS", async () => await _apiProcessor.SendPublicRequest<GetResponse<Models.Response.CryptocomInstruments>>(CryptocomGetEndopoints.Instrument, new CryptocomInstrumentRequest()));
-
-        var instruments = Data?.Result?.Instruments.Select(
-            x => CreateInstrument(x, _apiProcessor.PublicCache.Instruments, CryptocomMarketType.Spot)).ToList();
-
-        // Futures are requested with the Futures type but tagged PerpetualFutures below. Their
-        // response is cached for 60 minutes.
-        var futures = await _apiProcessor.SendPublicRequest<GetResponse<Models.Response.CryptocomInstruments>>(CryptocomGetEndopoints.Instrument, new CryptocomInstrumentRequest() { Type = nameof(CryptocomMarketType.Futures) }, expirationTime: TimeSpan.FromMinutes(60));
-
-        if (futures?.Result?.Instruments?.Any() == true)
-        {
-            var cryptocomFutureInstruments = futures.Result.Instruments?.Select(x => CreateInstrument(x, _apiProcessor.PublicCache.Instruments, CryptocomMarketType.PerpetualFutures)).ToList();
-
-            if (cryptocomFutureInstruments?.Any() == true)
-            {
-                // When the spot list is null or empty, a fresh list is created so the futures can
-                // still be returned.
-                if (instruments?.Any() != true)
-                {
-                    instruments = [];
-                }
-
-                instruments.AddRange(cryptocomFutureInstruments);
-            }
-        }
-        
-        return new CryptocomResponse<List<CryptocomInstrument>>(instruments);
     }
 
     private CryptocomInstrument CreateInstrument(CryptocomInstrumentResponseItem instrument, object instrumentsCache, CryptocomMarketType type)
@@ -184,7 +189,16 @@ public partial class CryptocomClient : CommonClient
             response.Result.Tickers.AddRange(response2.Result.Tickers);
         }
 
-        return response;
+        // The connection reads last price and volume per symbol.
+        return new InstrumentTickersResponse
+        {
+            InstrumentTickers = response.Result?.Tickers.Select(x => new InstrumentTicker
+            {
+                Symbol = x.Symbol,
+                LastPrice = double.TryParse(x.LatestPrice, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var price) ? price : 0,
+                Volume = double.TryParse(x.Volume24h, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var volume) ? volume : 0
+            }).ToList() ?? new List<InstrumentTicker>()
+        };
     }
 
     private async Task<TickersResponse> GetTickers(IRequest request, CryptocomMarketType marketType)
@@ -220,6 +234,13 @@ public partial class CryptocomClient : CommonClient
 
     public override async Task<IResponse> GetHistoricalData(IRequest request)
     {
+        // GetHistoricalDataRequest builds a GetKlinesCandlesticksRequest.
+        if (request is GetKlinesCandlesticksRequest klinesRequest)
+        {
+            var klines = await KlineCandleStickAsync(klinesRequest);
+            return ToHistoricalData(klines.Result?.Data, klines.ErrorMessage);
+        }
+
         var symbolRequest = request as HistoryDataRequest;
         var timeRange = request as TimeRangeDataRequest;
 
@@ -235,14 +256,20 @@ public partial class CryptocomClient : CommonClient
             },
             TimeSpan.FromSeconds((this._apiProcessor.PublicCacheTime) ?? 30.0));
 
-        // Candles with a zero low are dropped before they are returned.
-        return new CryptocomResponse<List<CryptocomCandle>>(response?.Result?.Candles?.Where(x => x.Low != 0.0).ToList(), 200, "");
+        return ToHistoricalData(response?.Result?.Candles, response?.Message);
     }
 
-    public override async void SubscribeToDepth(
-        IRequest request,
-        Action<string, OrderBookResult, int?> depthCallback)
+    /// <summary>
+    /// The candles as the program reads them; candles with a zero low are dropped.
+    /// </summary>
+    private static HistoricalDataResponse ToHistoricalData(List<CandleStickData> candles, string message)
     {
+        return new HistoricalDataResponse
+        {
+            IsSucceed = candles != null,
+            Message = message,
+            Candles = candles?.Where(x => x.Low != 0.0).Cast<IHistoricalCandle>().ToList() ?? new List<IHistoricalCandle>()
+        };
     }
 
     public override void UnSubscribeFromDepth(
@@ -288,7 +315,7 @@ public partial class CryptocomClient : CommonClient
             if (subscriptions.ContainsKey(depthDataRequest.Symbol))
             {
                 subscriptions.TryRemove(depthDataRequest.Symbol, out var subscriptionId);
-                _privateWebSocketClient.CloseWebSocketInstance(subscriptionId, false);
+                cvt.CloseWebSocketInstance(subscriptionId, false);
             }
 
             if (orderBooks.ContainsKey(depthDataRequest.Symbol))
@@ -570,32 +597,11 @@ public partial class CryptocomClient : CommonClient
         }
     }
 
-    public override async Task SubmitOrder(IRequest request)
-    {
-        try
-        {
-            var simulatedOrder = request as Order;
-
-            if (simulatedOrder == null)
-                throw new QuasaniaException("request builder is not equal to Order type", new QuasaniaError());
-
-            await SendSubmitOrderQuasania(simulatedOrder);
-        }
-        catch (QuasaniaException tex)
-        {
-            throw;
-        }
-        catch (Exception ex)
-        {
-            throw new QuasaniaException("Error during submitting order", new QuasaniaError(), ex );
-        }
-    }
-
     private async Task SendSubmitOrderQuasania(Order order, ITradingOptions options = null)
     {
         string symbol = order.Instrument.Symbol;
 
-        var marketType = ((CryptocomInstrument)order.Instrument).Type;
+        var marketType = order.Instrument.Type.ToUpper() == "SPOT" ? CryptocomMarketType.Spot : CryptocomMarketType.Derivatives;
         
         var orderType = DetermineOrderType(order, symbol);
 
@@ -611,13 +617,12 @@ public partial class CryptocomClient : CommonClient
                 Type = orderType,
                 Quantity = order.Quantity,
                 Price = orderType == CryptocomOrderType.LIMIT || orderType == CryptocomOrderType.STOP_LIMIT
-                    ? order.Price
+                    ? order.LimitPrice.ToString(System.Globalization.CultureInfo.InvariantCulture)
                     : string.Empty,
                 TimeInForce = marketType == CryptocomMarketType.PerpetualFutures
                     ? MapTimeInForce(order.TimeInForce, order.PostOnly)
                     : CryptocomTimeInForce.GoodTillCancel
-            },
-            Id = order.OrderId
+            }
         };
 
         // 4. Trigger Price (only if needed for StopMarket, StopLimit, or TakeProfit)
@@ -631,11 +636,11 @@ public partial class CryptocomClient : CommonClient
         }
 
         // 8. Client OrderId
-        request.Params.OrderId = order.OrderId;
+        request.Params.OrderId = order.Guid;
 
-        if (string.IsNullOrEmpty(options?.Tag) == false)
+        if (string.IsNullOrEmpty(order.Tag as string) == false)
         {
-            request.Params.ClientOid = options?.Tag;
+            request.Params.ClientOid = order.Tag as string;
         }
 
         // Exec Inst
@@ -667,8 +672,8 @@ public partial class CryptocomClient : CommonClient
             HistoricalAveragePrice = "0.0",
             QuantityTraded = "0.0",
             Status = OrderStatus.New,
-            Time = TimeUtils.Now.ToUnix().ToString(),
-            UpdatedTimestamp = TimeUtils.Now.ToUnix().ToString(),
+            Time = DateTime.UtcNow.ConvertToUnixTime().ToString(),
+            UpdatedTimestamp = DateTime.UtcNow.ConvertToUnixTime().ToString(),
         });
         
         _privateSupportedWebSocketMessages.AssignIncomeMessageAssignment(response);
@@ -680,7 +685,7 @@ public partial class CryptocomClient : CommonClient
         var attempts = 0;
         do
         {
-            if (order.IsSubmitted)
+            if (order.OrderState == OrderState.Submitted)
             {
                 break;
             }
@@ -783,55 +788,6 @@ public partial class CryptocomClient : CommonClient
         throw new ArgumentOutOfRangeException($"Cryptocom client => {timeInForce} is not supported. Only [{TimeInForce.GTC}] and [{TimeInForce.FOK}]");
     }
 
-    public override async Task CancelOrder(IRequest request)
-    {
-        try
-        {
-            // Only orders that are Submitted, PendingSubmit or Unknown are sent for cancellation.
-            // Anything else, including non-Order requests, is silently skipped.
-            if ((request is Order orderRequest) == false || 
-                (orderRequest.OrderState != OrderState.Submitted &&
-                orderRequest.OrderState != OrderState.PendingSubmit &&
-                orderRequest.OrderState != OrderState.Unknown))
-            {
-                return;
-            }
-
-            // Cancelling an order
-            var response = await _privateWebSocketClient.CancelOrder(new BaseApiRequest<CancelOrderRequest>()
-            {
-                Params = new CancelOrderRequest()
-                {
-                    OrderId = orderRequest.ExchangeOrderId,
-                },
-                Id = orderRequest.OrderId
-            });
-            
-            response.SetChannel("Cancelling");
-            
-            _privateSupportedWebSocketMessages.AssignIncomeMessageAssignment(response);
-            
-            var assignment = _privateSupportedWebSocketMessages.GetAssignment(response.Channel, true);
-        
-            // This waits up to 50 checks of 10 ms for the order to be marked cancelled. It returns
-            // quietly if that never happens.
-            for(int attempts = 0; attempts < 50; attempts++)
-            {
-                if (orderRequest.IsCancelled)
-                {
-                    break;
-                }
-
-                assignment = _privateSupportedWebSocketMessages.GetAssignment(response.Channel);
-                await Task.Delay(10);
-            }
-        }
-        catch (Exception ex)
-        {
-            throw new QuasaniaException("Error during cancelling orders", new QuasaniaError(), ex);
-        }
-    }
-
     private bool OrderIsStopOrder(Order order)
     {
         return order.OrderType == OrderType.StopMarket || order.OrderType == OrderType.StopLimit;
@@ -850,5 +806,47 @@ public partial class CryptocomClient : CommonClient
         }
 
         throw new ArgumentOutOfRangeException($"{EnumHelper.Description(orderAction)} is not supported");
+    }
+
+    /// <summary>
+    /// The settings an instrument is created with: its own listing (tick and lot sizes).
+    /// </summary>
+    private object GetSettings(CryptocomInstrumentResponseItem instrument)
+    {
+        return instrument;
+    }
+
+    /// <summary>
+    /// Cuts a value to the given number of decimal places, e.g. 1.2399 to 2 places is 1.23.
+    /// </summary>
+    private static double TruncateDecimalPlaces(double value, int decimalPlaces)
+    {
+        var factor = Math.Pow(10, decimalPlaces);
+        return Math.Truncate(value * factor) / factor;
+    }
+
+    /// <summary>
+    /// The tickers of one market as GetTickers reads them (under the same keys).
+    /// </summary>
+    private Task<GetResponse<TickersResponse>> GetTickersAsync(IRequest request, CryptocomMarketType marketType)
+    {
+        return _apiProcessor.GetData(marketType == CryptocomMarketType.Spot ? "TICKERS" : "FUTURES_TICKERS",
+            () => GetTickers(request, marketType));
+    }
+
+    /// <summary>
+    /// A position is followed when it names its instrument.
+    /// </summary>
+    private static bool IsTrackedPosition(Position position)
+    {
+        return !string.IsNullOrEmpty(position.InstrumentName);
+    }
+
+    /// <summary>
+    /// An order's Tag tells whether it is an advanced order (HandleOrderState sets it).
+    /// </summary>
+    private static bool IsAdvancedOrder(Order order)
+    {
+        return order.Tag is true;
     }
 }

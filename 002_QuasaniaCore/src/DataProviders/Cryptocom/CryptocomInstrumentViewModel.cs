@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Quasania.Chart.Annotations;
+using Quasania.Core.Annotations;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
 using Quasania.Core.DataProviders.Cryptocom.Models;
