@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
@@ -14,10 +15,10 @@ using System.Collections.Generic;
 namespace Quasania.Core.DataProviders.Playback
 {
     /// <summary>
-    /// Serves recorded market data through the IDataProviderClient contract. Access through that
-    /// interface reaches the explicit members further down, which all throw
-    /// NotImplementedException, so only callers typed as PlaybackClient get the answers given by
-    /// the public members.
+    /// Serves a playback's replayed candles through the IDataProviderClient contract: live
+    /// subscribers get the candles of their instrument's symbol as the playback raises them. The
+    /// explicit interface members give the public members' values. Orders, depth and leverage are
+    /// not served.
     /// </summary>
     public class PlaybackClient : IDataProviderClient
     {
@@ -25,7 +26,6 @@ namespace Quasania.Core.DataProviders.Playback
         private TimeSpan _timestampOffset;
         /// <summary>
         /// Setting this also pushes the offset into the request client, so the two stay in step.
-        /// Reading through IDataProviderClient bypasses this property and throws.
         /// </summary>
         public TimeSpan TimestampOffset
         {
@@ -53,11 +53,21 @@ namespace Quasania.Core.DataProviders.Playback
             _client = new RequestClient();
         }
 
+        /// <summary>
+        /// Feeds the live subscribers from the playback's replayed candles.
+        /// </summary>
+        public PlaybackClient(Playback playback) : this()
+        {
+            _playback = playback;
+            playback.Live += OnLive;
+        }
+
+        private readonly Playback _playback;
+        private readonly Dictionary<string, double> _lastPrices = new Dictionary<string, double>();
+
         public Task<IResponse> FindInstruments(IRequest request)
         {
-            // Returns a null task rather than an empty response, so a caller that awaits it gets a
-            // NullReferenceException.
-            return null;
+            return Task.FromResult<IResponse>(null);
         }
 
         /// <summary>
@@ -71,7 +81,7 @@ namespace Quasania.Core.DataProviders.Playback
 
         public Task<IResponse> TestConnection(IRequest request)
         {
-            return null;
+            return Task.FromResult<IResponse>(null);
         }
 
         public async Task<IResponse> GetInstruments(IRequest request)
@@ -82,8 +92,7 @@ namespace Quasania.Core.DataProviders.Playback
 
 
         /// <summary>
-        /// Completes at once with no effect. A caller going through IDataProviderClient reaches the
-        /// explicit version instead, which throws.
+        /// Completes at once with no effect.
         /// </summary>
         public Task SubmitOrder(IRequest request)
         {
@@ -110,36 +119,35 @@ namespace Quasania.Core.DataProviders.Playback
         public EventHandler<IResponse> PositionChanged { get; set; }
         public EventHandler<IResponse> AccountChanged { get; set; }
         public EventHandler<IResponse> WebSocketConnectionStatusChanged { get; set; }
-        public bool IsPrivate { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public EventHandler<IResponse> AssetChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Dictionary<string, SubAccount> SubAccounts { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool IsPrivate { get; set; }
+        public EventHandler<IResponse> AssetChanged { get; set; }
+        public Dictionary<string, SubAccount> SubAccounts { get; set; } = new Dictionary<string, SubAccount>();
 
-        public List<QntType> QntTypes { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public ITradingOptions TradingOptions { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public List<QntType> QntTypes { get; set; } = new List<QntType>();
+        public ITradingOptions TradingOptions { get; set; }
 
-        TimeSpan IDataProviderClient.TimestampOffset { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        string IDataProviderClient.ServerName { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        string IDataProviderClient.Message { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        bool IDataProviderClient.IsTestMode { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        bool IDataProviderClient.IsPrivate => throw new NotImplementedException();
-        bool IDataProviderClient.IsDataApiSupported => throw new NotImplementedException();
-        Dictionary<string, SubAccount> IDataProviderClient.SubAccounts { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        List<QntType> IDataProviderClient.QntTypes { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        ITradingOptions IDataProviderClient.TradingOptions { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<IResponse> IDataProviderClient.OrderStatusChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<string> IDataProviderClient.OrderRemoved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<IResponse> IDataProviderClient.PositionChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<IResponse> IDataProviderClient.AccountChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<IResponse> IDataProviderClient.AssetChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        EventHandler<IResponse> IDataProviderClient.WebSocketConnectionStatusChanged { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        TimeSpan IDataProviderClient.TimestampOffset { get => TimestampOffset; set => TimestampOffset = value; }
+        string IDataProviderClient.ServerName { get => ServerName; set => ServerName = value; }
+        string IDataProviderClient.Message { get => Message; set => Message = value; }
+        bool IDataProviderClient.IsTestMode { get => IsTestMode; set => IsTestMode = value; }
+        bool IDataProviderClient.IsPrivate => IsPrivate;
+        bool IDataProviderClient.IsDataApiSupported => IsDataApiSupported;
+        Dictionary<string, SubAccount> IDataProviderClient.SubAccounts { get => SubAccounts; set => SubAccounts = value; }
+        List<QntType> IDataProviderClient.QntTypes { get => QntTypes; set => QntTypes = value; }
+        ITradingOptions IDataProviderClient.TradingOptions { get => TradingOptions; set => TradingOptions = value; }
+        EventHandler<IResponse> IDataProviderClient.OrderStatusChanged { get => OrderStatusChanged; set => OrderStatusChanged = value; }
+        EventHandler<string> IDataProviderClient.OrderRemoved { get => OrderRemoved; set => OrderRemoved = value; }
+        EventHandler<IResponse> IDataProviderClient.PositionChanged { get => PositionChanged; set => PositionChanged = value; }
+        EventHandler<IResponse> IDataProviderClient.AccountChanged { get => AccountChanged; set => AccountChanged = value; }
+        EventHandler<IResponse> IDataProviderClient.AssetChanged { get => AssetChanged; set => AssetChanged = value; }
+        EventHandler<IResponse> IDataProviderClient.WebSocketConnectionStatusChanged { get => WebSocketConnectionStatusChanged; set => WebSocketConnectionStatusChanged = value; }
 
         /// <summary>
-        /// Reports success only when IsTestMode is true. Nothing is opened, so false means "not
-        /// connected" even though no attempt failed.
+        /// Connected when the client serves a playback; nothing is opened.
         /// </summary>
-        public async Task<bool> Connect(IRequest request)
+        public Task<bool> Connect(IRequest request)
         {
-            return IsTestMode;
+            return Task.FromResult(_playback != null);
         }
 
       
@@ -165,34 +173,65 @@ namespace Quasania.Core.DataProviders.Playback
         }
 
         /// <summary>
-        /// Registers nothing, so OnLive never finds an entry for a symbol added here.
+        /// Keeps the callback under the symbol of the request's instrument (a LiveDataRequest).
         /// </summary>
         public void SubscribeToLive(IRequest request, Action<string, IEnumerable<ICandle>> callback)
         {
-            
+            if (request is LiveDataRequest liveDataRequest)
+            {
+                lock (_subscriptions)
+                {
+                    if (!_subscriptions.TryGetValue(liveDataRequest.Instrument.Symbol, out var list))
+                    {
+                        _subscriptions[liveDataRequest.Instrument.Symbol] = list = new List<Action<string, IEnumerable<ICandle>>>();
+                    }
+                    if (!list.Contains(callback))
+                    {
+                        list.Add(callback);
+                    }
+                }
+            }
         }
         private readonly Dictionary<string, List<Action<string, IEnumerable<ICandle>>>> _subscriptions;
       
         /// <summary>
-        /// Each callback runs on its own thread-pool task, so delivery order between callbacks, or
-        /// between successive events for one symbol, is not guaranteed. An exception in a callback
-        /// stays inside its task. The list is enumerated without a lock, so a change to it during
-        /// delivery would throw.
+        /// Runs the symbol's callbacks in turn on the playback's thread, so each gets the candles
+        /// in the order they are replayed; the last close becomes the symbol's last price. The
+        /// list is copied under the lock, so a callback may subscribe or unsubscribe.
         /// </summary>
         private void OnLive(object sender, PlaybackEventArgs e)
         {
-            if (_subscriptions.TryGetValue(e.Symbol, out var list))
+            List<Action<string, IEnumerable<ICandle>>> actions;
+            lock (_subscriptions)
             {
-                foreach (var action in list)
+                foreach (var candle in e.Ticks)
                 {
-                    Task.Run(() => action(e.Symbol, e.Ticks));
+                    _lastPrices[e.Symbol] = candle.C;
                 }
-            }      
+                if (!_subscriptions.TryGetValue(e.Symbol, out var list))
+                {
+                    return;
+                }
+                actions = list.ToList();
+            }
+            foreach (var action in actions)
+            {
+                action(e.Symbol, e.Ticks);
+            }
         }
 
         public void UnSubscribeFromLive(IRequest request, Action<string, IEnumerable<ICandle>> callback)
         {
-             
+            if (request is LiveDataRequest liveDataRequest)
+            {
+                lock (_subscriptions)
+                {
+                    if (_subscriptions.TryGetValue(liveDataRequest.Instrument.Symbol, out var list))
+                    {
+                        list.Remove(callback);
+                    }
+                }
+            }
         }
 
         public void SubscribeToDepth(IRequest request, Action<string, OrderBookResult, int?> callback)
@@ -205,7 +244,10 @@ namespace Quasania.Core.DataProviders.Playback
         /// </summary>
         public void Disconnect()
         {
-            _subscriptions.Clear();
+            lock (_subscriptions)
+            {
+                _subscriptions.Clear();
+            }
         }
 
         public Task<bool> SubscribeToOrderRouting(IRequest request)
@@ -220,15 +262,15 @@ namespace Quasania.Core.DataProviders.Playback
 
         public IRequest GetLiveDataRequest(DataSeriesParams dataSeriesParams)
         {
-            throw new NotImplementedException();
+            return new LiveDataRequest { Instrument = dataSeriesParams.Instrument };
         }
 
         /// <summary>
-        /// Mirrors Connect, so account setup succeeds exactly when test mode is on.
+        /// Mirrors Connect, so account setup succeeds when the client serves a playback.
         /// </summary>
         public Task<bool> InitAccount()
         {
-            return Task.FromResult(IsTestMode);
+            return Connect(null);
         }
 
         public Task<IResponse> GetTickers(IRequest request)
@@ -289,12 +331,15 @@ namespace Quasania.Core.DataProviders.Playback
 
         public void SetLastPrice(Instrument instrument, double lastPrice)
         {
-            throw new NotImplementedException();
+            lock (_subscriptions)
+            {
+                _lastPrices[instrument.Symbol] = lastPrice;
+            }
         }
 
         Task IDataProviderClient.SubmitOrder(IRequest request)
         {
-            throw new NotImplementedException();
+            return SubmitOrder(request);
         }
 
         public Task InitTradingOptions(Instrument instrument, ITradingOptions tradingOptions)
@@ -302,109 +347,115 @@ namespace Quasania.Core.DataProviders.Playback
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The close of the symbol's last replayed candle; 0 before any.
+        /// </summary>
         public double GetLastPrice(Instrument instrument)
         {
-            throw new NotImplementedException();
+            lock (_subscriptions)
+            {
+                return _lastPrices.GetValueOrDefault(instrument.Symbol);
+            }
         }
 
         void IDataProviderClient.Configure(ClientConfiguration clientConfiguration)
         {
-            throw new NotImplementedException();
+            Configure(clientConfiguration);
         }
 
         Task<bool> IDataProviderClient.Connect(IRequest request)
         {
-            throw new NotImplementedException();
+            return Connect(request);
         }
 
         Task<IResponse> IDataProviderClient.GetInstruments(IRequest request)
         {
-            throw new NotImplementedException();
+            return GetInstruments(request);
         }
 
         Task<IResponse> IDataProviderClient.GetTickers(IRequest request)
         {
-            throw new NotImplementedException();
+            return GetTickers(request);
         }
 
         Task<IResponse> IDataProviderClient.GetHistoricalData(IRequest request)
         {
-            throw new NotImplementedException();
+            return GetHistoricalData(request);
         }
 
         void IDataProviderClient.SubscribeToLive(IRequest request, Action<string, IEnumerable<ICandle>> callback)
         {
-            throw new NotImplementedException();
+            SubscribeToLive(request, callback);
         }
 
         void IDataProviderClient.UnSubscribeFromLive(IRequest request, Action<string, IEnumerable<ICandle>> callback)
         {
-            throw new NotImplementedException();
+            UnSubscribeFromLive(request, callback);
         }
 
         void IDataProviderClient.SubscribeToDepth(IRequest request, Action<string, OrderBookResult, int?> callback)
         {
-            throw new NotImplementedException();
+            SubscribeToDepth(request, callback);
         }
 
         void IDataProviderClient.UnSubscribeFromDepth(IRequest request, Action<string, OrderBookResult, int?> callback)
         {
-            throw new NotImplementedException();
+            UnSubscribeFromDepth(request, callback);
         }
 
         Task IDataProviderClient.InitTradingOptions(Instrument instrument, ITradingOptions tradingOptions)
         {
-            throw new NotImplementedException();
+            return InitTradingOptions(instrument, tradingOptions);
         }
 
         Task<double> IDataProviderClient.GetLeverage(Instrument instrument)
         {
-            throw new NotImplementedException();
+            return GetLeverage(instrument);
         }
 
         Task<bool> IDataProviderClient.ChangeInitialLeverage(Instrument instrument, double leverage)
         {
-            throw new NotImplementedException();
+            return ChangeInitialLeverage(instrument, leverage);
         }
 
         double IDataProviderClient.GetLastPrice(Instrument instrument)
         {
-            throw new NotImplementedException();
+            return GetLastPrice(instrument);
         }
 
         void IDataProviderClient.SetLastPrice(Instrument instrument, double lastPrice)
         {
-            throw new NotImplementedException();
+            SetLastPrice(instrument, lastPrice);
         }
 
         string IDataProviderClient.GetOrderId(Instrument instrument)
         {
-            throw new NotImplementedException();
+            return GetOrderId(instrument);
         }
 
         string[] IDataProviderClient.GetSupportedTypes()
         {
-            throw new NotImplementedException();
+            return GetSupportedTypes();
         }
 
         ITradingOptions IDataProviderClient.CreateTradingOptions()
         {
-            throw new NotImplementedException();
+            return CreateTradingOptions();
         }
 
         Task<bool> IDataProviderClient.InitAccount()
         {
-            throw new NotImplementedException();
+            return InitAccount();
         }
 
         Task IDataProviderClient.CancelOrder(IRequest request)
         {
-            throw new NotImplementedException();
+            return CancelOrder(request);
         }
 
         Task IDataProviderClient.ChangeOrder(IRequest request)
         {
-            throw new NotImplementedException();
+            return ChangeOrder(request);
         }
 
         double IDataProviderClient.GetOrderPrice(Order order, double? price)
@@ -419,22 +470,22 @@ namespace Quasania.Core.DataProviders.Playback
 
         IRequest IDataProviderClient.GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate, DateTime endDate)
         {
-            throw new NotImplementedException();
+            return GetHistoricalDataRequest(dataSeriesParams, startDate, endDate);
         }
 
         IRequest IDataProviderClient.GetLiveDataRequest(DataSeriesParams dataSeriesParams)
         {
-            throw new NotImplementedException();
+            return GetLiveDataRequest(dataSeriesParams);
         }
 
         IRequest IDataProviderClient.GetDepthDataRequest(DataSeriesParams dataSeriesParams)
         {
-            throw new NotImplementedException();
+            return GetDepthDataRequest(dataSeriesParams);
         }
 
         void IDataProviderClient.Disconnect()
         {
-            throw new NotImplementedException();
+            Disconnect();
         }
     }
 }
