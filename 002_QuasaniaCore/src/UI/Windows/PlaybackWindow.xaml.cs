@@ -40,5 +40,13 @@ namespace Quasania.Core.UI.Windows
         {
             _playback.ResetCommand.Execute(false);
         }
+
+        /// <summary>
+        /// Moves the replay to the date and time chosen in GoToDateWindow.
+        /// </summary>
+        private void GoToDate_Click(object sender, RoutedEventArgs e)
+        {
+            new GoToDateWindow(_playback) { Owner = this }.ShowDialog();
+        }
     }
 }
