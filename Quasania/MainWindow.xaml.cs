@@ -77,5 +77,28 @@ namespace Quasania
                 LogController.Print("Test e-mail failed: " + ex.Message);
             }
         }
+
+        /// <summary>
+        /// Replays the candle CSV files the user picks, one per instrument, named by its symbol.
+        /// </summary>
+        private async void Playback_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Candle files (*.csv)|*.csv", Multiselect = true };
+            if (dialog.ShowDialog(this) != true)
+            {
+                return;
+            }
+            try
+            {
+                var playback = Session.Instance.Playback;
+                playback.Load(dialog.FileNames);
+                await playback.Connect();
+                new Quasania.Core.UI.Windows.PlaybackWindow(playback) { Owner = this }.Show();
+            }
+            catch (Exception ex)
+            {
+                LogController.Print("Playback could not be loaded: " + ex.Message);
+            }
+        }
     }
 }
