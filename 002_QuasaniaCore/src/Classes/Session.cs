@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using AutoMapper;
 using Quasania.DB.DAL;
@@ -68,7 +70,8 @@ namespace Quasania.Core.Classes
             {
                 if (_mapper == null)
                 {
-                    var configuration = new MapperConfiguration(cfg => cfg.AddMaps(typeof(Session).Assembly));
+                    var configuration = new MapperConfiguration(cfg =>
+                        cfg.AddProfiles(ProfileTypes().Select(type => (Profile)Activator.CreateInstance(type))));
                     _mapper = configuration.CreateMapper();
                 }
                 return _mapper;
@@ -117,6 +120,24 @@ namespace Quasania.Core.Classes
             return AppDomain.CurrentDomain.GetAssemblies()
                 .Select(assembly => assembly.GetType(fullName))
                 .FirstOrDefault(t => t != null);
+        }
+
+        /// <summary>
+        /// The Profile classes of Quasania.Core. A type that cannot be loaded (the WPF-bound ones
+        /// where WPF is absent) is passed over; no Profile depends on WPF.
+        /// </summary>
+        private static IEnumerable<Type> ProfileTypes()
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(Session).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types;
+            }
+            return types.Where(type => type != null && !type.IsAbstract && typeof(Profile).IsAssignableFrom(type));
         }
 
         #endregion

@@ -83,6 +83,11 @@ public class LogController : INotifyPropertyChanged
         }
     }
 
+    public static void Print(Exception exception)
+    {
+        Print(exception.ToString());
+    }
+
     public static void Print(string[] messages)
     {
         var tempMessages = new List<string>();
