@@ -8,13 +8,10 @@ using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.DxFeed.Models;
 using Quasania.Core.DataProviders.DxFeed.Models.Request;
 using Quasania.Core.DataProviders.DxFeed.Models.Response;
-using Quasania.Core.DataProviders.DxFeed.Vendor;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DBManager;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.UI.Windows;
-using Quasania.ObjectHelpers.Interface;
 
 namespace Quasania.Core.DataProviders.DxFeed
 {
@@ -31,8 +28,7 @@ namespace Quasania.Core.DataProviders.DxFeed
         public static string ServerAddress { get => serverAddress; set => serverAddress = value; }
 
         /// <summary>
-        /// Static credentials are shared by all instances; Connect overwrites the user name and
-        /// password on each call.
+        /// Static credentials are shared by all instances; Connect overwrites them on each call.
         /// </summary>
         static string apiKey = "";
         static string userName = "";
@@ -53,7 +49,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                         ApiKey = apiKey,
                         UserName = userName,
                         Password = password
-                    }, this, true);
+                    }, null, true);
                 }
 
                 return client;
@@ -84,6 +80,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                 connectionOptions = (DxFeedConnectionOptions)Options;
                 // These must be set before Client is first read, because the lazy getter copies
                 // them into the client configuration.
+                apiKey = connectionOptions.ApiKey;
                 userName = connectionOptions.UserName;
                 password = connectionOptions.Password;
 
@@ -213,79 +210,79 @@ namespace Quasania.Core.DataProviders.DxFeed
                 new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.Numeric,
+                    Type= DataSeriesType.Numeric,
                     Name="Contract"
                 },
                 new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.DateTime,
+                    Type= DataSeriesType.DateTime,
                     Name="Last Trade Date/Time"
                 },
                 new DataSeriesValue()
                 {
                     Value=13,
-                    Type= Enums.DataSeriesType.DateTime,
+                    Type= DataSeriesType.DateTime,
                     Name="Expiration Date"
                 },
                 new DataSeriesValue()
                 {
                     Value=12,
-                    Type= Enums.DataSeriesType.DateTime,
+                    Type= DataSeriesType.DateTime,
                     Name="Quote Date/Time"
                 },
                 new DataSeriesValue()
                 {
                     Value=61,
-                    Type= Enums.DataSeriesType.DateTime,
+                    Type= DataSeriesType.DateTime,
                     Name="Strike"
                 },
                  new DataSeriesValue()
                 {
                     Value=63,
-                    Type= Enums.DataSeriesType.DateTime,
+                    Type= DataSeriesType.DateTime,
                     Name="Put/Call"
                 },
                 new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.Double,
+                    Type= DataSeriesType.Double,
                     Name="Last"
                 },new DataSeriesValue()
                 {
                     Value=4,
-                    Type= Enums.DataSeriesType.Double,
+                    Type= DataSeriesType.Double,
                     Name="Ask"
                 },new DataSeriesValue()
                 {
                     Value=14,
-                    Type= Enums.DataSeriesType.Double,
+                    Type= DataSeriesType.Double,
                     Name="Ask size"
                 },new DataSeriesValue()
                 {
                     Value=20,
-                    Type= Enums.DataSeriesType.Double,
+                    Type= DataSeriesType.Double,
                     Name="Bid"
                 },new DataSeriesValue()
                 {
                     Value=25,
-                    Type= Enums.DataSeriesType.Double,
+                    Type= DataSeriesType.Double,
                     Name="Bid size"
                 },
                   new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.Long,
+                    Type= DataSeriesType.Long,
                     Name="Volume"
                 }, new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.Integer,
+                    Type= DataSeriesType.Integer,
                     Name="Open Interest"
                 }, new DataSeriesValue()
                 {
                     Value=1,
-                    Type= Enums.DataSeriesType.Boolean,
+                    Type= DataSeriesType.Boolean,
                     Name="Trade Through Exempt"
                 }
 

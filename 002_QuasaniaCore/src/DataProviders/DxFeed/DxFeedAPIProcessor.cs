@@ -132,7 +132,7 @@ namespace Quasania.Core.DataProviders.DxFeed
         }
         else if (type == typeof(HistoricalDataResponse))
         {
-          Candle[] des = CsvDataReader<Candle, CandleMapHeader>.Read(tmpCsv, true, "Candle");
+          Candle[] des = CsvDataReader<Candle, CandleMapHeader>.Read(tmpCsv, true, ",");
 
           // A single row whose volume and all four prices are empty counts as "no data", so the
           // caller gets an empty candle list instead of one blank candle.
@@ -295,10 +295,12 @@ namespace Quasania.Core.DataProviders.DxFeed
       {
         switch (endpoint.SecurityType)
         { 
-          // None, Token and ApiKey endpoints all go through the same unsigned GET here.
+          // None, Token, ApiKey and BasicAuth endpoints all go through the same unsigned GET here;
+          // the feed's credential is the authorization header the client set on the request client.
           case EndpointSecurityType.None:
           case EndpointSecurityType.Token:
           case EndpointSecurityType.ApiKey:
+          case EndpointSecurityType.BasicAuth:
             response = await RequestClient.GetRequest(endpoint.Uri);
 
             break;
@@ -397,10 +399,11 @@ namespace Quasania.Core.DataProviders.DxFeed
         return result;
       }
 
-      // POST accepts only ApiKey and Signed endpoints. The response is always read as JSON.
+      // POST accepts only ApiKey, BasicAuth (the sign-in) and Signed endpoints. The response is
+      // always read as JSON.
       HttpResponseMessage response = endpoint.SecurityType switch
       {
-        EndpointSecurityType.ApiKey => await RequestClient.PostRequest(endpoint.Uri, content),
+        EndpointSecurityType.ApiKey or EndpointSecurityType.BasicAuth => await RequestClient.PostRequest(endpoint.Uri, content),
         EndpointSecurityType.Signed => await RequestClient.SignedPostRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow),
         EndpointSecurityType.None => throw new ArgumentOutOfRangeException(),
         _ => throw new ArgumentOutOfRangeException()

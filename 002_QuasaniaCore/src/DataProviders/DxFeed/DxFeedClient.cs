@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Net.Http;
 using System.Text;
 using System.Xml.Linq;
 using DxFeed.Graal.Net;
@@ -8,22 +9,22 @@ using DxFeed.Graal.Net.Events.Market;
 using Newtonsoft.Json;
 using Quasania.Chart.Classes;
 using Quasania.Chart.Interfaces;
-using Quasania.Chart.Utils;
 using Quasania.Core.Controllers;
-using Quasania.Core.Controllers.Common;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
-using Quasania.Core.DataProviders.DxFeed.Models.OrderBook;
 using Quasania.Core.DataProviders.DxFeed.Models.Request;
 using Quasania.Core.DataProviders.DxFeed.Models.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.Utility;
+using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Model.Model;
 using Instrument = Quasania.Model.Model.Instrument;
+using PriceLevel = DxFeed.Graal.Net.Events.Market.PriceLevel;
 
 namespace Quasania.Core.DataProviders.DxFeed;
 
@@ -41,6 +42,9 @@ public class DxFeedClient : CommonClient, IDataProviderClient
     protected readonly ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _depthCallbacks = new();
     private ConcurrentDictionary<string, OrderBook> _depthBooks = new();
     protected ConcurrentDictionary<string, double> _stocksLastPrices = new();
+
+    /// <summary>The receive window, in milliseconds, passed with every REST call.</summary>
+    private const double GetTimeOut = 5000;
 
     public DxFeedClient(ClientConfiguration configuration, IAPIProcessor? apiProcessor = null, bool isTestMode = false)
     {
@@ -85,14 +89,14 @@ public class DxFeedClient : CommonClient, IDataProviderClient
     {
         return await _apiProcessor.ProcessGetRequest<HistoricalDataResponse>(DxFeedEndpoints.MarketData.HistoricalData(request),
             (int)GetTimeOut,
-            "historical_data");
+            Constants.ResponseTypes.Csv);
     }
 
     public async Task<IResponse> Get(IRequest request)
     {
         return await _apiProcessor.ProcessGetRequest<InstrumentsResponse>(DxFeedEndpoints.MarketData.Instruments(request),
             (int)GetTimeOut,
-            "instruments");
+            Constants.ResponseTypes.Csv);
     }
 
     public Task<IResponse> TestConnection(IRequest request)
@@ -123,14 +127,14 @@ public class DxFeedClient : CommonClient, IDataProviderClient
     {
         return await _apiProcessor.ProcessGetRequest<InstrumentsResponse>(DxFeedEndpoints.MarketData.FindInstruments(request),
             (int)GetTimeOut,
-            "instruments");
+            Constants.ResponseTypes.Csv);
     }
 
     public async Task<IResponse> FindInstruments(IRequest request)
     {
         return await _apiProcessor.ProcessGetRequest<InstrumentsResponse>(DxFeedEndpoints.MarketData.FindInstruments(request),
             (int)GetTimeOut,
-            "instruments");
+            Constants.ResponseTypes.Csv);
     }
     public override async Task<bool> Connect(IRequest request)
     {

@@ -18,6 +18,11 @@ public sealed class DxFeedConnectionOptions : ConnectionOptionsBase
     [CustomConnectionOption]
     [Display(Name = "Password", GroupName = "Credential", Order = 1)]
     public string? Password { get; set; }
+
+    /// <summary>The bearer value of the requests until the sign-in returns a token.</summary>
+    [CustomConnectionOption]
+    [Display(Name = "ApiKey", GroupName = "Credential", Order = 2)]
+    public string? ApiKey { get; set; }
         
     [CustomConnectionOption]
     [Display(Name = "Connection type", GroupName = "Connection", Order = 0)]

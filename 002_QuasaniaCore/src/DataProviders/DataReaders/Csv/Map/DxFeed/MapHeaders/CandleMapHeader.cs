@@ -9,28 +9,28 @@ using Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes;
 namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.MapHeaders
 {
     /// <summary>
-    /// Maps candle rows to Candle. Numeric columns use converters that turn a text placeholder into
-    /// null instead of failing the parse.
+    /// Maps candle rows to Candle by the header's column names (the property names). Numeric
+    /// columns use converters that turn a text placeholder into null instead of failing the parse.
     /// </summary>
     public class CandleMapHeader : ClassMap<Candle>
     {
         public CandleMapHeader()
         {
-            Map(m => m.Symbol).Index(-1);
-            Map(m => m.EventTime).Index(-1).TypeConverter<DateTimeWithOffsetConverter>();
-            Map(m => m.Time).Index(-1).TypeConverter<DateTimeWithOffsetConverter>();
-            Map(m => m.Sequence).Index(-1);
-            Map(m => m.Count).Index(-1).TypeConverter<NullableIntConverter>();
-            Map(m => m.Open).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.High).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.Low).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.Close).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.Volume).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.VWAP).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.BidVolume).Index(-1).TypeConverter<NullableIntConverter>();
-            Map(m => m.AskVolume).Index(-1).TypeConverter<NullableIntConverter>();
-            Map(m => m.ImpVolatility).Index(-1).TypeConverter<NullableDoubleConverter>();
-            Map(m => m.OpenInterest).Index(-1).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.Symbol);
+            Map(m => m.EventTime).TypeConverter<DateTimeWithOffsetConverter>();
+            Map(m => m.Time).TypeConverter<DateTimeWithOffsetConverter>();
+            Map(m => m.Sequence);
+            Map(m => m.Count).TypeConverter<NullableIntConverter>();
+            Map(m => m.Open).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.High).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.Low).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.Close).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.Volume).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.VWAP).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.BidVolume).TypeConverter<NullableIntConverter>();
+            Map(m => m.AskVolume).TypeConverter<NullableIntConverter>();
+            Map(m => m.ImpVolatility).TypeConverter<NullableDoubleConverter>();
+            Map(m => m.OpenInterest).TypeConverter<NullableDoubleConverter>();
         }
 
         public class NullableIntConverter : Int32Converter
@@ -83,9 +83,10 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.MapHeaders
                     var dateTimeString = text;
                     var offset = "";
 
-                    // Only a 12-character suffix that starts with a sign is split off as an
-                    // offset.
-                    if (text.Length > 12 && (text[text.Length - 12] == '+' || text[text.Length - 12] == '-'))
+                    // Only a 12-character suffix that follows the 19 characters of date and time
+                    // and starts with a sign is split off as an offset (a shorter text's dashes
+                    // are the date's own).
+                    if (text.Length >= 19 + 12 && (text[text.Length - 12] == '+' || text[text.Length - 12] == '-'))
                     {
                         dateTimeString = text.Substring(0, text.Length - 12);
                         offset = text.Substring(text.Length - 12);
@@ -109,8 +110,9 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.MapHeaders
                             }
                             else if (offset.Length == 12 && (offset[0] == '+' || offset[0] == '-'))
                             {
+                                // Sign, hours in four digits, and minutes in the last four.
                                 int hours = int.Parse(offset.Substring(1, 4));
-                                int minutes = int.Parse(offset.Substring(13, 4));
+                                int minutes = int.Parse(offset.Substring(8, 4));
                                 var timeSpan = new TimeSpan(hours, minutes, 0);
 
                                 if (offset[0] == '-')
