@@ -12,6 +12,7 @@ using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Models;
 using Quasania.Core.DataProviders.Okx.Models.WebSockets;
 using Quasania.Core.DataProviders.Okx.Enums;
+using MarketType = Quasania.Core.DataProviders.Okx.Enums.MarketType;
 using Quasania.Core.DataProviders.Utility;
 using WebSocketSharp;
 using Timer = System.Timers.Timer;
