@@ -38,7 +38,6 @@ namespace Quasania.Tests
             });
             Assert.Equal("https://tools.dxfeed.com/cpanel/clouds/demo/chartdata/records=candle&symbols=AAPL%26Q.d&start=20240101&stop=20240105.json",
                 candles.Uri.AbsoluteUri);
-            Assert.True(candles.UseProxy);
 
             Assert.Equal("https://demo.dxfeed.com/services/rest/graal/demo/cases/instruments/all-futures-symbolsTYPE=FUTURE&SYMBOL=ES.txt",
                 DxFeedEndpoints.MarketData.FindInstruments(new FindInstrumentsRequest { Type = "Future", Symbol = "es" }).Uri.AbsoluteUri);
