@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -46,6 +47,9 @@ namespace Quasania.Core.DataProviders.Common
             FillTypes();
         }
 
+        /// <summary>Raised after the search text or the type changed the filtered list.</summary>
+        public event EventHandler FilterChanged;
+
         #region Properties
 
         public ConnectionBase Connection { get; }
@@ -63,7 +67,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _instrument = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -74,7 +78,7 @@ namespace Quasania.Core.DataProviders.Common
             {
                 _selectedType = value;
                 OnPropertyChanged();
-                FilterChanged();
+                OnFilterChanged();
             }
         }
 
@@ -154,16 +158,22 @@ namespace Quasania.Core.DataProviders.Common
 
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
-        /// <summary>Applies the search text and type again.</summary>
-        protected void FilterChanged()
+        /// <summary>Applies the search text and type again and raises FilterChanged.</summary>
+        protected void OnFilterChanged()
         {
             InstrumentsView?.Refresh();
+            FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>The provider's own data of an instrument, kept in Instrument.ProviderData.</summary>
+        /// <summary>
+        /// The provider's own data of an instrument, kept in Instrument.ProviderData as XML, the
+        /// form the clients read it back in (XmlSerializer of the provider's instrument type).
+        /// </summary>
         protected string Serialize(object providerData)
         {
-            return JsonConvert.SerializeObject(providerData);
+            using var writer = new System.IO.StringWriter();
+            new System.Xml.Serialization.XmlSerializer(providerData.GetType()).Serialize(writer, providerData);
+            return writer.ToString();
         }
 
         #endregion
