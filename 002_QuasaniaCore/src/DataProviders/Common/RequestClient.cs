@@ -179,9 +179,16 @@ namespace Quasania.Core.DataProviders.Common
             }
             if (headers != null)
             {
-                // Per-request headers win over the ones set once for the client.
+                // Per-request headers win over the ones set once for the client; a content header
+                // (Content-Type) goes with the body.
                 foreach (var header in headers)
                 {
+                    if (header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    {
+                        content?.Headers.Remove(header.Key);
+                        content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        continue;
+                    }
                     message.Headers.Remove(header.Key);
                     message.Headers.TryAddWithoutValidation(header.Key, header.Value);
                 }
