@@ -1,12 +1,10 @@
 using Quasania.Core.Classes;
-using Quasania.Core.Common.Interfaces;
 using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.BitStamp.Models;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.Models;
-using Quasania.Core.Encryption;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using O.AI;

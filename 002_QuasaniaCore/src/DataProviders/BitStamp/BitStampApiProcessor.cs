@@ -206,6 +206,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                     break;
                 }
                 case EndpointSecurityType.Signed:
+                case EndpointSecurityType.Trade:
                 {
                     var response = await RequestClient.PostRequest(endpoint.Uri, content, headers).ConfigureAwait(false);
                     item2 = await ProcessResponse<T>(response, endpoint.ToString(), Key).ConfigureAwait(false);

@@ -23,9 +23,9 @@ using Quasania.Core.DataProviders.BitStamp.Models.Request;
 using Quasania.Core.DataProviders.BitStamp.Models.Response;
 using Quasania.Core.DataProviders.BitStamp.WebSockets;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Response;
-using Quasania.Core.DataProviders.Bybit.Extensions;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
+using Quasania.Core.DataProviders.Common.Enums;
 using Quasania.Core.DataProviders.Common.Interfaces;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Request;
@@ -393,7 +393,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// Keeps only instruments whose Trading field equals "true" and that have a ticker with the
+        /// Keeps only instruments whose Trading field equals "Enabled" and that have a ticker with the
         /// same pair name. The ticker's open price decides the tick size. On any error, the
         /// instruments gathered so far are returned and the error is only written to the console.
         /// </summary>
@@ -408,7 +408,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                 var tickers = await GetMultipleTickers(request);
 
                 foreach (var instrument in instrumentsList
-                             .Where(x => x.Trading == true.ToString().ToLower()).ToList())
+                             .Where(x => x.Trading == "Enabled").ToList())
                 {
                     if (tickers.Any(x => x.Pair == instrument.Name))
                     {
@@ -445,7 +445,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                 {
                     Symbol = item.Pair,
                     MarketType = item.MarketType.ToLower() ==
-                                 EnumExtensions.GetEnumMemberValue(BitStampMarketType.Spot).ToLower()
+                                 EnumHelper.GetEnumMemberAttrValue(BitStampMarketType.Spot).ToLower()
                         ? BitStampMarketType.Spot
                         : BitStampMarketType.Futures,
                     LastPrice = item.Last,
@@ -463,6 +463,24 @@ namespace Quasania.Core.DataProviders.BitStamp
             return await _apiProcessor.ProcessGetRequest<List<BitStampTickerResponseItem>>(
                 BitStampEndpoints.Tickers(),
                 (int)Endpoints.GetInstruments, "MultipleTickers");
+        }
+
+        /// <summary>
+        /// Candles of a BitStampCandleStickRequest, oldest first; any other request gives an empty
+        /// answer.
+        /// </summary>
+        public override async Task<IResponse> GetHistoricalData(IRequest request)
+        {
+            var response = new HistoricalDataResponse { IsSucceed = true };
+
+            if (request is BitStampCandleStickRequest candleStickRequest)
+            {
+                var candles = await GetCandleSticks(candleStickRequest);
+                response.Candles = (candles?.Data?.OHLC ?? new List<BitStampCandleStickResponseItem>())
+                    .OrderBy(x => x.Time).Cast<IHistoricalCandle>().ToList();
+            }
+
+            return response;
         }
 
         private async Task<BitStampCandleStickResponseWrapper> GetCandleSticks(
@@ -575,12 +593,11 @@ namespace Quasania.Core.DataProviders.BitStamp
 
         /// <summary>
         /// The limit is fixed at 1000, so the clamp below only matters if that value changes.
-        /// myParams must be a DataSeriesParamsViewModel, or the MarketSymbol line throws.
         /// </summary>
         public override IRequest GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate,
             DateTime endDate)
         {
-            var myParams = dataSeriesParams as DataSeriesParamsViewModel;
+            var myParams = dataSeriesParams;
 
             var bitStampRequest = new BitStampCandleStickRequest
             {
@@ -589,7 +606,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                 EndTime = endDate,
                 Category = dataSeriesParams.SelectedType,
                 Granularity = ConvertDataSeriesToInterval(dataSeriesParams.DataSeriesValue,
-                    dataSeriesParams.DataSeriesType.ToAbbr()),
+                    EnumHelper.ToAbbr(dataSeriesParams.DataSeriesType)),
                 Limit = 1000,
                 MarketSymbol =
                     GetMarketSymbol(myParams.Instrument.ProviderData)
@@ -625,7 +642,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         /// </summary>
         public override IRequest GetDepthDataRequest(DataSeriesParams dataSeriesParams)
         {
-            var myParams = dataSeriesParams as DataSeriesParamsViewModel;
+            var myParams = dataSeriesParams;
 
             var instrument = dataSeriesParams.Instrument;
 
@@ -1004,6 +1021,48 @@ namespace Quasania.Core.DataProviders.BitStamp
                     endpoint.Uri.Query, guid.ToString(), time, "Order",
                     listOfParameters);
 
+
+            return await _apiProcessor.ProcessPostRequest<BitStampOpenOrdersResponseItem>(endpoint,
+                (int)Endpoints.GetInstruments,
+                new FormUrlEncodedContent(listOfParameters),
+                message, guid.ToString(), time.ToString());
+        }
+
+        /// <summary>
+        /// The buy side of SendSellLimitOrderToBroker, to the buy limit endpoint; the form is signed
+        /// with the Content-Type that the processor sends for it.
+        /// </summary>
+        private async Task<BitStampOpenOrdersResponseItem> SendBuyLimitOrderToBroker(Order o,
+            ITradingOptions tradingData = null)
+        {
+            var futTradingOptions = tradingData as CommonTradingOptions;
+
+            if (o.QntType == QntType.Shares)
+            {
+                o.QuoteQuantity = o.Quantity * GetOrderPrice(o);
+            }
+
+            var orderRequest = new BitStampLimitOrderRequest
+            {
+                Amount = Convert.ToDouble(Convert.ToDecimal(o.QntType == QntType.Shares
+                    ? Math.Round(o.Quantity, 5)
+                    : GetQuoteValue(o, o.Instrument.Type))),
+                ClientOrderId = o.Guid,
+                Price = o.LimitPrice,
+                ActivationPrice = o.StopPrice,
+                StopPrice = o.StopPrice,
+                IocOrder = futTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel,
+                FokOrder = futTradingOptions.TimeInForce == TimeInForce.FillOrKill,
+                MokOrder = futTradingOptions.PostOnly
+            };
+
+            var guid = Guid.NewGuid();
+            var time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            var endpoint = BitStampEndpoints.BuyLimitOrder(GetMarketSymbol(o.Instrument.ProviderData));
+            var listOfParameters = ToDictionary(orderRequest);
+
+            var message = Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath, endpoint.Uri.Query,
+                guid.ToString(), time, "application/x-www-form-urlencoded", listOfParameters);
 
             return await _apiProcessor.ProcessPostRequest<BitStampOpenOrdersResponseItem>(endpoint,
                 (int)Endpoints.GetInstruments,
@@ -1392,7 +1451,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                 BaseAssetPrecision = item.BaseDecimals,
                 QuotePrecision = item.CounterDecimals,
                 Type = item.MarketType.ToLower() ==
-                       EnumExtensions.GetEnumMemberValue(BitStampMarketType.Spot).ToLower()
+                       EnumHelper.GetEnumMemberAttrValue(BitStampMarketType.Spot).ToLower()
                     ? BitStampMarketType.Spot
                     : BitStampMarketType.Futures,
                 MinLotSize = 1 / Math.Pow(10, item.BaseDecimals),

@@ -60,7 +60,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
         #region Public/Market info
 
-        public static EndpointData Instruments(bool isTestMode)
+        public static EndpointData Instruments(bool isTestMode = false)
         {
             var endpoint = new EndpointData();
             endpoint.Uri = new Uri(ProductionDomian + "/markets");
@@ -70,7 +70,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             return endpoint;
         }
 
-        public static EndpointData Tickers(bool isTestMode)
+        public static EndpointData Tickers(bool isTestMode = false)
         {
             var endpoint = new EndpointData();
             endpoint.Uri = new Uri(ProductionDomian + "/ticker");
@@ -80,7 +80,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             return endpoint;
         }
 
-        public static EndpointData OrderBook(string symbol, bool isTestMode)
+        public static EndpointData OrderBook(string symbol, bool isTestMode = false)
         {
             var endpoint = new EndpointData();
             // The symbol is appended as a path segment without encoding, so it must already be in
@@ -96,7 +96,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         /// The request must be a BitStampCandleStickRequest; any other IRequest makes args null and
         /// the Uri line throws a NullReferenceException.
         /// </summary>
-        public static EndpointData CandleSticks(IRequest request, bool isTestMode)
+        public static EndpointData CandleSticks(IRequest request, bool isTestMode = false)
         {
             var args = request as BitStampCandleStickRequest;
             var endpoint = new EndpointData();
@@ -115,14 +115,14 @@ namespace Quasania.Core.DataProviders.BitStamp
         /// Account, token and order endpoints use Trade security and POST, so callers sign them
         /// with the account's credentials.
         /// </summary>
-        public static EndpointData AccountBalances(bool isTestMode) => new EndpointData 
+        public static EndpointData AccountBalances(bool isTestMode = false) => new EndpointData 
         {
             Uri = new Uri($"{ProductionDomian}/balance/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData WebSocketToken(bool isTestMode) => new EndpointData
+        public static EndpointData WebSocketToken(bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/web_socket_token/"),
             SecurityType = EndpointSecurityType.Trade,
@@ -132,7 +132,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         #region API ORDERS
 
         #region List
-        public static EndpointData OpenOrders(bool isTestMode) => new EndpointData
+        public static EndpointData OpenOrders(bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/open_orders/all/"),
             SecurityType = EndpointSecurityType.Trade,
@@ -141,7 +141,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         #endregion List
 
         #region Status
-        public static EndpointData OpenOrder(bool isTestMode) => new EndpointData
+        public static EndpointData OpenOrder(bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/order_status/"),
             SecurityType = EndpointSecurityType.Trade,
@@ -154,42 +154,42 @@ namespace Quasania.Core.DataProviders.BitStamp
         /// Limit, instant and market orders differ only by the path segment between the side and
         /// the symbol, for example "/buy/instant/btcusd/".
         /// </summary>
-        public static EndpointData BuyLimitOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData BuyLimitOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/buy/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData BuyInstantOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData BuyInstantOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/buy/instant/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData BuyMarketOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData BuyMarketOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/buy/market/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData SellLimitOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData SellLimitOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/sell/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData SellInstantOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData SellInstantOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/sell/instant/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
             HttpMethod = HttpMethod.Post
         };
 
-        public static EndpointData SellMarketOrder(string marketSymbol, bool isTestMode) => new EndpointData
+        public static EndpointData SellMarketOrder(string marketSymbol, bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/sell/market/{marketSymbol}/"),
             SecurityType = EndpointSecurityType.Trade,
@@ -199,7 +199,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         #endregion Place Order
 
         #region Cancel Order
-        public static EndpointData CancelOrder(bool isTestMode) => new EndpointData
+        public static EndpointData CancelOrder(bool isTestMode = false) => new EndpointData
         {
             Uri = new Uri($"{ProductionDomian}/cancel_order/"),
             SecurityType = EndpointSecurityType.Trade,

@@ -45,9 +45,9 @@ namespace Quasania.Core.DataProviders.BitStamp
             InstrumentColumnCustomization = SystemOptions.Instance.ViewOptions["BitStampProvider"];
         }
 
-        protected override Model.Instrument ProviderInstrumentToInstrument(BitStampInstrumentViewModel providerInstrumentVm)
+        protected override Model.Model.Instrument ProviderInstrumentToInstrument(BitStampInstrumentViewModel providerInstrumentVm)
         {
-            var result = new Model.Instrument
+            var result = new Model.Model.Instrument
             {
                 Symbol = providerInstrumentVm.MarketSymbol,
                 TradingHours = "",
@@ -60,7 +60,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                 Notional = providerInstrumentVm.Notional
             };
 
-            result.Type = TypeConvertTable.ContainsKey(providerInstrumentVm.Type) ? TypeConvertTable[providerInstrumentVm.Type] : providerInstrumentVm.Type.Description();
+            result.Type = TypeConvertTable.ContainsKey(providerInstrumentVm.Type) ? TypeConvertTable[providerInstrumentVm.Type] : EnumHelper.Description(providerInstrumentVm.Type);
             // Overwrites the culture-dependent TickSize string set above, so the stored increment
             // always uses a "." decimal separator.
             result.PriceIncrements = providerInstrumentVm.TickSize.ToString(CultureInfo.InvariantCulture);
@@ -80,7 +80,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             return defaultIns;
         }
 
-        public override Task<List<Model.Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
+        public override Task<List<Model.Model.Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
         {
             var marketType = BitStampMarketType.Spot;
 
@@ -96,7 +96,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             // Every item must be a BitStampInstrument or the cast throws; only instruments
             // matching both the market type and a listed symbol are kept.
             var instruments = insCollection.ConvertAll(p => (BitStampInstrument)p).Where(i => i.Type == marketType && symbolList.Contains(i.Symbol)).ToList();
-            var instrumentList = new List<Model.Instrument>();
+            var instrumentList = new List<Model.Model.Instrument>();
             foreach (var instrument in instruments)
             {
                 instrumentList.Add(ProviderInstrumentToInstrument(new BitStampInstrumentViewModel(instrument)));

@@ -2,12 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Quasania.Chart;
-using Quasania.Chart.Annotations;
+using Quasania.Core.Annotations;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.BitStamp.Enums;
 using Quasania.Core.DataProviders.BitStamp.Models;
 using Quasania.Core.DataProviders.Common.Models;
-using Quasania.Core.Global;
 using Quasania.Core.UI.Windows;
 
 namespace Quasania.Core.DataProviders.BitStamp

@@ -6,7 +6,6 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Request;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Response;
 using Quasania.Core.DataProviders.Utility;
-using Quasania.Core.UI.Models;
 using WebSocketSharp;
 
 namespace Quasania.Core.DataProviders.BitStamp.WebSockets
@@ -343,7 +342,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
                 }
                 catch (Exception ex)
                 {
-                    LogController.Print("Keep Alive - Socket Exception - " + ex.Message, toFile: true);
+                    LogController.Print("Keep Alive - Socket Exception - " + ex.Message, saveToFile: true);
                 }
             };
             _keepAliveTimer.Start();
@@ -430,7 +429,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
                 // time.
                 var verb = $"The BistStamp websocket instance was closed {socket.Id}, reason: {e.Reason}, code: {e.Code}";
 
-                LogController.Print(verb, toFile: true);
+                LogController.Print(verb, saveToFile: true);
                 this.CloseUserData();
             };
 
@@ -438,7 +437,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
             {
                 var verb = $"The BistStamp websocket instance errored {socket.Id}: {e.Message}, exception {e.Exception.Message}";
 
-                LogController.Print(verb, toFile: true);
+                LogController.Print(verb, saveToFile: true);
                 CloseUserData();
             };
 
@@ -449,7 +448,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
                 if (data.Level == LogLevel.Error || data.Message.Contains("certificate"))
                 {
                     
-                    LogController.Print($"Error! : {data.Message}", toFile: true);
+                    LogController.Print($"Error! : {data.Message}", saveToFile: true);
                 }
             };
 

@@ -1,4 +1,3 @@
-using Quasania.Core.DataProviders.BitStamp.Adapters;
 using Quasania.Core.DataProviders.BitStamp.Models.Response;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Response;
 using Quasania.Core.DataProviders.Interfaces;
