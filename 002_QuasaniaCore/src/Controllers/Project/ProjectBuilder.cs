@@ -34,11 +34,11 @@ namespace Quasania.Core.Controllers.Project
 
         public ProjectBuilder()
         {
-            _drawableClassName = nameof(DrawableClassAttribute);
+            // Attributes are matched by the name as written in source ([DrawableClass],
+            // [QuasaniaProperty]), so the Attribute suffix is removed.
+            _drawableClassName = nameof(DrawableClassAttribute).Replace("Attribute", "");
 
-            // The prefix is removed because attributes are matched by the name as written in
-            // source, which is compared against this value.
-            _propertyAttributeName = nameof(QuasaniaPropertyAttribute).Replace("Quasania", "");
+            _propertyAttributeName = nameof(QuasaniaPropertyAttribute).Replace("Attribute", "");
 
             _files = new List<string>();
         }
@@ -73,8 +73,8 @@ namespace Quasania.Core.Controllers.Project
 
                     CompilationUnitSyntax root = syntaxTree.GetCompilationUnitRoot();
 
-                    // A class counts as drawable only if one of its base types is written exactly
-                    // as the drawable class name; a qualified or aliased base name does not match.
+                    // A class counts as drawable only if it carries [DrawableClass] written exactly
+                    // so; a qualified or aliased attribute name does not match.
                     List<ClassDeclarationSyntax> classDeclarations = root.DescendantNodes().OfType<ClassDeclarationSyntax>().Where(HasDrawableClassAttribute).ToList();
 
                     if (classDeclarations.Count == 0)
@@ -88,9 +88,8 @@ namespace Quasania.Core.Controllers.Project
                     {
                         string className = classDeclaration.Identifier.ToString();
 
-                        // Only properties whose attribute list names the property attribute
-                        // without its prefix are collected, so a class with none of them produces
-                        // no generated code.
+                        // Only properties whose attribute list names [QuasaniaProperty] are
+                        // collected, so a class with none of them produces no generated code.
                         List<PropertyDeclarationSyntax> publicMethods = classDeclaration.DescendantNodes().OfType<PropertyDeclarationSyntax>().Where(HasQuasaniaPropertyAttribute).ToList();
 
                         if (publicMethods.Count > 0)
@@ -203,8 +202,8 @@ using System.Reflection;
                         new CSharpCompilationOptions(
                             outputKind: OutputKind.DynamicallyLinkedLibrary,
                             optimizationLevel: _configuration == "Release"
-                                ? OptimizationLevel.Debug
-                                : OptimizationLevel.Release)
+                                ? OptimizationLevel.Release
+                                : OptimizationLevel.Debug)
                             .WithPlatform(Platform.AnyCpu));
 
             string dllPath = Path.Combine(tempFolderPath, _assemblyName + ".dll");
@@ -247,6 +246,17 @@ using System.Reflection;
             return _emitResult;
         }
 
+        /// <summary>
+        /// Copies a built file to where the terminal loads it from (the build controller loads it
+        /// from its bytes, so the file stays free to be replaced), creating the folder if needed.
+        /// </summary>
+        private void WriteNewAssemblyToTerminal(string sourcePath, string destinationPath)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(destinationPath)));
+
+            File.Copy(sourcePath, destinationPath, true);
+        }
+
         private void DeleteUniqueTemporaryFiles(string tempFolderPath)
         {
             try
@@ -286,8 +296,8 @@ using System.Reflection;
                 new CSharpCompilationOptions(
                         OutputKind.DynamicallyLinkedLibrary,
                         optimizationLevel: _configuration == "Release"
-                            ? OptimizationLevel.Debug
-                            : OptimizationLevel.Release)
+                            ? OptimizationLevel.Release
+                            : OptimizationLevel.Debug)
                 .WithPlatform(Platform.AnyCpu));
 
             if (File.Exists(_outputPath))
@@ -988,12 +998,7 @@ using System.Reflection;
 
         private bool HasDrawableClassAttribute(ClassDeclarationSyntax classDeclaration)
         {
-            return classDeclaration.BaseList != null && classDeclaration.BaseList.Types.Any(IsDrawableBase);
-        }
-
-        private bool IsDrawableBase(BaseTypeSyntax baseType)
-        {
-            return baseType.Type.ToString() == _drawableClassName;
+            return classDeclaration.AttributeLists.Any(list => list.Attributes.Any(attr => attr.Name.ToString() == _drawableClassName));
         }
 
         private bool HasQuasaniaPropertyAttribute(PropertyDeclarationSyntax methodDeclaration)
