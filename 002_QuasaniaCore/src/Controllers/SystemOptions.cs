@@ -18,6 +18,8 @@ namespace Quasania.Core.Controllers
         #region Codes
 
         private const string PathToProjectCode = "CstPrjPath";
+        private const string PathToProjectDllCode = "CstPrjDllPath";
+        private const string CompileDebugCode = "CompileDebug";
         private const string TimeZoneCode = "TimeZone";
         private const string LanguageCode = "Language";
         private const string LogInFileCode = "LogInFile";
@@ -59,6 +61,22 @@ namespace Quasania.Core.Controllers
         {
             get => GetString(PathToProjectCode);
             set => SetString(PathToProjectCode, value);
+        }
+
+        /// <summary>
+        /// Where the compiled custom project is written; empty means bin/Quasania.Custom.dll in the
+        /// project folder.
+        /// </summary>
+        public string PathToProjectDll
+        {
+            get => GetString(PathToProjectDllCode);
+            set => SetString(PathToProjectDllCode, value);
+        }
+
+        public bool CompileDebug
+        {
+            get => GetBool(CompileDebugCode);
+            set => SetBool(CompileDebugCode, value);
         }
 
         /// <summary>
