@@ -21,6 +21,7 @@ namespace Quasania.Custom.Indicators.Default
     /// +DI = 100 * +DM / TR, -DI = 100 * -DM / TR, DX = 100 * |+DI - -DI| / (+DI + -DI), and ADX is the
     /// running mean of DX over the first Period bars, then ((Period - 1) * ADX + DX) / Period.
     /// </summary>
+    [DrawableClass]
     public class ADXSuit : Indicator
     {
         /// <summary>

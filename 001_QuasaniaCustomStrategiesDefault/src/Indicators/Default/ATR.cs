@@ -18,6 +18,7 @@ namespace Quasania.Custom.Indicators.Default
     /// |low - previous close| (high - low on the first bar); the ATR is their running mean over the
     /// first Period bars, then Wilder's average: ((Period - 1) * previous ATR + TR) / Period.
     /// </summary>
+    [DrawableClass]
     public class ATR : Indicator
     {
         private const string IndicatorName = "ATR";

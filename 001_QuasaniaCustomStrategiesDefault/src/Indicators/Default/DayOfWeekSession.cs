@@ -22,6 +22,7 @@ namespace Quasania.Custom.Indicators.Default
     /// first open. With ExtendTradingPeriod, LastUpper and LastLower carry the previous session's
     /// range (0 otherwise).
     /// </summary>
+    [DrawableClass]
     public class DayOfWeekSession : Indicator
     {
         private const string IndicatorName = "Day Of Week Session";

@@ -17,6 +17,7 @@ namespace Quasania.Custom.Indicators.Default
     /// Exponential moving average: MA = k * input + (1 - k) * previous MA with k = 2 / (Period + 1),
     /// starting from the first input value.
     /// </summary>
+    [DrawableClass]
     public class EMA : Indicator
     {
         private const string IndicatorName = "EMA";
@@ -77,7 +78,10 @@ namespace Quasania.Custom.Indicators
     {
         public EMA EMA(ISeries<double> Input, int Period, ScriptOptions Options = null)
         {
-            return AddIndicator(new EMA(), Input, Options, indicator => indicator.Period = Period);
+            return AddIndicator(new EMA(), Input, Options, indicator =>
+            {
+                indicator.Period = Period;
+            });
         }
 
         public EMA EMA(int Period, ScriptOptions Options = null)

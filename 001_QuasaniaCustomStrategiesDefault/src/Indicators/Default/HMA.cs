@@ -16,6 +16,7 @@ namespace Quasania.Custom.Indicators.Default
     /// <summary>
     /// Hull moving average: the WMA over floor(sqrt(Period)) bars of 2 * WMA(Period / 2) - WMA(Period).
     /// </summary>
+    [DrawableClass]
     public class HMA : Indicator
     {
         private const string IndicatorName = "HMA";

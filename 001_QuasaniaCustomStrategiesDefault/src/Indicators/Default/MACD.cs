@@ -19,6 +19,7 @@ namespace Quasania.Custom.Indicators.Default
     /// Average, its signal line, is the EMA(Smooth) of MACDValues. Each EMA starts from its first
     /// value.
     /// </summary>
+    [DrawableClass]
     public class MACD : Indicator
     {
         private const string IndicatorName = "MACD";

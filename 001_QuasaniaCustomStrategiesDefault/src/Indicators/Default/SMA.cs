@@ -17,6 +17,7 @@ namespace Quasania.Custom.Indicators.Default
     /// Simple moving average: the mean of the last Period input values (of all values so far while
     /// there are fewer).
     /// </summary>
+    [DrawableClass]
     public class SMA : Indicator
     {
         private const string IndicatorName = "SMA";

@@ -17,6 +17,7 @@ namespace Quasania.Custom.Indicators.Default
     /// Weighted moving average: the last Period input values weighted Period, Period - 1, ..., 1
     /// from the newest (over all values so far while there are fewer).
     /// </summary>
+    [DrawableClass]
     public class WMA : Indicator
     {
         private const string IndicatorName = "WMA";
