@@ -40,6 +40,12 @@ namespace Quasania
 
             MainWindow = new MainWindow();
             MainWindow.Show();
+
+            // The user's CompileOnStart: the custom project is compiled in the background.
+            if (BuildController.Instance.CompileOnStart)
+            {
+                Task.Run(((MainWindow)MainWindow).CompileCustomProject);
+            }
         }
     }
 }

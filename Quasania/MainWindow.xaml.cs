@@ -56,6 +56,24 @@ namespace Quasania
             }
         }
 
+        private void CompileCustomProject_Click(object sender, RoutedEventArgs e)
+        {
+            Task.Run(CompileCustomProject);
+        }
+
+        /// <summary>
+        /// Compiles the custom project (CstPrjPath) and loads it; errors go to the log, and so do the
+        /// strategies of a successful build.
+        /// </summary>
+        public void CompileCustomProject()
+        {
+            LogController.Print("Compiling the custom project...");
+            if (BuildController.Instance.Compile())
+            {
+                LogController.Print("Custom project compiled. Strategies: " + string.Join(", ", BuildController.Instance.Strategies.Select(type => type.Name)));
+            }
+        }
+
         /// <summary>
         /// Sends a test alert to the configured account through the configured SMTP server.
         /// </summary>
