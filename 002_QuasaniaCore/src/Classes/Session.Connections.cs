@@ -4,9 +4,11 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
+using Quasania.Core.Attributes;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
+using Quasania.DB.DAL.Repositories.Connections;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.Classes
@@ -90,21 +92,15 @@ namespace Quasania.Core.Classes
                 return null;
             }
 
-            var type = GetTypeByName($"Quasania.Core.DataProviders.{code}.{code}");
-            if (type == null || !typeof(ConnectionBase).IsAssignableFrom(type) || type.IsAbstract)
+            var type = GetConnectionType(code);
+            if (type == null)
             {
                 return null;
             }
 
-            var optionsType = GetTypeByName($"Quasania.Core.DataProviders.{code}.{code}ConnectionOptions");
-            if (optionsType == null || !typeof(ConnectionOptionsBase).IsAssignableFrom(optionsType))
-            {
-                optionsType = typeof(ConnectionOptionsBase);
-            }
-
-            var options = (ConnectionOptionsBase)Activator.CreateInstance(optionsType);
+            var options = CreateOptions(row.DataProvider);
+            var optionsType = options.GetType();
             options.Name = row.Name;
-            options.DataProvider = row.DataProvider.Name;
             options.DataProviderId = row.DataProviderId;
             foreach (var option in row.Options)
             {
@@ -121,6 +117,94 @@ namespace Quasania.Core.Classes
             connection.Name = row.Name;
             connection.Options = options;
             return connection;
+        }
+
+        /// <summary>
+        /// The seeded data providers that have a connection class, by name: those a new connection
+        /// can be made for.
+        /// </summary>
+        public List<DataProvider> GetDataProviders()
+        {
+            using var context = DbContextFactory.GetContext();
+            return context.DataProviders.OrderBy(a => a.Name).AsEnumerable()
+                .Where(a => GetConnectionType(a.Code) != null)
+                .ToList();
+        }
+
+        /// <summary>
+        /// The data provider's {Code}ConnectionOptions (ConnectionOptionsBase where it has none),
+        /// named after the provider.
+        /// </summary>
+        public static ConnectionOptionsBase CreateOptions(DataProvider provider)
+        {
+            var optionsType = GetTypeByName($"Quasania.Core.DataProviders.{provider.Code}.{provider.Code}ConnectionOptions");
+            if (optionsType == null || !typeof(ConnectionOptionsBase).IsAssignableFrom(optionsType))
+            {
+                optionsType = typeof(ConnectionOptionsBase);
+            }
+
+            var options = (ConnectionOptionsBase)Activator.CreateInstance(optionsType);
+            options.Name = provider.Name;
+            options.DataProvider = provider.Name;
+            options.DataProviderId = provider.Id;
+            return options;
+        }
+
+        /// <summary>
+        /// The check of InstrumentParamWindow: true (not to be saved) when the options have no name
+        /// or the name of a configured connection.
+        /// </summary>
+        public bool IsInvalidConnection(object options)
+        {
+            var name = (options as ConnectionOptionsBase)?.Name?.Trim();
+            return string.IsNullOrEmpty(name) || ConfiguredConnections.Any(a => a.Name == name);
+        }
+
+        /// <summary>
+        /// Stores a new connection of the options' data provider with its options marked
+        /// CustomConnectionOption (as invariant text), then makes it as ConfiguredConnections makes
+        /// a stored one and adds it to them.
+        /// </summary>
+        public ConnectionBase AddConnection(ConnectionOptionsBase options)
+        {
+            // Loaded before the row is stored, so the new connection is not loaded with them.
+            var configured = ConfiguredConnections;
+            Connection row;
+            DbSemaphoreSlim.Wait();
+            try
+            {
+                using var context = DbContextFactory.GetContext();
+                var connections = new ConnectionRepository(context);
+                row = new Connection { Name = options.Name.Trim(), DataProviderId = options.DataProviderId };
+                connections.Add(row);
+                context.SaveChanges();
+
+                var optionRows = new ConnectionOptionRepository(context);
+                foreach (var property in options.GetType().GetProperties().Where(a => a.IsDefined(typeof(CustomConnectionOptionAttribute), true)))
+                {
+                    var value = Convert.ToString(property.GetValue(options), CultureInfo.InvariantCulture);
+                    optionRows.Add(new ConnectionOption { ConnectionId = row.Id, Name = property.Name, Value = value });
+                }
+                context.SaveChanges();
+                row = connections.GetById(row.Id).Result;
+            }
+            finally
+            {
+                DbSemaphoreSlim.Release();
+            }
+
+            var connection = CreateConnection(row);
+            if (connection != null)
+            {
+                configured.Add(connection);
+            }
+            return connection;
+        }
+
+        private static Type GetConnectionType(string code)
+        {
+            var type = GetTypeByName($"Quasania.Core.DataProviders.{code}.{code}");
+            return type == null || !typeof(ConnectionBase).IsAssignableFrom(type) || type.IsAbstract ? null : type;
         }
 
         /// <summary>

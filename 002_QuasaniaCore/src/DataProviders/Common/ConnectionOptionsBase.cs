@@ -1,10 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using Quasania.Core.ViewModels;
 
 namespace Quasania.Core.DataProviders.Common
 {
-    public class ConnectionOptionsBase : ICloneable
+    /// <summary>
+    /// A connection's options; a view model, so InstrumentParamWindow edits them.
+    /// </summary>
+    public class ConnectionOptionsBase : ViewModelBase, ICloneable
     {
 
         [Display(Name = "Name", GroupName = "Main", Order = 1)]

@@ -27,5 +27,13 @@ namespace Quasania.DB.DAL.Repositories
         {
             return DbSet.Where(predicate);
         }
+
+        /// <summary>
+        /// Adds the entity to the context; the caller saves it.
+        /// </summary>
+        public void Add(T entity)
+        {
+            DbSet.Add(entity);
+        }
     }
 }
