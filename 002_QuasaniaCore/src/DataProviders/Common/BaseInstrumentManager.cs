@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
 using System.Xml.Serialization;
 using Quasania.Core.Classes;
+using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.ViewModels;
 using Quasania.Model.Model;
@@ -41,6 +43,9 @@ namespace Quasania.Core.DataProviders.Common
         /// <summary>Raised after the search text or the type filtered the list again.</summary>
         public event EventHandler FilterChanged;
 
+        /// <inheritdoc />
+        public event InstrumentsAdded InstrumentsAdded;
+
         protected BaseInstrumentManager(ConnectionBase connection)
         {
             Connection = connection;
@@ -49,6 +54,9 @@ namespace Quasania.Core.DataProviders.Common
             InstrumentsView.Filter = FilterInstrument;
             _instrument = _findHint;
             FillTypes();
+            FetchCommand = new OperationCommand(_ => Run(FetchInstruments));
+            AddCommand = new OperationCommand(_ => Run(() => AddInstruments(new[] { SelectedInstrument })));
+            AddAllCommand = new OperationCommand(_ => Run(() => AddInstruments(InstrumentsView.Cast<TVm>().ToList())));
         }
 
         #region Properties
@@ -132,6 +140,15 @@ namespace Quasania.Core.DataProviders.Common
             set { _instrumentColumnCustomization = value; OnPropertyChanged(); }
         }
 
+        /// <summary>The view's Fetch: FetchInstruments.</summary>
+        public OperationCommand FetchCommand { get; }
+
+        /// <summary>The view's Add: stores the selected instrument.</summary>
+        public OperationCommand AddCommand { get; }
+
+        /// <summary>The view's Add all: stores the instruments the filter shows.</summary>
+        public OperationCommand AddAllCommand { get; }
+
         #endregion
 
         #region Methods
@@ -159,6 +176,18 @@ namespace Quasania.Core.DataProviders.Common
 
         protected abstract Instrument ProviderInstrumentToInstrument(TVm providerInstrumentVm);
 
+        /// <summary>
+        /// Stores the provider instruments for the connection (those it lacks) and raises
+        /// InstrumentsAdded with them.
+        /// </summary>
+        public async Task AddInstruments(IEnumerable<TVm> providerInstruments)
+        {
+            var instruments = providerInstruments.Where(a => a != null).Select(ProviderInstrumentToInstrument).ToList();
+            var added = await Connection.AddInstruments(instruments);
+            Message = added.Count + " instruments added";
+            InstrumentsAdded?.Invoke(added);
+        }
+
         /// <summary>Applies the search text and type again and raises FilterChanged.</summary>
         protected void OnFilterChanged()
         {
@@ -175,6 +204,20 @@ namespace Quasania.Core.DataProviders.Common
             using var writer = new StringWriter();
             new XmlSerializer(providerData.GetType()).Serialize(writer, providerData);
             return writer.ToString();
+        }
+
+        /// <summary>A command's work; a failure goes to the log.</summary>
+        private async void Run(Func<Task> action)
+        {
+            try
+            {
+                await action();
+            }
+            catch (Exception ex)
+            {
+                Message = ex.Message;
+                LogController.Print(ex.Message);
+            }
         }
 
         #endregion

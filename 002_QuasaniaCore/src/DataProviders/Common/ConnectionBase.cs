@@ -145,6 +145,36 @@ namespace Quasania.Core.DataProviders.Common
             await Store(instruments);
         }
 
+        /// <summary>
+        /// Stores the instruments under this connection, leaving out those it holds already (by
+        /// symbol and type); gives the ones stored.
+        /// </summary>
+        public async Task<List<Instrument>> AddInstruments(List<Instrument> instruments)
+        {
+            List<Instrument> added;
+            await Session.DbSemaphoreSlim.WaitAsync();
+            try
+            {
+                using var context = Session.Instance.DbContextFactory.GetContext();
+                var stored = context.Instruments.Where(a => a.ConnectionId == Id).Select(a => new { a.Symbol, a.Type }).ToList();
+                added = instruments.Where(a => !stored.Any(b => b.Symbol == a.Symbol && b.Type == a.Type))
+                    .GroupBy(a => new { a.Symbol, a.Type })
+                    .Select(a => a.First())
+                    .ToList();
+            }
+            finally
+            {
+                Session.DbSemaphoreSlim.Release();
+            }
+
+            foreach (var instrument in added)
+            {
+                instrument.ConnectionId = Id;
+            }
+            await Store(added);
+            return added;
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -10,6 +10,9 @@ namespace Quasania.Core.DataProviders.Interfaces
     /// </summary>
     public interface IInstrumentManager
     {
+        /// <summary>Raised with the instruments the manager stored for its connection.</summary>
+        event InstrumentsAdded InstrumentsAdded;
+
         Task<List<Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null);
 
         List<string> GetDefaultInstruments();
