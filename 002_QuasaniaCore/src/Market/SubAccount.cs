@@ -15,6 +15,8 @@ namespace Quasania.Core.Market
 
         public IEnumerable<Asset> Assets => _assets.Values;
 
+        public IEnumerable<Position> Positions => _positions.Values;
+
         public bool ContainsAsset(string assetName)
         {
             return _assets.ContainsKey(assetName);

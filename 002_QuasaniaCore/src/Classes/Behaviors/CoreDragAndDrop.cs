@@ -66,7 +66,8 @@ public class ListViewColumnCustomizationBehavior : Behavior<ListView>
                 var column = new GridViewColumn
                 {
                     Header = item.Caption,
-                    Width = item.Width
+                    Width = item.Width,
+                    DisplayMemberBinding = new Binding(item.Name)
                 };
                 BindingOperations.SetBinding(column, GridViewColumn.WidthProperty, new Binding
                 {
