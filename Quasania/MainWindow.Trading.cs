@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using Quasania.Core.Classes;
@@ -150,7 +151,7 @@ namespace Quasania
         /// <summary>The column behaviour builds the order list's columns from the saved layout.</summary>
         private void OrdersList_Initialized(object sender, EventArgs e)
         {
-            Interaction.GetBehaviors(ordersList).Add(new ListViewColumnCustomizationBehavior { GridColumnCustomization = Trading.OrderColumns });
+            Interaction.GetBehaviors((ListView)sender).Add(new ListViewColumnCustomizationBehavior { GridColumnCustomization = Trading.OrderColumns });
         }
 
         #endregion

@@ -36,6 +36,7 @@ public class ListViewColumnCustomizationBehavior : Behavior<ListView>
     private void OnUnloaded(object sender, RoutedEventArgs e)
     {
         if (GridColumnCustomization != null) { GridColumnCustomization.ColumnsCollectionChanged -= ColumnLayoutReload; }
+        if (ui != null) { ui.Columns.CollectionChanged -= OnCollectionChanged; }
     }
 
 
@@ -46,7 +47,7 @@ public class ListViewColumnCustomizationBehavior : Behavior<ListView>
         if (AssociatedObject.View is GridView view)
         {
             ui = view;
-            FillTables();
+            ColumnLayoutReload(this, System.EventArgs.Empty);
             ui.Columns.CollectionChanged += OnCollectionChanged;
         }
     }
