@@ -176,14 +176,10 @@ namespace Quasania
             }
         }
 
-        /// <summary>Connects; a connected client's orders and account changes are followed.</summary>
+        /// <summary>Connects; the client's orders and account changes are followed.</summary>
         public async Task Connect(ConnectionBase connection)
         {
-            if (!await connection.Connect())
-            {
-                return;
-            }
-
+            // Followed before connecting: the open orders and positions come while it connects.
             var client = connection.Client;
             if (_subscribedClients.Add(client))
             {
@@ -199,6 +195,11 @@ namespace Quasania
                     }
                     RefreshAccount();
                 });
+            }
+
+            if (!await connection.Connect())
+            {
+                return;
             }
             LoadInstruments();
             RefreshAccount();
