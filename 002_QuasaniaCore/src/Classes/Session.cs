@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using AutoMapper;
+using Quasania.Core.DataProviders.Interfaces;
 using Quasania.DB.DAL;
 
 namespace Quasania.Core.Classes
@@ -85,6 +86,12 @@ namespace Quasania.Core.Classes
         public bool IsSubscribe { get; set; }
 
         public bool IsAdmin { get; set; }
+
+        /// <summary>
+        /// The terminal server's client (a ServerClient, made at start); its Token is the signed-in
+        /// user's, which the data server's client sends too.
+        /// </summary>
+        public IServerApiClient ServerApiClient { get; set; }
 
         #endregion
 

@@ -299,6 +299,7 @@ namespace Quasania.Core.DataProviders.DataServerApi
                     case EndpointSecurityType.ApiKey:
                     case EndpointSecurityType.Token:
                     case EndpointSecurityType.None:
+                    case EndpointSecurityType.Private:
                         response = await _requestClient.GetRequest(endpoint.Uri);
                         break;
 

@@ -95,9 +95,8 @@ namespace Quasania.Core.DataProviders.DataServerApi
                 DateEnd = dateEnd
             };
 
-            // The 5000 and the format string with path are passed straight to the processor; their
-            // meaning is defined there.
-            var response = await _apiProcessor.ProcessGetRequest<CandlesResponse>(DataServerEndpoints.Data.Candles(request), 5000, "VallaNex/GetCandles {0}", path);
+            // The answer is a zip of CSV files: the processor's "raw" reply unpacks it into path.
+            var response = await _apiProcessor.ProcessGetRequest<CandlesResponse>(DataServerEndpoints.Data.Candles(request), 5000, "raw", path);
 
             return response;
         }

@@ -252,6 +252,8 @@ public class ServerAPIProcessor : IAPIProcessor
                 case EndpointSecurityType.None:
                 case EndpointSecurityType.ApiKey:
                 case EndpointSecurityType.Token:
+                case EndpointSecurityType.Strong:
+                case EndpointSecurityType.ConditionalStrong:
                     response = await requestClient.GetRequest(endpoint.Uri);
                     break;
                 case EndpointSecurityType.Signed:
@@ -302,8 +304,9 @@ public class ServerAPIProcessor : IAPIProcessor
             return rdata;
         }
         HttpResponseMessage response ;
-        // POST accepts Signed, ApiKey and Token. The signed call does not send content, only the
-        // signed query.
+        // POST accepts Signed, ApiKey, Token and the terminal server's Strong and ConditionalStrong
+        // (the key or token header the client set). The signed call does not send content, only
+        // the signed query.
         switch (endpoint.SecurityType)
         {
             case EndpointSecurityType.Signed:
@@ -311,6 +314,8 @@ public class ServerAPIProcessor : IAPIProcessor
                 break;
             case EndpointSecurityType.ApiKey:
             case EndpointSecurityType.Token:
+            case EndpointSecurityType.Strong:
+            case EndpointSecurityType.ConditionalStrong:
                 response = await requestClient.PostRequest(endpoint.Uri, content);
                 break;
             case EndpointSecurityType.None:

@@ -8,10 +8,8 @@ using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.ServerApi.Models.Request;
 using Quasania.Core.DataProviders.ServerApi.Models.Response;
-using QuasaniaV2Client;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Utility;
-using Quasania.Core.TradesOrders;
 
 namespace Quasania.Core.DataProviders.ServerApi
 {
@@ -188,7 +186,7 @@ namespace Quasania.Core.DataProviders.ServerApi
             VersionResponse response;
             try
             {
-                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetVersion(request), HttpMethods.Get, content);
+                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetVersion(request), HttpMethods.Get);
             }
             catch (Exception)
             {
@@ -206,7 +204,7 @@ namespace Quasania.Core.DataProviders.ServerApi
             VersionResponse response;
             try
             {
-                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetExtensionVersion(request), HttpMethods.Get, content);
+                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetExtensionVersion(request), HttpMethods.Get);
             }
             catch (Exception)
             {
@@ -224,7 +222,7 @@ namespace Quasania.Core.DataProviders.ServerApi
             VersionResponse response;
             try
             {
-                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetUpdaterVersion(request), HttpMethods.Get, content);
+                response = await _apiProcessor.ProcessGetRequest<VersionResponse>(ServerEndpoints.Data.GetUpdaterVersion(request), HttpMethods.Get);
             }
             catch (Exception)
             {
@@ -271,7 +269,7 @@ namespace Quasania.Core.DataProviders.ServerApi
             CommonResponse response;
             try
             {
-                response = await _apiProcessor.ProcessGetRequest<CommonResponse>(ServerEndpoints.Data.GetLicense(request), HttpMethods.Get, content);
+                response = await _apiProcessor.ProcessGetRequest<CommonResponse>(ServerEndpoints.Data.GetLicense(request), HttpMethods.Get);
             }
             catch (Exception)
             {
@@ -293,7 +291,7 @@ namespace Quasania.Core.DataProviders.ServerApi
                 // Rate limiting is turned off so logout is not held back. The request client is
                 // shared, so it stays off for every later request.
                 _apiProcessor.RequestClient.SetRateLimiting(false);
-                response = await _apiProcessor.ProcessGetRequest<CommonResponse>(ServerEndpoints.Data.Logout(request), HttpMethods.Get, content);
+                response = await _apiProcessor.ProcessGetRequest<CommonResponse>(ServerEndpoints.Data.Logout(request), HttpMethods.Get);
             }
             catch (Exception)
             {
@@ -363,7 +361,7 @@ namespace Quasania.Core.DataProviders.ServerApi
             SendOrderResponse response;
             try
             {
-                response = await _apiProcessor.ProcessPostRequest<SendOrderResponse>(ServerEndpoints.Data.SendOrder(), HttpMethods.Post, content);
+                response = await _apiProcessor.ProcessPostRequest<SendOrderResponse>(ServerEndpoints.Data.SendOrder(request), HttpMethods.Post, content);
             }
             catch (Exception)
             {

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Serialization;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Interfaces;
-using Quasania.Core.DataProviders.ServerApi.Models.Common;
 using Quasania.Core.DataProviders.ServerApi.Models.Request;
 using Quasania.Core.DataProviders.ServerApi.Models.Response;
 
