@@ -13,6 +13,12 @@ namespace Quasania.Core.UI.Controls
         private const double MIN_WIDTH = 50;
         private const double MIN_SIZE = 45;
 
+        /// <summary>
+        /// The ring is drawn MIN_SIZE across around the middle of the MIN_WIDTH x MIN_HEIGHT canvas.
+        /// </summary>
+        private const double CenterRadius = MIN_WIDTH / 2;
+        private const double RingRadius = MIN_SIZE / 2;
+
         public int SegmentsCount
         {
             get { return (int)GetValue(SegmentsCountProperty); }
