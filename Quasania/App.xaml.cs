@@ -38,8 +38,17 @@ namespace Quasania
             }
             LogController.Print("Quasania started.");
 
+            // The server addresses (start argument --server) and client; the main window signs in.
+            ServerSession.Configure(e.Args);
+
             MainWindow = new MainWindow();
             MainWindow.Show();
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            ServerSession.Logout();
+            base.OnExit(e);
         }
     }
 }
