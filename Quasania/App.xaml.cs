@@ -38,6 +38,9 @@ namespace Quasania
             }
             LogController.Print("Quasania started.");
 
+            // The server addresses (start argument --server) and client; the main window signs in.
+            ServerSession.Configure(e.Args);
+
             MainWindow = new MainWindow();
             MainWindow.Show();
 
@@ -46,6 +49,12 @@ namespace Quasania
             {
                 Task.Run(((MainWindow)MainWindow).CompileCustomProject);
             }
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            ServerSession.Logout();
+            base.OnExit(e);
         }
     }
 }

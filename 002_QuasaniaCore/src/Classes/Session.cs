@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AutoMapper;
+using Quasania.Core.DataProviders.Interfaces;
 using Quasania.DB.DAL;
 
 namespace Quasania.Core.Classes
@@ -88,6 +89,12 @@ namespace Quasania.Core.Classes
         public bool IsSubscribe { get; set; }
 
         public bool IsAdmin { get; set; }
+
+        /// <summary>
+        /// The terminal server's client (a ServerClient, made at start); its Token is the signed-in
+        /// user's, which the data server's client sends too.
+        /// </summary>
+        public IServerApiClient ServerApiClient { get; set; }
 
         #endregion
 
