@@ -70,8 +70,11 @@ namespace Quasania.Core.DataCalc
 
         public IEnumerable<IRiskLevel> PainLevels { get; set; }
 
-        public async Task<StrategyRunResult> RunAsync(StrategyBase strategy, DataSeriesParams dataSeriesParams,
-                                                      Action<StrategyBase> setParameters = null, CancellationToken cancellationToken = default)
+        /// <summary>
+        /// Gives the strategy a fresh context on its data series and takes it through Created and
+        /// SetDefaults, so that its parameters hold their defaults; a run starts the same way.
+        /// </summary>
+        public DataCalcContext SetDefaults(StrategyBase strategy, DataSeriesParams dataSeriesParams)
         {
             DataCalcContext context = new DataCalcContext(Output)
             {
@@ -86,6 +89,13 @@ namespace Quasania.Core.DataCalc
 
             strategy.ChangeState(State.Created);
             strategy.ChangeState(State.SetDefaults);
+            return context;
+        }
+
+        public async Task<StrategyRunResult> RunAsync(StrategyBase strategy, DataSeriesParams dataSeriesParams,
+                                                      Action<StrategyBase> setParameters = null, CancellationToken cancellationToken = default)
+        {
+            DataCalcContext context = SetDefaults(strategy, dataSeriesParams);
             setParameters?.Invoke(strategy);
             strategy.ChangeState(State.Configure);
 
