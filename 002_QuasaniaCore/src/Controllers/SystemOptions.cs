@@ -27,6 +27,7 @@ namespace Quasania.Core.Controllers
         private const string EmailPortCode = "EmailPort";
         private const string EmailUsernameCode = "EmailUsername";
         private const string EmailPasswordCode = "EmailPassword";
+        private const string AskSaveWorkspaceOnExitCode = "AskSaveWorkspaceOnExit";
         private const string HotKeysGroup = "HotKeys";
         private const string DisplayGroup = "Display";
 
@@ -131,6 +132,15 @@ namespace Quasania.Core.Controllers
         {
             get => GetString(EmailPasswordCode);
             set => SetString(EmailPasswordCode, value);
+        }
+
+        /// <summary>
+        /// Whether closing the main window asks to save the workspace.
+        /// </summary>
+        public bool AskSaveWorkspaceOnExit
+        {
+            get => GetBool(AskSaveWorkspaceOnExitCode);
+            set => SetBool(AskSaveWorkspaceOnExitCode, value);
         }
 
         /// <summary>

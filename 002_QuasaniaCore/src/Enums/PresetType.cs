@@ -12,6 +12,8 @@ namespace Quasania.Core.Enums
         Strategy,
         Indicator,
         Executor,
-        InstrumentList
+        InstrumentList,
+        // The files a workspace's playback window replays.
+        Playback
     }
 }

@@ -131,6 +131,9 @@ namespace Quasania.Core.DataProviders.Playback
             private set { _isPlaying = value; OnPropertyChanged(); }
         }
 
+        /// <summary>The files of the last Load.</summary>
+        public IReadOnlyList<string> Files { get; private set; } = new List<string>();
+
         #endregion
 
         #region Methods
@@ -141,7 +144,8 @@ namespace Quasania.Core.DataProviders.Playback
         public void Load(IEnumerable<string> files)
         {
             Stop();
-            var steps = files
+            Files = files.ToList();
+            var steps = Files
                 .SelectMany(file => CsvDataReader<HistoricalCandle, HistoricalCandleReadMapHeader>.Read(file)
                     .Select(candle => (Symbol: Path.GetFileNameWithoutExtension(file), Candle: candle)))
                 .GroupBy(a => a.Candle.Time)
