@@ -33,6 +33,7 @@ namespace Quasania
         private const string ProductCode = "Quasania";
 
         private static DataServerClient _dataServerClient;
+        private static string _updateFile;
 
         public static bool IsSignedIn { get; private set; }
 
@@ -82,7 +83,10 @@ namespace Quasania
             if (await client.GetVersion() is VersionResponse version && Version.TryParse(version.Version, out var serverVersion)
                 && serverVersion > typeof(ServerSession).Assembly.GetName().Version)
             {
-                CheckUpdaterWindow.Show($"Quasania {serverVersion} is available. Download it now?", DownloadUpdate, version.Url);
+                if (CheckUpdaterWindow.Show($"Quasania {serverVersion} is available. Download it now?", DownloadUpdate, version.Url) && _updateFile != null)
+                {
+                    Process.Start(new ProcessStartInfo(_updateFile) { UseShellExecute = true });
+                }
             }
 
             // Only the server's OK passes the licence check.
@@ -147,7 +151,10 @@ namespace Quasania
             }
         }
 
-        /// <summary>The update offer's download (on a pool thread): saves the file and opens it.</summary>
+        /// <summary>
+        /// The update offer's download (on a pool thread): saves the file, which is opened once the
+        /// offer ends with the download (not after Cancel).
+        /// </summary>
         private static void DownloadUpdate(string url)
         {
             try
@@ -155,7 +162,7 @@ namespace Quasania
                 using var http = new HttpClient();
                 var file = Path.Combine(Path.GetTempPath(), Path.GetFileName(new Uri(url).LocalPath));
                 File.WriteAllBytes(file, http.GetByteArrayAsync(url).GetAwaiter().GetResult());
-                Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
+                _updateFile = file;
             }
             catch (Exception e)
             {

@@ -12,6 +12,12 @@ using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Caching;
 using Quasania.Core.DataProviders.Common.OrderBooks;
+using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Okx;
+using Quasania.Core.Enums;
+using Quasania.Core.Market;
+using Quasania.Chart.Interfaces;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.DataProviders.TestFeed;
 using Quasania.Model.Model;
@@ -170,6 +176,91 @@ namespace Quasania.Tests
             // A data provider without a connection class gives no connection.
             row.DataProvider = new DataProvider { Code = "Bybit", Name = "Bybit" };
             Assert.Null(Session.CreateConnection(row));
+        }
+
+        [Fact]
+        public void CommonClient_KeepsTheReportedPositionsInTheSubAccountsTheAccountTabLists()
+        {
+            var client = ClientsWithoutWpf.Create<OfflineClient>();
+            client.SubAccounts = new Dictionary<string, SubAccount>
+            {
+                { "Spot", new SubAccount { Name = "Spot" } },
+                { "Futures", new SubAccount { Name = "Futures" } }
+            };
+            Position Report(string symbol, double quantity, string subAccount = null)
+            {
+                var position = new Position { Instrument = new Instrument { Symbol = symbol, Type = "FUTURE" }, Quantity = quantity, SubAccount = subAccount };
+                client.Report(position);
+                return position;
+            }
+
+            Report("BTCUSDT", 2, "Futures");
+            var again = Report("BTCUSDT", 3);
+            var eth = Report("ETHUSDT", 1);
+
+            // The Account tab lists the sub-accounts' positions (TradingViewModel.RefreshAccount).
+            Assert.Same(again, client.SubAccounts["Futures"].GetPosition("BTCUSDT"));
+            Assert.Same(eth, client.SubAccounts["Spot"].GetPosition("ETHUSDT"));
+            Assert.Equal(2, client.SubAccounts.Values.SelectMany(s => s.Positions).Count());
+
+            Report("BTCUSDT", 0);
+            Assert.Equal(new[] { eth }, client.SubAccounts.Values.SelectMany(s => s.Positions));
+        }
+
+        [Fact]
+        public void CommonClient_SubscribesAndPricesAStoredTypeOtherThanSpotOrFuture()
+        {
+            ClientsWithoutWpf.UseLogWithoutWpf();
+            var client = ClientsWithoutWpf.Create<OfflineClient>();
+            var stock = new Instrument { Symbol = "AAPL", Type = "STOCK", Exchange = "SMART" };
+            var request = new LiveDataRequest { Instrument = stock };
+            Action<string, IEnumerable<ICandle>> first = (symbol, candles) => { };
+            Action<string, IEnumerable<ICandle>> second = (symbol, candles) => { };
+
+            client.SubscribeToLive(request, first);
+            client.SubscribeToLive(request, second);
+            Assert.Equal(new[] { "AAPL" }, client.Opened);
+
+            client.UnSubscribeFromLive(request, first);
+            Assert.Empty(client.Closed);
+            client.UnSubscribeFromLive(request, second);
+            Assert.Single(client.Closed);
+
+            client.SetLastPrice(stock, 187.5);
+            Assert.Equal(187.5, client.GetLastPrice(stock));
+            Assert.Equal(187.5, client.GetOrderPrice(new Order { Instrument = stock, OrderType = OrderType.StopMarket }));
+            Assert.Equal(0, client.GetLastPrice(new Instrument { Symbol = "AAPL", Type = "FUTURE" }));
+        }
+
+        /// <summary>An exchange client whose sockets are only recorded (made without its constructor).</summary>
+        private sealed class OfflineClient : OkxClient
+        {
+            private List<string> _opened;
+            private List<Guid> _closed;
+
+            public List<string> Opened => _opened ??= new List<string>();
+
+            public List<Guid> Closed => _closed ??= new List<Guid>();
+
+            public void Report(Position position)
+            {
+                KeepReportedPosition(this, new PositionChangedResponse { Position = position });
+            }
+
+            protected override void CreateWebSocketClient()
+            {
+            }
+
+            protected override Guid ConnectToTradesWebSocket(Instrument instrument, List<Action<string, IEnumerable<ICandle>>> liveCallbackList)
+            {
+                Opened.Add(instrument.Symbol);
+                return Guid.NewGuid();
+            }
+
+            protected override void CloseWebSocketInstance(Guid guid)
+            {
+                Closed.Add(guid);
+            }
         }
 
         private class KlineRequest : IRequest

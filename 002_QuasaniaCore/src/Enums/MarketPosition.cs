@@ -3,7 +3,8 @@ using System.ComponentModel;
 namespace Quasania.Core.Enums
 {
     /// <summary>
-    /// Long is 0, so an unset position reads Long, not Flat.
+    /// Long is 0, so an unset position reads Long, not Flat. LONG and SHORT are other names of
+    /// Long and Short.
     /// </summary>
     public enum MarketPosition
     {
@@ -14,7 +15,7 @@ namespace Quasania.Core.Enums
         [Description("Flat")]
         Flat,
 
-        LONG,
-        SHORT
+        LONG = Long,
+        SHORT = Short
     }
 }

@@ -3,7 +3,8 @@ using System.ComponentModel;
 namespace Quasania.Core.Enums
 {
     /// <summary>
-    /// Buy is 0 and the default. Cover and short actions are separate members.
+    /// Buy is 0 and the default. Cover and short actions are separate members; BUY, SELL and
+    /// SELL_SHORT are other names of Buy, Sell and SellShort.
     /// </summary>
     public enum OrderAction
     {
@@ -19,10 +20,10 @@ namespace Quasania.Core.Enums
         [Description("SellShort")]
         SellShort,
 
-        BUY,
-        SELL,
-        SELL_SHORT,
-        Long,
+        BUY = Buy,
+        SELL = Sell,
+        SELL_SHORT = SellShort,
+        Long = 7,
         Short,
         Investment,
         CloseLong,

@@ -102,7 +102,10 @@ public class ListViewColumnCustomizationBehavior : Behavior<ListView>
 
                 if (removedItem != null)
                 {
-                    GridColumnCustomization.Columns.Move(GridColumnCustomization.Columns.IndexOf(removedItem), e.NewStartingIndex);
+                    // NewStartingIndex counts the shown columns only: the move goes to the place of
+                    // the shown column that stood there.
+                    var shown = GridColumnCustomization.Columns.Where(a => a.Visibility == Visibility.Visible).ToList();
+                    GridColumnCustomization.Columns.Move(GridColumnCustomization.Columns.IndexOf(removedItem), GridColumnCustomization.Columns.IndexOf(shown[e.NewStartingIndex]));
                     GridColumnCustomization.UpdateProperty(n.gtx(86455));
                     GridColumnCustomization.SaveLayout();
                 }

@@ -44,6 +44,7 @@ namespace Quasania.Core.DataProviders.BitGet
         /// </summary>
         public BitGetClient(ClientConfiguration configuration = null)
         {
+            QntTypes = new List<Quasania.Core.Market.QntType> { Quasania.Core.Market.QntType.BaseCurrency, Quasania.Core.Market.QntType.QuoteCurrency };
             _UserDataMessagesHandler = new UserDataWebSocketMessages();
             _UserDataMessagesHandler.SnapshotMessageHandler += OnDepthIncreasedFutures;
             _UserDataMessagesHandler.UpdateMessageHandler += OnDepthUpdatedFutures;

@@ -93,6 +93,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             // Every asset loaded later is filed under this single "MainAccount" entry.
             SubAccounts = new Dictionary<string, SubAccount>
                 { { "MainAccount", new SubAccount { Name = "MainAccount" } } };
+            QntTypes = new List<QntType> { QntType.Shares };
         }
 
         public override string[] GetSupportedTypes()

@@ -93,9 +93,10 @@ namespace Quasania.Core.DataProviders.Common
         protected UserDataMarginWebSocketMessages _userDataWebSocketMarginMessages;
 
         /// <summary>
-        /// Euro and Base are the quantity types offered by default.
+        /// The quantity types the client sizes an order by, the first the default of a new order;
+        /// Quantity unless the client names its own.
         /// </summary>
-        private List<QntType> _qntTypes = new List<QntType>() { QntType.Euro, QntType.Base };
+        private List<QntType> _qntTypes = new List<QntType>() { QntType.Quantity };
         private ITradingOptions _tradingOptions = new CommonTradingOptions();
 
         protected readonly ConcurrentDictionary<string, Guid> _depthFuturesSubscriptions = new ConcurrentDictionary<string, Guid>();
@@ -122,6 +123,14 @@ namespace Quasania.Core.DataProviders.Common
         protected object _depthLock = new object();
 
         #endregion Protected fields
+
+        /// <summary>
+        /// The client keeps the positions it reports in its sub-accounts, which the Account tab lists.
+        /// </summary>
+        protected CommonClient()
+        {
+            _positionChanged = KeepReportedPosition;
+        }
 
         #region Properties
 
@@ -320,12 +329,6 @@ namespace Quasania.Core.DataProviders.Common
                     liveCallbacks = k_futuresLiveCallbacks;
                     liveRequestsList = _futuresLiveRequests;
                 }
-                else if (type.ToUpper() == InstrumentType.SPOT)
-                {
-                    liveRequests = k_liveSpotRequests;
-                    liveCallbacks = k_spotLiveCallbacks;
-                    liveRequestsList = _liveSpotRequests;
-                }
                 else if (type.ToUpper() == InstrumentType.MARGIN)
                 {
                     liveRequests = k_liveMarginRequests;
@@ -334,9 +337,11 @@ namespace Quasania.Core.DataProviders.Common
                 }
                 else
                 {
-                    // Any type other than future, spot or margin throws before anything is
-                    // recorded. The request is not added to any collection.
-                    throw new Exception("Instrument type is not supported: " + type.ToUpper());
+                    // SPOT, and the types a provider stores of its own (CASH, STOCK, INDEX, ...),
+                    // are kept with spot.
+                    liveRequests = k_liveSpotRequests;
+                    liveCallbacks = k_spotLiveCallbacks;
+                    liveRequestsList = _liveSpotRequests;
                 }
 
                 // Records the callback and its request before the socket is opened, so
@@ -395,25 +400,25 @@ namespace Quasania.Core.DataProviders.Common
                 ConcurrentDictionary<string, Guid> liveRequests = new ConcurrentDictionary<string, Guid>();
                 ConcurrentDictionary<string, List<Action<string, IEnumerable<ICandle>>>> liveCallbacks = new ConcurrentDictionary<string, List<Action<string, IEnumerable<ICandle>>>>();
                 ConcurrentDictionary<Action<string, IEnumerable<ICandle>>, IRequest> liveRequestsList = new ConcurrentDictionary<Action<string, IEnumerable<ICandle>>, IRequest>();
-                // An unsupported type does not throw here. It falls through to the fresh empty
-                // dictionaries above, so the call finds no key and does nothing.
+                // The same collections as SubscribeToLive: FUTURE, MARGIN, and spot for any other
+                // type.
                 if (type.ToUpper() == InstrumentType.FUTURE)
                 {
                     liveRequests = k_liveFuturesRequests;
                     liveCallbacks = k_futuresLiveCallbacks;
                     liveRequestsList = _futuresLiveRequests;
                 }
-                else if (type.ToUpper() == InstrumentType.SPOT)
-                {
-                    liveRequests = k_liveSpotRequests;
-                    liveCallbacks = k_spotLiveCallbacks;
-                    liveRequestsList = _liveSpotRequests;
-                }
                 else if (type.ToUpper() == InstrumentType.MARGIN)
                 {
                     liveRequests = k_liveMarginRequests;
                     liveCallbacks = k_marginLiveCallbacks;
                     liveRequestsList = _marginLiveRequests;
+                }
+                else
+                {
+                    liveRequests = k_liveSpotRequests;
+                    liveCallbacks = k_spotLiveCallbacks;
+                    liveRequestsList = _liveSpotRequests;
                 }
 
                 string key = liveDataRequest.Instrument.Symbol + "_" + liveDataRequest.Instrument.Exchange;
@@ -585,6 +590,34 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
+        /// Keeps a position reported through PositionChanged in the sub-account that holds its
+        /// symbol, else in the one it names, else in the first; a position of quantity 0 is removed.
+        /// </summary>
+        protected void KeepReportedPosition(object sender, IResponse response)
+        {
+            if ((response as PositionChangedResponse)?.Position is not { Instrument: not null } position)
+            {
+                return;
+            }
+
+            var symbol = position.Instrument.Symbol;
+            lock (lockRepoObject)
+            {
+                var subAccount = _SubAccounts.Values.FirstOrDefault(a => a.ContainsPosition(symbol))
+                    ?? _SubAccounts.Values.FirstOrDefault(a => a.Name == position.SubAccount)
+                    ?? _SubAccounts.Values.FirstOrDefault();
+                if (position.Quantity == 0)
+                {
+                    subAccount?.RemovePosition(symbol);
+                }
+                else if (subAccount != null)
+                {
+                    subAccount.AddPosition(position);
+                }
+            }
+        }
+
+        /// <summary>
         /// Recomputes unrealized profit from each tick's close, then publishes the account total
         /// over all positions.
         /// </summary>
@@ -681,10 +714,9 @@ namespace Quasania.Core.DataProviders.Common
             }
             else if (lastPrice == null)
             {
-                // Spot and future lookups compare with the DataTypeConverter codes of the
-                // instrument types. A type matching neither leaves price at 0 and reaches
-                // the zero check.
-                if (instrumentType.ToUpper() == DataTypeConverter.SpotChar
+                // Futures are looked up with the future prices, every other type with the spot
+                // prices, as SetLastPrice keeps them.
+                if (instrumentType.ToUpper() != DataTypeConverter.FutureChar
                     && !_spotLastPrices.TryGetValue(order.Instrument.Symbol, out price))
                 {
                     throw new Exception("Could not get last spot price for " + order.Instrument.Symbol);
@@ -711,12 +743,12 @@ namespace Quasania.Core.DataProviders.Common
         }
 
         /// <summary>
-        /// Returns 0 when the type is neither spot nor future, or when no price has been cached for
-        /// the symbol.
+        /// Returns 0 when no price has been cached for the symbol. FUTURE reads the future prices,
+        /// every other type the spot prices.
         /// </summary>
         public virtual double GetLastPrice(Instrument instrument)
         {
-            if (instrument.Type.ToUpper() == InstrumentType.SPOT && _spotLastPrices.TryGetValue(instrument.Symbol, out double spotPrice))
+            if (instrument.Type.ToUpper() != InstrumentType.FUTURE && _spotLastPrices.TryGetValue(instrument.Symbol, out double spotPrice))
             {
                 return spotPrice;
             }
@@ -731,11 +763,11 @@ namespace Quasania.Core.DataProviders.Common
 
         /// <summary>
         /// Caches last price by symbol only, so the same symbol on different exchanges shares one
-        /// entry per type. Other types are not cached.
+        /// entry per type: FUTURE with the future prices, every other type with the spot prices.
         /// </summary>
         public virtual void SetLastPrice(Instrument instrument, double lastprice)
         {
-            if (instrument.Type.ToUpper() == Quasania.Model.Const.InstrumentType.SPOT)
+            if (instrument.Type.ToUpper() != Quasania.Model.Const.InstrumentType.FUTURE)
             {
                 _spotLastPrices.AddOrUpdate(instrument.Symbol, lastprice, (k, v) => lastprice);
             }

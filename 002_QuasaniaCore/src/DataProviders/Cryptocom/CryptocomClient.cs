@@ -78,6 +78,7 @@ public partial class CryptocomClient : CommonClient
     public CryptocomClient(ClientConfiguration configuration = null)
     {
         _requestClient = new RequestClient();
+        QntTypes = new List<QntType> { QntType.BaseAsset };
 
         // One message set serves both book data and account streams on the private socket.
         _privateSupportedWebSocketMessages = new UserDataWebSocketMessages

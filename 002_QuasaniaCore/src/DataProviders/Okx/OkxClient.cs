@@ -87,6 +87,7 @@ public partial class OkxClient : CommonClient
             { "usdc", new SubAccount() { Name = "usdc" } },
             { "GLOBAL", new SubAccount() { Name = "GLOBAL" } }
         };
+        QntTypes = new List<QntType> { QntType.BaseCurrency, QntType.QuoteCurrency };
 
         // The receive window is 60000, which is 60 seconds if read as milliseconds. It is
         // registered with the request client under the name "_recWindow", the text produced by

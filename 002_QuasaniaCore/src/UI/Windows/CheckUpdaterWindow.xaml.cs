@@ -15,7 +15,7 @@ namespace Quasania.Core.UI.Windows
 
         /// <summary>
         /// Shows the offer text; the download runs only after the user accepts, and the dialog then
-        /// closes with true.
+        /// closes with true (false when Cancel closed it during the download).
         /// </summary>
         public CheckUpdaterWindow(string message, Action<string> action, string url)
         {
@@ -41,9 +41,13 @@ namespace Quasania.Core.UI.Windows
             btnCancel.Visibility = Visibility.Visible;
             lMessageDownload.Visibility = Visibility.Visible;
             // The action runs on a pool thread so the window stays responsive; it must not touch
-            // WPF controls directly. If it throws, DialogResult is never set.
+            // WPF controls directly. If it throws, DialogResult is never set; after Cancel the
+            // window is closed already and keeps its false result.
             await Task.Run(() => _action.Invoke(_url));
-            DialogResult = true;
+            if (IsVisible)
+            {
+                DialogResult = true;
+            }
         }
     }
 }

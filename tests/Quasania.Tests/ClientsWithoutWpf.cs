@@ -1,0 +1,52 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Quasania.Core.Classes;
+using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.Common;
+
+namespace Quasania.Tests
+{
+    /// <summary>
+    /// What an exchange client and the log need here, where WPF does not load: the client is made
+    /// without its constructor (its trading options hold WPF types) with the shared client's
+    /// collections and locks made as its field initializers make them, and the log's list is made
+    /// without the WPF collection binding of its constructor.
+    /// </summary>
+    internal static class ClientsWithoutWpf
+    {
+        public static T Create<T>() where T : CommonClient
+        {
+            var client = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+            foreach (var field in typeof(CommonClient).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                var type = field.FieldType;
+                if (field.GetValue(client) == null
+                    && (type == typeof(object) || type.IsGenericType && type.Namespace!.StartsWith("System.Collections")))
+                {
+                    field.SetValue(client, Activator.CreateInstance(type));
+                }
+            }
+
+            return client;
+        }
+
+        public static void UseLogWithoutWpf()
+        {
+            var instance = typeof(LogController).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic)!;
+            lock (instance)
+            {
+                if (instance.GetValue(null) != null)
+                {
+                    return;
+                }
+
+                var log = (LogController)RuntimeHelpers.GetUninitializedObject(typeof(LogController));
+                log.LogList = new ObservableCollection<LogMessage>();
+                typeof(LogController).GetField("syncRoot", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(log, new object());
+                instance.SetValue(null, log);
+            }
+        }
+    }
+}
