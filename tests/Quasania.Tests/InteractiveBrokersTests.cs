@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using IBApi;
 using IBSampleApp;
@@ -60,9 +62,32 @@ namespace Quasania.Tests
             var stock = found[0].Item2;
             Assert.Equal((265598, "STOCK", "AAPL", "APPLE INC", "SMART", "NASDAQ", "USD", 0.01), (stock.ConId, stock.Type, stock.Symbol, stock.LongName, stock.Exchange, stock.PrimaryExch, stock.Currency, stock.MinTick));
             Assert.Equal(("20240102:0400-20240102:2000", "US/Eastern"), (stock.TradingHours, stock.TimeZoneId));
-            // A security type the program has no name for keeps TWS's.
             var future = found[1].Item2;
-            Assert.Equal(("FUT", "MESH4", "5", "20240315"), (future.Type, future.LocalSymbol, future.Multiplier, future.LastTradeDateOrContractMonth));
+            Assert.Equal(("FUTURE", "MESH4", "5", "20240315"), (future.Type, future.LocalSymbol, future.Multiplier, future.LastTradeDateOrContractMonth));
+        }
+
+        [Fact]
+        public async Task FuturesAndForex_GoThroughTheTypeTablesBothWaysWithAFractionalMultiplier()
+        {
+            var wrapper = new IBWrapper();
+            var found = new List<object>();
+            wrapper.ContractReceived += (reqId, instrument) => found.Add(instrument);
+            wrapper.contractDetails(4, new ContractDetails { Contract = new Contract { ConId = 1, Symbol = "ZN", SecType = "FUT", Exchange = "CBOT", Currency = "USD", Multiplier = "12.5" }, MinTick = 0.015625 });
+            wrapper.contractDetails(4, new ContractDetails { Contract = new Contract { ConId = 2, Symbol = "EUR", SecType = "CASH", Exchange = "IDEALPRO", Currency = "USD" }, MinTick = 0.00005 });
+
+            // Stored as the list's types (the default type Future is in the table), sent as TWS's.
+            var manager = (InteractiveBrokersInstrumentManager)RuntimeHelpers.GetUninitializedObject(typeof(InteractiveBrokersInstrumentManager));
+            typeof(InteractiveBrokersInstrumentManager).GetField("_connection", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(manager, RuntimeHelpers.GetUninitializedObject(typeof(InteractiveBrokers)));
+            var instruments = await manager.ConvertToInstruments(found, "Future", new List<string>());
+            Assert.Equal(new[] { ("FUTURE", 12.5), ("FOREX", 1d) }, instruments.Select(a => (a.Type, a.Multiplier ?? 1d)));
+            var client = ClientsWithoutWpf.Create<SecTypeClient>();
+            Assert.Equal(new[] { "FUT", "CASH" }, instruments.Select(a => client.SecType(a.Type)));
+        }
+
+        private sealed class SecTypeClient : InteractiveBrokersClient
+        {
+            public object SecType(string type) => GetProviderMarketType(type);
         }
 
         [Fact]
@@ -170,7 +195,7 @@ namespace Quasania.Tests
             wrapper.updateAccountValue("RealizedPnL", "12", "BASE", "DU123");
             wrapper.updateAccountValue("AccountCode", "DU123", "", "DU123");
 
-            Assert.Equal(("MES", "495512563", "FUT", "DU123"), (positions[0].Instrument.Symbol, positions[0].Instrument.DpId, positions[0].Instrument.Type, positions[0].SubAccount));
+            Assert.Equal(("MES", "495512563", "FUTURE", "DU123"), (positions[0].Instrument.Symbol, positions[0].Instrument.DpId, positions[0].Instrument.Type, positions[0].SubAccount));
             Assert.Equal((MarketPosition.Short, 2d, 4790d), (positions[0].MarketPosition, positions[0].Quantity, positions[0].AverageEntryPrice));
             Assert.Equal(("STOCK", MarketPosition.Flat), (positions[1].Instrument.Type, positions[1].MarketPosition));
             Assert.Equal(new[] { ("USD", 1520.75, "DU123") }, assets.Select(a => (a.AssetName, a.Balance, a.SubAccount)));

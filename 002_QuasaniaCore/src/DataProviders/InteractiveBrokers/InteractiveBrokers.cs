@@ -109,9 +109,9 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
 
             try
             {
-                // Status is announced before the client is configured, so observers see the change
-                // even if configuration or connecting then fails.
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
+                // Connecting is announced before the client is configured, so observers see the
+                // change even if configuration or connecting then fails.
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
 
                 Client.Configure(configuration);
 
@@ -120,6 +120,7 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
                 if (await Task.Run(ConnectClient))
                 {
                     IsConnected = true;
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
 
                     LogController.Print($"Connection status: ", true);
 
@@ -127,9 +128,9 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
                 }
                 else
                 {
-                    // On failure the status is moved back, and ClientMessage is raised so a bound
-                    // view can show Client.Message.
-                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, Id);
+                    // On failure the status is moved to Disconnected, and ClientMessage is raised so
+                    // a bound view can show Client.Message.
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
 
                     OnPropertyChanged("ClientMessage");
 
@@ -142,7 +143,7 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
             {
                 // A thrown exception gets the same rollback as a refused connection, so Connect
                 // reports failure by returning false.
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, Id);
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
                 OnPropertyChanged("ClientMessage");
                 LogController.Print($"Connection status: {ex.Message}", true);
 

@@ -26,7 +26,8 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
         /// <summary>
         /// Maps upper-cased display type names to the brokerage's security type codes;
         /// ConvertToInstruments indexes it directly, so an unlisted type throws
-        /// KeyNotFoundException.
+        /// KeyNotFoundException. The CFD kinds, the other fund kinds and Plain Currency of the
+        /// type list have no code of their own and are sent as named.
         /// </summary>
         public static readonly Dictionary<string, string> TypeConvertTable = new Dictionary<string, string>
         {
@@ -34,11 +35,18 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
             {"SECURITY", "SECURITY"},
 
             {"INDEX","IND"},
-            {"CASH","CASH"}
+            {"CASH","CASH"},
+            {"FUTURE","FUT"},
+            {"FOREX","CASH"},
+            {"WARRANT","WAR"},
+            {"BSK","BSK"},
+            {"BAG","BAG"},
+            {"FUND","FUND"},
+            {"PAXOS CRYPTO","CRYPTO"}
         };
         /// <summary>
-        /// Inverse of TypeConvertTable, applied to contracts coming back; codes not listed pass
-        /// through unchanged.
+        /// Inverse of TypeConvertTable (CASH gives the list's Forex), applied to contracts coming
+        /// back; codes not listed pass through unchanged.
         /// </summary>
         public static readonly Dictionary<string, string> ReverseTypeConvertTable = new Dictionary<string, string>
         {
@@ -46,7 +54,13 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
             {"SECURITY", "SECURITY"},
 
             {"IND","INDEX"},
-            {"CASH","CASH"}
+            {"CASH","FOREX"},
+            {"FUT","FUTURE"},
+            {"WAR","WARRANT"},
+            {"BSK","BSK"},
+            {"BAG","BAG"},
+            {"FUND","FUND"},
+            {"CRYPTO","PAXOS CRYPTO"}
         };
 
         public InteractiveBrokersInstrumentManager(InteractiveBrokers connection) : base(connection)
@@ -74,10 +88,9 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
 
             if (!string.IsNullOrEmpty(providerInstrumentVm.Multiplier))
             {
-                // Dots are turned into commas before parsing with the invariant culture, so a
-                // value such as "5" parses but a fractional "0.5" does not; on failure Multiplier
-                // keeps its default.
-                if (Double.TryParse(providerInstrumentVm.Multiplier.Replace(".", ","),
+                // Parsed with the invariant culture, so "12.5" reads 12.5 whatever the desktop's
+                // regional settings; on failure Multiplier keeps its default.
+                if (Double.TryParse(providerInstrumentVm.Multiplier,
                         System.Globalization.NumberStyles.Float,
                         System.Globalization.CultureInfo.InvariantCulture,
                         out var mult))
@@ -187,7 +200,7 @@ namespace Quasania.Core.DataProviders.InteractiveBrokers
             {
                 instr = insCollection.ConvertAll(value => (IBInstrument)value).ToList();
             }
-            else if (nativeType.ToUpper() == "STK")
+            else if (convertedType == "STK")
             {
                 // _defaultInstruments starts empty, so this path finds nothing unless the list is
                 // filled elsewhere.
