@@ -5,6 +5,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,8 +14,12 @@ using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.DxFeed;
+using Quasania.Core.DataProviders.DxFeed.Models;
 using Quasania.Core.DataProviders.DxFeed.Models.Request;
 using Quasania.Core.DataProviders.DxFeed.Models.Response;
+using Quasania.Core.Enums;
+using Quasania.Core.Interfaces;
+using Quasania.Model.Model;
 using DxCandle = Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.Classes.Candle;
 
 namespace Quasania.Tests
@@ -136,6 +142,52 @@ namespace Quasania.Tests
             Assert.Equal(("Stock", "AAPL", "Apple Inc", "XNAS", "US0378331005", 9572d, "NASDAQ()"),
                 (stock.Type, stock.Symbol, stock.Description, stock.ExchangeData, stock.Isin, stock.Icb, stock.TradingHours));
             Assert.Null(stock.Product);
+        }
+
+        [Fact]
+        public void CandleRequest_SymbolCarriesTheSeriesBarSizeAndTheSuffixOfTheStoredExchange()
+        {
+            // Made without its constructor (its trading options hold WPF types), with the Nasdaq
+            // family its constructor lists.
+            var client = ClientsWithoutWpf.Create<DxFeedClient>();
+            typeof(DxFeedClient).GetField("_nasdaqExchanges", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(client, new[] { Constants.NASDAQ });
+            // The instruments as the instrument manager stores them: the exchange in Exchange.
+            var stock = new Instrument { Symbol = "AAPL", Type = "Stock", Exchange = Constants.NASDAQ };
+            var future = new Instrument { Symbol = "/ESH24", Type = "Future", Exchange = "XCME" };
+
+            var fiveMinutes = (HistoricalDataRequest)client.GetHistoricalDataRequest(
+                new DataSeriesParams { Instrument = stock, DataSeriesType = DataSeriesType.Minute, DataSeriesValue = 5 },
+                new DateTime(2024, 1, 2), new DateTime(2024, 1, 5, 16, 0, 0));
+            var daily = (HistoricalDataRequest)client.GetHistoricalDataRequest(
+                new DataSeriesParams { Instrument = future, DataSeriesType = DataSeriesType.Day, DataSeriesValue = 1 },
+                new DateTime(2024, 1, 2), new DateTime(2024, 1, 5));
+
+            Assert.Equal(("candle", "AAPL&Q.5m", "20240102", "20240105-1600"),
+                (fiveMinutes.Records, fiveMinutes.Symbols, fiveMinutes.StartDate, fiveMinutes.EndDate));
+            Assert.Equal(("/ESH24.d", "20240105"), (daily.Symbols, daily.EndDate));
+        }
+
+        [Fact]
+        public void InstrumentsFilter_OffersTheTypesTheListIsReadInAndAllShowsEveryType()
+        {
+            // Made without its constructor, whose collection view is WPF's.
+            var manager = (DxFeedInstrumentManager)RuntimeHelpers.GetUninitializedObject(typeof(DxFeedInstrumentManager));
+            typeof(DxFeedInstrumentManager).GetMethod("FillTypes", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(manager, null);
+            var filter = typeof(DxFeedInstrumentManager).GetMethod("FilterInstrument", BindingFlags.Instance | BindingFlags.NonPublic)!;
+            var read = new[] { ("Future", "/ESH24"), ("Index", "SPX"), ("Stock", "AAPL") }
+                .Select(a => new DxFeedInstrumentViewModel(new DxFeedInstrument { Type = a.Item1, Symbol = a.Item2 })).ToList();
+            // The selection is set by its field: the setter refreshes WPF's collection view.
+            var selectedType = typeof(DxFeedInstrumentManager).BaseType!.GetField("_selectedType", BindingFlags.Instance | BindingFlags.NonPublic)!;
+            string[] Shown(string type)
+            {
+                selectedType.SetValue(manager, type);
+                return read.Where(a => (bool)filter.Invoke(manager, new object[] { a })!).Select(a => a.Symbol).ToArray();
+            }
+
+            Assert.Subset(manager.TypesItems.ToHashSet(), new HashSet<string> { "All", "Future", "Index", "Stock" });
+            Assert.Equal(new[] { "/ESH24", "SPX", "AAPL" }, Shown("All"));
+            Assert.Equal(new[] { "SPX" }, Shown("Index"));
         }
 
         private static DxFeedAPIProcessor Processor(AnsweringHandler handler)

@@ -27,16 +27,10 @@ namespace Quasania.Core.DataProviders.DxFeed
         static string serverAddress;
         public static string ServerAddress { get => serverAddress; set => serverAddress = value; }
 
-        /// <summary>
-        /// Static credentials are shared by all instances; Connect overwrites them on each call.
-        /// </summary>
-        static string apiKey = "";
-        static string userName = "";
-        static string password = "";
         IDataProviderClient client;
         /// <summary>
-        /// Created lazily on first access and then reused, so credentials changed after that point
-        /// do not reach the existing client.
+        /// Created on first access with the keys of this connection's options and then reused, so
+        /// keys changed after that point do not reach the existing client.
         /// </summary>
         public override IDataProviderClient Client
         {
@@ -44,11 +38,12 @@ namespace Quasania.Core.DataProviders.DxFeed
             {
                 if (client == null)
                 {
+                    var options = (DxFeedConnectionOptions)Options;
                     client = new DxFeedClient(new ClientConfiguration
                     {
-                        ApiKey = apiKey,
-                        UserName = userName,
-                        Password = password
+                        ApiKey = options.ApiKey,
+                        UserName = options.UserName,
+                        Password = options.Password
                     }, null, true);
                 }
 
@@ -78,22 +73,17 @@ namespace Quasania.Core.DataProviders.DxFeed
                 // Throws InvalidCastException if Options is not DxFeedConnectionOptions; the outer
                 // catch logs it and rethrows.
                 connectionOptions = (DxFeedConnectionOptions)Options;
-                // These must be set before Client is first read, because the lazy getter copies
-                // them into the client configuration.
-                apiKey = connectionOptions.ApiKey;
-                userName = connectionOptions.UserName;
-                password = connectionOptions.Password;
 
-
-                // Status moves to Connecting before the attempt; both failure paths move it back
-                // to Disconnected.
+                // Status moves to Connecting before the attempt and to Connected on success; both
+                // failure paths move it back to Disconnected.
                 Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
 
                 try
                 {
-                    var result = await Client.Connect(new GetTokenRequest() { Login = userName, Password = password });
+                    var result = await Client.Connect(new GetTokenRequest() { Login = connectionOptions.UserName, Password = connectionOptions.Password });
                     if (result)
                     {
+                        Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
                         IsConnected = true;
                         LogController.Print("Ping", true);
                     }

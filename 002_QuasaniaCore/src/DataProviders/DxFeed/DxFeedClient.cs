@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Text;
-using System.Xml.Linq;
 using DxFeed.Graal.Net;
 using DxFeed.Graal.Net.Api;
 using DxFeed.Graal.Net.Events;
@@ -398,8 +397,16 @@ public class DxFeedClient : CommonClient, IDataProviderClient
         DateTime startDate, DateTime endDate)
     {
         // The final symbol is the instrument symbol, plus the primary-book suffix for
-        // Nasdaq-family exchanges, plus a dot and the data series.
-        var classSymbol = $".{dataSeriesParams.DataSeries}";
+        // Nasdaq-family exchanges, plus a dot and the bar size of the series type and value in the
+        // candle notation of CandleTypes (an hour as 60 minutes, other types as minutes).
+        var barSize = dataSeriesParams.DataSeriesType switch
+        {
+            DataSeriesType.Day => CandleTypes.DayType,
+            DataSeriesType.Week => CandleTypes.WeekType,
+            DataSeriesType.Hour => dataSeriesParams.DataSeriesValue * 60 + CandleTypes.MinuteType,
+            _ => dataSeriesParams.DataSeriesValue + CandleTypes.MinuteType
+        };
+        var classSymbol = $".{barSize}";
         var finalStartDate = startDate.ToString("yyyyMMdd");
         var finalEndDate = endDate.ToString("yyyyMMdd");
         // Minute series carry the end time of day in the end date. Other series use only the date
@@ -419,27 +426,9 @@ public class DxFeedClient : CommonClient, IDataProviderClient
     }
     string GetExchange(Instrument instrument)
     {
-        string exchange = "";
-        if (!string.IsNullOrEmpty(instrument.ProviderData))
-        {
-            try
-            {
-                
-                // The exchange is read from the first "exchanges" element of the provider XML. An
-                // empty or unparseable value yields an empty string, which means no suffix and the
-                // default order source.
-                XElement? element = XElement.Parse(instrument.ProviderData)
-                    .Descendants("exchanges")
-                    .Select(x => x)
-                    .FirstOrDefault();
-                if (element != null) exchange = element.Value;
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("An error occurred: " + ex.Message);
-            }
-        }
-        return exchange;
+        // The exchange the instrument manager stored with the instrument. None yields an empty
+        // string, which means no suffix and the default order source.
+        return instrument.Exchange ?? "";
     }
 
     public override IRequest GetLiveDataRequest(DataSeriesParams dataSeriesParams)

@@ -59,7 +59,8 @@ namespace Quasania.Core.DataProviders.DxFeed
             TypesItems = new ObservableCollection<string>
             {
                 "All",
-                "Indices",
+                "Index",
+                "Stock",
                 "CFDs",
                 "Unknown",
                 "Future",
@@ -249,9 +250,8 @@ namespace Quasania.Core.DataProviders.DxFeed
         {
             var instr = item as DxFeedInstrumentViewModel;
             if (instr == null) return false;
-            // Items of any type other than the selected one are hidden. Because "All" is never a
-            // real instrument type, selecting "All" hides every item here.
-            if (instr.Type.ToUpper() != SelectedType.ToUpper()) return false;
+            // Items of any type other than the selected one are hidden; "All" hides none.
+            if (SelectedType != "All" && instr.Type.ToUpper() != SelectedType.ToUpper()) return false;
             // An empty filter text, a null _findHint, or text equal to _findHint shows every item
             // of the selected type; otherwise a case-insensitive substring match on Symbol is
             // used.
