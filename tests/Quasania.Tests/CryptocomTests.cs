@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,6 +30,8 @@ using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Instrument = Quasania.Model.Model.Instrument;
 using CryptocomPosition = Quasania.Core.DataProviders.Cryptocom.Models.Response.Position;
+using CommonCancelOrderRequest = Quasania.Core.DataProviders.Common.Request.CancelOrderRequest;
+using Order = Quasania.Core.Market.Order;
 
 namespace Quasania.Tests
 {
@@ -173,6 +177,33 @@ namespace Quasania.Tests
                 (order.Status, order.Side, order.OrderType, order.ClientOrderId, order.CumulativeQuantity, order.CreateTime));
         }
 
+        [Fact]
+        public void PrivateStream_IsTheUserApiAddressTheClientOpensInBothModes()
+        {
+            // The address the user-data socket connects to (ConnectToUserDataWebSocket), live and test.
+            Assert.Equal("wss://stream.crypto.com/exchange/v1/user", CryptocomEndpoints.WebSocket.GetPrivateStream(false).Uri.AbsoluteUri);
+            Assert.Equal("wss://stream.crypto.com/exchange/v1/user", CryptocomEndpoints.WebSocket.GetPrivateStream(true).Uri.AbsoluteUri);
+        }
+
+        [Fact]
+        public async Task CancelOrder_OrderWindowOrderWithoutTagIsCancelledAsAPlainOrder()
+        {
+            var client = ConfiguredClient();
+            var exchange = new RecordingHandler("{\"id\":1,\"method\":\"private/cancel-order\",\"code\":0}");
+            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+
+            // As the order window makes it: a client order id, no Tag; Sid from the order channel.
+            var order = new Order { Guid = client.GetOrderId(), Sid = "19848525" };
+            await client.CancelOrder(new CommonCancelOrderRequest { Order = order });
+
+            var (uri, body) = exchange.Requests.Single();
+            Assert.Equal("https://api.crypto.com/exchange/v1/private/cancel-order", uri.AbsoluteUri);
+            var json = JObject.Parse(body);
+            Assert.Equal("private/cancel-order", (string)json["method"]);
+            Assert.Equal("19848525", (string)json["params"]["order_id"]);
+        }
+
         /// <summary>
         /// The client without its constructor, which builds the WPF trading options; Configure
         /// gives it its keys and processor as Connect does.
@@ -202,6 +233,27 @@ namespace Quasania.Tests
             listener.Prefixes.Add(prefix);
             listener.Start();
             return listener;
+        }
+
+        /// <summary>
+        /// Records each request's address and body and answers it with the given JSON.
+        /// </summary>
+        private sealed class RecordingHandler : HttpMessageHandler
+        {
+            private readonly string _answer;
+
+            public RecordingHandler(string answer)
+            {
+                _answer = answer;
+            }
+
+            public List<(Uri Uri, string Body)> Requests { get; } = new List<(Uri, string)>();
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Requests.Add((request.RequestUri, await request.Content.ReadAsStringAsync(cancellationToken)));
+                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(_answer, Encoding.UTF8, "application/json") };
+            }
         }
 
         private static void Respond(HttpListenerContext context, string json)

@@ -155,7 +155,7 @@ public class Cryptocom : ConnectionBase, IDataProvider
         {
             // The status goes to Connecting before the client is configured, so every later path
             // must report Disconnected again or the session stays stuck in Connecting.
-            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, this.Id);
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, this.Id);
             this.Client.Configure(clientConfiguration);
 
             // The client connect runs on the thread pool so the caller's thread is not held while
@@ -180,8 +180,8 @@ public class Cryptocom : ConnectionBase, IDataProvider
                 // On failure the status goes back from Connecting to Disconnected and IsConnected
                 // is raised so bound views refresh even though its value did not change.
                 Session.Instance.ConnectionStatusChanged(
-                    ConnectionStatus.Disconnected,
                     ConnectionStatus.Connecting,
+                    ConnectionStatus.Disconnected,
                     this.Id);
 
                 this.OnPropertyChanged("IsConnected");
@@ -194,8 +194,8 @@ public class Cryptocom : ConnectionBase, IDataProvider
         catch (Exception ex)
         {
             Session.Instance.ConnectionStatusChanged(
-                ConnectionStatus.Disconnected,
                 ConnectionStatus.Connecting,
+                ConnectionStatus.Disconnected,
                 this.Id);
 
             this.OnPropertyChanged("IsConnected");

@@ -31,6 +31,7 @@ using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response.Base;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
+using Quasania.Model.Const;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.Cryptocom;
@@ -69,6 +70,8 @@ public partial class CryptocomClient : CommonClient
 
                 asset.AssetName = item.InstrumentName;
                 asset.Balance = quantity;
+                // The client's one sub-account holds the balances the Account tab lists.
+                SubAccounts[ModelConstants.DEFAULT_SUBACCOUNT].AddAsset(asset);
 
                 AssetChanged?.Invoke(this, new AssetChangedResponse
                 {

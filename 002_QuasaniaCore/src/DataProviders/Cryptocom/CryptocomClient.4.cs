@@ -38,7 +38,7 @@ public partial class CryptocomClient : CommonClient
                 new CancelOrderRequest
                 {
                     OrderId = cancelOrderRequest.Order.Sid
-                }), (bool) cancelOrderRequest.Order.Tag);
+                }), IsAdvancedOrder(cancelOrderRequest.Order));
 
             // A zero code means the exchange accepted the cancel. Any other code is raised with
             // the exchange message.
@@ -89,10 +89,11 @@ public partial class CryptocomClient : CommonClient
             // and the dot is then turned into a comma. For example, 1234.5 becomes
             // "1,234,50000000".
             request2.NewQuantity = $"{order.Quantity.ToString("n8", CultureInfo.InvariantCulture).Replace('.', ',')}";
-            // Tag is cast to bool and picks the request shape; a null Tag throws here. When false
-            // the order is re-keyed under a new client id before the amend is sent, so the
-            // collection holds it under the new Guid while the call is in flight.
-            if (!(bool)changeOrderRequest.Order.Tag) {
+            // Tag picks the request shape (IsAdvancedOrder); an order without a Tag, as the order
+            // window makes it, is a plain one. A plain order is re-keyed under a new client id
+            // before the amend is sent, so the collection holds it under the new Guid while the
+            // call is in flight.
+            if (!IsAdvancedOrder(changeOrderRequest.Order)) {
                 request2.OrigClientOrderId = order.Guid;
                 var oldGuid = order.Guid;
                 request2.OrderId = order.Sid;
@@ -125,7 +126,7 @@ public partial class CryptocomClient : CommonClient
                 if (changeOrderRequest.Order.OrderType == OrderType.Limit)
                     request2.NewPrice = changeOrderRequest.Order.LimitPrice.ToString().Replace('.', ',');
             }
-            var response = await AmendOrder(request2, (bool)order.Tag);
+            var response = await AmendOrder(request2, IsAdvancedOrder(order));
 
             if (response.Code != 0)
             {
@@ -203,10 +204,11 @@ public partial class CryptocomClient : CommonClient
                     var cryptocomWebSocketClient = new DisposableCryptocomWebSocketClient(this);
                     cvt = cryptocomWebSocketClient;
                 }
-                // Without an API key the user-data socket is skipped and the connect still reports
-                // success.
+                // Without an API key the user-data socket and the sign-in of the user-API socket,
+                // which creates the orders, are skipped and the connect still reports success.
                 if (!string.IsNullOrEmpty(_apiKey)) {
                     await ConnectToUserDataWebSocket();
+                    await InitAccount();
                 }
                 result = true;
             }

@@ -138,11 +138,11 @@ public partial class CryptocomClient : CommonClient
         // The order is dropped without an event when the instrument can neither be found nor
         // created.
         o.Instrument = await GetNativeInstrument(order.InstrumentName,
-            "YOBIT");
+            Constants.FUTURE);
         if (o.Instrument == null)
         {
             o.Instrument = await TryCreateInstrument(order.InstrumentName,
-                "YOBIT");
+                Constants.FUTURE);
             if (o.Instrument == null)
             {
                 LogController.Print("Instrument " + order.InstrumentName + " not found", true);

@@ -136,7 +136,7 @@ public partial class CryptocomClient : CommonClient
             // quantity 0.5, and 0.5 becomes Long with quantity 0.5.
             position.MarketPosition = position.Quantity < 0 ? MarketPosition.Short : MarketPosition.Long;
             position.Quantity = Math.Abs(position.Quantity);
-            position.Instrument = await GetNativeInstrument(apiPosition.InstrumentName, "");
+            position.Instrument = await GetNativeInstrument(apiPosition.InstrumentName, Constants.FUTURE);
 
             // When no native instrument is found, one is created through the connection. If the
             // connection is not a ConnectionBase, Instrument stays null and is still passed on to
@@ -146,7 +146,7 @@ public partial class CryptocomClient : CommonClient
                 var connection = Session.Instance.GetConnection(ConnectionId);
                 if (connection is ConnectionBase connectionBase)
                 {
-                    position.Instrument = await connectionBase.CreateInstrument(apiPosition.InstrumentName, "");
+                    position.Instrument = await connectionBase.CreateInstrument(apiPosition.InstrumentName, Constants.FUTURE);
                 }
             }
 

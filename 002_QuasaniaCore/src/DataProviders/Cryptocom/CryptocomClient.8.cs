@@ -131,7 +131,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
 						// Every position is marked Long with an absolute quantity, so a quantity
 						// of -2 is stored as Long 2.
 						activePos.Quantity = Math.Abs(activePos.Quantity);
-						activePos.Instrument = await GetNativeInstrument(pos.InstrumentName, "SCHEMA_CRYPTOCOM");
+						activePos.Instrument = await GetNativeInstrument(pos.InstrumentName, Constants.FUTURE);
 						// If the instrument can't be resolved, it is created through the session
 						// connection. When that also fails, there is no live subscription, but
 						// PositionChanged is still raised.
@@ -143,7 +143,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
 								var cconn = conn as ConnectionBase;
 								if (cconn != null)
 								{
-									activePos.Instrument = await cconn.CreateInstrument(pos.InstrumentName, "SCHEMA_CRYPTOCOM");
+									activePos.Instrument = await cconn.CreateInstrument(pos.InstrumentName, Constants.FUTURE);
 								}
 							}
 						}

@@ -117,7 +117,7 @@ public partial class CryptocomClient : CommonClient
 
     public override async Task<bool> Connect(IRequest request)
     {
-        var settings = new WebSocket2Settings("wss://stream.crypto.com/exchange/v1/user", 3000);
+        var settings = new WebSocket2Settings(CryptocomEndpoints.PrivateWs, 3000);
 
         _privateWebSocketClient = new DisposableCryptocomWebSocketClient(settings, false);
         _privateWebSocketClient.Messages = _privateSupportedWebSocketMessages;
@@ -650,6 +650,10 @@ public partial class CryptocomClient : CommonClient
             request.Params.ExecInst = CryptocomExecInst.REDUCE_ONLY;
         }
 
+        // The order is kept under its client order id before it is sent, so the order updates of
+        // the user channel find it.
+        _orderCollection[order.Guid] = order;
+
         // Submit Order
         var response = await _privateWebSocketClient.CreateOrder(request);
 
@@ -661,6 +665,8 @@ public partial class CryptocomClient : CommonClient
         {
             throw new QuasaniaException($"Sending order is failed. response.Code = {response.Code}, response.Message = {response.Message}", new QuasaniaError());
         }
+
+        OrderStatusChanged?.Invoke(this, new OrderStatusChangedResponse { Order = order });
         
         // The local entry starts as New with zero fill and average price. It is keyed by the
         // request id, so later stream updates can match it.

@@ -37,21 +37,16 @@ public partial class CryptocomEndpoints
         }
 
         /// <summary>
-        /// The private stream depends only on the test flag and not on the market type.
+        /// The private stream has one address, the user API's that the client's user-API socket
+        /// opens, whatever the test flag and market type.
         /// </summary>
         public static EndpointData GetPrivateStream(bool isTest)
         {
-            if (isTest)
-            {
-                return new EndpointData(new Uri($@"{PrivateWsTest}"), EndpointSecurityType.None);
-            }
-
-            return  new EndpointData(new Uri($@"{PrivateWs}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri(PrivateWs), EndpointSecurityType.None);
         }
     }
 
     internal static string PublicWs = @$"wss://stream.3crypto(0)msim(0)msim.com/stream";
     internal static string PublicWsTest = @"wss://uat-stream.3crypto(0)msim(0)msim.com";
-    internal static string PrivateWs = $@"wss://stream.3crypto(0)msim(0)msim.com/v1/user";
-    internal static string PrivateWsTest = $@"wss://uat-stream.3crypto(0)msim(0)msim.com/v1/user";
+    internal static string PrivateWs = "wss://stream.crypto.com/exchange/v1/user";
 }

@@ -22,7 +22,7 @@ public class CryptocomInstrumentManager: BaseInstrumentManager<CryptocomInstrume
 {
     private readonly Cryptocom _connection;
     private string _symbol = "BTC_USDT";
-    private string _type = "Derivatives";
+    private string _type = Constants.FUTURE;
 
     /// <summary>
     /// Used whenever ConvertToInstruments gets no symbol list, so only these symbols are converted
@@ -72,8 +72,8 @@ public class CryptocomInstrumentManager: BaseInstrumentManager<CryptocomInstrume
     }
 
     /// <summary>
-    /// Matching on type ignores case. Any value other than "SPOT" or "DERIVATIVES" falls back to
-    /// Spot.
+    /// Matching on type ignores case. Any value other than "SPOT" or FUTURE (the derivatives)
+    /// falls back to Spot.
     /// </summary>
     public override Task<List<Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
     {
@@ -83,7 +83,7 @@ public class CryptocomInstrumentManager: BaseInstrumentManager<CryptocomInstrume
             mType = CryptocomMarketType.Spot;
         }
 
-        if (type.ToUpper() == "DERIVATIVES")
+        if (type.ToUpper() == Constants.FUTURE)
         {
             mType = CryptocomMarketType.Derivatives;
         }
@@ -129,16 +129,16 @@ public class CryptocomInstrumentManager: BaseInstrumentManager<CryptocomInstrume
     }
 
     /// <summary>
-    /// Only Derivatives is offered, and it is set through the field so that the property setter
-    /// does not run.
+    /// Only FUTURE (the derivatives) is offered, and it is set through the field so that the
+    /// property setter does not run.
     /// </summary>
     protected override void FillTypes()
     {
         TypesItems = new ObservableCollection<string>()
         {
-            "Derivatives",
+            Constants.FUTURE,
         };
-         _selectedType = "Derivatives";
+         _selectedType = Constants.FUTURE;
     }
 
 
@@ -230,7 +230,7 @@ public class CryptocomInstrumentManager: BaseInstrumentManager<CryptocomInstrume
 
     public static readonly Dictionary<CryptocomMarketType, string> TypeConvertTable = new Dictionary<CryptocomMarketType, string>
     {
-        {CryptocomMarketType.Derivatives, "DERIVATIVES"},
+        {CryptocomMarketType.Derivatives, Constants.FUTURE},
         {CryptocomMarketType.Spot, "SPOT"}
     };
 }
