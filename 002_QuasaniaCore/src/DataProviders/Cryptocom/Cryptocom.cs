@@ -154,7 +154,7 @@ public class Cryptocom : ConnectionBase, IDataProvider
         try
         {
             // The status goes to Connecting before the client is configured, so every later path
-            // must report Disconnected again or the session stays stuck in Connecting.
+            // must report Connected or Disconnected, or the session stays stuck in Connecting.
             Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, this.Id);
             this.Client.Configure(clientConfiguration);
 
@@ -171,6 +171,7 @@ public class Cryptocom : ConnectionBase, IDataProvider
                 await this.CheckDefaultInstruments();
 
                 this.IsConnected = true;
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, this.Id);
                 LogController.Print("Cryptocom Exchange", true);
 
                 return true;
