@@ -14,10 +14,12 @@ using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.Gateio;
 using Quasania.Core.DataProviders.GateIo;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Models;
 using Quasania.Core.DataProviders.GateIo.Models.Request;
+using Quasania.Core.DataProviders.GateIo.Websockets;
 using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
@@ -209,6 +211,39 @@ namespace Quasania.Tests
             Assert.Equal(new[] { (101.5, 4d), (102d, 3d) }, result.Snapshot.Asks.Select(a => (a.Key, a.Value)));
         }
 
+        [Fact]
+        public async Task FuturesStreams_OpenTheSettleCurrencyStreamAndSubscribeTheChannelsTheRouterReads()
+        {
+            var sockets = new RecordingSockets();
+            var client = NewClient(new FakeExchange(request => "{}"));
+            SetField(client, typeof(GateIoClient), "_disposableWebSocketClient", sockets);
+
+            var depth = (DepthDataRequest)client.GetDepthDataRequest(new DataSeriesParams { Instrument = new Instrument { Symbol = "BTC_USDT", Type = "FUTURE" } });
+            sockets.ConnectToDepthWebSocket(null, depth.MarketType, depth.Symbol, client.IsTestMode, depth.Levels);
+            // Demo, as the connection configures it, opens the private stream on the testnet.
+            client.Configure(new ClientConfiguration { ApiKey = Key, SecretKey = Secret, IsTestMode = true });
+            await client.ConnectToFuturesUserDataWebSocket();
+
+            Assert.Equal(new[] { "wss://api.gateio.ws/ws/v4/usdt", "wss://ws-testnet.gate.io/v4/ws/futures/usdt" }, sockets.Addresses);
+            Assert.Equal(new[] { "futures.order_book_update", "futures.orders", "futures.usertrades", "futures.positions", "futures.autoorders" }, sockets.Channels);
+        }
+
+        [Fact]
+        public async Task Leverage_ReadAfterAChangeIsTheLeverageSet()
+        {
+            var exchange = new FakeExchange(request => "{\"contract\":\"BTC_USDT\",\"size\":0,\"leverage\":\"10\",\"cross_leverage_limit\":\"0\"}");
+            var client = NewClient(exchange);
+            var contract = new Instrument { Symbol = "BTC_USDT", Type = "FUTURE" };
+
+            Assert.True(await client.ChangeInitialLeverage(contract, 10));
+            Assert.Equal(10, await client.GetLeverage(contract));
+
+            var (change, _) = exchange.Requests[0];
+            Assert.Equal(HttpMethod.Post, change.Method);
+            Assert.Equal("https://api.gateio.ws/api/v4/futures/USDT/positions/BTC_USDT/leverage?leverage=10&cross_leverage_limit=0", change.RequestUri.ToString());
+            Assert.Equal("https://api.gateio.ws/api/v4/futures/USDT/positions/BTC_USDT", exchange.Requests[1].Request.RequestUri.ToString());
+        }
+
         #region Helpers
 
         private static GateIoWebSocketResponse<List<SpotOrderResponse>> OrderMessage(string finishAs)
@@ -259,6 +294,29 @@ namespace Quasania.Tests
             }
 
             public int GetHashCode((double, double, double) obj) => 0;
+        }
+
+        /// <summary>The client's socket client with its sockets only recorded: addresses and channels.</summary>
+        private sealed class RecordingSockets : DisposableGateIoWebSocketClient
+        {
+            public RecordingSockets() : base(null, Secret, Key)
+            {
+            }
+
+            public List<string> Addresses { get; } = new List<string>();
+
+            public List<string> Channels { get; } = new List<string>();
+
+            protected override Guid TryConnect(Uri uri, UserDataWebSocketMessages userDataWebSocketMessages)
+            {
+                Addresses.Add(uri.AbsoluteUri);
+                return Guid.NewGuid();
+            }
+
+            public override void Subscribe(Guid websocketId, string channelName, List<string> @params, bool isLegacy = false, bool isAuthenticated = false)
+            {
+                Channels.Add(channelName);
+            }
         }
 
         /// <summary>Records each request with its body and answers it with the JSON the test gives.</summary>

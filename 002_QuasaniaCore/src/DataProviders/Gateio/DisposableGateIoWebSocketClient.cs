@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Text;
 using Quasania.Core.Controllers;
+using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.GateIo;
 using Quasania.Core.DataProviders.GateIo.Enums;
 using Quasania.Core.DataProviders.GateIo.Websockets;
@@ -74,13 +75,14 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
     {
         Guard.AgainstNullOrEmpty(symbol, nameof(symbol));
         // Spot uses the public stream with the legacy flag on, matching the legacy
-        // "spot.order_book" subscription below. Futures use the "futures_depth" stream name.
+        // "spot.order_book" subscription below. Futures use the stream of the contract's settle
+        // currency, as trades do.
         var wsClient = mt == GateIoMarketType.SPOT
             ? TryConnect(
                 GateIoEndpoints.GetSpotPublicStream(isTestMode, true).Uri,
                 messageEventHandler)
             : TryConnect(
-                GateIoEndpoints.GetFuturePublicStream("futures_depth", isTestMode)
+                GateIoEndpoints.GetFuturePublicStream(symbol.Split('_')[1].ToLower(), isTestMode)
                     .Uri,
                 messageEventHandler);
 
@@ -96,7 +98,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
         {
             Subscribe(
                 wsClient,
-                "futures.order_book",
+                "futures.order_book_update",
                 new List<string> { $"{symbol}:" },
                 isLegacy: false);
         }
@@ -184,7 +186,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
         long userId)
     {
         var wsClient = TryConnect(
-            GateIoEndpoints.GetFuturePublicStream("futures.orders", isTestMode).Uri,
+            GateIoEndpoints.GetFuturePublicStream(Constants.Settle, isTestMode).Uri,
             messageEventHandler);
 
         // Every futures private channel is keyed by the numeric user id, and most also add "!all"
@@ -192,7 +194,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
         Subscribe(wsClient, "futures.orders", new List<string> { userId.ToString(), "!all" }, isAuthenticated: true);
         Subscribe(wsClient, "futures.usertrades", new List<string> { userId.ToString(), "!all" }, isAuthenticated: true);
         Subscribe(wsClient, "futures.positions", new List<string> { userId.ToString() }, isAuthenticated: true);
-        Subscribe(wsClient, "futures.auto_orders", new List<string> { userId.ToString(), "!all" },
+        Subscribe(wsClient, "futures.autoorders", new List<string> { userId.ToString(), "!all" },
             isAuthenticated: true);
 
         return wsClient;
@@ -222,7 +224,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
 
     #endregion
 
-    private Guid TryConnect(Uri uri, UserDataWebSocketMessages userDataWebSocketMessages)
+    protected virtual Guid TryConnect(Uri uri, UserDataWebSocketMessages userDataWebSocketMessages)
     {
         var client = new GateIoWebSocket(uri.AbsoluteUri);
         client.Log.Level = LogLevel.Debug;
@@ -349,7 +351,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
                                     }
 
                                     break;
-                                case "futures.autoOrders":
+                                case "futures.autoorders":
                                     try
                                     {
                                         var futuresAuthOrderUpdateMessage =
@@ -487,7 +489,7 @@ public class DisposableGateIoWebSocketClient : AbstractGateIoWebSocketClient, ID
     /// <param name="params">list of subscribe params.\nE.g, ["BTC_USDT", "100ms"]</param>
     /// <param name="isLegacy">Spot websocket methods use float precision and do not contain any information about the timeliness of information. This version of websockets supports correct float precision, and also contains a time mark for each expression. Avaliable only for Spot.</param>
     /// <param name="isAuthenticated">Channel type is a general authorization type. Signature verification is required to subscribe to private services such as order services. See Authentication for signature generation algorithm. The authentication in each message body contains API KEY and signatures. Required for all private channels.</param>
-    public void Subscribe(Guid websocketId, string channelName, List<string> @params, bool isLegacy = false,
+    public virtual void Subscribe(Guid websocketId, string channelName, List<string> @params, bool isLegacy = false,
         bool isAuthenticated = false)
     {
         // The indexer throws KeyNotFoundException when the id is not registered, for example after

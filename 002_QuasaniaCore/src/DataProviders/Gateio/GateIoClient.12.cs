@@ -41,10 +41,11 @@ namespace Quasania.Core.DataProviders.GateIo
                     // on.
                     _positionCollection.Add(pos.Contract, position);
                     position.Quantity = pos.Size;
-                    position.MarketPosition = pos.Mode == DualSideModes.Long ? MarketPosition.Long : MarketPosition.Flat;
+                    position.MarketPosition = pos.Size > 0 ? MarketPosition.Long : MarketPosition.Short;
 
-                    // Size is signed and direction lives in MarketPosition, so only the magnitude
-                    // is stored; a size of -3 becomes a quantity of 3.
+                    // Size is signed and direction lives in MarketPosition, as the position updates
+                    // of the socket read it, so only the magnitude is stored; a size of -3 becomes
+                    // a short quantity of 3.
                     position.Quantity = Math.Abs(position.Quantity);
 
                     position.Instrument = await GetNativeInstrument(pos.Contract, Constants.FUTURE);

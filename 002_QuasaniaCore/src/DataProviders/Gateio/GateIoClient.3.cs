@@ -10,6 +10,7 @@ using Quasania.Core.Controllers;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
+using Quasania.Core.DataProviders.GateIo.Models.Enums;
 using Quasania.Core.DataProviders.GateIo.Models.Response.Orders;
 using Quasania.Core.DataProviders.GateIo.Websockets.Response;
 using Quasania.Core.Enums;
@@ -670,7 +671,8 @@ namespace Quasania.Core.DataProviders.GateIo
 
 
         /// <summary>
-        /// Zero balances for unknown currencies are skipped. A known currency that drops to zero is
+        /// The balances are kept in the Spot sub-account, which the Account tab lists. Zero
+        /// balances for unknown currencies are skipped. A known currency that drops to zero is
         /// still updated and reported.
         /// </summary>
         private void OnSpotBalancesUpdate(GateIoWebSocketResponse<List<SpotBalanceResponse>> a)
@@ -687,18 +689,18 @@ namespace Quasania.Core.DataProviders.GateIo
                         {
                             var item = value;
                             Asset order = null;
-                            if (!_assetCollection.ContainsKey(item.Currency))
+                            if (!SubAccounts[AccountTypes.Spot].ContainsAsset(item.Currency))
                             {
                                 if (item.Available == 0)
                                 {
                                     continue;
                                 }
-                                order = new Asset();
-                                _assetCollection.Add(item.Currency, order);
+                                order = new Asset { AssetName = item.Currency, SubAccount = AccountTypes.Spot };
+                                SubAccounts[AccountTypes.Spot].AddAsset(order);
                             }
                             else
                             {
-                                order = _assetCollection[item.Currency];
+                                order = SubAccounts[AccountTypes.Spot].GetAsset(item.Currency);
                             }
 
                             order.AssetName = item.Currency;

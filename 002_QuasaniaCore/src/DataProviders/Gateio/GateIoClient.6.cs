@@ -29,7 +29,7 @@ public partial class GateIoClient : CommonClient
 
             await DeleteSpotOrder(spotOrder.CurrencyPair, spotOrder.Id);
         }
-        else if (order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.StopMarket)
+        else if (order.OrderType == OrderType.Stop || order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.StopMarket)
         {
             var triggeredOrders = await GetSpotPriceTriggeredOpenedOrdersAsync();
             // A Guid already holding "t-" is used whole; otherwise only its first 28 characters

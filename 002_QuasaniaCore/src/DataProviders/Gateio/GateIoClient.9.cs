@@ -155,8 +155,8 @@ public partial class GateIoClient : CommonClient
                     "Failed to obtain symbol position information.",
                     new[] { unixTimestamp.ToString(), timestamp });
 
-            // Only the cross-margin leverage limit is returned, not the full position.
-            return response.cross_leverage_limit;
+            // Only the leverage is returned, not the full position.
+            return response.leverage;
         }
         catch
         {

@@ -86,6 +86,7 @@ namespace Quasania.Core.DataProviders.GateIo
             _apiKey = clientConfiguration.ApiKey;
             _secretKey = clientConfiguration.SecretKey;
             ConnectionId = clientConfiguration.ConnectionId;
+            IsTestMode = clientConfiguration.IsTestMode;
             _apiProcessor = new GateIoApiProcessor(_apiKey, _secretKey, new APICacheManager());
             _apiProcessor.SetCacheTime(clientConfiguration.CacheTime);
             _apiProcessor.RequestClient = _requestClient;
@@ -234,8 +235,8 @@ namespace Quasania.Core.DataProviders.GateIo
 
         public override IRequest GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate, DateTime endDate)
         {
-            // Any selected type other than the spot category is treated as futures.
-            if (dataSeriesParams.SelectedType == Constants.Category_spot)
+            // Any instrument type other than spot is requested from the futures market.
+            if (dataSeriesParams.Instrument.Type.ToUpper() == Constants.SPOT)
             {
                 var spotKlineRequest = new SpotKLineCandlestickRequest()
                 {

@@ -156,9 +156,9 @@ namespace Quasania.Core.DataProviders.Gateio
             };
         }
         /// <summary>
-        /// symbol is added straight after a trailing slash, for example "usdt" gives
-        /// ".../ws/v4/usdt". The test address has no trailing slash, so the caller must supply its
-        /// own separator.
+        /// symbol is the settle currency, added straight after a trailing slash, for example
+        /// "usdt" gives ".../ws/v4/usdt". The test address is the testnet's USDT-settled stream,
+        /// the only settle currency the client trades.
         /// </summary>
         public static EndpointData GetFuturePublicStream(string symbol, bool isTest)
         {
@@ -166,7 +166,7 @@ namespace Quasania.Core.DataProviders.Gateio
             {
                 Uri = new Uri(isTest == false
                     ? WSS_V4_BASE_URL + symbol
-                    : WSS_V3_TESTNET_FUTURE_URL + symbol)
+                    : WSS_V3_TESTNET_FUTURE_USDT_URL)
             };
         }
         #endregion Websocket Endpoints

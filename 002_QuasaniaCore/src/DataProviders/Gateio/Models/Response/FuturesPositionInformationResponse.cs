@@ -6,8 +6,8 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Response
     /// <summary>A futures position as the position and leverage endpoints answer it.</summary>
     public class FuturesPositionInformationResponse
     {
-        /// <summary>The leverage of the position in cross margin mode.</summary>
+        /// <summary>The leverage of the position, as the leverage change sets it.</summary>
         [JsonConverter(typeof(StringToDoubleConverter))]
-        public double cross_leverage_limit { get; set; }
+        public double leverage { get; set; }
     }
 }
