@@ -48,7 +48,7 @@ namespace Quasania.Tests
 
             var request = handler.Requests.Single();
             Assert.Equal(HttpMethod.Get, request.Method);
-            Assert.EndsWith("/v1/market/candles", request.Uri.AbsolutePath);
+            Assert.Equal("https://api.kucoin.com/api/v1/market/candles", request.Uri.GetLeftPart(UriPartial.Path));
             Assert.Equal("?type=1hour&startAt=1700000000&endAt=1700003600&symbol=BTC-USDT", request.Uri.Query);
             Assert.DoesNotContain(request.Headers.Keys, a => a.StartsWith("KC-API"));
             // Spot: time in seconds, open, close, high, low, volume.
@@ -69,7 +69,7 @@ namespace Quasania.Tests
                 }), 24);
 
             request = handler.Requests.Single();
-            Assert.EndsWith("/v1/kline/query", request.Uri.AbsolutePath);
+            Assert.Equal("https://api-futures.kucoin.com/api/v1/kline/query", request.Uri.GetLeftPart(UriPartial.Path));
             Assert.Equal("?granularity=240&from=1700000000000&to=1700086400000&symbol=XBTUSDTM", request.Uri.Query);
             // Futures: time in milliseconds, open, high, low, close, volume.
             var bar = futures.Data.Single();
@@ -108,7 +108,7 @@ namespace Quasania.Tests
                          "\"timeInForce\":\"GTC\",\"stop\":\"down\",\"stopPrice\":29000.0}", body);
             var request = handler.Requests.Single();
             Assert.Equal(HttpMethod.Post, request.Method);
-            Assert.EndsWith("/v1/orders/stop", request.Uri.AbsolutePath);
+            Assert.Equal("https://api-futures.kucoin.com/api/v1/orders/stop", request.Uri.AbsoluteUri);
             Assert.Equal(body, request.Body);
             Assert.Equal("key-1", request.Headers["KC-API-KEY"]);
             Assert.Equal("2", request.Headers["KC-API-KEY-VERSION"]);
@@ -117,6 +117,20 @@ namespace Quasania.Tests
             Assert.Equal(Hmac("secret-1", "pass-1"), request.Headers["KC-API-PASSPHRASE"]);
             Assert.Equal(200000, answer.Code);
             Assert.Equal("5bd6e9286d99522a52e458de", answer.Data.OrderId);
+        }
+
+        [Fact]
+        public async Task Tickers_AreTheSpotTickersTheManagerSetsOnItsSpotRows()
+        {
+            var handler = new Exchange(_ => Answer(HttpStatusCode.OK,
+                "{\"code\":\"200000\",\"data\":{\"time\":1602832092060,\"ticker\":[{\"symbol\":\"BTC-USDT\",\"symbolName\":\"BTC-USDT\"," +
+                "\"buy\":\"11328.9\",\"sell\":\"11329\",\"vol\":\"2282.70993217\",\"volValue\":\"25984946.157790431\",\"last\":\"11328.9\"}]}}"));
+
+            var tickers = (InstrumentTickersResponse)await Client(handler).GetTickers(null);
+
+            Assert.Equal("https://api.kucoin.com/api/v1/market/allTickers", handler.Requests.Single().Uri.AbsoluteUri);
+            var ticker = Assert.Single(tickers.InstrumentTickers);
+            Assert.Equal(("BTC-USDT", 11328.9, 25984946.157790431), (ticker.Symbol, ticker.Last, ticker.VolValue));
         }
 
         [Fact]
@@ -230,6 +244,18 @@ namespace Quasania.Tests
             {
                 RequestClient = new RequestClient(new HttpClient(exchange))
             };
+        }
+
+        /// <summary>
+        /// A client configured as the connection does, its REST answers written by the test.
+        /// </summary>
+        private static KucoinClient Client(Exchange exchange)
+        {
+            var client = ClientsWithoutWpf.Create<KucoinClient>();
+            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(client, new RequestClient(new HttpClient(exchange)));
+            client.Configure(new KucoinClientConfiguration { ApiKey = "key-1", SecretKey = "secret-1", Passphrase = "pass-1" });
+            return client;
         }
 
         private static HttpResponseMessage Answer(HttpStatusCode status, string json)

@@ -51,9 +51,9 @@ public partial class KucoinClient : CommonClient {
                 _positionCollection.Add(value.Symbol, new Position());
             }
             Position position = _positionCollection[value.Symbol];
-            position.Instrument = await GetNativeInstrument(value.Symbol, Constants.FUTURES);
+            position.Instrument = await GetNativeInstrument(value.Symbol, Constants.FUTURE);
             if (position.Instrument == null) {
-                position.Instrument = await TryCreateInstrument(value.Symbol, Constants.FUTURES);
+                position.Instrument = await TryCreateInstrument(value.Symbol, Constants.FUTURE);
                 if (position.Instrument == null) {
                     LogController.Print($"KuCoin: {value.Symbol} received instrument is null", true);
                     return;
@@ -195,7 +195,7 @@ public partial class KucoinClient : CommonClient {
         CreateOrderRequest request = new()
         {
             ClientOid = order.Guid,
-            Type = order.Instrument.Type == "FUTURES"
+            Type = order.Instrument.Type == Constants.FUTURE
                 ? KucoinMarketType.Futures
                 : KucoinMarketType.Margin,
             Side = GetKucoinSide(order.OrderAction),
@@ -432,9 +432,9 @@ public partial class KucoinClient : CommonClient {
         try
         {
             BaseApiResponse<OrderResponse> response = await CreateOrder(request, order.OrderType, commonTradingOptions.Margin);
-            // Only code 101000 is treated as acceptance. The exchange order id is stored as Sid so
+            // Only code 200000 is treated as acceptance. The exchange order id is stored as Sid so
             // that stream updates can match the order.
-            if (response.Code == 101000)
+            if (response.Code == 200000)
             {
                 order.Sid = response.Data.OrderId;
                 _orderCollection[order.Guid.ToString()] = order;

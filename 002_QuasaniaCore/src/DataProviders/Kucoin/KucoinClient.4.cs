@@ -321,7 +321,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         {
             BaseApiResponse<OrderResponse> response =
                 await _apiProcessor.ProcessPostRequest<BaseApiResponse<OrderResponse>>(
-                    KucoinEndpoints.Account.CreateOrder(orderRequest.Type, orderType, false, isMargin),
+                    KucoinEndpoints.Account.CreateOrder(orderRequest.Type, orderType, IsTestMode, isMargin),
                     1,
                     new StringContent(
                         JsonConvert.SerializeObject(orderRequest),
@@ -336,10 +336,10 @@ namespace Quasania.Core.DataProviders.Kucoin
         //Other rest methods
         public async Task<BaseCollectionResponse<AccountsResponse>?> GetAccounts()
         {
-            // The query string asks for the main, trade and margin account types in one request.
+            // An empty currency leaves the filter out, so the accounts of every currency and type come.
             BaseCollectionResponse<AccountsResponse>? response =
                 await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<AccountsResponse>?>(
-                    KucoinEndpoints.Account.GetAccounts("type"),
+                    KucoinEndpoints.Account.GetAccounts(""),
                     1,
                     "type:main,trade,margin",
                     null

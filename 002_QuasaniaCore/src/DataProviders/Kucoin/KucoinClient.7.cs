@@ -43,7 +43,7 @@ namespace Quasania.Core.DataProviders.Kucoin
         }
 
         /// <summary>
-        /// Only futures tickers are fetched. Any failure, including a null response or null
+        /// Only spot tickers are fetched (the manager sets them on its spot rows). Any failure, including a null response or null
         /// instrument list, is swallowed, so the caller gets an empty list instead of an exception,
         /// and a failure part-way keeps the tickers already converted.
         /// </summary>
@@ -57,11 +57,11 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 // The null-forgiving operator only silences the nullable warning; a null task
                 // would still throw, and the catch below absorbs it.
-                TickersResponse response = await GetTickers(KucoinMarketType.Futures)!;
+                TickersResponse response = await GetTickers(KucoinMarketType.Spot)!;
 
                 foreach (var instrumentTicker in response.Instruments.Ticker)
                 {
-                    instrumentTickersResponse.InstrumentTickers.Add(CreateInstrumentTicker(instrumentTicker, KucoinMarketType.Futures));
+                    instrumentTickersResponse.InstrumentTickers.Add(CreateInstrumentTicker(instrumentTicker, KucoinMarketType.Spot));
                 }
             }
             catch { }

@@ -38,11 +38,11 @@ public partial class KucoinClient : CommonClient {
                 // clearing _positionCollection fails.
                 _positionCollection.Add(item.Symbol, position);
 
-                position.Instrument = await GetNativeInstrument(item.Symbol, EnumHelper.Description(AccountType.FUTURES));
+                position.Instrument = await GetNativeInstrument(item.Symbol, Constants.FUTURE);
                 // If the instrument is not found locally, the session connection is asked to
                 // create it. When neither yields one, the multiplier access below throws.
                 if (position.Instrument == null && Session.Instance.GetConnection(ConnectionId) is ConnectionBase client) {
-                    position.Instrument = await client.CreateInstrument(item.Symbol, EnumHelper.Description(AccountType.FUTURES));
+                    position.Instrument = await client.CreateInstrument(item.Symbol, Constants.FUTURE);
                 }
 
                 // Quantity is contracts times multiplier. For example, 10 contracts at multiplier
@@ -107,9 +107,9 @@ public partial class KucoinClient : CommonClient {
 
         #region spot
 
-        // Only account ids tagged with the Spot enum name are read. Each one makes a separate
-        // request.
-        foreach (var item in _subAccountsById.Where(p => p.Value == KucoinMarketType.Spot.ToString())) {
+        // Only the trade (spot) accounts are read, as the spot balance handler sorts them. Each one
+        // makes a separate request.
+        foreach (var item in _subAccountsById.Where(p => p.Value.Contains(Constants.Kucoin.AccountTypes.Trade))) {
             var asset = await GetSpotAccountBalance(item.Key);
             var a = new Asset {
                 Balance = asset.Data.Available.Value,
@@ -200,7 +200,7 @@ public partial class KucoinClient : CommonClient {
                     }
                 }
 
-                if (order.Instrument.Type == EnumHelper.Description(AccountType.FUTURES)) {
+                if (order.Instrument.Type == Constants.FUTURE) {
                     if (order.IsMargin) {
                         switch (data.Data.Type) {
                             case KucoinWebsocketOrderType.Canceled:
@@ -284,7 +284,7 @@ public partial class KucoinClient : CommonClient {
                 var position = new Position();
                 _positionCollection.Add(response.Symbol, position);
 
-                position.Instrument = await GetNativeInstrument(response.Symbol, EnumHelper.Description(AccountType.FUTURES));
+                position.Instrument = await GetNativeInstrument(response.Symbol, Constants.FUTURE);
                 // A missing multiplier falls back to 1 here, so the quantity equals the contract
                 // count.
                 position.Quantity = response.CurrentQty * (position.Instrument.Multiplier ?? 1);

@@ -25,6 +25,21 @@ public partial class KucoinClient : CommonClient
 
     public override async Task CancelOrder(IRequest request)
     {
+        // The Trading tab's request names the order: it is cancelled by its exchange id, else by
+        // its client id, at the address of its market.
+        if (request is Common.Request.CancelOrderRequest { Order: { } order })
+        {
+            request = new CancelOrderRequest
+            {
+                OrderId = order.Sid,
+                ClientOrderId = order.Guid,
+                Symbol = order.Instrument.Symbol,
+                MarketType = order.Instrument.Type == Constants.FUTURE ? KucoinMarketType.Futures : KucoinMarketType.Spot,
+                OrderType = order.OrderType,
+                IsMargin = order.IsMargin
+            };
+        }
+
         // Requests of another type are ignored without error.
         if (request is not CancelOrderRequest cancelOrderRequest)
         {

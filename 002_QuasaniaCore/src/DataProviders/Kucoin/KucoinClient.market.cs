@@ -286,7 +286,7 @@ namespace Quasania.Core.DataProviders.Kucoin
             candles.Add(new Candle(trateTime.ToLocalTime(), (double)mess.Price, (double)mess.Price, (double)mess.Price, (double)mess.Price, (double)mess.Size, true));
 
             //  Update last prices
-            if (selectedInstrument.Type.ToUpper() == Constants.Kucoin.Future)
+            if (selectedInstrument.Type.ToUpper() == Constants.FUTURE)
             {
                 // The last price is always replaced, never merged with the old value.
                 _futureLastPrices.AddOrUpdate(selectedInstrument.Symbol, (double)mess.Price,

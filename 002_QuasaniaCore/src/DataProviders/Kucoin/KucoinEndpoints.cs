@@ -23,14 +23,14 @@ namespace Quasania.Core.DataProviders.Kucoin
         };
 
         private const string _apiSpotUrl = "https://api.kucoin.com";
-        private const string _apiFutureUrl = "https://api-futures.kucoin.com/api";
+        private const string _apiFutureUrl = "https://api-futures.kucoin.com";
         private const string _apiSpotBaseUrl = "https://api.kucoin.com/api";
         private const string _webSocketApiUrl = "wss://ws-api.kucoin.com";
         private const string _webSocketPublicUrl = "wss://ws-api-spot.kucoin.com";
         private const string _webSocketFuturesUrl = "wss://ws-api-futures.kucoin.com";
 
-        private static string _apiUrl = "https://api.kucoin.com/api";
-        private static string _apiSecondaryUrl = "https://api.kucoin.com/api";
+        private static string _apiUrl = "/api";
+        private static string _apiSecondaryUrl = "/api";
         private static string _webSocketPrivateUrl = "wss://ws-api-futures.kucoin.com";
 
         private static string GetUrlQueryParams(IRequest request)
@@ -185,10 +185,10 @@ namespace Quasania.Core.DataProviders.Kucoin
                 // requests are signed.
                 if (isPrivate)
                 {
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketApiUrl}/v2/market/level2/{symbol}"), EndpointSecurityType.Private, false);
+                    return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v2/market/level2/{symbol}"), EndpointSecurityType.Private, false);
                 }
 
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPublicUrl}/v2/market/level2/{symbol}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v2/market/level2/{symbol}"), EndpointSecurityType.None, false);
             }
             /// <summary>
             /// The token and the connection id are placed in the query unencoded. The token must
@@ -200,10 +200,10 @@ namespace Quasania.Core.DataProviders.Kucoin
                 // streaming host.
                 if (type == KucoinMarketType.Spot)
                 {
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPublicUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
+                    return new EndpointData(new Uri($"{_webSocketPublicUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
                 }
 
-                return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_webSocketPrivateUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
             }
 
             /// <summary>
@@ -214,10 +214,10 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 if (type == KucoinMarketType.Spot)
                 {
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPublicUrl}/v1/bullet-public"), EndpointSecurityType.None, false);
+                    return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/bullet-public"), EndpointSecurityType.None, false);
                 }
 
-                return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v1/bullet-public"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/bullet-public"), EndpointSecurityType.None, false);
             }
 
             /// <summary>
@@ -228,10 +228,10 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 if (type == KucoinMarketType.Spot)
                 {
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketApiUrl}/v1/bullet-private"), EndpointSecurityType.Private, false);
+                    return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/bullet-private"), EndpointSecurityType.Private, false);
                 }
 
-                return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v1/bullet-private"), EndpointSecurityType.Private, false);
+                return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/bullet-private"), EndpointSecurityType.Private, false);
             }
 
             /// <summary>
@@ -242,10 +242,10 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 if (type == KucoinMarketType.Spot)
                 {
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketApiUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
+                    return new EndpointData(new Uri($"{_webSocketApiUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
                 }
 
-                return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_webSocketPrivateUrl}?token={token}&{websoketId}"), EndpointSecurityType.None, false);
             }
         }
 
@@ -329,9 +329,9 @@ namespace Quasania.Core.DataProviders.Kucoin
                         // Stop orders are detected by StopMarket or StopLimit only. Every other
                         // order type uses the plain route.
                         if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
-                            return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v1/margin/order/stop"), EndpointSecurityType.Private, false, null, type.ToString());
+                            return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/margin/order/stop"), EndpointSecurityType.Private, false, null, type.ToString());
 
-                        return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v1/margin/order"), EndpointSecurityType.Private, false, null, type.ToString());
+                        return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/margin/order"), EndpointSecurityType.Private, false, null, type.ToString());
                     }
 
                     if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
@@ -359,9 +359,9 @@ namespace Quasania.Core.DataProviders.Kucoin
                     if (isMargin)
                     {
                         if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
-                            return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v3/hf/margin/order/stop/client-order/{clientOid}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
+                            return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/order/stop/client-order/{clientOid}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
 
-                        return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v3/hf/margin/orders/client-order/{clientOid}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
+                        return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/orders/client-order/{clientOid}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
                     }
 
                     if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
@@ -384,9 +384,9 @@ namespace Quasania.Core.DataProviders.Kucoin
                     if (isMargin)
                     {
                         if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
-                            return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v3/hf/margin/orders/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
+                            return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/orders/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
 
-                        return new EndpointData(new Uri($"{_apiFutureUrl}{_webSocketPrivateUrl}/v3/hf/margin/orders/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
+                        return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/orders/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
                     }
 
                     if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
@@ -415,7 +415,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 
             public static EndpointData GetMarginAccounts()
             {
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPrivateUrl}/v3/margin/accounts"), EndpointSecurityType.Private, false);
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/margin/accounts"), EndpointSecurityType.Private, false);
             }
 
             public static EndpointData ModifySpotOrder()
@@ -478,17 +478,17 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 // tradeType is fixed to MARGIN_TRADE, so only cross-margin active orders are
                 // returned.
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPrivateUrl}/v3/hf/margin/orders/active?symbol={symbol}&tradeType=MARGIN_TRADE"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/orders/active?symbol={symbol}&tradeType=MARGIN_TRADE"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
             }
 
             internal static EndpointData ModifyMarginOrder()
             {
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPrivateUrl}/v3/hf/margin/orders/alter"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/orders/alter"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
             }
 
             internal static EndpointData GetMarginStopOrders(int currentPage = 1, int pageSize = 500)
             {
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_webSocketPrivateUrl}/v3/hf/margin/stop-order?pageSize={pageSize}&currentPage={currentPage}"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v3/hf/margin/stop-order?pageSize={pageSize}&currentPage={currentPage}"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
             }
         }
     }

@@ -53,7 +53,7 @@ public class KucoinInstrumentManager : BaseInstrumentManager<KucoinInstrumentVie
     }
 
     /// <summary>
-    /// Type match is case-insensitive; any string other than "SPOT" or "FUTURES" falls back to
+    /// Type match is case-insensitive; any string other than "SPOT" or "FUTURE" falls back to
     /// Futures. A null symbolList means the default instrument list is used.
     /// </summary>
     public override Task<List<Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
@@ -63,7 +63,7 @@ public class KucoinInstrumentManager : BaseInstrumentManager<KucoinInstrumentVie
         {
             mtype = KucoinMarketType.Spot;
         }
-        if (type.ToUpper() == "FUTURES")
+        if (type.ToUpper() == Constants.FUTURE)
         {
             mtype = KucoinMarketType.Futures;
         }
@@ -164,8 +164,8 @@ public class KucoinInstrumentManager : BaseInstrumentManager<KucoinInstrumentVie
 
     protected override void FillTypes()
     {
-        TypesItems = new ObservableCollection<string> { "Futures", "Spot" };
-        _selectedType = "Futures";
+        TypesItems = new ObservableCollection<string> { "Future", "Spot" };
+        _selectedType = "Future";
     }
 
     protected override bool FilterInstrument(object item)
@@ -189,7 +189,7 @@ public class KucoinInstrumentManager : BaseInstrumentManager<KucoinInstrumentVie
     /// </summary>
     public static readonly Dictionary<KucoinMarketType, string> TypeConvertTable = new Dictionary<KucoinMarketType, string>()
     {
-        {KucoinMarketType.Futures,"FUTURES"},
+        {KucoinMarketType.Futures,Constants.FUTURE},
         {KucoinMarketType.Spot,"SPOT"},
     };
     protected override Instrument ProviderInstrumentToInstrument(KucoinInstrumentViewModel providerInstrumentVm)

@@ -304,6 +304,9 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                                     webSocketMessageType.TradeMessageHandler?.Invoke(new KucoinTradeResponse(response));
                                 }
                                 break;
+                            // The spot book changes, "/market/level2:BTC-USDT", come as the level-2
+                            // channel.
+                            case "MARKET":
                             case "SPOTMARKET":
                                 channel = topicArr[2].Split(':');
                                 if (channel[0] == "LEVEL2")
@@ -636,7 +639,7 @@ namespace Quasania.Core.DataProviders.Kucoin.WebSockets
                     {
                         Id = websocketId,
                         Type = "subscribe",
-                        Topic = $"/spotMarket/level2Depth5:{symbol}",
+                        Topic = $"/market/level2:{symbol}",
                         Response = true
                     };
                     ws.Send(JsonConvert.SerializeObject(subscribeOrderRequest));
