@@ -41,7 +41,7 @@ namespace Quasania.Core.DataProviders.Kucoin {
             // same id overwrite each other; the last one wins.
             foreach (AccountsResponse account in accounts.Data) { string key = $"{account.Type}{n.gtx(11801)}{account.Currency}";
               if (!string.IsNullOrEmpty(key)) { _subAccountsById[account.Id] = key; } } }
-          // Positions, balances and orders are read before the private stream starts to update them.
+          // Positions, balances and orders are read before the private stream updates them.
           await InitAccount();
           await ConnectToUserDataWebSocket(); } return true; } catch (Common.QuasaniaException e) { Message = e.Message + n.gtx(11807) + e.ErrorDetails.Message + n.gtx(11805); return false; } catch (Exception e) { Message = e.Message; return false; } }
     private async Task<Guid> ConnectToUserDataWebSocket() {

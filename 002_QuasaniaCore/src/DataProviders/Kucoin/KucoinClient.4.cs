@@ -336,7 +336,8 @@ namespace Quasania.Core.DataProviders.Kucoin
         //Other rest methods
         public async Task<BaseCollectionResponse<AccountsResponse>?> GetAccounts()
         {
-            // An empty currency leaves the filter out, so the accounts of every currency and type come.
+            // An empty currency leaves the filter out, so the accounts of every currency and type
+            // come back.
             BaseCollectionResponse<AccountsResponse>? response =
                 await _apiProcessor.ProcessGetRequest<BaseCollectionResponse<AccountsResponse>?>(
                     KucoinEndpoints.Account.GetAccounts(""),
@@ -350,11 +351,11 @@ namespace Quasania.Core.DataProviders.Kucoin
 
         public async Task<BaseApiResponse<OrderListData<OrderFuture>>?> GetFutureOrders(int pageSize)
         {
-            // Requests the first page of futures orders with the given page size and filtered by
-            // status.
+            // Requests the given page (GetPrimaryDataSharedAsync passes page numbers) of the active
+            // futures orders, with the endpoint's page size.
             BaseApiResponse<OrderListData<OrderFuture>>? response =
                 await _apiProcessor.ProcessGetRequest<BaseApiResponse<OrderListData<OrderFuture>>?>(
-                    KucoinEndpoints.Account.GetFutureOrders(pageSize, "status", 1),
+                    KucoinEndpoints.Account.GetFutureOrders(pageSize),
                     1,
                     "/api/v1/orders",
                     null

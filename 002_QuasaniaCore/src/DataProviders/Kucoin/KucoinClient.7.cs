@@ -43,9 +43,9 @@ namespace Quasania.Core.DataProviders.Kucoin
         }
 
         /// <summary>
-        /// Only spot tickers are fetched (the manager sets them on its spot rows). Any failure, including a null response or null
-        /// instrument list, is swallowed, so the caller gets an empty list instead of an exception,
-        /// and a failure part-way keeps the tickers already converted.
+        /// Only spot tickers are fetched, the rows the manager sets them on. Any failure, including
+        /// a null response or null instrument list, is swallowed, so the caller gets an empty list
+        /// instead of an exception, and a failure part-way keeps the tickers already converted.
         /// </summary>
         public async Task<IResponse> GetTickers()
         {
