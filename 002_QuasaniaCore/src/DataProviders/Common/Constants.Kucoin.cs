@@ -15,7 +15,7 @@ namespace Quasania.Core.DataProviders.Common
         public static class Kucoin
         {
             /// <summary>The stored type of the KuCoin futures instruments.</summary>
-            public const string Future = FUTURES;
+            public const string Future = FUTURE;
 
             /// <summary>The side of a futures book change that is an ask.</summary>
             public const string Ask = "sell";
