@@ -5,8 +5,13 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.BitStamp;
 using Quasania.Core.DataProviders.BitStamp.Enums;
@@ -15,8 +20,12 @@ using Quasania.Core.DataProviders.BitStamp.Models.Request;
 using Quasania.Core.DataProviders.BitStamp.Models.Response;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Response;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Enums;
+using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
 
 namespace Quasania.Tests
 {
@@ -194,6 +203,71 @@ namespace Quasania.Tests
             Assert.Equal((0.5, 42000.5), (order.Amount, order.Price));
         }
 
+        [Fact]
+        public void HistoricalDataRequest_AsksTheCandleStepOfTheSeries()
+        {
+            var client = ClientsWithoutWpf.Create<BitStampClient>();
+            var instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData("btcusd") };
+            var start = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+            BitStampKLineInterval Step(DataSeriesType type) => ((BitStampCandleStickRequest)client.GetHistoricalDataRequest(
+                new DataSeriesParams { Instrument = instrument, DataSeriesType = type, DataSeriesValue = 1, SelectedType = "Cash" },
+                start, start.AddDays(2))).Granularity;
+
+            Assert.Equal(BitStampKLineInterval.OneHour, Step(DataSeriesType.Hour));
+            Assert.Equal(BitStampKLineInterval.OneDay, Step(DataSeriesType.Day));
+        }
+
+        [Fact]
+        public async Task SubmitOrder_SendsACashOrderSignedOverTheContentTypeSent()
+        {
+            var exchange = new Exchange(_ => "{\"id\":\"1\",\"type\":\"1\",\"price\":\"42000.5\",\"amount\":\"0.5\",\"currency_pair\":\"BTC/USD\",\"client_order_id\":\"QCL_1\"}");
+            var client = Client(exchange);
+            var order = new Order
+            {
+                Guid = "QCL_1",
+                Instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData("btcusd") },
+                OrderAction = OrderAction.Sell,
+                OrderType = OrderType.Market,
+                QntType = QntType.Shares,
+                Quantity = 0.5
+            };
+
+            await client.SubmitOrder(new SubmitOrderRequest { Order = order });
+
+            var (request, contentType, body) = Assert.Single(exchange.Requests);
+            Assert.Equal("https://www.bitstamp.net/api/v2/sell/instant/btcusd/", request.RequestUri.AbsoluteUri);
+            // Bitstamp's string to sign, as the client builds it, over the Content-Type the request carries.
+            string Header(string name) => request.Headers.GetValues(name).Single();
+            var signed = "BITSTAMP key-1POST/api/v2/sell/instant/btcusd/" + contentType + Header("X-Auth-Nonce") + Header("X-Auth-Timestamp") + "v2" + body;
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("secret-1"));
+            Assert.Equal(Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(signed))), Header("X-Auth-Signature"));
+        }
+
+        [Fact]
+        public async Task DefaultInstruments_AreFoundAmongTheFetchedMarketsAndStoredAsCash()
+        {
+            var exchange = new Exchange(request => request.RequestUri.AbsolutePath == "/api/v2/markets"
+                ? "[" + string.Join(",", new[] { ("BTC/USD", "btcusd"), ("ETH/USD", "ethusd"), ("BTC/EUR", "btceur"), ("BTC/GBP", "btcgbp"),
+                        ("LTC/USD", "ltcusd"), ("ETH/EUR", "etheur"), ("BTC/USD-PERP", "btcusd-perp") }
+                    .Select(a => "{\"name\":\"" + a.Item1 + "\",\"market_symbol\":\"" + a.Item2 + "\",\"base_decimals\":8,\"counter_decimals\":2," +
+                                 "\"minimum_order_value\":\"10\",\"trading\":\"Enabled\",\"market_type\":\"" + (a.Item2.EndsWith("perp") ? "PERPETUAL" : "SPOT") + "\"}")) + "]"
+                : "[" + string.Join(",", new[] { "BTC/USD", "ETH/USD", "BTC/EUR", "BTC/GBP", "LTC/USD", "ETH/EUR", "BTC/USD-PERP" }
+                    .Select(a => "{\"pair\":\"" + a + "\",\"open\":\"100.25\",\"last\":\"101\",\"volume\":\"5\"}")) + "]");
+            var client = Client(exchange);
+            var fetched = ((BitStampInstrumentResponse)await client.GetInstruments(null)).Instruments.Cast<object>().ToList();
+            var manager = Manager();
+
+            var stored = await manager.ConvertToInstruments(fetched, manager.GetDefaultType(), manager.GetDefaultInstruments());
+
+            Assert.Contains(manager.GetDefaultInstrument(), manager.GetDefaultInstruments());
+            Assert.Equal(new[] { "btcusd", "ethusd", "btceur", "btcgbp", "ltcusd", "etheur" }, stored.Select(a => a.Symbol));
+            Assert.All(stored, a => Assert.Equal("Cash", a.Type));
+            // A market that is not SPOT is kept under the shared futures type.
+            Assert.Equal(Quasania.Model.Const.InstrumentType.FUTURE,
+                (await manager.ConvertToInstruments(fetched, "FUTURE", new List<string> { "BTC/USD-PERP" })).Single().Type);
+        }
+
         /// <summary>
         /// Answers the next request with the status and JSON; a send that fails before any request
         /// arrives fails here.
@@ -216,6 +290,65 @@ namespace Quasania.Tests
             await context.Response.OutputStream.WriteAsync(bytes);
             context.Response.Close();
             return (context.Request, body);
+        }
+
+        /// <summary>The provider data a stored instrument carries: its Bitstamp instrument as XML.</summary>
+        private static string ProviderData(string marketSymbol)
+        {
+            using var writer = new StringWriter();
+            new XmlSerializer(typeof(BitStampInstrument)).Serialize(writer, new BitStampInstrument { Symbol = "BTC/USD", ExchangeMarketSymbol = marketSymbol });
+            return writer.ToString();
+        }
+
+        /// <summary>The client as the connection configures it, sending through the exchange.</summary>
+        private static BitStampClient Client(Exchange exchange)
+        {
+            var client = ClientsWithoutWpf.Create<BitStampClient>();
+            client.Configure(new ClientConfiguration { ApiKey = "key-1", SecretKey = "secret-1" });
+            var processor = (BitStampApiProcessor)typeof(CommonClient)
+                .GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(client);
+            processor.RequestClient = new RequestClient(new HttpClient(exchange));
+            return client;
+        }
+
+        /// <summary>
+        /// The connection's instrument manager: its view of the list (WPF) fails in the base
+        /// constructor, after the manager's own fields are set; the connection is set as the
+        /// constructor sets it.
+        /// </summary>
+        private static BitStampInstrumentManager Manager()
+        {
+            var manager = (BitStampInstrumentManager)RuntimeHelpers.GetUninitializedObject(typeof(BitStampInstrumentManager));
+            var connection = (BitStamp)RuntimeHelpers.GetUninitializedObject(typeof(BitStamp));
+            try
+            {
+                typeof(BitStampInstrumentManager).GetConstructors().Single().Invoke(manager, new object[] { connection });
+            }
+            catch (TargetInvocationException)
+            {
+            }
+            typeof(BitStampInstrumentManager).GetField("_connection", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(manager, connection);
+            return manager;
+        }
+
+        /// <summary>Records each request and answers it with the JSON the test gives.</summary>
+        private sealed class Exchange : HttpMessageHandler
+        {
+            private readonly Func<HttpRequestMessage, string> _answer;
+
+            public Exchange(Func<HttpRequestMessage, string> answer)
+            {
+                _answer = answer;
+            }
+
+            public List<(HttpRequestMessage Request, string ContentType, string Body)> Requests { get; } = new();
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Requests.Add((request, request.Content?.Headers.ContentType?.ToString(),
+                    request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
+                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(_answer(request), Encoding.UTF8, "application/json") };
+            }
         }
 
         private static HttpListener StartListener(out string prefix)

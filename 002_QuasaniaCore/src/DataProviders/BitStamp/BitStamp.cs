@@ -90,6 +90,7 @@ public class BitStamp : ConnectionBase, IDataProvider {
             await CheckDefaultInstruments();
 
             IsConnected = true;
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
             LogController.Print(t8.Ͳ61(O.Ͱl.ͱD4), true);
             return true;
         }

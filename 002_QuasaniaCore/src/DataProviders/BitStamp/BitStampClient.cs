@@ -362,8 +362,9 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// Clears the order, position and asset maps on every call. The user-data socket is opened
-        /// only when an API key is set. The socket client is created once and reused.
+        /// Clears the order, position and asset maps on every call. The user-data socket is opened,
+        /// and the open orders and balances loaded, only when an API key is set. The socket client
+        /// is created once and reused.
         /// </summary>
         public override async Task<bool> Connect(IRequest request)
         {
@@ -382,6 +383,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                     _userDataSocketId = _webSocketClient.ConnectToUserDataWebSocket(this._userDataMessages, false,
                         DateTimeOffset.UtcNow.ToUnixTimeSeconds(), response.Token,
                         response.UserId.ToString());
+                    await InitAccount();
                 }
 
                 return true;
@@ -566,9 +568,8 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// Only futures orders are replaced. The replacement cancels the original and submits a
-        /// clone under a new Guid. Add throws if that Guid is already tracked. The original stays
-        /// in _orderCollection.
+        /// The replacement cancels the original and submits a clone under a new Guid. Add throws
+        /// if that Guid is already tracked. The original stays in _orderCollection.
         /// </summary>
         public override async Task ChangeOrder(IRequest request)
         {
@@ -576,20 +577,23 @@ namespace Quasania.Core.DataProviders.BitStamp
             {
                 var order = (Order)orderRequest.Order.Clone();
 
-                if (orderRequest.Order.Instrument.Type.ToUpper() == "FUTURES")
-                {
-                    await SendOrderCancelToBroker(orderRequest.Order);
+                await SendOrderCancelToBroker(orderRequest.Order);
 
-                    order.Guid = GetOrderId();
-                    _orderCollection.Add(order.Guid, order);
-                    await SendOrderToBroker(order);
-                }
+                order.Guid = GetOrderId();
+                _orderCollection.Add(order.Guid, order);
+                await SendOrderToBroker(order);
             }
         }
 
         public override void Disconnect()
         {
             UnsubcribeMarketDataWebSockets();
+
+            if (_userDataSocketId != Guid.Empty)
+            {
+                _webSocketClient.CloseWebSocketInstance(_userDataSocketId);
+                _userDataSocketId = Guid.Empty;
+            }
         }
 
         /// <summary>
@@ -900,8 +904,7 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// Every order is tracked, but only futures orders are sent, so a spot order stays in the
-        /// map and is never placed. Add throws on a duplicate Guid.
+        /// Every order is tracked and sent. Add throws on a duplicate Guid.
         /// </summary>
         public override async Task SubmitOrder(IRequest request)
         {
@@ -909,10 +912,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             {
                 _orderCollection.Add(orderRequest.Order.Guid, orderRequest.Order);
 
-                if (orderRequest.Order.Instrument.Type.ToUpper() == "FUTURES")
-                {
-                    await SendOrderToBroker(orderRequest.Order, orderRequest.TradingOptions);
-                }
+                await SendOrderToBroker(orderRequest.Order, orderRequest.TradingOptions);
             }
         }
 
@@ -984,7 +984,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1019,7 +1019,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "Order",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1052,9 +1052,9 @@ namespace Quasania.Core.DataProviders.BitStamp
                 Price = o.LimitPrice,
                 ActivationPrice = o.StopPrice,
                 StopPrice = o.StopPrice,
-                IocOrder = futTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel,
-                FokOrder = futTradingOptions.TimeInForce == TimeInForce.FillOrKill,
-                MokOrder = futTradingOptions.PostOnly
+                IocOrder = futTradingOptions?.TimeInForce == TimeInForce.ImmediateOrCancel,
+                FokOrder = futTradingOptions?.TimeInForce == TimeInForce.FillOrKill,
+                MokOrder = futTradingOptions?.PostOnly == true
             };
 
             var guid = Guid.NewGuid();
@@ -1073,8 +1073,8 @@ namespace Quasania.Core.DataProviders.BitStamp
 
         /// <summary>
         /// When quantity is in shares, QuoteQuantity is written back onto the order as quantity ×
-        /// price. futTradingOptions is dereferenced without a check, so a null or
-        /// non-CommonTradingOptions argument throws.
+        /// price. Without trading options (a changed order) no time-in-force or post-only flag is
+        /// set.
         /// </summary>
         private async Task<BitStampOpenOrdersResponseItem> SendSellLimitOrderToBroker(Order o,
             ITradingOptions tradingData = null)
@@ -1095,9 +1095,9 @@ namespace Quasania.Core.DataProviders.BitStamp
                 Price = o.LimitPrice,
                 ActivationPrice = o.StopPrice,
                 StopPrice = o.StopPrice,
-                IocOrder = futTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel,
-                FokOrder = futTradingOptions.TimeInForce == TimeInForce.FillOrKill,
-                MokOrder = futTradingOptions.PostOnly
+                IocOrder = futTradingOptions?.TimeInForce == TimeInForce.ImmediateOrCancel,
+                FokOrder = futTradingOptions?.TimeInForce == TimeInForce.FillOrKill,
+                MokOrder = futTradingOptions?.PostOnly == true
             };
 
             var guid = Guid.NewGuid();
@@ -1111,7 +1111,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "Orde2r",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1143,7 +1143,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "Order",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1175,7 +1175,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "Orde8r",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1214,7 +1214,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             var message =
                 Authenticate(endpoint.HttpMethod, endpoint.Uri.AbsolutePath,
-                    endpoint.Uri.Query, guid.ToString(), time, "Order",
+                    endpoint.Uri.Query, guid.ToString(), time, "application/x-www-form-urlencoded",
                     listOfParameters);
 
 
@@ -1310,8 +1310,8 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// Loads open orders from the exchange into _orderCollection. "CancelOrder" is passed as
-        /// the instrument-type string for the lookup.
+        /// Loads open orders from the exchange into _orderCollection, looked up under the "Cash"
+        /// type that the instrument manager stores.
         /// </summary>
         private async Task GetOpenOrders()
         {
@@ -1321,7 +1321,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             {
                 foreach (var order in orderList)
                 {
-                    await SendOrderToBroker(order, "CancelOrder");
+                    await SendOrderToBroker(order, "Cash");
                 }
             }
         }
@@ -1478,7 +1478,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
 
         /// <summary>
-        /// Minute values map directly. An abbreviation of "d" maps 1/2/4/6/12 to hours and "w" maps
+        /// Minute values map directly. An abbreviation of "h" maps 1/2/4/6/12 to hours and "d" maps
         /// 1/3 to days. Any other pair falls back to one minute.
         /// </summary>
         private BitStampKLineInterval ConvertDataSeriesToInterval(int value, string abbreviation)
@@ -1508,37 +1508,37 @@ namespace Quasania.Core.DataProviders.BitStamp
                 return BitStampKLineInterval.ThirtyMinutes;
             }
 
-            if (value == 1 && abbreviation == "d")
+            if (value == 1 && abbreviation == "h")
             {
                 return BitStampKLineInterval.OneHour;
             }
 
-            if (value == 2 && abbreviation == "d")
+            if (value == 2 && abbreviation == "h")
             {
                 return BitStampKLineInterval.TwoHours;
             }
 
-            if (value == 4 && abbreviation == "d")
+            if (value == 4 && abbreviation == "h")
             {
                 return BitStampKLineInterval.FourHours;
             }
 
-            if (value == 6 && abbreviation == "d")
+            if (value == 6 && abbreviation == "h")
             {
                 return BitStampKLineInterval.SixHours;
             }
 
-            if (value == 12 && abbreviation == "d")
+            if (value == 12 && abbreviation == "h")
             {
                 return BitStampKLineInterval.TwelveHours;
             }
 
-            if (value == 1 && abbreviation == "w")
+            if (value == 1 && abbreviation == "d")
             {
                 return BitStampKLineInterval.OneDay;
             }
 
-            if (value == 3 && abbreviation == "w")
+            if (value == 3 && abbreviation == "d")
             {
                 return BitStampKLineInterval.ThreeDays;
             }

@@ -28,15 +28,16 @@ namespace Quasania.Core.DataProviders.BitStamp
         {
             {BitStampMarketType.Spot , "Cash" },
             {BitStampMarketType.CFD , "Derivative" },
+            {BitStampMarketType.Futures , Quasania.Model.Const.InstrumentType.FUTURE },
         };
         /// <summary>
         /// Symbols kept by ConvertToInstruments when no list is passed; GetDefaultInstruments
         /// returns this same list, so changes made by a caller change it here too.
         /// </summary>
-        private readonly List<string> _selectedSymbols = new List<string> { "BTCUSD", "ETHUSD", "BTCEUR", "BTCGBP", "LTCUSD", "ETHEUR" };
+        private readonly List<string> _selectedSymbols = new List<string> { "BTC/USD", "ETH/USD", "BTC/EUR", "BTC/GBP", "LTC/USD", "ETH/EUR" };
 
         private string defaultType = "Cash";
-        private string defaultIns = "BTCUSD";
+        private string defaultIns = "BTC/USD";
 
         public BitStampInstrumentManager(BitStamp connection)
             : base(connection)
@@ -84,12 +85,14 @@ namespace Quasania.Core.DataProviders.BitStamp
         {
             var marketType = BitStampMarketType.Spot;
 
-            // Any type other than "CASH" or "DERIVATIVE", compared case-insensitively, falls back
-            // to Spot; a null type throws.
+            // Any type other than "CASH", "DERIVATIVE" or FUTURE, compared case-insensitively,
+            // falls back to Spot; a null type throws.
             if (type.ToUpper() == "CASH")
                 marketType = BitStampMarketType.Spot;
             if (type.ToUpper() == "DERIVATIVE")
                 marketType = BitStampMarketType.CFD;
+            if (type.ToUpper() == Quasania.Model.Const.InstrumentType.FUTURE)
+                marketType = BitStampMarketType.Futures;
 
             if (symbolList == null)
                 symbolList = _selectedSymbols;
@@ -196,8 +199,6 @@ namespace Quasania.Core.DataProviders.BitStamp
                 return false;
             }
 
-            // An instrument whose type is missing from TypeConvertTable throws
-            // KeyNotFoundException here rather than being filtered out.
             if (TypeConvertTable[instrument.Type].ToUpper() != SelectedType.ToUpper())
             {
                 return false;
