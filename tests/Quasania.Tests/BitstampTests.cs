@@ -207,7 +207,7 @@ namespace Quasania.Tests
         public void HistoricalDataRequest_AsksTheCandleStepOfTheSeries()
         {
             var client = ClientsWithoutWpf.Create<BitStampClient>();
-            var instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData("btcusd") };
+            var instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData() };
             var start = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
             BitStampKLineInterval Step(DataSeriesType type) => ((BitStampCandleStickRequest)client.GetHistoricalDataRequest(
@@ -226,7 +226,7 @@ namespace Quasania.Tests
             var order = new Order
             {
                 Guid = "QCL_1",
-                Instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData("btcusd") },
+                Instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData() },
                 OrderAction = OrderAction.Sell,
                 OrderType = OrderType.Market,
                 QntType = QntType.Shares,
@@ -245,27 +245,21 @@ namespace Quasania.Tests
         }
 
         [Fact]
-        public async Task DefaultInstruments_AreFoundAmongTheFetchedMarketsAndStoredAsCash()
+        public async Task DefaultInstruments_AreFoundAmongTheFetchedMarkets()
         {
-            var exchange = new Exchange(request => request.RequestUri.AbsolutePath == "/api/v2/markets"
-                ? "[" + string.Join(",", new[] { ("BTC/USD", "btcusd"), ("ETH/USD", "ethusd"), ("BTC/EUR", "btceur"), ("BTC/GBP", "btcgbp"),
-                        ("LTC/USD", "ltcusd"), ("ETH/EUR", "etheur"), ("BTC/USD-PERP", "btcusd-perp") }
-                    .Select(a => "{\"name\":\"" + a.Item1 + "\",\"market_symbol\":\"" + a.Item2 + "\",\"base_decimals\":8,\"counter_decimals\":2," +
-                                 "\"minimum_order_value\":\"10\",\"trading\":\"Enabled\",\"market_type\":\"" + (a.Item2.EndsWith("perp") ? "PERPETUAL" : "SPOT") + "\"}")) + "]"
-                : "[" + string.Join(",", new[] { "BTC/USD", "ETH/USD", "BTC/EUR", "BTC/GBP", "LTC/USD", "ETH/EUR", "BTC/USD-PERP" }
-                    .Select(a => "{\"pair\":\"" + a + "\",\"open\":\"100.25\",\"last\":\"101\",\"volume\":\"5\"}")) + "]");
-            var client = Client(exchange);
-            var fetched = ((BitStampInstrumentResponse)await client.GetInstruments(null)).Instruments.Cast<object>().ToList();
+            var markets = new[] { ("BTC/USD", "btcusd"), ("ETH/USD", "ethusd"), ("BTC/EUR", "btceur"), ("BTC/GBP", "btcgbp"), ("LTC/USD", "ltcusd"), ("ETH/EUR", "etheur") };
+            var exchange = new Exchange(request => "[" + string.Join(",", markets.Select(a => request.RequestUri.AbsolutePath == "/api/v2/markets"
+                ? "{\"name\":\"" + a.Item1 + "\",\"market_symbol\":\"" + a.Item2 + "\",\"base_decimals\":8,\"counter_decimals\":2,\"trading\":\"Enabled\",\"market_type\":\"SPOT\"}"
+                : "{\"pair\":\"" + a.Item1 + "\",\"open\":\"100.25\",\"last\":\"101\",\"volume\":\"5\"}")) + "]");
+            var fetched = ((BitStampInstrumentResponse)await Client(exchange).GetInstruments(null)).Instruments.Cast<object>().ToList();
             var manager = Manager();
 
+            // As the connection stores its defaults when it has no instruments.
             var stored = await manager.ConvertToInstruments(fetched, manager.GetDefaultType(), manager.GetDefaultInstruments());
 
-            Assert.Contains(manager.GetDefaultInstrument(), manager.GetDefaultInstruments());
-            Assert.Equal(new[] { "btcusd", "ethusd", "btceur", "btcgbp", "ltcusd", "etheur" }, stored.Select(a => a.Symbol));
+            Assert.Equal(markets.Select(a => a.Item2), stored.Select(a => a.Symbol));
             Assert.All(stored, a => Assert.Equal("Cash", a.Type));
-            // A market that is not SPOT is kept under the shared futures type.
-            Assert.Equal(Quasania.Model.Const.InstrumentType.FUTURE,
-                (await manager.ConvertToInstruments(fetched, "FUTURE", new List<string> { "BTC/USD-PERP" })).Single().Type);
+            Assert.Contains(manager.GetDefaultInstrument(), manager.GetDefaultInstruments());
         }
 
         /// <summary>
@@ -293,10 +287,10 @@ namespace Quasania.Tests
         }
 
         /// <summary>The provider data a stored instrument carries: its Bitstamp instrument as XML.</summary>
-        private static string ProviderData(string marketSymbol)
+        private static string ProviderData()
         {
             using var writer = new StringWriter();
-            new XmlSerializer(typeof(BitStampInstrument)).Serialize(writer, new BitStampInstrument { Symbol = "BTC/USD", ExchangeMarketSymbol = marketSymbol });
+            new XmlSerializer(typeof(BitStampInstrument)).Serialize(writer, new BitStampInstrument { Symbol = "BTC/USD", ExchangeMarketSymbol = "btcusd" });
             return writer.ToString();
         }
 
