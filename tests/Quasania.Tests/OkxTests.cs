@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -10,8 +11,9 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Quasania.Core.DataProviders;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.DataProviders.Okx;
 using Quasania.Core.DataProviders.Okx.Enums;
@@ -19,6 +21,10 @@ using Quasania.Core.DataProviders.Okx.Main;
 using Quasania.Core.DataProviders.Okx.Models.Request;
 using Quasania.Core.DataProviders.Okx.Models.Response;
 using Quasania.Core.DataProviders.Okx.Models.WebSockets;
+using Quasania.Core.Enums;
+using Quasania.Core.Interfaces;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
 
 namespace Quasania.Tests
 {
@@ -160,6 +166,60 @@ namespace Quasania.Tests
             var trade = trades.Data.Single();
             Assert.Equal((37000.5, 0.01), (trade.Price, trade.Size));
             Assert.Equal(DateTimeOffset.FromUnixTimeMilliseconds(1700000000000).UtcDateTime, trade.Time);
+        }
+
+        [Fact]
+        public async Task Candles_AskTheIntervalOfTheSeriesSizeAndKeepTheExchangeErrorText()
+        {
+            var handler = new AnsweringHandler("{\"code\":\"51001\",\"msg\":\"Instrument ID does not exist\",\"data\":[]}");
+            var client = Client(handler);
+            var start = new DateTime(2023, 11, 14, 0, 0, 0, DateTimeKind.Utc);
+            HistoricalDataResponse answer = null;
+            foreach (var (type, size) in new[] { (DataSeriesType.Minute, 5), (DataSeriesType.Minute, 15), (DataSeriesType.Minute, 30),
+                         (DataSeriesType.Hour, 4), (DataSeriesType.Month, 1), (DataSeriesType.Second, 15), (DataSeriesType.StringPeriod, 25) })
+            {
+                var series = new DataSeriesParams { Instrument = new Instrument { Symbol = "BTC-USDT", Type = "SPOT" }, DataSeriesType = type, DataSeriesValue = size };
+                answer = (HistoricalDataResponse)await client.GetHistoricalData(client.GetHistoricalDataRequest(series, start, start.AddDays(1)));
+            }
+
+            Assert.Equal(new[] { "5m", "15m", "30m", "4H", "1M", "15s", "1H" },
+                handler.Requests.Select(a => HttpUtility.ParseQueryString(a.Uri.Query)["bar"]));
+            // The exchange's "msg" is the answer's message.
+            Assert.False(answer.IsSucceed);
+            Assert.Equal("Instrument ID does not exist", answer.Message);
+        }
+
+        [Fact]
+        public async Task Change_SizesAFutureInContractsAndAmendsAStopLimitAsAnAlgoOrderAtItsLimitPrice()
+        {
+            var handler = new AnsweringHandler("{\"code\":\"0\",\"msg\":\"\",\"data\":[]}");
+            var client = Client(handler);
+            var writer = new System.IO.StringWriter();
+            new XmlSerializer(typeof(OkxInstrument)).Serialize(writer, new OkxInstrument { Symbol = "BTC-USDT-SWAP", Type = MarketType.Swap, CtVal = 0.01 });
+            var swap = new Instrument { Symbol = "BTC-USDT-SWAP", Type = Quasania.Model.Const.InstrumentType.FUTURE, MinLotSize = 1, ProviderData = writer.ToString() };
+
+            await client.ChangeOrder(new ChangeOrderRequest { Order = new Order { Instrument = swap, Guid = "QCL_1", Sid = "312",
+                OrderType = OrderType.Limit, OrderAction = OrderAction.Buy, Quantity = 0.25, LimitPrice = 37000 } });
+            await client.ChangeOrder(new ChangeOrderRequest { Order = new Order { Instrument = swap, Guid = "QCL_2", Sid = "77",
+                OrderType = OrderType.StopLimit, OrderAction = OrderAction.Sell, Quantity = 0.25, StopPrice = 36000, LimitPrice = 35900 } });
+
+            // 0.25 BTC at 0.01 BTC a contract is 25 contracts.
+            Assert.Equal("https://www.okx.com/api/v5/trade/amend-order", handler.Requests[0].Uri.ToString());
+            var limit = JsonConvert.DeserializeObject<Dictionary<string, string>>(handler.Requests[0].Body);
+            Assert.Equal(("312", "25", "37000"), (limit["ordId"], limit["newSz"], limit["newPx"]));
+            Assert.Equal("https://www.okx.com/api/v5/trade/amend-algos", handler.Requests[1].Uri.ToString());
+            var stop = JsonConvert.DeserializeObject<Dictionary<string, string>>(handler.Requests[1].Body);
+            Assert.Equal(("77", "QCL_2", "25", "36000", "35900"), (stop["algoId"], stop["algoClOrdId"], stop["newSz"], stop["newTriggerPx"], stop["newOrdPx"]));
+        }
+
+        /// <summary>The client as Configure makes it, sending through the given handler.</summary>
+        private static OkxClient Client(AnsweringHandler handler)
+        {
+            var client = ClientsWithoutWpf.Create<OkxClient>();
+            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(client, new RequestClient(new HttpClient(handler)));
+            client.Configure(new OkxClientConfiguration { ApiKey = "key-1", SecretKey = "secret-1", Passphrase = "pass-1" });
+            return client;
         }
 
         private static OkxAPIProcessor Processor(AnsweringHandler handler)

@@ -75,7 +75,7 @@ public class Okx : ConnectionBase, IDataProvider
 
         try
         {
-            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
             Client.Configure(clientConfiguration);
             // Client.Connect runs on a thread-pool thread, and the rest of the method resumes
             // after it completes.
@@ -95,7 +95,7 @@ public class Okx : ConnectionBase, IDataProvider
             
             // On failure, IsConnected is left unchanged and only a property change is raised so
             // bound views refresh.
-            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, Id);
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
             OnPropertyChanged(nameof(IsConnected));
             MessageBoxWindow.Show("Client did not connected. " + Client.Message, "");
             LogController.Print("Client did not connected. " + Client.Message, true);
@@ -103,7 +103,7 @@ public class Okx : ConnectionBase, IDataProvider
         }
         catch (Exception ex)
         {
-            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, Id);
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
             OnPropertyChanged(nameof(IsConnected));
             LogController.Print("Client did not connected. " + ex.Message, true);
             return false;

@@ -102,8 +102,9 @@ namespace Quasania.Core.DataProviders.Okx
 
         /// <summary>
         /// Maps a value and unit such as 1 and "m" to an interval, as Okx.GetDataFormats names the
-        /// codes (13 seconds is "30 seconds", 25 minutes "1 Hour"); any pair not listed, including
-        /// an unknown unit, falls back to OneSecond.
+        /// codes (13 seconds is "30 seconds", 25 minutes "1 Hour") and as the interval enum holds
+        /// the sizes (5 minutes, 4 hours, 1 month "M"); any pair not listed, including an unknown
+        /// unit, falls back to OneSecond.
         /// </summary>
         private KlineInterval GetKlineInterval(int interval, string intervalUnit)
         {
@@ -119,6 +120,10 @@ namespace Quasania.Core.DataProviders.Okx
                     return KlineInterval.FiveMinutes;
                 case 63 when intervalUnit == "s":
                     return KlineInterval.FifteenMinutes;
+                case 15 when intervalUnit == "s":
+                    return KlineInterval.FifteenSeconds;
+                case 30 when intervalUnit == "s":
+                    return KlineInterval.ThirtySeconds;
                 case 1 when intervalUnit == "m":
                     return KlineInterval.OneMinute;
                 case 4 when intervalUnit == "m":
@@ -129,12 +134,30 @@ namespace Quasania.Core.DataProviders.Okx
                     return KlineInterval.ThirtyMinutes;
                 case 25 when intervalUnit == "m":
                     return KlineInterval.OneHour;
+                case 3 when intervalUnit == "m":
+                    return KlineInterval.ThreeMinutes;
+                case 5 when intervalUnit == "m":
+                    return KlineInterval.FiveMinutes;
+                case 15 when intervalUnit == "m":
+                    return KlineInterval.FifteenMinutes;
+                case 30 when intervalUnit == "m":
+                    return KlineInterval.ThirtyMinutes;
                 case 1 when intervalUnit == "h":
                     return KlineInterval.OneHour;
+                case 2 when intervalUnit == "h":
+                    return KlineInterval.TwoHours;
+                case 4 when intervalUnit == "h":
+                    return KlineInterval.FourHours;
+                case 6 when intervalUnit == "h":
+                    return KlineInterval.SixHours;
+                case 12 when intervalUnit == "h":
+                    return KlineInterval.TwelveHours;
                 case 1 when intervalUnit == "d":
                     return KlineInterval.OneDay;
                 case 1 when intervalUnit == "w":
                     return KlineInterval.OneWeek;
+                case 1 when intervalUnit == "M":
+                    return KlineInterval.OneMonth;
                 default:
                     return KlineInterval.OneSecond;
             }
@@ -560,9 +583,11 @@ namespace Quasania.Core.DataProviders.Okx
         {
             var symbol = instrument.Symbol;
             // The symbol is captured in the handler so every trade message on this socket is
-            // reported for that symbol with one-second periods.
+            // reported for that symbol with one-second periods; the last trade's price is kept as
+            // the instrument's last price.
             return amq.ConnectToTradesWebSocket(new WebSocketMessageHandler<OkxTradeResponse>(data =>
             {
+                SetLastPrice(instrument, data.Data.Last().Price);
                 SendTradePacketsInFuture(data, liveCallbackList, symbol);
             }), symbol, IsTestMode);
         }

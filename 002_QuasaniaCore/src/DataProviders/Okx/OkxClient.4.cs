@@ -144,7 +144,7 @@ namespace Quasania.Core.DataProviders.Okx
                     // value, then rounded down to a whole multiple of the minimum lot. Example:
                     // quantity 0.25 with CtVal 0.01 gives 25 contracts; with a minimum lot of 10
                     // that becomes 20.
-                    if (order.Instrument.Type == "future")
+                    if (order.Instrument.Type == InstrumentType.Futures)
                     {
                         var serializer = new XmlSerializer(typeof(OkxInstrument));
                         using var stringReader = new StringReader(order.Instrument.ProviderData);
@@ -156,10 +156,10 @@ namespace Quasania.Core.DataProviders.Okx
                         okxRequest.NewSize = Math.Floor(size / min) * min;
                     }
 
-                    // Stop market and trailing stop orders are amended through the algo endpoint
-                    // and identified by algo ids. Every other type uses the regular order ids and
-                    // order type.
-                    var bIsAlgoOrder = order.OrderType == OrderType.StopMarket || order.OrderType == OrderType.TrailingStopMarket;
+                    // Stop market, stop limit and trailing stop orders are amended through the algo
+                    // endpoint and identified by algo ids, as they are submitted and cancelled.
+                    // Every other type uses the regular order ids and order type.
+                    var bIsAlgoOrder = order.OrderType == OrderType.StopMarket || order.OrderType == OrderType.StopLimit || order.OrderType == OrderType.TrailingStopMarket;
 
                     if (bIsAlgoOrder)
                     {
@@ -196,7 +196,7 @@ namespace Quasania.Core.DataProviders.Okx
                             break;
                         case OrderType.StopLimit:
                             okxRequest.NewTriggerPrice = order.StopPrice.ToString().Replace(',', '.');
-                            okxRequest.NewOrderPrice = order.StopPrice.ToString().Replace(',', '.');
+                            okxRequest.NewOrderPrice = order.LimitPrice.ToString().Replace(',', '.');
                             break;
                     }
 
@@ -245,9 +245,10 @@ namespace Quasania.Core.DataProviders.Okx
 
         private async Task<BaseCollectionResponse<OkxRestOrderList>> GetHistoryAlgoOrders()
         {
-            // Only live orders of the trigger type are requested.
+            // Only live orders of the conditional type, the type stop orders are created as, are
+            // requested.
             var result = await _apiProcessor
-                .ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(new(new Uri(OkxEndpoints.Account.GetAlgoOrderList().Uri + "?ordType=trigger&state=live"),
+                .ProcessGetRequest<BaseCollectionResponse<OkxRestOrderList>>(new(new Uri(OkxEndpoints.Account.GetAlgoOrderList().Uri + "?ordType=conditional&state=live"),
                     EndpointSecurityType.Private, false));
 
             return result;

@@ -44,9 +44,9 @@ public partial class OkxClient : CommonClient
     {
         EndpointData endpoint = OkxEndpoints.Account.GetLeverage();
 
-        // The symbol goes into the query unescaped, and the margin mode is fixed to isolated. The
-        // leverage read therefore only reflects isolated settings.
-        string endpointUrl = $"{endpoint.Uri}?instId={symbol}&mgnMode=isolated";
+        // The symbol goes into the query unescaped, and the margin mode is cross, the mode
+        // SetLeverage changes.
+        string endpointUrl = $"{endpoint.Uri}?instId={symbol}&mgnMode=cross";
 
         return await _apiProcessor.ProcessGetRequest<OkxGetLeverageResponse>(
             new(new Uri(endpointUrl), EndpointSecurityType.Private, false));

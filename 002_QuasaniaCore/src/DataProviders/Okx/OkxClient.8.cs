@@ -77,6 +77,10 @@ public partial class OkxClient : CommonClient
                 order.Quantity = request.Size.Value * ctVal;
             }
 
+            // The account is in hedge mode (SetPositionModeAsync), so a futures order names its
+            // position side: buy and sell trade the long side, sell short and buy to cover the short.
+            request.PositionSide = order.OrderAction is OrderAction.SellShort or OrderAction.BuyToCover ? "short" : "long";
+
             // ReduceOnly is sent only for futures and only when true.
             if (commonTradingOptions.ReduceOnly)
             {

@@ -17,6 +17,7 @@ using Quasania.Core.DataProviders.Okx.Models.WebSockets;
 using Quasania.Core.DataProviders.Okx.WebSockets;
 using Quasania.Chart.Classes;
 using Quasania.Chart.Interfaces;
+using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Market;
@@ -290,10 +291,11 @@ public partial class OkxClient : CommonClient
             callbacks = _depthSpotCallbacks[response.Arg.InstrumentId];
         }
 
-        // The first message for an instrument creates its book with Levels = 1.
+        // The first message for an instrument creates its book with the levels that the
+        // connection declares.
         if (!orderBookCollection.ContainsKey(response.Arg.InstrumentId))
         {
-            OrderBook orderBook = new OrderBook { Levels = 1 };
+            OrderBook orderBook = new OrderBook { Levels = ((ConnectionBase)Session.Instance.GetConnection(ConnectionId)).Levels };
             orderBookCollection.TryAdd(response.Arg.InstrumentId, orderBook);
         }
         var localOrderBook = orderBookCollection[response.Arg.InstrumentId];

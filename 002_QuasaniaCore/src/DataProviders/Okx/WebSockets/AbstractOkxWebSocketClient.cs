@@ -156,7 +156,7 @@ public class AbstractOkxWebSocketClient
         return websocketId;
     }
 
-    // Subscribe to account channel
+    // Subscribe to account and positions channels
     public Guid ConnectToAccountDataWebSocket(UserDataWebSocketMessages messageEventHandler,string instType)
     {
         var websocketId = Guid.NewGuid();
@@ -164,6 +164,7 @@ public class AbstractOkxWebSocketClient
         LogController.Print("OKX Zone, ConnectToAccountDataWebSocket websocketId: " + websocketId.ToString());
         LoginToWebSocket(websocketId);
         SubscribeToPrivateChannel(websocketId, "account",instType);
+        SubscribeToPrivateChannel(websocketId, "positions",instType);
         return websocketId;
     }
     
