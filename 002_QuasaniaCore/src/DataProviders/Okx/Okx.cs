@@ -86,6 +86,7 @@ public class Okx : ConnectionBase, IDataProvider
                 // and the method returns false.
                 await CheckDefaultInstruments();
                 IsConnected = true;
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
                 if (IsConnected)
                 {
                     LogController.Print("Okx connected", true);
