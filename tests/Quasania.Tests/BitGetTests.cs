@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -8,7 +9,10 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
+using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.BitGet;
 using Quasania.Core.DataProviders.BitGet.Enums;
 using Quasania.Core.DataProviders.BitGet.Models;
@@ -18,6 +22,7 @@ using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
+using Quasania.DB.DAL;
 using Quasania.Model.Model;
 
 namespace Quasania.Tests
@@ -28,6 +33,7 @@ namespace Quasania.Tests
     /// and configured; its processor sends through a handler that answers in place of the
     /// exchange.
     /// </summary>
+    [Collection("Settings database")]
     public class BitGetTests
     {
         private const string Key = "bg-key";
@@ -36,7 +42,7 @@ namespace Quasania.Tests
 
         [Theory]
         [InlineData("SPOT", "/api/v2/spot/market/candles", "1h", null)]
-        [InlineData("SWAP", "/api/v2/mix/market/candles", "1H", "USDT-FUTURES")]
+        [InlineData("FUTURE", "/api/v2/mix/market/candles", "1H", "USDT-FUTURES")]
         public async Task Candles_PublicRequestAndAnswerGiveTheSeriesOldestFirst(string type, string path, string granularity, string productType)
         {
             var exchange = new Exchange(_ => (HttpStatusCode.OK,
@@ -49,8 +55,7 @@ namespace Quasania.Tests
             {
                 Instrument = new Instrument { Symbol = "BTCUSDT", Type = type },
                 DataSeriesType = DataSeriesType.Hour,
-                DataSeriesValue = 1,
-                SelectedType = type
+                DataSeriesValue = 1
             };
 
             var candles = (await connection.GetHistoricalData(client.GetHistoricalDataRequest(series, start, start.AddHours(2)))).ToList();
@@ -147,8 +152,8 @@ namespace Quasania.Tests
         /// cancel routes by market and order type.
         /// </summary>
         [Theory]
-        [InlineData("SWAP", false, OrderType.Limit, "/api/v2/mix/order/cancel-order", "{\"clientOid\":\"QCL_7\",\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\",\"marginCoin\":\"USDT\"}")]
-        [InlineData("SWAP", false, OrderType.StopLimit, "/api/v2/mix/order/cancel-plan-order", "{\"orderIdList\":[{\"orderId\":\"\",\"clientOid\":\"QCL_7\"}],\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\"}")]
+        [InlineData("FUTURE", false, OrderType.Limit, "/api/v2/mix/order/cancel-order", "{\"clientOid\":\"QCL_7\",\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\",\"marginCoin\":\"USDT\"}")]
+        [InlineData("FUTURE", false, OrderType.StopLimit, "/api/v2/mix/order/cancel-plan-order", "{\"orderIdList\":[{\"orderId\":\"\",\"clientOid\":\"QCL_7\"}],\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\"}")]
         [InlineData("SPOT", false, OrderType.Market, "/api/v2/spot/trade/cancel-replace-order", "{\"symbol\":\"ETHUSDT\",\"clientOid\":\"QCL_7\",\"tpslType\":\"normal\"}")]
         [InlineData("SPOT", false, OrderType.StopMarket, "/api/v2/spot/trade/modify-plan-order", "{\"clientOid\":\"QCL_7\"}")]
         [InlineData("SPOT", true, OrderType.Limit, "/api/v2/margin/crossed/batch-cancel-order", "{\"symbol\":\"ETHUSDT\",\"orderId\":null,\"clientOid\":\"QCL_7\"}")]
@@ -178,7 +183,7 @@ namespace Quasania.Tests
             var exchange = new Exchange(_ => (HttpStatusCode.OK, "{\"code\":\"00000\",\"data\":{\"symbol\":\"ETHUSDT\",\"marginCoin\":\"USDT\"}}"));
             var (_, client) = Connect(exchange);
 
-            var changed = await client.ChangeInitialLeverage(new Instrument { Symbol = "ETHUSDT", Type = "SWAP" }, 10);
+            var changed = await client.ChangeInitialLeverage(new Instrument { Symbol = "ETHUSDT", Type = "FUTURE" }, 10);
 
             Assert.True(changed);
             var request = exchange.Requests.Single();
@@ -211,6 +216,67 @@ namespace Quasania.Tests
             Assert.Equal(0.5, item.Size);
         }
 
+        /// <summary>
+        /// A new connection has no instrument list: the connect still syncs the open orders,
+        /// instruments and balances, with no symbols to ask margin orders for. Its private stream
+        /// needs a key and the exchange, so the client has none and the connect ends in its catch,
+        /// whose message box is WPF.
+        /// </summary>
+        [Fact]
+        public async Task Connect_WithoutAnInstrumentListGoesOnWithNoDefaultSymbols()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "quasania-bitget-" + Guid.NewGuid().ToString("N"));
+            var factory = new DbContextFactory(Path.Combine(folder, "Quasania.db"));
+            using (var context = factory.GetContext())
+            {
+                context.Database.Migrate();
+            }
+            Session.Instance.DbContextFactory = factory;
+            var exchange = new Exchange(request => (HttpStatusCode.OK, request.Uri.AbsolutePath switch
+            {
+                "/api/v2/spot/trade/current-plan-order" => "{\"code\":\"00000\",\"data\":{\"orderList\":[]}}",
+                "/api/v2/mix/order/orders-pending" or "/api/v2/mix/order/orders-plan-pending" => "{\"code\":\"00000\",\"data\":{}}",
+                _ => "{\"code\":\"00000\",\"data\":[]}"
+            }));
+            var (_, client) = Connect(exchange, "");
+            try
+            {
+                await Assert.ThrowsAsync<FileNotFoundException>(() => client.ConnectAsync());
+            }
+            finally
+            {
+                SqliteConnection.ClearAllPools();
+                Directory.Delete(folder, true);
+            }
+
+            var paths = exchange.Requests.Select(a => a.Uri.AbsolutePath).ToList();
+            Assert.Equal(new[]
+            {
+                "/api/v2/spot/trade/open-orders", "/api/v2/spot/trade/current-plan-order", "/api/v2/mix/order/orders-pending",
+                "/api/v2/mix/order/orders-plan-pending", "/api/v2/margin/crossed/tier-data",
+                "/api/v2/spot/public/symbols", "/api/v2/mix/market/contracts",
+                "/api/v2/spot/account/assets", "/api/v2/mix/account/accounts", "/api/v2/margin/crossed/account/assets"
+            }, paths);
+        }
+
+        /// <summary>
+        /// The instruments view's types: ALL lists every instrument, SPOT the spot pairs and
+        /// FUTURE the USDT futures.
+        /// </summary>
+        [Fact]
+        public void InstrumentsView_AllListsEveryTypeAndSpotTheSpotPairs()
+        {
+            var manager = (ListedInstruments)RuntimeHelpers.GetUninitializedObject(typeof(ListedInstruments));
+            var spot = new BitGetInstrumentViewModel(new BitGetInstrument { Symbol = "BTCUSDT", Type = BitGetMarketType.Spot });
+            var futures = new BitGetInstrumentViewModel(new BitGetInstrument { Symbol = "BTCUSDT", Type = BitGetMarketType.UsdtFutures });
+
+            var types = manager.Types();
+
+            Assert.Equal(new[] { "ALL", "SPOT", "FUTURE" }, types);
+            var listed = types.Select(type => (manager.Lists(type, spot), manager.Lists(type, futures)));
+            Assert.Equal(new[] { (true, true), (true, false), (false, true) }, listed);
+        }
+
         private static void AssertSigned(Sent request, string method, string path, string body)
         {
             Assert.Equal(Key, request.Headers[BitGetApiProcessor.AccessKeyHeader]);
@@ -226,10 +292,10 @@ namespace Quasania.Tests
         /// The connection with its client, configured with keys; the client sends through the
         /// given exchange.
         /// </summary>
-        private static (BitGet Connection, OfflineBitGetClient Client) Connect(Exchange exchange)
+        private static (BitGet Connection, OfflineBitGetClient Client) Connect(Exchange exchange, string key = Key)
         {
-            var client = (OfflineBitGetClient)RuntimeHelpers.GetUninitializedObject(typeof(OfflineBitGetClient));
-            client.Configure(new BitGetClientConfiguration { ApiKey = Key, SecretKey = Secret, Passphrase = Passphrase });
+            var client = ClientsWithoutWpf.Create<OfflineBitGetClient>();
+            client.Configure(new BitGetClientConfiguration { ApiKey = key, SecretKey = Secret, Passphrase = Passphrase });
             client.SendThrough(exchange);
             var connection = (BitGet)RuntimeHelpers.GetUninitializedObject(typeof(BitGet));
             connection.Client = client;
@@ -241,6 +307,31 @@ namespace Quasania.Tests
             public void SendThrough(HttpMessageHandler handler)
             {
                 _apiProcessor.RequestClient = new RequestClient(new HttpClient(handler));
+            }
+        }
+
+        /// <summary>
+        /// The manager as its view uses it: the types it offers and the filter of its list.
+        /// </summary>
+        private sealed class ListedInstruments : BitGetInstrumentManager
+        {
+            private ListedInstruments() : base(null)
+            {
+            }
+
+            public List<string> Types()
+            {
+                FillTypes();
+                return TypesItems.ToList();
+            }
+
+            /// <summary>
+            /// The filter with the type selected; the selection's setter refreshes the WPF view.
+            /// </summary>
+            public bool Lists(string type, BitGetInstrumentViewModel instrument)
+            {
+                _selectedType = type;
+                return FilterInstrument(instrument);
             }
         }
 

@@ -29,9 +29,9 @@ namespace Quasania.Core.DataProviders.BitGet
                     instrumentLists = new InstrumentListRepository(context).GetAll().Result.ToList();
                 }
 
-                // First throws when no list satisfies IsOwnInstrumentList; the general catch below
-                // turns that into a false return.
-                var instruments = instrumentLists.First(this.IsOwnInstrumentList).InstrumentInstrumentLists.Select(il => il.Instrument.Symbol).ToList();
+                // A connection without an instrument list of its own (a new one) has no default
+                // symbols.
+                var instruments = instrumentLists.FirstOrDefault(this.IsOwnInstrumentList)?.InstrumentInstrumentLists.Select(il => il.Instrument.Symbol).ToList() ?? new List<string>();
 
                 // The order and position collections are reset and the user data stream opened,
                 // then open orders are synced into local transactions.
@@ -51,18 +51,27 @@ namespace Quasania.Core.DataProviders.BitGet
             }
             catch (BitGetException)
             {
-                MessageBoxWindow.Show("Could not connect to the exchange", "");
+                ShowConnectFailure();
                 LogController.Print("Could not connect to the exchange", true);
 
                 return false;
             }
             catch (Exception ex)
             {
-                MessageBoxWindow.Show("Could not connect to the exchange", "");
+                ShowConnectFailure();
                 LogController.Print($"Failed to connect to Bitget. Error message: {ex.Message}", true);
 
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The message box of a failed connect; apart from ConnectAsync, so its steps run without
+        /// the WPF window loaded.
+        /// </summary>
+        private static void ShowConnectFailure()
+        {
+            MessageBoxWindow.Show("Could not connect to the exchange", "");
         }
 
         public async Task TransactionsGetAsync(List<string> instruments)
@@ -100,7 +109,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 foreach (var transaction in futuresOrders.Data.EntrustedList)
                 {
-                    await this.HandleOrdersFutures(transaction, BitGetConst.SWAP);
+                    await this.HandleOrdersFutures(transaction, BitGetConst.FUTURE);
                 }
             }
 
@@ -108,7 +117,7 @@ namespace Quasania.Core.DataProviders.BitGet
             {
                 foreach (var transaction in futuresPriceTriggeredOrders.Data.EntrustedList)
                 {
-                    await this.HandleOrdersFuturesPrice(transaction, BitGetConst.SWAP);
+                    await this.HandleOrdersFuturesPrice(transaction, BitGetConst.FUTURE);
                 }
             }
 

@@ -168,7 +168,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         ? null
                         : Convert.ToDouble(Convert.ToDecimal(GetBaseValue(order, order.Instrument.Type))),
                 Price = order.OrderType == OrderType.Limit ? order.LimitPrice : (double?)null,
-                Side = (BitGetOrderSide)((order.OrderAction == OrderAction.Buy || order.OrderAction == OrderAction.Sell) ? 0 : 1),
+                Side = (BitGetOrderSide)(order.OrderAction == OrderAction.Buy ? 0 : 1),
                 OrderType = (BitGetOrderType)(order.OrderType == OrderType.Limit ? 0 : 1),
                 ClientOid = order.Guid,                
                 Force = tradingOpts != null ? GetForce(tradingOpts.TimeInForce, tradingOpts.PostOnly) : GetForce(order.TimeInForce, false),
@@ -206,7 +206,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
         /// <summary>
         /// Routes a submitted order by instrument type and order type. Only SubmitOrderRequest is
-        /// handled; any other request, or an instrument type other than SPOT or FUTURES, does
+        /// handled; any other request, or an instrument type other than SPOT or FUTURE, does
         /// nothing. The order is stored in _orderCollection before any checks, so it stays there
         /// even when validation throws.
         /// </summary>
@@ -243,7 +243,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         throw new BitGetException("Spot Order type not supported.");
                     }
                 }
-                else if (submitOrderRequest.Order.Instrument.Type.ToUpper() == BitGetConst.SWAP)
+                else if (submitOrderRequest.Order.Instrument.Type.ToUpper() == BitGetConst.FUTURE)
                 {
                     if (submitOrderRequest.Order.OrderType == OrderType.Market ||
                         submitOrderRequest.Order.OrderType == OrderType.Limit)

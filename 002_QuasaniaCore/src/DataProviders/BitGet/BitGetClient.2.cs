@@ -494,7 +494,7 @@ namespace Quasania.Core.DataProviders.BitGet
         protected override Guid ConnectToTradesWebSocket(Model.Model.Instrument instrument,
             List<Action<string, IEnumerable<ICandle>>> liveCallbackList)
         {
-            // The type is upper-cased before lookup. Anything other than FUTURES or SPOT throws
+            // The type is upper-cased before lookup. Anything other than FUTURE or SPOT throws
             // ArgumentOutOfRangeException.
             var marketType = (BitGetMarketType)GetProviderMarketType(instrument.Type.ToUpper());
             // Spot instruments use the spot endpoint. Every other market type uses the USDT
@@ -512,7 +512,7 @@ namespace Quasania.Core.DataProviders.BitGet
             // Matching is case-insensitive because the input is upper-cased first.
             switch (marketType.ToUpper())
             {
-                case "FUTURES" :
+                case BitGetConst.FUTURE:
                     return BitGetMarketType.Futures;
                 case "SPOT":
                     return BitGetMarketType.Spot;
@@ -549,17 +549,22 @@ namespace Quasania.Core.DataProviders.BitGet
                 return 0;
             }
 
-            double toReturn = 0;
-            var result = await GetInstrumentsInternal(new RequestInstrument()
+            // Read through the account request, as GetMargin does; the futures orders are sent in
+            // crossed margin, so the crossed leverage is theirs. A failed read (a spot pair has no
+            // futures account) gives 0, as before.
+            try
             {
-                MarketType = instrument.Type,
-                Instrument = instrument
-            }).ConfigureAwait(false);
-            if (result != null && result.Instruments != null && result.Instruments.Any())
-            {
-                var currentInstrument = result.Instruments.FirstOrDefault(x=> !string.IsNullOrEmpty(x.Symbol) && x.Symbol.Equals(instrument.Symbol));
+                var result = await GetAccount(new AccountRequest
+                {
+                    Symbol = instrument.Symbol,
+                    ProductType = DEFAULT_FUTURES_PRODUCT,
+                    MarginCoin = SettleCoin
+                }).ConfigureAwait(false);
+                return result?.Data?.CrossedMarginLeverage ?? 0;
             }
-            return toReturn;
+            catch { }
+
+            return 0;
         }
 
         public override async Task<bool> ChangeInitialLeverage(Model.Model.Instrument instrument, double leverage)
@@ -576,23 +581,29 @@ namespace Quasania.Core.DataProviders.BitGet
         public override void Disconnect()
         {
             UnsubcribeMarketDataWebSockets();
+            // The logged-in private socket is closed too, so a reconnect does not open a second one.
+            if (_userDataWsResult != Guid.Empty)
+            {
+                _UserDataClient.CloseWebSocketInstance(_userDataWsResult);
+                _userDataWsResult = Guid.Empty;
+            }
         }
         
         public override IRequest GetHistoricalDataRequest(DataSeriesParams dataSeriesParams, DateTime startDate,
             DateTime endDate)
         {
-            
-            // The comparison is case-sensitive and exact. Any value other than "SPOT" produces a
-            // futures request.
-            if (dataSeriesParams.SelectedType == "SPOT")
+            // The instrument's own type chooses the market (SelectedType is only the series window's
+            // optional filter). Any type other than SPOT produces a futures request.
+            var type = dataSeriesParams.Instrument.Type.ToUpper();
+            if (type == SPOT_INSTRUMENT_TYPE)
             {
                 var request = new SpotCandleSticksRequest()
                 {
                     Symbol = dataSeriesParams.Instrument.Symbol,
                     StartTime = startDate,
                     EndTime = endDate,
-                    Category = dataSeriesParams.SelectedType,
-                    Granularity = GetBitGetTimeInterval(dataSeriesParams.DataSeriesValue, EnumHelper.ToAbbr(dataSeriesParams.DataSeriesType), dataSeriesParams.SelectedType),
+                    Category = type,
+                    Granularity = GetBitGetTimeInterval(dataSeriesParams.DataSeriesValue, EnumHelper.ToAbbr(dataSeriesParams.DataSeriesType), type),
                     Limit = 100
                 };
 
@@ -613,8 +624,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 Symbol = dataSeriesParams.Instrument.Symbol,
                 StartTime = startDate,
                 EndTime = endDate,
-                Category = dataSeriesParams.SelectedType,
-                Granularity = GetBitGetTimeInterval(dataSeriesParams.DataSeriesValue, EnumHelper.ToAbbr(dataSeriesParams.DataSeriesType), dataSeriesParams.SelectedType),
+                Category = type,
+                Granularity = GetBitGetTimeInterval(dataSeriesParams.DataSeriesValue, EnumHelper.ToAbbr(dataSeriesParams.DataSeriesType), type),
                 Limit = 100,
                 ProductType = "USDT-FUTURES"
             };
@@ -637,7 +648,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 return null;
             }
 
-            // Same case-sensitive "SPOT" test as for candles. Both branches ask for 50 levels.
+            // A case-sensitive "SPOT" test of the selected type. Both branches ask for 50 levels.
             if (dataSeriesParams.SelectedType == "SPOT")
             {
                 return new SpotDepthRequest()

@@ -205,6 +205,15 @@ public partial class BitGetClient : CommonClient
         return num1DecimalsCount > num2DecimalsCount;
     }
 
+    /// <summary>
+    /// Every order other than a limit or market order goes out as a plan order triggered at its
+    /// stop price, so that price sizes it instead of a cached last price.
+    /// </summary>
+    public override double GetOrderPrice(Order order, double? lastPrice = null)
+    {
+        return base.GetOrderPrice(order, lastPrice ?? order.StopPrice);
+    }
+
     double CalculateSize(Order order)
     {
         // A stop-limit buy is sized in quote currency, so a base quantity is converted to quote.

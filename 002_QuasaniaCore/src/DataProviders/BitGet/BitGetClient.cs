@@ -255,12 +255,12 @@ namespace Quasania.Core.DataProviders.BitGet
                             // .Result blocks this handler until the instrument lookup finishes.
                             // The fallback below tries to create the instrument, and the item is
                             // dropped with a log line when both return null.
-                            position.Instrument = GetNativeInstrument(item.InstId, BitGetProductType.Swap).Result;
+                            position.Instrument = GetNativeInstrument(item.InstId, BitGetConst.FUTURE).Result;
                             position.Price = item.LiquidationPrice;
                             position.AverageEntryPrice = item.OpenPriceAvg;
                             if (position.Instrument == null)
                             {
-                                position.Instrument = TryCreateInstrument(item.InstId, BitGetProductType.Swap).Result;
+                                position.Instrument = TryCreateInstrument(item.InstId, BitGetConst.FUTURE).Result;
                                 if (position.Instrument == null)
                                 {
                                     LogController.Print("[PositionsMessage] can not create instrument " + item.InstId + "", true);

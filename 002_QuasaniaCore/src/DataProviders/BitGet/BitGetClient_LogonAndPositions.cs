@@ -144,7 +144,7 @@ public partial class BitGetClient : CommonClient
         var request = new SubmitFuturesOrderRequest
         {
             Symbol = order.Instrument.Symbol,
-            ProductType = BitGetProductType.umcbl.ToString(),
+            ProductType = DEFAULT_FUTURES_PRODUCT,
             MarginCoin = SettleCoin,
         };
 

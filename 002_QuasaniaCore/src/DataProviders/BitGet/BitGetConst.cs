@@ -6,7 +6,8 @@ namespace Quasania.Core.DataProviders.BitGet
     public static class BitGetConst
     {
         public const string ALL = "ALL";
-        public const string SWAP = "SWAP";
+        public const string SPOT = Quasania.Model.Const.InstrumentType.SPOT;
+        public const string FUTURE = Quasania.Model.Const.InstrumentType.FUTURE;
 
         public const string BTCUSDT = "BTCUSDT";
         public const string ETHUSDT = "ETHUSDT";

@@ -24,7 +24,7 @@ namespace Quasania.Core.DataProviders.BitGet
     {
         private readonly BitGet _connection;
         private string _defaultInstrument = BitGetConst.BTCUSDT;
-        private string _defaultType = BitGetConst.SWAP;
+        private string _defaultType = BitGetConst.FUTURE;
 
         // список по умолчанию
         private readonly List<string> _defaultInstruments = new List<string> {
@@ -33,12 +33,12 @@ namespace Quasania.Core.DataProviders.BitGet
         };
 
         /// <summary>
-        /// Maps market-type flag combinations to type labels: maxMargin alone is SWAP, maxMargin
+        /// Maps market-type flag combinations to type labels: maxMargin alone is FUTURE, maxMargin
         /// plus usdtMargined is SPOT. FilterInstrument uses this table too.
         /// </summary>
         public static readonly Dictionary<BitGetMarketType, string> TypeConvertTable = new Dictionary<BitGetMarketType, string>
         {
-            { BitGetMarketType.maxMargin, "SWAP" },
+            { BitGetMarketType.maxMargin, BitGetConst.FUTURE },
             { BitGetMarketType.maxMargin | BitGetMarketType.usdtMargined, "SPOT" }
         };
 
@@ -75,14 +75,14 @@ namespace Quasania.Core.DataProviders.BitGet
 
         public override Task<List<Instrument>> ConvertToInstruments(List<object> insCollection, string type, List<string> symbolList = null)
         {
-            // Any type other than SWAP, compared case-insensitively, selects the spot flags. The
+            // Any type other than FUTURE, compared case-insensitively, selects the spot flags. The
             // type argument must not be null.
             var marketType = BitGetMarketType.maxMargin | BitGetMarketType.usdtMargined;
             if (type.ToUpper() == "SPOT")
             {
                 marketType = BitGetMarketType.maxMargin | BitGetMarketType.usdtMargined;
             }
-            if (type.ToUpper() == "SWAP")
+            if (type.ToUpper() == BitGetConst.FUTURE)
             {
                 marketType = BitGetMarketType.maxMargin;
             }
@@ -93,7 +93,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 symbolList = _defaultInstruments;
             }
             // Every item must be a BitGetInstrument or the cast throws. Type must equal the flags
-            // exactly, so SWAP and SPOT entries of the same symbol never mix.
+            // exactly, so FUTURE and SPOT entries of the same symbol never mix.
             var listInstruments = insCollection.ConvertAll(a => (BitGetInstrument)a)
                 .Where(x => x.Type == marketType && symbolList.Contains(x.Symbol))
                 .ToList();
@@ -126,8 +126,8 @@ namespace Quasania.Core.DataProviders.BitGet
 
         protected override void FillTypes()
         {
-            TypesItems = new ObservableCollection<string> { BitGetConst.ALL, BitGetConst.SWAP };
-            _selectedType = BitGetConst.SWAP;
+            TypesItems = new ObservableCollection<string> { BitGetConst.ALL, BitGetConst.SPOT, BitGetConst.FUTURE };
+            _selectedType = BitGetConst.FUTURE;
         }
 
         public override async Task FetchInstruments()
@@ -195,8 +195,8 @@ namespace Quasania.Core.DataProviders.BitGet
                 return false;
             }
 
-            // The type label must match the selected type, ignoring case.
-            if (TypeConvertTable[instrumentViewModel.Type].ToUpper() != this.SelectedType.ToUpper())
+            // The type label must match the selected type, ignoring case; ALL passes every type.
+            if (this.SelectedType != BitGetConst.ALL && TypeConvertTable[instrumentViewModel.Type].ToUpper() != this.SelectedType.ToUpper())
             {
                 return false;
             }

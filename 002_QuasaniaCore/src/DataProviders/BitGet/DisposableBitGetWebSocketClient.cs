@@ -78,6 +78,9 @@ namespace Quasania.Core.DataProviders.BitGet
                     // subscription, so it has to come first: the private subscriptions below
                     // follow it on the same socket.
                     Subscribe(id, BitGetWebSocketChannel.Account, new List<string> { timestamp.ToString(), signature }, true);
+                    // The spot and futures balances of every coin.
+                    Subscribe(id, BitGetWebSocketChannel.Account, new List<string> { BitGetProductType.SPOT, BitGetProductType.FUTURESDEFAULT });
+                    Subscribe(id, BitGetWebSocketChannel.Account, new List<string> { BitGetProductType.USDTFUTURES, BitGetProductType.FUTURESDEFAULT });
                     Subscribe(id, BitGetWebSocketChannel.PriceTriggerOrder, new List<string> { BitGetProductType.SPOT, BitGetProductType.FUTURESDEFAULT });
                     Subscribe(id, BitGetWebSocketChannel.Order, new List<string> { BitGetProductType.SPOT, BitGetProductType.FUTURESDEFAULT });
                     Subscribe(id, BitGetWebSocketChannel.Position, new List<string> { BitGetProductType.SPOT, BitGetProductType.FUTURESDEFAULT });
@@ -267,7 +270,11 @@ namespace Quasania.Core.DataProviders.BitGet
                 LogController.Print($"Websocket {webSocket.Id} closed with error {e.Reason}");
                 handler.ConnectionStatusHandler?.Invoke(new BitGetConnectionStatusResponse { Status = WebsocketConnectionStatus.CLOSED, SymbolInfo = symbolInfo, Message = "CLOSED" });
                 StopPing();
-                TryReconnect(webSocket, onConnectionOpened);
+                // A socket that CloseWebSocketInstance removed was closed on purpose and stays closed.
+                if (ActiveWebSockets.ContainsKey(webSocket.Id))
+                {
+                    TryReconnect(webSocket, onConnectionOpened);
+                }
             };
 
             webSocket.Log.Output = (data, output) =>
@@ -370,8 +377,8 @@ namespace Quasania.Core.DataProviders.BitGet
         }
         /// <summary>
         /// Removes the socket from ActiveWebSockets and, unless called after a failure, closes it
-        /// with the Abnormal code. Throws for an id that is not registered, so a second call with
-        /// the same id fails.
+        /// normally; a removed socket is not reconnected. Throws for an id that is not registered,
+        /// so a second call with the same id fails.
         /// </summary>
         public void CloseWebSocketInstance(Guid id, bool fromError = false)
         {
@@ -382,7 +389,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
                 if (!fromError)
                 {
-                    socket.Close(CloseStatusCode.Abnormal);
+                    socket.Close(CloseStatusCode.Normal);
                 }
             }
             else

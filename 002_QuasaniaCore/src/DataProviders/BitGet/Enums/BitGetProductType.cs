@@ -1,8 +1,8 @@
 namespace Quasania.Core.DataProviders.BitGet.Enums
 {
     /// <summary>
-    /// Product types: the instType of the stream arguments, the instId "default" that subscribes
-    /// every pair, and the type the terminal stores the exchange's swap instruments under.
+    /// Product types: the instType of the stream arguments and the instId "default" that subscribes
+    /// every pair.
     /// </summary>
     public static class BitGetProductType
     {
@@ -15,8 +15,5 @@ namespace Quasania.Core.DataProviders.BitGet.Enums
         /// The instId of the cross-margin order channel: every pair.
         /// </summary>
         public const string MARGIN = FUTURESDEFAULT;
-
-        public const string Swap = "SWAP";
-        public const string umcbl = "umcbl";
     }
 }

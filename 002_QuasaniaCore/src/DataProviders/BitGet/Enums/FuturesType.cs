@@ -7,7 +7,7 @@ namespace Quasania.Core.DataProviders.BitGet.Enums
     /// </summary>
     public enum FuturesType
     {
-        [Description(BitGetProductType.Swap)]
+        [Description(BitGetConst.FUTURE)]
         USDTFutures
     }
 }
