@@ -1,10 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Authentication;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
@@ -15,8 +22,11 @@ using Quasania.Core.DataProviders.Htx.Models;
 using Quasania.Core.DataProviders.Htx.Models.Request;
 using Quasania.Core.DataProviders.Htx.Models.Response;
 using Quasania.Core.DataProviders.Htx.Models.WebSockets;
+using Quasania.Core.DataProviders.Htx.WebSockets;
+using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Model.Model;
+using WebSocketSharp.Server;
 
 namespace Quasania.Tests
 {
@@ -181,18 +191,111 @@ namespace Quasania.Tests
             Assert.Equal(("1047", "Insufficient margin"), (futureError.ErrorCode, futureError.ErrorMessage));
         }
 
-        private static HttpListener StartListener(out string prefix)
+        [Fact]
+        public async Task Candles_TakeTheSeriesSizeAsItsIntervalAndAreAskedWithoutKeys()
+        {
+            var client = ClientsWithoutWpf.Create<HtxClient>();
+            var requests = new List<Uri>();
+            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(client, new RequestClient(new HttpClient(new Exchange(requests))));
+            client.Configure(new HtxClientConfiguration());
+            var swap = new Instrument { Symbol = "BTC-USDT", Type = "FUTURE" };
+            var start = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc);
+
+            var sizes = new[]
+            {
+                (DataSeriesType.Minute, 1), (DataSeriesType.Minute, 5), (DataSeriesType.Minute, 60), (DataSeriesType.Hour, 1),
+                (DataSeriesType.Hour, 4), (DataSeriesType.Day, 1), (DataSeriesType.Week, 1)
+            };
+            var periods = sizes.Select(a => ((HtxSwapKlineRequest)client.GetHistoricalDataRequest(
+                new DataSeriesParams { Instrument = swap, DataSeriesType = a.Item1, DataSeriesValue = a.Item2 }, start, start.AddHours(1))).Period);
+            Assert.Equal(new[] { KlineInterval.Min1, KlineInterval.Min5, KlineInterval.Hour1, KlineInterval.Hour1, KlineInterval.Hour4, KlineInterval.Day1, KlineInterval.W1 },
+                periods);
+
+            // A connection without keys asks the public kline path as it stands, unsigned. Reading
+            // the answer can open a WPF message box, so that part does not load here.
+            var request = client.GetHistoricalDataRequest(new DataSeriesParams { Instrument = swap, DataSeriesType = DataSeriesType.Minute, DataSeriesValue = 1 },
+                start, start.AddMinutes(2));
+            await Record.ExceptionAsync(() => client.GetHistoricalData(request));
+
+            Assert.Equal("https://api.hbdm.com/linear-swap-ex/market/history/kline?contract_code=BTC-USDT&period=1min&from=1704153600&to=1704153720",
+                Assert.Single(requests).AbsoluteUri);
+        }
+
+        [Fact]
+        public async Task SocketMessages_GoToTheHandlerOfTheirChannel()
+        {
+            ClientsWithoutWpf.UseLogWithoutWpf();
+            // The client asks for TLS, so the exchange here is a TLS socket server on this machine.
+            var port = FreePort();
+            using var key = RSA.Create(2048);
+            var server = new WebSocketServer(IPAddress.Loopback, port, true);
+            server.SslConfiguration.ServerCertificate = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            server.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls13;
+            server.AddWebSocketService<Push>("/");
+            server.Start();
+            var received = new TaskCompletionSource<HtxTradeUpdate>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var sockets = new DisposableHtxWebSocketClient(ClientsWithoutWpf.Create<HtxClient>());
+            try
+            {
+                var messages = new UserDataWebSocketMessages { TradeMessageHandler = update => received.TrySetResult(update) };
+                typeof(AbstractHtxWebSocketClient).GetMethod("ConnectToWebSocket", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(sockets, new object[] { new Uri($"wss://127.0.0.1:{port}/"), Guid.NewGuid(), messages, MarketType.Future, 1.0, null, null });
+
+                // Market pushes come gzipped with their channel in "ch"; the symbol is taken from it.
+                var trade = @"{""ch"":""market.BTC-USDT.trade.detail"",""ts"":1704153600123,""tick"":{""id"":1,""ts"":1704153600123,
+                    ""data"":[{""amount"":""2"",""quantity"":""0.002"",""ts"":1704153600123,""price"":42000.5,""direction"":""buy""}]}}";
+                using var zipped = new MemoryStream();
+                using (var gzip = new GZipStream(zipped, CompressionLevel.Fastest, true))
+                {
+                    gzip.Write(Encoding.UTF8.GetBytes(trade));
+                }
+                server.WebSocketServices["/"].Sessions.Broadcast(zipped.ToArray());
+
+                var update = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+                var tick = Assert.Single(update.Tick.Data);
+                Assert.Equal(("BTC-USDT", 42000.5), (tick.Symbol, tick.Price));
+            }
+            finally
+            {
+                sockets.Dispose();
+                server.Stop();
+            }
+        }
+
+        private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
 
+        private static HttpListener StartListener(out string prefix)
+        {
+            var port = FreePort();
             prefix = $"http://127.0.0.1:{port}/";
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
             return listener;
+        }
+
+        /// <summary>The server side of a socket: it only sends what the test broadcasts.</summary>
+        private sealed class Push : WebSocketBehavior
+        {
+        }
+
+        /// <summary>Records the address of each request and answers it with an empty list.</summary>
+        private sealed class Exchange(List<Uri> requests) : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                requests.Add(request.RequestUri);
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(@"{""status"":""ok"",""data"":[]}") });
+            }
         }
     }
 }

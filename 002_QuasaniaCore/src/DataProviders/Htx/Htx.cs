@@ -94,7 +94,7 @@ namespace Quasania.Core.DataProviders.Htx
             {
                 // Reports the Disconnected to Connecting transition before any client work, so
                 // both failure paths below report the reverse Connecting to Disconnected
-                // transition.
+                // transition and success Connecting to Connected.
                 Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
 
                 Client.Configure(config);
@@ -122,6 +122,7 @@ namespace Quasania.Core.DataProviders.Htx
                 await CheckDefaultInstruments();
 
                 IsConnected = true;
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
 
                 if (IsConnected)
                     Controllers.LogController.Print("Htx client connected.", true);

@@ -49,11 +49,17 @@ namespace Quasania.Core.DataProviders.Htx
                 case (63, PeriodTypes.Second):
                     return KlineInterval.W1;
                 case (1, PeriodTypes.Minute):
+                    return KlineInterval.Min1;
+                case (5, PeriodTypes.Minute):
                     return KlineInterval.Min5;
+                case (60, PeriodTypes.Minute):
+                    return KlineInterval.Hour1;
                 case (14, PeriodTypes.Minute):
                     return KlineInterval.Hour1;
                 case (1, PeriodTypes.Hour):
                     return KlineInterval.Hour1;
+                case (4, PeriodTypes.Hour):
+                    return KlineInterval.Hour4;
                 case (1, PeriodTypes.Day):
                     return KlineInterval.Day1;
                 case (1, PeriodTypes.Week):

@@ -175,9 +175,9 @@ namespace Quasania.Core.DataProviders.Htx
         }
 
         /// <summary>
-        /// Handles pushed position updates. Being async void, an exception thrown after an await is
-        /// not returned to the caller. No PositionChanged is raised here, unlike in
-        /// UpdateAccountSoteData.
+        /// Handles pushed position updates and raises PositionChanged for each, as
+        /// UpdateAccountSoteData does. Being async void, an exception thrown after an await is not
+        /// returned to the caller.
         /// </summary>
         private async void BindPosition(BaseCollectionResponse<HtxPositionUpdate> result)
         {
@@ -210,6 +210,11 @@ namespace Quasania.Core.DataProviders.Htx
                     pos.Quantity = Math.Abs(pos.Quantity);
                     pos.AverageEntryPrice = (double)item.AveragePrice;
                     pos.Unrealized = (double)item.UnrealizedPnl;
+
+                    this.PositionChanged(this, new PositionChangedResponse()
+                    {
+                        Position = pos,
+                    });
 
                     County++;
 

@@ -43,34 +43,34 @@ public class HtxEndpoints
         {
             // Any market type other than Spot or Future falls back to the spot symbol list.
             if (marketType == MarketType.Spot)
-                return Endpoint("/v1/common/symbols", EndpointSecurityType.ApiKey);
+                return Endpoint("/v1/common/symbols", EndpointSecurityType.None);
             else if (marketType == MarketType.Future)
-                return Endpoint("/linear-swap-api/v1/swap_contract_info", EndpointSecurityType.ApiKey);
+                return Endpoint("/linear-swap-api/v1/swap_contract_info", EndpointSecurityType.None);
             else
-                return Endpoint("/v1/common/symbols", EndpointSecurityType.ApiKey);
+                return Endpoint("/v1/common/symbols", EndpointSecurityType.None);
         }
 
         public static EndpointData GetMarketSymbolSpot()
         {
             // This path has no leading slash, unlike the others; joined to the spot host's root it
             // gives the same address.
-            return Endpoint("market/get-product-configs", EndpointSecurityType.ApiKey);
+            return Endpoint("market/get-product-configs", EndpointSecurityType.None);
         }
 
         public static EndpointData GetTickersSpot()
         {
-            return Endpoint("/market/tickers", EndpointSecurityType.ApiKey);
+            return Endpoint("/market/tickers", EndpointSecurityType.None);
         }
 
         public static EndpointData GetKlinesCandlesticks(HtxSwapKlineRequest request)
         {
             var query = GetQueryStringWithoutNull(request);
-            return Endpoint($"/linear-swap-ex/market/history/kline?{query}", EndpointSecurityType.ApiKey);
+            return Endpoint($"/linear-swap-ex/market/history/kline?{query}", EndpointSecurityType.None);
         }
 
         public static EndpointData GetTickersSwap()
         {
-            return Endpoint($"/linear-swap-ex/market/detail/batch_merged", EndpointSecurityType.ApiKey);
+            return Endpoint($"/linear-swap-ex/market/detail/batch_merged", EndpointSecurityType.None);
         }
     }
 

@@ -253,7 +253,7 @@ public class AbstractHtxWebSocketClient
                     return;
                 }
 
-                var actionToken = json["action"]?.ToString();
+                var channelToken = json["ch"]?.ToString();
                 var opToken = json["op"]?.ToString();
                 // The futures streams use the op and ts form of ping, so the reply echoes ts as op
                 // "pong".
@@ -264,9 +264,9 @@ public class AbstractHtxWebSocketClient
                     SendWebSocketMessage(socket, pongMessage);
                     return;
                 }
-                if (json["action"]?.ToString() == "req" && actionToken == "auth")
+                if (json["action"]?.ToString() == "req" && channelToken == "auth")
                 {
-                    if (json["action"]?.ToString() == "api::websocket::HtxSpotAuthPayload")
+                    if (json["code"]?.ToObject<int>() == 200)
                     {
                         if (webSocketMessages.SpotAccountMessageHandler != null)
                         {
@@ -354,7 +354,7 @@ public class AbstractHtxWebSocketClient
                 }
 
                 if (json["action"]?.ToString() == "push" &&
-                    actionToken?.StartsWith("accounts.update") == true)
+                    channelToken?.StartsWith("accounts.update") == true)
                 {
                     var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<BaseApiResponse<HtxSpotAccountUpdate>>(text);
                     if (obj?.Data != null)
@@ -364,17 +364,17 @@ public class AbstractHtxWebSocketClient
                     return;
                 }
                 if (json["action"]?.ToString() == "push" &&
-                    actionToken?.StartsWith("orders#") == true)
+                    channelToken?.StartsWith("orders#") == true)
                 {
                     var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<BaseApiResponse<HtxSpotOrderUpdate>>(text);
                     webSocketMessages.SpotOrderMessageHandler?.Invoke(obj);
                     return;
                 }
 
-                var opToken2 = json["op"]?.ToString();
+                var opToken2 = json["topic"]?.ToString();
                 if (opToken == "notify")
                 {
-                    if (opToken2.Contains("linear-swap"))
+                    if (opToken2.Contains("accounts_cross"))
                     {
                         var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<BaseCollectionResponse<HtxFutureAccountUpdate>>(text);
                         webSocketMessages.FutureAccountMessageHandler?.Invoke(obj);
@@ -397,12 +397,12 @@ public class AbstractHtxWebSocketClient
                     }
                 }
 
-                // What remains is routed by splitting the action token on dots, in the form
+                // What remains is routed by splitting the channel token on dots, in the form
                 // market.symbol.kind.variant. A token with fewer than three parts throws here, and
                 // the catch below logs it and skips the message.
-                if (string.IsNullOrEmpty(actionToken)) return;
+                if (string.IsNullOrEmpty(channelToken)) return;
                 {
-                    var splitData = actionToken.Split(['.'], StringSplitOptions.None);
+                    var splitData = channelToken.Split(['.'], StringSplitOptions.None);
                     var symbol = splitData[1];
                     opToken2 = splitData[2];
                     // For example, "market.btcusdt.mbp.refresh.20" gives symbol "btcusdt", kind
