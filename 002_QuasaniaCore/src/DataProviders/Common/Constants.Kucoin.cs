@@ -2,7 +2,7 @@ namespace Quasania.Core.DataProviders.Common
 {
     /// <summary>
     /// The KuCoin client's names: its sub-accounts (the keys of the client's SubAccounts), the
-    /// account types of its balance messages and the values of its book and instrument types.
+    /// account types of its balance messages and the values of its book types.
     /// </summary>
     public static partial class Constants
     {
@@ -14,9 +14,6 @@ namespace Quasania.Core.DataProviders.Common
 
         public static class Kucoin
         {
-            /// <summary>The stored type of the KuCoin futures instruments.</summary>
-            public const string Future = FUTURE;
-
             /// <summary>The side of a futures book change that is an ask.</summary>
             public const string Ask = "sell";
 
