@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Net.Http;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Quasania.Core.Classes;
@@ -29,6 +30,15 @@ namespace Quasania.Tests
                 }
             }
 
+            return client;
+        }
+
+        /// <summary>The client as above, its REST requests sent through the given handler.</summary>
+        public static T Create<T>(HttpMessageHandler handler) where T : CommonClient
+        {
+            var client = Create<T>();
+            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(client, new RequestClient(new HttpClient(handler)));
             return client;
         }
 

@@ -194,10 +194,8 @@ namespace Quasania.Tests
         [Fact]
         public async Task Candles_TakeTheSeriesSizeAsItsIntervalAndAreAskedWithoutKeys()
         {
-            var client = ClientsWithoutWpf.Create<HtxClient>();
             var requests = new List<Uri>();
-            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(client, new RequestClient(new HttpClient(new Exchange(requests))));
+            var client = ClientsWithoutWpf.Create<HtxClient>(new Exchange(requests));
             client.Configure(new HtxClientConfiguration());
             var swap = new Instrument { Symbol = "BTC-USDT", Type = "FUTURE" };
             var start = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc);

@@ -251,9 +251,7 @@ namespace Quasania.Tests
         /// </summary>
         private static KucoinClient Client(Exchange exchange)
         {
-            var client = ClientsWithoutWpf.Create<KucoinClient>();
-            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(client, new RequestClient(new HttpClient(exchange)));
+            var client = ClientsWithoutWpf.Create<KucoinClient>(exchange);
             client.Configure(new KucoinClientConfiguration { ApiKey = "key-1", SecretKey = "secret-1", Passphrase = "pass-1" });
             return client;
         }

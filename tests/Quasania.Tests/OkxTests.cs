@@ -215,9 +215,7 @@ namespace Quasania.Tests
         /// <summary>The client as Configure makes it, sending through the given handler.</summary>
         private static OkxClient Client(AnsweringHandler handler)
         {
-            var client = ClientsWithoutWpf.Create<OkxClient>();
-            typeof(CommonClient).GetField("_requestClient", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(client, new RequestClient(new HttpClient(handler)));
+            var client = ClientsWithoutWpf.Create<OkxClient>(handler);
             client.Configure(new OkxClientConfiguration { ApiKey = "key-1", SecretKey = "secret-1", Passphrase = "pass-1" });
             return client;
         }
