@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
 using System.Xaml;
 using Quasania.Core.UI.Windows;
@@ -26,6 +27,8 @@ namespace Quasania.Core.UI.Windows
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            // Enter clicks this default button without taking focus, so the box being edited is pushed here.
+            (Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
             // The dialog stays open on failure so the user can fix the values.
             if (_check!=null && _check((object)DataContext))
             {

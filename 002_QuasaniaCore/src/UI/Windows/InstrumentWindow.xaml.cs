@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 
 namespace Quasania.Core.UI.Windows
@@ -21,6 +22,8 @@ namespace Quasania.Core.UI.Windows
 
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
+            // Enter clicks this default button without taking focus, so the box being edited is pushed here.
+            (Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
             DialogResult = true;
         }
 

@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 namespace Quasania.Core.UI.Windows
@@ -19,6 +20,8 @@ namespace Quasania.Core.UI.Windows
 
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
+            // Enter clicks this default button without taking focus, so the box being edited is pushed here.
+            (Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
             DialogResult = true;
         }
 
