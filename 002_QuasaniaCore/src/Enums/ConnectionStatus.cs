@@ -14,11 +14,6 @@ namespace Quasania.Core.Enums
         Disconnected,
 
         [Description("Connecting")]
-        Connecting,
-
-        Failed,
-        Fail,
-        Process,
-        InProcess
+        Connecting
     }
 }

@@ -113,9 +113,9 @@ namespace Quasania.Core.DataProviders.BitGet
 
             try
             {
-                // The status is reported before configuring, so observers see the change even when
-                // the connect attempt later fails.
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, this.Id);
+                // Disconnected to Connecting is reported before configuring; success then reports
+                // Connecting to Connected and both failure paths Connecting to Disconnected.
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, this.Id);
                 Client.Configure(config);
                 // Client.Connect runs on a thread-pool thread. Task.Run unwraps the returned
                 // Task<bool>, so result is the connect outcome.
@@ -126,16 +126,17 @@ namespace Quasania.Core.DataProviders.BitGet
                     // the catch reports failure and IsConnected stays unchanged.
                     await CheckDefaultInstruments();
                     IsConnected = true;
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, this.Id);
                     LogController.Print("BITGET LIBRARY: ", true);
                     return true;
                 }
 
                 else
                 {
-                    // On failure the status transition is reported in reverse (Connected to
-                    // Connecting), and "Connections" is raised so bound views refresh. The catch
-                    // block repeats the same steps, so both failure paths leave the same state.
-                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, this.Id);
+                    // On failure Connecting to Disconnected is reported, and "Connections" is raised
+                    // so bound views refresh. The catch block repeats the same steps, so both failure
+                    // paths leave the same state.
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, this.Id);
                     OnPropertyChanged("Connections");
                     LogController.Print("BITGET LIBRARY FAILURE: " + Client.Message, true);
                     return false;
@@ -143,7 +144,7 @@ namespace Quasania.Core.DataProviders.BitGet
             }
             catch (Exception ex)
             {
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Connecting, this.Id);
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, this.Id);
                 OnPropertyChanged("Connections");
                 LogController.Print("BITGET LIBRARY FAILURE: " + ex.Message, true);
                 return false;

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.Interfaces;
+using Quasania.Core.Enums;
 using Quasania.Model.Model;
 
 namespace Quasania.Core.DataProviders.Common
@@ -87,6 +88,7 @@ namespace Quasania.Core.DataProviders.Common
         {
             Client?.Disconnect();
             IsConnected = false;
+            Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Disconnected, Id);
             return Task.FromResult(true);
         }
 

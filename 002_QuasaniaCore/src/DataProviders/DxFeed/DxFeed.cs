@@ -165,6 +165,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                 if (this.IsConnected)
                 {
                     IsConnected = false;
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connected, ConnectionStatus.Disconnected, Id);
                     // The client is kept after disconnect, so its original credentials stay in use
                     // on reconnect.
                     Client?.Disconnect();

@@ -96,9 +96,9 @@ namespace Quasania.Core.DataProviders.Gate
 
             try
             {
-                // The status moves from Failed to Process before configuring; each failure path
-                // moves it from Process back to Failed.
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Failed, ConnectionStatus.Process, Id);
+                // The status moves from Disconnected to Connecting before configuring; success
+                // moves it to Connected and each failure path back to Disconnected.
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
                 Client.Configure(configuration);
 
                 // Client.Connect runs on a thread-pool thread, so the caller is not blocked while
@@ -112,6 +112,7 @@ namespace Quasania.Core.DataProviders.Gate
                     await CheckDefaultInstruments();
 
                     IsConnected = true;
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
 
                     LogController.Print("Фида от Gate.Io успешно установлено", true);
 
@@ -119,7 +120,7 @@ namespace Quasania.Core.DataProviders.Gate
                 }
                 else
                 {
-                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Process, ConnectionStatus.Failed, Id);
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
 
                     // IsConnected is not assigned on failure, but listeners are still notified so
                     // bound views refresh the connection state.
@@ -132,7 +133,7 @@ namespace Quasania.Core.DataProviders.Gate
             }
             catch (Exception ex)
             {
-                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Process, ConnectionStatus.Failed, Id);
+                Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
 
                 OnPropertyChanged("IsConnected");
 

@@ -115,9 +115,9 @@ namespace Quasania.Core.DataProviders.Kucoin
                 }
                 try
                 {
-                    // Reports the change from Fail to InProcess; the failure paths report the
-                    // change back from InProcess to Fail.
-                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Fail, ConnectionStatus.InProcess, Id);
+                    // Reports the change from Disconnected to Connecting; success reports Connected
+                    // and the failure paths report the change back to Disconnected.
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Disconnected, ConnectionStatus.Connecting, Id);
                     Client.Configure(config);
                     // Runs on the thread pool because the client's Connect is synchronous and
                     // would otherwise block the UI thread.
@@ -127,13 +127,14 @@ namespace Quasania.Core.DataProviders.Kucoin
                         // watching IsConnected sees them already present.
                         await CheckDefaultInstruments();
                         IsConnected = true;
+                        Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Connected, Id);
                         if (IsConnected)
                             LogController.Print(ClassName + " IsConnected: ", true);
                         return true;
                     }
                     else
                     {
-                        Session.Instance.ConnectionStatusChanged(ConnectionStatus.InProcess, ConnectionStatus.Fail, Id);
+                        Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
                         // Notifies the options window so the user can correct credentials after a
                         // failure.
                         OnPropertyChanged("OptionsWindow");
@@ -146,7 +147,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                 {
                     // An exception from the client or from loading instruments is logged but,
                     // unlike a refused connection, shows no message box.
-                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.InProcess, ConnectionStatus.Fail, Id);
+                    Session.Instance.ConnectionStatusChanged(ConnectionStatus.Connecting, ConnectionStatus.Disconnected, Id);
                     OnPropertyChanged("OptionsWindow");
                     LogController.Print("Connection failed:" + ex.Message, true);
                     return false;
