@@ -1340,13 +1340,16 @@ namespace Quasania.Core.DataProviders.BitStamp
 
             if (!string.IsNullOrEmpty(status.Guid))
             {
+                // The pair comes as the market's name ("BTC/USD"); instruments are stored under its
+                // market symbol ("btcusd").
+                var symbol = openOrder.CurrencyPair.Replace("/", "").ToLowerInvariant();
                 status.Instrument =
-                    await GetNativeInstrument(openOrder.CurrencyPair, instrumentType);
+                    await GetNativeInstrument(symbol, instrumentType);
 
                 if (status.Instrument == null)
                 {
                     status.Instrument = await TryCreateInstrument(
-                        openOrder.CurrencyPair, instrumentType.ToUpper());
+                        symbol, instrumentType.ToUpper());
 
                     if (status.Instrument == null)
                     {

@@ -6,9 +6,6 @@ namespace Quasania.Core.DataProviders.Common
     /// </summary>
     public static partial class Constants
     {
-        /// <summary>The data provider's Code; the order updates look instruments up by it.</summary>
-        public const string KucoinProvider = "Kucoin";
-
         /// <summary>Orders per page when the client pages through order lists.</summary>
         public const int DefaultPageSize = 500;
 

@@ -200,7 +200,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                     });
                     var request = new FindInstrumentsRequest()
                     {
-                        Type = SelectedType.ToUpper(),
+                        Type = SelectedType != "All" ? SelectedType.ToUpper() : null,
                         Symbol = $"{Instrument}"
                     };
 

@@ -40,11 +40,11 @@ namespace Quasania.Core.DataProviders.Kucoin
 
             // The native instrument is looked up first; creation is only attempted when it is
             // unknown, and the order is dropped if both fail.
-            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.SPOT);
 
             if (newOrder.Instrument == null)
             {
-                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.SPOT);
             }
 
             if (newOrder.Instrument == null)
@@ -143,11 +143,11 @@ namespace Quasania.Core.DataProviders.Kucoin
                 return;
             }
 
-            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.SPOT);
 
             if (newOrder.Instrument == null)
             {
-                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.SPOT);
             }
 
             if (newOrder.Instrument == null)
@@ -225,10 +225,10 @@ namespace Quasania.Core.DataProviders.Kucoin
 
             newOrder.Guid = kuOrder.ClientOrderId;
 
-            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+            newOrder.Instrument = await GetNativeInstrument(kuOrder.Symbol, Constants.FUTURE);
             if (newOrder.Instrument == null)
             {
-                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.KucoinProvider);
+                newOrder.Instrument = await TryCreateInstrument(kuOrder.Symbol, Constants.FUTURE);
             }
 
             if (newOrder.Instrument == null)
