@@ -19,6 +19,7 @@ using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.WebSockets.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
@@ -260,6 +261,38 @@ namespace Quasania.Tests
         }
 
         /// <summary>
+        /// The Connections list shows the new status of the last change: Connecting while the
+        /// client connects, then Connected, or Disconnected when the client is refused. A stored
+        /// instrument spares the connect its default instruments.
+        /// </summary>
+        [Theory]
+        [InlineData(true, ConnectionStatus.Connected)]
+        [InlineData(false, ConnectionStatus.Disconnected)]
+        public async Task Connect_ReportsConnectingThenItsOutcome(bool accepted, ConnectionStatus outcome)
+        {
+            ClientsWithoutWpf.UseLogWithoutWpf();
+            using var database = new SettingsDatabaseWithConnection(new Instrument { Symbol = "BTCUSDT", Type = "SPOT" });
+            var client = ClientsWithoutWpf.Create<AnsweringBitGetClient>();
+            client.Accepts = accepted;
+            var connection = (BitGet)RuntimeHelpers.GetUninitializedObject(typeof(BitGet));
+            connection.Client = client;
+            connection.Id = database.ConnectionId;
+            var changes = new List<(ConnectionStatus, ConnectionStatus)>();
+            EventHandler<ConnectionStatusChangeEventArgs> record = (_, e) => changes.Add((e.OldStatus, e.NewStatus));
+            Session.Instance.ConnectionStatusChange += record;
+            try
+            {
+                Assert.Equal(accepted, await connection.Connect());
+            }
+            finally
+            {
+                Session.Instance.ConnectionStatusChange -= record;
+            }
+
+            Assert.Equal(new[] { (ConnectionStatus.Disconnected, ConnectionStatus.Connecting), (ConnectionStatus.Connecting, outcome) }, changes);
+        }
+
+        /// <summary>
         /// The instruments view's types: ALL lists every instrument, SPOT the spot pairs and
         /// FUTURE the USDT futures.
         /// </summary>
@@ -308,6 +341,14 @@ namespace Quasania.Tests
             {
                 _apiProcessor.RequestClient = new RequestClient(new HttpClient(handler));
             }
+        }
+
+        /// <summary>A client whose connect is accepted or refused as the test says.</summary>
+        private sealed class AnsweringBitGetClient : BitGetClient
+        {
+            public bool Accepts;
+
+            public override Task<bool> Connect(IRequest request) => Task.FromResult(Accepts);
         }
 
         /// <summary>

@@ -21,6 +21,7 @@ using Quasania.Core.DataProviders.BitStamp.Models.Response;
 using Quasania.Core.DataProviders.BitStamp.WebSockets.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Enums;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
@@ -34,6 +35,7 @@ namespace Quasania.Tests
     /// answers and websocket messages read by its models. The client and the connection hold WPF
     /// types (CommonTradingOptions) and do not run here.
     /// </summary>
+    [Collection("Settings database")]
     public class BitstampTests
     {
         [Fact]
@@ -242,6 +244,29 @@ namespace Quasania.Tests
             var signed = "BITSTAMP key-1POST/api/v2/sell/instant/btcusd/" + contentType + Header("X-Auth-Nonce") + Header("X-Auth-Timestamp") + "v2" + body;
             using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("secret-1"));
             Assert.Equal(Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(signed))), Header("X-Auth-Signature"));
+        }
+
+        /// <summary>
+        /// An open order read at connect names its market ("BTC/USD"); it is matched to the
+        /// instrument stored under the market symbol.
+        /// </summary>
+        [Fact]
+        public async Task OpenOrdersAtConnect_AreMatchedToTheInstrumentStoredUnderTheMarketSymbol()
+        {
+            var exchange = new Exchange(request => request.RequestUri.AbsolutePath == "/api/v2/open_orders/all/"
+                ? "[{\"id\":\"1\",\"type\":\"0\",\"price\":\"42000.5\",\"amount\":\"0.5\",\"currency_pair\":\"BTC/USD\",\"client_order_id\":\"QCL_1\"}]"
+                : "[]");
+            using var database = new SettingsDatabaseWithConnection(new Instrument { Symbol = "btcusd", Type = "Cash" });
+            var client = Client(exchange);
+            client.ConnectionId = database.ConnectionId;
+            var orders = new List<Order>();
+            client.OrderStatusChanged = (_, e) => orders.Add(((OrderStatusChangedResponse)e).Order);
+
+            // InitAccount's own body names the WPF message box, so its first step is run alone.
+            await (Task)typeof(BitStampClient).GetMethod("GetOpenOrders", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(client, null);
+
+            var order = Assert.Single(orders);
+            Assert.Equal(("QCL_1", "btcusd", 42000.5), (order.Guid, order.Instrument.Symbol, order.LimitPrice));
         }
 
         [Fact]

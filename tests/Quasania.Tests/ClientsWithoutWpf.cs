@@ -11,22 +11,25 @@ namespace Quasania.Tests
 {
     /// <summary>
     /// What an exchange client and the log need here, where WPF does not load: the client is made
-    /// without its constructor (its trading options hold WPF types) with the shared client's
-    /// collections and locks made as its field initializers make them, and the log's list is made
-    /// without the WPF collection binding of its constructor.
+    /// without its constructor (its trading options hold WPF types) with the collections and locks
+    /// of the client and its bases made as their field initializers make them, and the log's list
+    /// is made without the WPF collection binding of its constructor.
     /// </summary>
     internal static class ClientsWithoutWpf
     {
         public static T Create<T>() where T : CommonClient
         {
             var client = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
-            foreach (var field in typeof(CommonClient).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            for (var declaring = typeof(T); declaring != typeof(object); declaring = declaring.BaseType!)
             {
-                var type = field.FieldType;
-                if (field.GetValue(client) == null
-                    && (type == typeof(object) || type.IsGenericType && type.Namespace!.StartsWith("System.Collections")))
+                foreach (var field in declaring.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    field.SetValue(client, Activator.CreateInstance(type));
+                    var type = field.FieldType;
+                    if (field.GetValue(client) == null
+                        && (type == typeof(object) || type.IsGenericType && type.Namespace!.StartsWith("System.Collections")))
+                    {
+                        field.SetValue(client, Activator.CreateInstance(type));
+                    }
                 }
             }
 

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Kucoin;
 using Quasania.Core.DataProviders.Kucoin.Enums;
 using Quasania.Core.DataProviders.Kucoin.Models.Request;
@@ -20,6 +21,8 @@ using Quasania.Core.DataProviders.Kucoin.Models.WebSokcets;
 using Quasania.Core.DataProviders.Kucoin.WebSockets;
 using Quasania.Core.Enums;
 using Quasania.Core.DataProviders;
+using Quasania.Core.Market;
+using Quasania.Model.Model;
 
 namespace Quasania.Tests
 {
@@ -27,6 +30,7 @@ namespace Quasania.Tests
     /// The KuCoin requests as its endpoints and processor build them, its answers and socket
     /// messages as its models read them. The client itself holds WPF types and cannot run here.
     /// </summary>
+    [Collection("Settings database")]
     public class KucoinTests
     {
         [Fact]
@@ -131,6 +135,39 @@ namespace Quasania.Tests
             Assert.Equal("https://api.kucoin.com/api/v1/market/allTickers", handler.Requests.Single().Uri.AbsoluteUri);
             var ticker = Assert.Single(tickers.InstrumentTickers);
             Assert.Equal(("BTC-USDT", 11328.9, 25984946.157790431), (ticker.Symbol, ticker.Last, ticker.VolValue));
+        }
+
+        /// <summary>
+        /// The orders read at connect are matched to the stored instruments of their market: the
+        /// spot orders to the SPOT row, the futures orders to the FUTURE row.
+        /// </summary>
+        [Fact]
+        public async Task OrdersReadAtConnect_GetTheStoredInstrumentOfTheirMarket()
+        {
+            // Every list the connect reads is empty but the orders of the page its market's request gets.
+            static string Orders(string item) => "{\"code\":\"200000\",\"data\":{\"totalPage\":1,\"symbols\":[],\"accounts\":[],\"items\":[" + item + "]}}";
+            var handler = new Exchange(request => Answer(HttpStatusCode.OK, request.RequestUri.PathAndQuery switch
+            {
+                var path when path.StartsWith("/api/v1/orders?status=done") => Orders(
+                    "{\"id\":\"s1\",\"symbol\":\"BTC-USDT\",\"type\":\"limit\",\"side\":\"buy\",\"price\":\"42000.5\",\"size\":0.5,\"clientOid\":\"QCL_S\",\"status\":\"done\"}"),
+                var path when path.StartsWith("/api/v1/orders?status=active") => Orders(
+                    "{\"id\":\"f1\",\"symbol\":\"XBTUSDTM\",\"type\":\"limit\",\"side\":\"sell\",\"price\":\"43000\",\"size\":2,\"clientOid\":\"QCL_F\",\"isActive\":true}"),
+                var path when path.StartsWith("/api/v1/positions") => "{\"code\":\"200000\",\"data\":[]}",
+                var path when path.StartsWith("/api/v1/account-overview") => "{\"code\":\"200000\",\"data\":null}",
+                _ => Orders("")
+            }));
+            using var database = new SettingsDatabaseWithConnection(
+                new Instrument { Symbol = "BTC-USDT", Type = Constants.SPOT },
+                new Instrument { Symbol = "XBTUSDTM", Type = Constants.FUTURE, Multiplier = 0.001 });
+            var client = Client(handler);
+            client.ConnectionId = database.ConnectionId;
+            var orders = new List<Order>();
+            client.OrderStatusChanged = (_, e) => orders.Add(((OrderStatusChangedResponse)e).Order);
+
+            await client.InitAccount();
+
+            Assert.Equal(new[] { ("QCL_S", "BTC-USDT", Constants.SPOT), ("QCL_F", "XBTUSDTM", Constants.FUTURE) },
+                orders.Select(a => (a.Guid, a.Instrument.Symbol, a.Instrument.Type)));
         }
 
         [Fact]
