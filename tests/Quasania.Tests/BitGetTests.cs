@@ -9,8 +9,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.Data.Sqlite;
-using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Quasania.Core.Classes;
 using Quasania.Core.DataProviders.BitGet;
@@ -23,7 +21,6 @@ using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
 using Quasania.Core.Market;
-using Quasania.DB.DAL;
 using Quasania.Model.Model;
 
 namespace Quasania.Tests
@@ -226,13 +223,7 @@ namespace Quasania.Tests
         [Fact]
         public async Task Connect_WithoutAnInstrumentListGoesOnWithNoDefaultSymbols()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "quasania-bitget-" + Guid.NewGuid().ToString("N"));
-            var factory = new DbContextFactory(Path.Combine(folder, "Quasania.db"));
-            using (var context = factory.GetContext())
-            {
-                context.Database.Migrate();
-            }
-            Session.Instance.DbContextFactory = factory;
+            using var database = new SettingsDatabaseWithConnection();
             var exchange = new Exchange(request => (HttpStatusCode.OK, request.Uri.AbsolutePath switch
             {
                 "/api/v2/spot/trade/current-plan-order" => "{\"code\":\"00000\",\"data\":{\"orderList\":[]}}",
@@ -240,15 +231,8 @@ namespace Quasania.Tests
                 _ => "{\"code\":\"00000\",\"data\":[]}"
             }));
             var (_, client) = Connect(exchange, "");
-            try
-            {
-                await Assert.ThrowsAsync<FileNotFoundException>(() => client.ConnectAsync());
-            }
-            finally
-            {
-                SqliteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
-            }
+
+            await Assert.ThrowsAsync<FileNotFoundException>(() => client.ConnectAsync());
 
             var paths = exchange.Requests.Select(a => a.Uri.AbsolutePath).ToList();
             Assert.Equal(new[]
