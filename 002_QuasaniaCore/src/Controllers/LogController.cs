@@ -109,12 +109,15 @@ public class LogController : INotifyPropertyChanged
             tempMessages.Add(logMessage.ToString());
         }
 
-        // This append runs outside the lock, so it may interleave with single Print writes from
+        // This append runs inside the lock, so it does not overlap single Print writes from
         // other threads.
-        if (SystemOptions.Instance.LogInFile)
+        lock (Instance.syncRoot)
         {
-            Instance.EnsureLogFilePath();
-            File.AppendAllLines(Instance.logFilePath, tempMessages);
+            if (SystemOptions.Instance.LogInFile)
+            {
+                Instance.EnsureLogFilePath();
+                File.AppendAllLines(Instance.logFilePath, tempMessages);
+            }
         }
     }
 
