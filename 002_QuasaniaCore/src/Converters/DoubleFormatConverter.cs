@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace Quasania.Core.Converters
@@ -92,7 +93,9 @@ namespace Quasania.Core.Converters
                     if (parts.Length == 2 && int.TryParse(parts[1], out int exponent))
                     {
                         // Create custom format with enough decimal places
-                        string customFormat = $"F{Math.Abs(exponent)}";
+                        int pointIndex = parts[0].IndexOf('.');
+                        int mantissaDecimals = pointIndex < 0 ? 0 : parts[0].Length - pointIndex - 1;
+                        string customFormat = $"F{Math.Abs(exponent) + mantissaDecimals}";
                         string formattedValue = value.ToString(customFormat, culture);
 
                         // Remove trailing zeros and decimal separator
@@ -130,8 +133,8 @@ namespace Quasania.Core.Converters
             }
             catch
             {
-                // Any failure becomes 0.0, so unparsable text writes zero to the source.
-                return 0.0;
+                // Any failure is reported as unset, so unparsable text is rejected and the source is left as is.
+                return DependencyProperty.UnsetValue;
             }
         }
     }
