@@ -56,6 +56,7 @@ namespace Quasania.Core.Converters
                 }
 
                 _lastConvertedValue = stringValue;
+                _lastConvertBackValue = stringValue;
 
                 return stringValue;
             }
@@ -108,11 +109,18 @@ namespace Quasania.Core.Converters
 
                     if (stringAfterDecimalSeparator.Length > 0)
                     {
-                        // Trailing zeros after the separator are held back: pushing "1.50" would
-                        // come back as "1.5" and delete the zero just typed.
+                        // Trailing zeros after the separator are kept as typed: the echo of "1.50"
+                        // matches the cached "1.5" and shows the typed text again.
                         if (stringAfterDecimalSeparator.All(c => c == '0')
                             || stringAfterDecimalSeparator.EndsWith("0"))
                         {
+                            if (double.TryParse(stringValue, NumberStyles.Float, culture, out double resultWithZeros))
+                            {
+                                _lastConvertedValue = resultWithZeros.ToString(culture);
+                                _lastConvertBackValue = stringValue;
+                                return resultWithZeros;
+                            }
+
                             return Binding.DoNothing;
                         }
                     }
