@@ -20,6 +20,10 @@ namespace Quasania.Core.Converters
             // GetField finds a member only for a value with a single named member; an undefined or
             // combined flags value yields null here.
             var fieldInfo = enumValue.GetType().GetField(enumValue.ToString());
+            if (fieldInfo == null)
+            {
+                return enumValue.ToString();
+            }
             // Precondition: the first attribute on each described member must be a
             // DescriptionAttribute, because only attribs[0] is read and cast.
             var attribs = fieldInfo.GetCustomAttributes(false);
