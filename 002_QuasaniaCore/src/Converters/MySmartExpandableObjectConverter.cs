@@ -31,7 +31,10 @@ namespace Quasania.Core.Converters
                 // For properties declared as object, the runtime value's type picks the converter;
                 // any other property uses this expandable converter's own behaviour.
                 if (propertyDescriptor.PropertyType == typeof(object))
-                    _typeConverter = TypeDescriptor.GetConverter(propertyDescriptor.GetValue(context.Instance));
+                {
+                    var value = propertyDescriptor.GetValue(context.Instance);
+                    _typeConverter = value != null ? TypeDescriptor.GetConverter(value) : this;
+                }
                 else
                     _typeConverter = this;
             }
@@ -48,7 +51,9 @@ namespace Quasania.Core.Converters
                 return false;
 
             GetTypeConverter(context);
-            return _typeConverter.CanConvertFrom(context, sourceType);
+            return _typeConverter == this
+                ? base.CanConvertFrom(context, sourceType)
+                : _typeConverter.CanConvertFrom(context, sourceType);
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
@@ -57,7 +62,9 @@ namespace Quasania.Core.Converters
                 return null;
 
             GetTypeConverter(context);
-            return _typeConverter.ConvertFrom(context, culture, value);
+            return _typeConverter == this
+                ? base.ConvertFrom(context, culture, value)
+                : _typeConverter.ConvertFrom(context, culture, value);
         }
 
         #endregion TypeConverter Members
