@@ -330,7 +330,7 @@ public class CalcStat
 
         StatDictionary[AnalyticalFeature.WinRatePercent] = Math.Round(WinTradeCount / (double)count * 100, 4);
 
-        StatDictionary[AnalyticalFeature.AverageTradePnL]        = Math.Round(CumulativeProfit / count, 0);
+        StatDictionary[AnalyticalFeature.AverageTradePnL]        = Math.Round((CumulativeProfit - StartingCapital) / count, 0);
         // TradeProfitList still contains every trade processed before the pain stop, so it lines
         // up with TradeListResult after trimming.
         StatDictionary[AnalyticalFeature.AverageTradePnLPercent] = Math.Round(TradeProfitList.Sum() / TradeProfitList.Count, 4);
@@ -401,9 +401,9 @@ public class CalcStat
                                                                   TradeListResult.Sum(o => (o.ExitTime - o.EntryTime).TotalDays) / count);
 
         StatDictionary[AnalyticalFeature.MaxDDAmount]  = Math.Round(MaxCumulativeDrawdown, 0);
-        // PeakValueCurve is set only when the maximum drawdown comes after the first trade. If the
-        // deepest point is the first trade, it stays 0 and this percentage becomes infinite or
-        // NaN.
+        // PeakValueCurve is the equity before the deepest drawdown. If it is 0, for example with
+        // zero starting capital and the deepest point on the first trade, this percentage becomes
+        // infinite or NaN.
         StatDictionary[AnalyticalFeature.MaxDDPercent] = Math.Round(MaxCumulativeDrawdown / PeakValueCurve * 100, 4);
 
         // Максимальное количество дней без обновления максимума эквити
@@ -428,15 +428,15 @@ public class CalcStat
 
         StatDictionary[AnalyticalFeature.DrawDownNoEquityHigh] = maxDaysNoEquityHigh;
 
-        // The return on max drawdown uses final equity, which includes the starting capital, not
-        // just the net profit.
-        StatDictionary[AnalyticalFeature.ReturnOnMaxDD] = Math.Abs(Math.Round(CumulativeProfit / MaxCumulativeDrawdown, 4));
+        // The return on max drawdown uses the net profit, that is final equity minus the starting
+        // capital.
+        StatDictionary[AnalyticalFeature.ReturnOnMaxDD] = Math.Abs(Math.Round((CumulativeProfit - StartingCapital) / MaxCumulativeDrawdown, 4));
 
-        // Both ratio helpers receive startingCapital 0 even though CumulativeProfit already
-        // includes the starting capital.
-        StatDictionary[AnalyticalFeature.Sharp] = Math.Round(GetSharpRatio(TradeListResult, beginDate, endDate, CumulativeProfit, 0), 4);
+        // Both ratio helpers receive the starting capital, because CumulativeProfit already
+        // includes it.
+        StatDictionary[AnalyticalFeature.Sharp] = Math.Round(GetSharpRatio(TradeListResult, beginDate, endDate, CumulativeProfit, StartingCapital), 4);
 
-        StatDictionary[AnalyticalFeature.NVAR] = Math.Round(NVAR(TradeListResult, beginDate, endDate, CumulativeProfit, 0), 4);
+        StatDictionary[AnalyticalFeature.NVAR] = Math.Round(NVAR(TradeListResult, beginDate, endDate, CumulativeProfit, StartingCapital), 4);
 
         // Математическое ожидание
         double winShare     = profList.Count / (double)count;
@@ -858,6 +858,7 @@ public class CalcStat
             {
                 maxCumulativeDrawdown = curTrade.CurrentDrawDown;
                 peakDate              = curTrade.ExitTime;
+                peakValueCurve        = curTrade.CumProfit - curTrade.CurrentDrawDown;
             }
         }
 
