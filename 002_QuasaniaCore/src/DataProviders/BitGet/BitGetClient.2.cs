@@ -50,8 +50,8 @@ namespace Quasania.Core.DataProviders.BitGet
 
                         if (orderData != null)
                         {
-                            var fillPrice = 0.0;
-                            var stopPrice = 0.0;
+                            var fillPrice = order.FillPrice;
+                            var stopPrice = orderData.StopPrice;
                             // Any side other than BUY is mapped to Sell.
                             orderData.OrderAction = order.Side == BitGetOrderSide.buy ? OrderAction.Buy : OrderAction.Sell;
                             if (orderData.OrderType == OrderType.Limit)
@@ -155,8 +155,8 @@ namespace Quasania.Core.DataProviders.BitGet
 
                         if (orderData != null)
                         {
-                            var fillPrice = 0.0;
-                            var stopPrice = 0.0;
+                            var fillPrice = order.PriceAvg;
+                            var stopPrice = orderData.StopPrice;
                             // Limit orders take Size as the quantity for both sides.
                             if (orderData.OrderType == OrderType.Limit)
                             {
@@ -240,8 +240,9 @@ namespace Quasania.Core.DataProviders.BitGet
                                         new OrderStatusChangedResponse() {Order = curOrder});
                                 }
 
-                                OrderStatusChanged.Invoke(this,
-                                    new OrderStatusChangedResponse() {Order = orderData});
+                                if (orderData != null)
+                                    OrderStatusChanged.Invoke(this,
+                                        new OrderStatusChangedResponse() {Order = orderData});
                             }
                         }
                     }
@@ -327,13 +328,19 @@ namespace Quasania.Core.DataProviders.BitGet
                 bids = bids.OrderBy(x=> x.Price);
                 foreach (var ask in asks)
                 {
-                    orderBook.Update(MarketDataType.Ask, ask.Price, ask.Size);
+                    lock (_depthLock)
+                    {
+                        orderBook.Update(MarketDataType.Ask, ask.Price, ask.Size);
+                    }
                     setAsks.Add(ask.Price);
                 }
 
                 foreach (var bid in bids)
                 {
-                    orderBook.Update(MarketDataType.Bid, bid.Price, bid.Size);
+                    lock (_depthLock)
+                    {
+                        orderBook.Update(MarketDataType.Bid, bid.Price, bid.Size);
+                    }
                     setBids.Add(bid.Price);
                 }
 
@@ -407,7 +414,10 @@ namespace Quasania.Core.DataProviders.BitGet
                     {
                         double.TryParse(pair[1], NumberStyles.Any, CultureInfo.InvariantCulture, out size);
                     }
-                    orderBook.Insert(MarketDataType.Ask, price, size);
+                    lock (_depthLock)
+                    {
+                        orderBook.Insert(MarketDataType.Ask, price, size);
+                    }
                 }
                 
                 var bids = responseItem.Data[0].Bids;
@@ -425,7 +435,10 @@ namespace Quasania.Core.DataProviders.BitGet
                     {
                         double.TryParse(pair[1], NumberStyles.Any, CultureInfo.InvariantCulture, out size);
                     }
-                    orderBook.Insert(MarketDataType.Bid, price, size);
+                    lock (_depthLock)
+                    {
+                        orderBook.Insert(MarketDataType.Bid, price, size);
+                    }
                 }
 
                 lock (_depthLock)
