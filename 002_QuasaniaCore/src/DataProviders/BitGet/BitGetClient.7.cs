@@ -148,7 +148,7 @@ namespace Quasania.Core.DataProviders.BitGet
 		/// <returns></returns>
 		public async Task<BitGetResponseWrapper<GetFuturesOrdersResponseWrapper<GetFuturesOrdersResponseItem>?>?> GetFuturesOrders(IRequest? request)
 		{
-			var endpoint = BitGetEndpoints.GetFuturesOrders(null, productType: "usdt-futures");
+			var endpoint = BitGetEndpoints.GetFuturesOrders(request, productType: "usdt-futures");
 
 			var reqDate = DateTimeOffset.UtcNow;
 			long unixDate = reqDate.ToUnixTimeMilliseconds();
