@@ -108,14 +108,6 @@ namespace Quasania.Core.DataProviders.BitGet
                     Volume = ticker.BaseVolume
                 };
                 response.InstrumentTickers.Add(instrument);
-                var instrument2 = new BitGetInstrumentTicker
-                {
-                    Symbol = ticker.Symbol,
-                    MarketType = BitGetMarketType.Spot,
-                    LastPrice = ticker.LastPrice,
-                    Volume = ticker.BaseVolume
-                };
-                response.InstrumentTickers.Add(instrument2);
             }
             // Futures entries reuse the spot field mapping, tagged only by MarketType. The same
             // symbol can therefore appear under both market types.
