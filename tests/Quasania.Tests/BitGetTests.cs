@@ -128,9 +128,9 @@ namespace Quasania.Tests
             AssertSigned(get, "GET", "/api/v2/spot/account/assets", "");
 
             var post = exchange.Requests[1];
-            Assert.Equal("https://api.bitget.com/api/v2/spot/trade/cancel-replace-order", post.Uri.AbsoluteUri);
+            Assert.Equal("https://api.bitget.com/api/v2/spot/trade/cancel-order", post.Uri.AbsoluteUri);
             Assert.Equal("{\"symbol\":\"BTCUSDT\",\"clientOid\":\"QCL_1\",\"tpslType\":\"normal\"}", post.Body);
-            AssertSigned(post, "POST", "/api/v2/spot/trade/cancel-replace-order", post.Body);
+            AssertSigned(post, "POST", "/api/v2/spot/trade/cancel-order", post.Body);
         }
 
         [Fact]
@@ -152,8 +152,8 @@ namespace Quasania.Tests
         [Theory]
         [InlineData("FUTURE", false, OrderType.Limit, "/api/v2/mix/order/cancel-order", "{\"clientOid\":\"QCL_7\",\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\",\"marginCoin\":\"USDT\"}")]
         [InlineData("FUTURE", false, OrderType.StopLimit, "/api/v2/mix/order/cancel-plan-order", "{\"orderIdList\":[{\"orderId\":\"\",\"clientOid\":\"QCL_7\"}],\"symbol\":\"ETHUSDT\",\"productType\":\"USDT-FUTURES\"}")]
-        [InlineData("SPOT", false, OrderType.Market, "/api/v2/spot/trade/cancel-replace-order", "{\"symbol\":\"ETHUSDT\",\"clientOid\":\"QCL_7\",\"tpslType\":\"normal\"}")]
-        [InlineData("SPOT", false, OrderType.StopMarket, "/api/v2/spot/trade/modify-plan-order", "{\"clientOid\":\"QCL_7\"}")]
+        [InlineData("SPOT", false, OrderType.Market, "/api/v2/spot/trade/cancel-order", "{\"symbol\":\"ETHUSDT\",\"clientOid\":\"QCL_7\",\"tpslType\":\"normal\"}")]
+        [InlineData("SPOT", false, OrderType.StopMarket, "/api/v2/spot/trade/cancel-plan-order", "{\"clientOid\":\"QCL_7\"}")]
         [InlineData("SPOT", true, OrderType.Limit, "/api/v2/margin/crossed/batch-cancel-order", "{\"symbol\":\"ETHUSDT\",\"orderId\":null,\"clientOid\":\"QCL_7\"}")]
         public async Task Orders_CancelGoesToTheEndpointOfTheOrdersMarketAndType(string type, bool isMargin, OrderType orderType, string path, string body)
         {

@@ -267,13 +267,13 @@ namespace Quasania.Core.DataProviders.BitGet
         }
 
         /// <summary>
-        /// This points at the exchange's cancel-replace path, not a plain cancel.
+        /// This points at the exchange's plain cancel path.
         /// </summary>
         public static EndpointData CancelSpotOrder(IRequest request, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
-                Uri = new Uri($"{_restBaseUrl}/spot/trade/cancel-replace-order"),
+                Uri = new Uri($"{_restBaseUrl}/spot/trade/cancel-order"),
                 SecurityType = EndpointSecurityType.Signed,
                 HttpMethod = HttpMethod.Post,
             };
@@ -281,13 +281,13 @@ namespace Quasania.Core.DataProviders.BitGet
         }
 
         /// <summary>
-        /// This points at the plan-order modify path.
+        /// This points at the plan-order cancel path.
         /// </summary>
         public static EndpointData CancelSpotPriceTriggeredOrder(IRequest request, bool isTestMode = false)
         {
             var endpointData = new EndpointData
             {
-                Uri = new Uri($"{_restBaseUrl}/spot/trade/modify-plan-order"),
+                Uri = new Uri($"{_restBaseUrl}/spot/trade/cancel-plan-order"),
                 SecurityType = EndpointSecurityType.Signed,
                 HttpMethod = HttpMethod.Post,
             };
