@@ -15,7 +15,7 @@ namespace Quasania.Core.DataProviders.BitGet
     /// Wraps a BitGetInstrument for display. Most properties read and write straight through to
     /// DataModel, so an edit here changes the wrapped model itself.
     /// </summary>
-    public class BitGetInstrumentViewModel
+    public class BitGetInstrumentViewModel : INotifyPropertyChanged
     {
 
         private OperationCommand _viewInstrumentCommand;
