@@ -170,9 +170,11 @@ namespace Quasania.Core.DataProviders.BitStamp
                     return item;
             }
 
-            // This header set is built before the security type is checked. So every POST reads
-            // args[0..2], and args must hold three items even for an unsigned endpoint.
-            var headers = new Dictionary<string, string> {
+            // The auth headers are added only for a signed or trade endpoint, so only such a POST reads
+            // args[0..2], and args must then hold three items.
+            var headers = endpoint.SecurityType is EndpointSecurityType.None or EndpointSecurityType.ApiKey
+                ? new Dictionary<string, string>()
+                : new Dictionary<string, string> {
                 { dll, "BITSTAMP " + apiKey },
                 { dlm, args[0].ToString() },
                 { dln, args[1].ToString() },
