@@ -15,7 +15,7 @@ namespace Quasania.Core.DataProviders.BitStamp
     /// View model around one BitStampInstrument. Most properties read and write straight through to
     /// DataModel, so DataModel must be non-null before any of them is read or set.
     /// </summary>
-    public class BitStampInstrumentViewModel
+    public class BitStampInstrumentViewModel : INotifyPropertyChanged
     {
         /// <summary>
         /// Raised by OnPropertyChanged with the name of the property that changed.
