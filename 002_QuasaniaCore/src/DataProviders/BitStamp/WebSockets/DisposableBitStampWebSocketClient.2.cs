@@ -17,14 +17,15 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
     public class DisposableBitStampWebSocketClient : AbstractBitStampWebSocketClient, IDisposable, IDisposableWebSocketClient
     {
         private System.Timers.Timer _keepAliveTimer;
+        private readonly List<System.Timers.Timer> _keepAliveTimers = new List<System.Timers.Timer>();
         private readonly string _secretKey;
         private readonly string _apiKey;
         private Guid _userDataSocketId;
 
         /// <summary>
-        /// Each entry is appended to "private-my_trades_" and to "private-my_orders_". The
-        /// user-data socket therefore sends two subscribe messages per entry. An entry that appears
-        /// more than once is subscribed more than once.
+        /// The currency pair of each "live_trades_" entry is appended to "private-my_trades_" and
+        /// to "private-my_orders_". The user-data socket therefore sends two subscribe messages per
+        /// distinct pair. A pair that appears more than once is subscribed once.
         /// </summary>
         List<string> channelarray = new List<string>()
         {
@@ -253,11 +254,11 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
 
             try
             {
-                foreach (var channel in channelarray)
+                foreach (var channel in channelarray.Where(c => c.StartsWith("live_trades_")).Select(c => c.Substring("live_trades_".Length)).Distinct())
                 {
                     // Subscribe appends userId to the channel name and sends token as the auth
-                    // value. For example, with userId "42" this entry becomes
-                    // "private-my_trades_<entry>-42".
+                    // value. For example, with userId "42" this pair becomes
+                    // "private-my_trades_<pair>-42".
                     this.Subscribe(userDataSocketId, "private-my_trades_" + channel, [userId, token], true);
                     this.Subscribe(userDataSocketId, "private-my_orders_" + channel, [userId, token], true);
                 }
@@ -314,6 +315,13 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
         public void Dispose()
         {
             _keepAliveTimer?.Dispose();
+            lock (_keepAliveTimers)
+            {
+                foreach (var timer in _keepAliveTimers) timer.Dispose();
+                _keepAliveTimers.Clear();
+            }
+
+            foreach (var socket in this.AllSockets.ToList()) socket.Close();
         }
 
         private void AssignKeepAlive(BitStampWebSocket socket)
@@ -321,6 +329,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
             // The interval is 60 s. System.Timers.Timer repeats by default, so a heartbeat is sent
             // every minute until the timer is disposed.
             _keepAliveTimer = new System.Timers.Timer(TimeSpan.FromSeconds(60).TotalMilliseconds);
+            lock (_keepAliveTimers) _keepAliveTimers.Add(_keepAliveTimer);
             _keepAliveTimer.Elapsed += (sender, args) =>
             {
                 // When the socket is not alive the tick is skipped, but the timer keeps running
