@@ -50,7 +50,7 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
             return InitializeWebSocket('\0',
                 new BitStampWebSocketMessage("BitstampWebSocket",
                     new Dictionary<string, string[]> { { null, new[] { $"diff_order_book_{symbol}" } } }),
-                messages.DepthMessageHandler, BitStampWebSocketURL.WEBSOCKET_V2);
+                messages.DepthMessageHandler, null, null, null, BitStampWebSocketURL.WEBSOCKET_V2);
         }
 
         /// <summary>
