@@ -158,12 +158,21 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
             { 
                 TRADES_WEBSOCKET = new WebsocketClient(URL);
                 // The library reconnects when no message arrives for 240 seconds. Those reconnects
-                // do not resend the subscribe body.
+                // resend the optional login and the subscribe body.
                 TRADES_WEBSOCKET.ReconnectTimeout = TimeSpan.FromSeconds(240);
 
                 TRADES_WEBSOCKET.ReconnectionHappened.Subscribe(info =>
                 {
                     LogController.Print($"Type: {info.Type}");
+                    if (info.Type != ReconnectionType.Initial)
+                    {
+                        if (isAuthenticated)
+                        {
+                            TRADES_WEBSOCKET.Send(GetAuthenticationMessage());
+                        }
+
+                        TRADES_WEBSOCKET.Send(SUBSCRIBE_BODY);
+                    }
                 });
                 
                 TRADES_WEBSOCKET.DisconnectionHappened.Subscribe(info =>
@@ -194,9 +203,8 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
 
         private string GetAuthenticationMessage()
         {
-            // The milliseconds since 1970 are taken from local time, not UTC, so the value is off
-            // by the machine's UTC offset.
-            TimeSpan timeStart = DateTime.Now - new DateTime(1970, 1, 1);
+            // The milliseconds since 1970 are taken from UTC time.
+            TimeSpan timeStart = DateTime.UtcNow - new DateTime(1970, 1, 1);
             double milliseconds = timeStart.TotalMilliseconds;
 
             var authRequest = new AuthRequestMessage
@@ -209,13 +217,13 @@ namespace Quasania.Core.DataProviders.BitStamp.WebSockets
 
         /// <summary>
         /// Cuts a fixed 13-character prefix and 3-character suffix from the frame before parsing.
-        /// Text frames have no Binary content, and the resulting exception is swallowed.
+        /// Text frames are read from Text, binary frames from Binary.
         /// </summary>
         private void ExecuteCallback(ResponseMessage message)
         {
             try
             {
-                string messageStr = Encoding.ASCII.GetString(message.Binary).Substring(13);
+                string messageStr = (message.Text ?? Encoding.ASCII.GetString(message.Binary)).Substring(13);
                 messageStr = messageStr.Substring(0, messageStr.Length - 3);
 
                 if (messageStr != "unrecognized_order_id")
