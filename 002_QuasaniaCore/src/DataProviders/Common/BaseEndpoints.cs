@@ -5,6 +5,7 @@ using Quasania.Core;
 using Quasania.Core.DataProviders.Interfaces;
 using System.Net;
 using System.Linq;
+using System.Globalization;
 
 namespace Quasania.Core.DataProviders.Common;
 
@@ -15,7 +16,8 @@ public static class BaseEndpoints
         Formatting = Formatting.None,
         ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver(),
         NullValueHandling = NullValueHandling.Ignore,
-        FloatParseHandling = FloatParseHandling.Double
+        FloatParseHandling = FloatParseHandling.Decimal,
+        DateParseHandling = DateParseHandling.None
     };
 
     public static string GenerateQueryStringFromData(IRequest request)
@@ -32,6 +34,19 @@ public static class BaseEndpoints
         JObject jsonObject = (JObject)JsonConvert.DeserializeObject(json, Settings);
         // Keys keep the order in which they were serialized. Each value is URL-encoded, so for
         // example "a b" becomes "a+b".
-        return string.Join("&", jsonObject.Children().Cast<JProperty>().Where(a => a.Value != null).Select(a => a.Name + "=" + WebUtility.UrlEncode(a.Value.ToString())));
+        return string.Join("&", jsonObject.Children().Cast<JProperty>().Where(a => a.Value != null).Select(a => a.Name + "=" + WebUtility.UrlEncode(FormatValue(a.Value))));
+    }
+
+    private static string FormatValue(JToken token)
+    {
+        if (token.Type == JTokenType.Boolean)
+        {
+            return token.ToString(Formatting.None);
+        }
+        if ((token.Type == JTokenType.Float || token.Type == JTokenType.Integer) && token is JValue value)
+        {
+            return System.Convert.ToString(value.Value, CultureInfo.InvariantCulture);
+        }
+        return token.ToString();
     }
 }
