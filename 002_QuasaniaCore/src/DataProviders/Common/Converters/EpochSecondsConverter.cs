@@ -27,9 +27,11 @@ public sealed class EpochSecondsConverter : DateTimeConverterBase
 
         if (dateTime.Kind != DateTimeKind.Utc)
         {
-            // Local or Unspecified values are relabelled as UTC without shifting the clock, so
-            // 10:00 local is written as 10:00 UTC.
-            dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Utc).ToUniversalTime();
+            // Local values are converted to UTC; Unspecified values are relabelled as UTC without
+            // shifting the clock, so 10:00 unspecified is written as 10:00 UTC.
+            dateTime = dateTime.Kind == DateTimeKind.Local
+                ? dateTime.ToUniversalTime()
+                : DateTime.SpecifyKind(dateTime, DateTimeKind.Utc);
         }
 
         // Floor rounds pre-1970 instants down, so 0.5 seconds before the epoch writes -1 rather
