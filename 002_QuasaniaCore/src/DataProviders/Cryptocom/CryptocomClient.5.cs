@@ -239,8 +239,7 @@ public partial class CryptocomClient : CommonClient
     {
         var resp = new InstrumentsResponse();
         resp.Instruments = new List<CryptocomInstrument>();
-        // On any failure the response still returns, holding only the instruments added before the
-        // error, which may be none.
+        // On any failure the error is logged and passed on to the caller.
         try
         {
             var result = await GetInstrumentsInfo(request);
@@ -254,8 +253,10 @@ public partial class CryptocomClient : CommonClient
                         : CryptocomMarketType.Spot));
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            LogController.Print("Failed to get instruments: " + ex.Message, true);
+            throw;
         }
 
         return resp;

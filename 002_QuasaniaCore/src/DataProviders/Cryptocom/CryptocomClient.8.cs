@@ -197,7 +197,16 @@ namespace Quasania.Core.DataProviders.Cryptocom
 		/// </summary>
 		public override async void SubscribeToDepth(IRequest req, Action<string, OrderBookResult, int?> callback)
 		{
-			var response = await GetInstruments(null);
+			IResponse response;
+			try
+			{
+				response = await GetInstruments(null);
+			}
+			catch (Exception)
+			{
+				// GetInstruments has logged the failure; without the symbol lists no depth is asked.
+				return;
+			}
 			var resp = response as InstrumentsResponse;
 
             this._spotPairs = resp.Instruments.Where(x => x.Type == CryptocomMarketType.Spot).Select(x => x.Symbol).ToList();
