@@ -233,14 +233,14 @@ namespace Quasania.Core.DataProviders.Cryptocom
             {
                 response.InstrumentTickers = new List<Models.InstrumentTicker>();
 
-                // The type and symbol parameters are not used here; tickers are always fetched for
-                // the spot market with no symbol filter.
-                var symbols = await GetTickersAsync(null, CryptocomMarketType.Spot);
+                // Tickers are fetched for the requested market type, filtered by the symbol when
+                // one is given.
+                var symbols = await GetTickersAsync(null, type);
 
-                // A failure anywhere in the loop or the fetch is swallowed by the empty catch, so
-                // the caller gets whatever tickers were added before the failure, possibly an
-                // empty list, with no error.
-                foreach (var s in symbols.Result.Tickers)
+                // A failure anywhere in the loop or the fetch is logged by the catch, and the
+                // caller gets whatever tickers were added before the failure, possibly an
+                // empty list.
+                foreach (var s in symbols.Result.Tickers.Where(x => symbol == null || x.Symbol == symbol))
                 {
                     var symbolInfo = new Models.InstrumentTicker()
                     {
@@ -265,8 +265,9 @@ namespace Quasania.Core.DataProviders.Cryptocom
                     response.InstrumentTickers.Add(symbolInfo);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _logger.Error(ex, ex.Message);
             }
 
             return response;
