@@ -150,8 +150,9 @@ public partial class CryptocomClient : CommonClient
                 }
             }
 
-            // The exchange cost value is used as the average entry price unchanged.
-            position.AverageEntryPrice = cost;
+            // The exchange cost value is divided by the quantity to give the average entry price;
+            // signs are dropped, so a short of -0.5 costing 15000 enters at 30000.
+            position.AverageEntryPrice = Math.Abs(cost / quantity);
             PositionChanged.Invoke(this, new PositionChangedResponse { Position = position });
 
             var dataSeriesParams = new DataSeriesParamsEmpty
