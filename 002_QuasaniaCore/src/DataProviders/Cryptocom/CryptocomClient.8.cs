@@ -127,9 +127,9 @@ namespace Quasania.Core.DataProviders.Cryptocom
 							entryPrice = dpricey;
 						}
 						activePos.Quantity = qty;
-						activePos.MarketPosition = Quasania.Core.Enums.MarketPosition.Long;
-						// Every position is marked Long with an absolute quantity, so a quantity
-						// of -2 is stored as Long 2.
+						activePos.MarketPosition = qty < 0 ? Quasania.Core.Enums.MarketPosition.Short : Quasania.Core.Enums.MarketPosition.Long;
+						// A negative quantity is marked Short and stored as an absolute quantity,
+						// so a quantity of -2 is stored as Short 2.
 						activePos.Quantity = Math.Abs(activePos.Quantity);
 						activePos.Instrument = await GetNativeInstrument(pos.InstrumentName, Constants.FUTURE);
 						// If the instrument can't be resolved, it is created through the session
@@ -241,9 +241,8 @@ namespace Quasania.Core.DataProviders.Cryptocom
 					orderBookRelation = spotOrderbooks;
 				}
 
-				// A new lock object is made on each call, so two concurrent calls do not share one
-				// lock.
-				_depthLock = new();
+				// The lock object is made once and then shared by all calls.
+				_depthLock ??= new();
 				// The first subscriber for a symbol opens one socket and stores its Guid. Later
 				// subscribers reuse it.
 				if (!dependenceRelation.ContainsKey(depthRequest.Symbol))
