@@ -204,6 +204,22 @@ namespace Quasania.Tests
             Assert.Equal("19848525", (string)json["params"]["order_id"]);
         }
 
+        [Fact]
+        public async Task Tickers_ListEachMarketsTickerOnceOnEveryRead()
+        {
+            var client = ConfiguredClient();
+            var exchange = new RecordingHandler("{\"id\":-1,\"method\":\"public/get-tickers\",\"code\":0,\"result\":{\"data\":[{\"i\":\"BTCUSD-PERP\",\"a\":\"30150.4\",\"v\":\"1\"}]}}");
+            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+
+            // The spot and futures answers are kept for a while; reading again must not add them up.
+            for (var read = 0; read < 3; read++)
+            {
+                var tickers = (InstrumentTickersResponse)await client.GetTickers(null);
+                Assert.Equal(2, tickers.InstrumentTickers.Count);
+            }
+        }
+
         /// <summary>
         /// The client without its constructor, which builds the WPF trading options; Configure
         /// gives it its keys and processor as Connect does.
@@ -251,7 +267,7 @@ namespace Quasania.Tests
 
             protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                Requests.Add((request.RequestUri, await request.Content.ReadAsStringAsync(cancellationToken)));
+                Requests.Add((request.RequestUri, request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
                 return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(_answer, Encoding.UTF8, "application/json") };
             }
         }

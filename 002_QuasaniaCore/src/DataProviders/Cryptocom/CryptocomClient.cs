@@ -183,17 +183,13 @@ public partial class CryptocomClient : CommonClient
         var response2 = await _apiProcessor.GetData("FUTURES_TICKERS",
             () => GetTickers(request, CryptocomMarketType.Futures));
 
-        if (response2?.Result?.Tickers != null && response2.Result.Tickers.Any())
-        {
-            // Futures tickers are appended into the spot result's list, so the returned object
-            // carries both markets.
-            response.Result.Tickers.AddRange(response2.Result.Tickers);
-        }
+        // Both markets are joined in a new list, so the cached spot answer is left unchanged.
+        var tickers = (response?.Result?.Tickers ?? new()).Concat(response2?.Result?.Tickers ?? new());
 
         // The connection reads last price and volume per symbol.
         return new InstrumentTickersResponse
         {
-            InstrumentTickers = response.Result?.Tickers.Select(x => new InstrumentTicker
+            InstrumentTickers = tickers.Select(x => new InstrumentTicker
             {
                 Symbol = x.Symbol,
                 LastPrice = double.TryParse(x.LatestPrice, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var price) ? price : 0,
@@ -351,9 +347,9 @@ public partial class CryptocomClient : CommonClient
                 // The handlers need the account connection id before any balance, position or
                 // order message can arrive.
                 _privateSupportedWebSocketMessages.AccountConnectionId = _accountConnectionId;
-                SubscribeBalance();
-                SubscribePositions();
-                SubscribeOrders();
+                await SubscribeBalance();
+                await SubscribePositions();
+                await SubscribeOrders();
 
                 AccountReady = true;
             }
@@ -617,7 +613,8 @@ public partial class CryptocomClient : CommonClient
                 Side = orderSide,
                 Type = orderType,
                 Quantity = order.Quantity,
-                Price = orderType == CryptocomOrderType.LIMIT || orderType == CryptocomOrderType.STOP_LIMIT
+                Price = orderType == CryptocomOrderType.LIMIT || orderType == CryptocomOrderType.STOP_LIMIT ||
+                        orderType == CryptocomOrderType.TAKE_PROFIT_LIMIT
                     ? order.LimitPrice.ToString(System.Globalization.CultureInfo.InvariantCulture)
                     : string.Empty,
                 TimeInForce = marketType == CryptocomMarketType.PerpetualFutures
@@ -633,7 +630,7 @@ public partial class CryptocomClient : CommonClient
             // The trigger price is cut to as many decimal places as the instrument's tick size
             // allows before it becomes a string. Only the four trigger-based exchange types get a
             // trigger price; LIMIT and MARKET never send one.
-            request.Params.TriggerPrice = TruncateDecimalPlaces(order.StopPrice, order.Instrument.GetTickMinSizeDecimalPlaces()).ToString();
+            request.Params.TriggerPrice = TruncateDecimalPlaces(order.StopPrice, order.Instrument.GetTickMinSizeDecimalPlaces()).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // 8. Client OrderId
@@ -748,23 +745,23 @@ public partial class CryptocomClient : CommonClient
                 }
 
             case OrderType.StopLimit:
-                // Stop-limit orders follow the opposite naming to stop-market ones. With the last
-                // price at 100, a buy stop at 105 becomes TAKE_PROFIT_LIMIT and a sell stop at 105
-                // becomes STOP_LIMIT. A buy stop at 95 becomes STOP_LIMIT and a sell stop at 95
-                // becomes TAKE_PROFIT_LIMIT.
+                // Stop-limit orders follow the same naming as stop-market ones. With the last
+                // price at 100, a buy stop at 105 becomes STOP_LIMIT and a sell stop at 105
+                // becomes TAKE_PROFIT_LIMIT. A buy stop at 95 becomes TAKE_PROFIT_LIMIT and a sell
+                // stop at 95 becomes STOP_LIMIT.
                 if (stopPrice > lastPrice)
                 {
                     if (side == CryptocomOrderSide.Buy)
-                        return CryptocomOrderType.TAKE_PROFIT_LIMIT; // BUY with stopPrice > lastPrice
+                        return CryptocomOrderType.STOP_LIMIT; // BUY with stopPrice > lastPrice
                     else
-                        return CryptocomOrderType.STOP_LIMIT; // SELL with stopPrice > lastPrice
+                        return CryptocomOrderType.TAKE_PROFIT_LIMIT; // SELL with stopPrice > lastPrice
                 }
                 else if (stopPrice < lastPrice)
                 {
                     if (side == CryptocomOrderSide.Buy)
-                        return CryptocomOrderType.STOP_LIMIT; // BUY with stopPrice < lastPrice
+                        return CryptocomOrderType.TAKE_PROFIT_LIMIT; // BUY with stopPrice < lastPrice
                     else
-                        return CryptocomOrderType.TAKE_PROFIT_LIMIT; // SELL with stopPrice < lastPrice
+                        return CryptocomOrderType.STOP_LIMIT; // SELL with stopPrice < lastPrice
                 }
                 else
                 {
