@@ -129,10 +129,10 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.DxFeed.MapHeaders
                 }
                 catch
                 {
-
+                    throw;
                 }
 
-                // Every parse failure or exception ends here as DateTime.MinValue. Nothing is
+                // Every parse failure ends here as DateTime.MinValue. Nothing is
                 // reported back to CsvHelper.
                 return default(DateTime);
             }
