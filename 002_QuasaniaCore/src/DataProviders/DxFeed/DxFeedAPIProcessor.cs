@@ -325,7 +325,7 @@ namespace Quasania.Core.DataProviders.DxFeed
       {
         // A QuasaniaException from the request client is rewrapped as a plain Exception whose
         // message is the error detail. The original stays available as the inner exception.
-        throw new Exception($"{ex.ErrorDetails.Message}", ex);
+        throw new Exception($"{ex.ErrorDetails?.Message ?? ex.Message}", ex);
       }
       catch (Exception ex)
       {
@@ -348,7 +348,7 @@ namespace Quasania.Core.DataProviders.DxFeed
       {
         // Errors from CreateResult follow the same two rules as request failures: Quasania errors
         // become plain exceptions, and anything else becomes a bad-request exception.
-        throw new Exception($"{ex.ErrorDetails.Message}", ex);
+        throw new Exception($"{ex.ErrorDetails?.Message ?? ex.Message}", ex);
       }
       catch (Exception ex)
       {
