@@ -215,6 +215,7 @@ public class DxFeedClient : CommonClient, IDataProviderClient
                 else
                 {
                     if (_callbackList.TryGetValue(symbol, out var list))
+                        lock (list)
                         if (!list.Contains(callback))
                         {
                             list.Add(callback);
@@ -256,7 +257,7 @@ public class DxFeedClient : CommonClient, IDataProviderClient
             }
 
         if (candles.Any())
-            lock (new object())
+            lock (list)
                 foreach (var action in list)
                     Task.Run(() =>
                     {
@@ -272,6 +273,7 @@ public class DxFeedClient : CommonClient, IDataProviderClient
                 var symbol = req.Instrument.Symbol;
                 if (_callbackList.ContainsKey(symbol))
                     if (_callbackList.TryGetValue(symbol, out var list))
+                    lock (list)
                     {
                         // A callback that was never registered is ignored.
                         if (!list.Contains(callback)) return;
@@ -354,6 +356,11 @@ public class DxFeedClient : CommonClient, IDataProviderClient
         }
 
         _subscriptions.Clear();
+        _callbackList.Clear();
+        foreach (var keyValuePair in _priceLevels) keyValuePair.Value.Dispose();
+        _priceLevels.Clear();
+        _depthBooks.Clear();
+        _depthCallbacks.Clear();
         if (net != null)
         {
             net.Disconnect();
