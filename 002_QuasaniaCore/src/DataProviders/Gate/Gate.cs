@@ -63,7 +63,7 @@ namespace Quasania.Core.DataProviders.Gate
                 new DataSeriesValue() { Value = 150, Type = DataSeriesType.Tick, Name = "Tick150" },
                 new DataSeriesValue() { Value = 1, Type = DataSeriesType.Range, Name = "Range 1" },
                 new DataSeriesValue() { Value = 1, Type = DataSeriesType.Renko, Name = "Renko 1" },
-                new DataSeriesValue() { Value = 1, Type = DataSeriesType.VolumeBar, Name = "Volume 1000" },
+                new DataSeriesValue() { Value = 1000, Type = DataSeriesType.VolumeBar, Name = "Volume 1000" },
             };
 
             return dtf;
