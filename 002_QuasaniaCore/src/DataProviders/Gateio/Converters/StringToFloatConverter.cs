@@ -24,7 +24,7 @@ namespace Quasania.Core.DataProviders.GateIo.Converters
                 throw new ArgumentException("Value cannot be null");
             }
 
-            var str = reader.Value.ToString();
+            var str = Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
             // An empty string is rejected too, with its own message.
             if (!string.IsNullOrEmpty(str))
             {
