@@ -60,9 +60,9 @@ public class GateIoApiProcessor : IAPIProcessor
     /// <returns>The desired output</returns>
     public async Task<T> ProcessGetRequest<T>(EndpointData endpoint, int receiveWindow = 5000, string responseType = ContentType.Json, object[] args = null) where T : class
     {
-        // The key joins the result type name with the full URI, query string included. The same
-        // URI read as two different types is cached as two separate entries.
-        var cacheKey = $"{typeof(T).Name}-{endpoint.Uri.AbsoluteUri}";
+        // The key joins the result type name with the full URI, query string included, and any
+        // args. The same URI read as two different types is cached as two separate entries.
+        var cacheKey = $"{typeof(T).Name}-{endpoint.Uri.AbsoluteUri}" + (args != null ? "-" + string.Join("-", args) : "");
 
         // return value gotten from cache when available and requested!
         if (_cacheEnabled && endpoint.UseCache && TryGetFromCache(cacheKey, out T cachedData))
@@ -104,7 +104,7 @@ public class GateIoApiProcessor : IAPIProcessor
     /// <returns>The desired output</returns>
     public async Task<T> ProcessDeleteRequest<T>(EndpointData endpoint, int receiveWindow = 5000, object[] args = null) where T : class
     {
-        var cacheKey = $"{typeof(T).Name}-{endpoint.Uri.AbsoluteUri}";
+        var cacheKey = $"{typeof(T).Name}-{endpoint.Uri.AbsoluteUri}" + (args != null ? "-" + string.Join("-", args) : "");
 
         // return value gotten from cache when available and requested!
         if (_cacheEnabled && endpoint.UseCache && TryGetFromCache(cacheKey, out T cachedData))
@@ -194,7 +194,7 @@ public class GateIoApiProcessor : IAPIProcessor
         switch (endpoint.SecurityType)
         {
             case EndpointSecurityType.None:
-                response = await RequestClient.PutRequest(endpoint.Uri);
+                response = await RequestClient.PutRequest(endpoint.Uri, content);
                 break;
             case EndpointSecurityType.Api:
                 // The same two-element args rule applies here as for POST: "symbol" and "amount".
