@@ -57,10 +57,10 @@ namespace Quasania.Core.DataProviders.GateIo
                         symbolBooks = DepthSpotSnapshots;
                     }
 
-                    _depthLock = new object();
+                    System.Threading.Interlocked.CompareExchange(ref _depthLock, new object(), null);
                     if (depthDataRequest.MarketType == GateIoMarketType.Spot)
                     {
-                        _depthLock = new object();
+                        System.Threading.Interlocked.CompareExchange(ref _depthLock, new object(), null);
                         // First subscriber for this symbol opens the stream. The callback list is
                         // seeded before connecting so updates that arrive right away already have
                         // a receiver.
