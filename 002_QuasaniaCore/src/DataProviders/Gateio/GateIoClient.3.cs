@@ -72,6 +72,8 @@ namespace Quasania.Core.DataProviders.GateIo
                 var bidsedited = new HashSet<double>();
                 var askshedited = new HashSet<double>();
 
+                lock(_depthLock)
+                {
                 foreach (var ask in spotOrderDepthResponse.Asks)
                 {
                     // A missing or unparsable price or size leaves the value at 0, so such a level
@@ -149,6 +151,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
                     }
                 }
+                }
 
                 
 
@@ -181,7 +184,7 @@ namespace Quasania.Core.DataProviders.GateIo
                             if (order != null)
                             {
                                 double price = 0;
-                                double stoppPrice = 0;
+                                double stoppPrice = order.StopPrice;
                                 // For market buys the reported amount is divided by dlv before it
                                 // is stored as quantity; sells and all other order types keep the
                                 // amount as sent.
@@ -304,9 +307,9 @@ namespace Quasania.Core.DataProviders.GateIo
                             double stoppPrice = 0;
                             if (order.OrderType == OrderType.Market)
                             {
-                                // price is always 0 here, so a market conditional order ends up
-                                // with a quantity of 0.
-                                order.Quantity = price;
+                                // A market conditional order takes its quantity from the reported
+                                // amount.
+                                order.Quantity = a.Result.Amount;
                             }
                             else
                             {
@@ -399,7 +402,7 @@ namespace Quasania.Core.DataProviders.GateIo
                             if (order != null)
                             {
                                 double price = 0;
-                                double stoppPrice = 0;
+                                double stoppPrice = order.StopPrice;
 
                                 order.OrderAction = value.Size > 0? OrderAction.Buy : OrderAction.Sell;
                                 if (order.OrderType == OrderType.Market)
@@ -410,14 +413,14 @@ namespace Quasania.Core.DataProviders.GateIo
                                     }
                                     else
                                     {
-                                        order.Quantity = item.Size;
+                                        order.Quantity = item.Size * -1;
                                     }
                                 }
                                 else
                                 {
-                                    // Non-market orders store the absolute size. Market orders
-                                    // keep the signed size, so a market sell has a negative
-                                    // quantity.
+                                    // Non-market orders store the absolute size. Market sells
+                                    // negate the signed size, so their quantity is not negative
+                                    // either.
                                     order.Quantity = item.Size > 0 ? item.Size : item.Size * -1;
                                 }
                                 order.OrderState = GetFutureOrderStatus(item.Status, item.FinishAs);
@@ -496,7 +499,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                     }
                                     else
                                     {
-                                        order.Quantity = item.Initial.Size;
+                                        order.Quantity = item.Initial.Size * -1;
                                     }
                                 }
                                 else if (order.OrderType == OrderType.Stop || order.OrderType == OrderType.StopLimit)
@@ -515,7 +518,7 @@ namespace Quasania.Core.DataProviders.GateIo
                                 }
                                 else
                                 {
-                                    order.Quantity = item.Initial.Size;
+                                    order.Quantity = Math.Abs(item.Initial.Size);
                                 }
 
                                 order.OrderState = GetFuturesAutoOrderStatus(item.Status, item.FinishAs);
