@@ -72,9 +72,8 @@ public partial class GateIoClient : CommonClient
 
         try
         {
-            // The third argument is passed as false rather than IsTestMode, unlike the spot delete
-            // endpoint.
-            endpointData = GateIoEndpoints.UpdateFuturesLeverage(instrument.Symbol, leverage, false);
+            // The third argument is IsTestMode, as with the spot delete endpoint.
+            endpointData = GateIoEndpoints.UpdateFuturesLeverage(instrument.Symbol, leverage, IsTestMode);
 
             unixTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             signHash = GetSignedStringValue<object>(endpointData.HttpMethod.Method, endpointData.Uri.AbsolutePath, unixTimeSeconds, endpointData.Uri.Query[1..]);
