@@ -183,6 +183,10 @@ namespace Quasania.Core.DataProviders.GateIo
             }
             catch (Exception ex)
             {
+                await Application.Current.Dispatcher.InvokeAsync(() =>
+                {
+                    Message = ex.Message;
+                });
 
             }
             finally
