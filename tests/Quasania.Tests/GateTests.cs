@@ -77,6 +77,7 @@ namespace Quasania.Tests
             Assert.Equal(HttpMethod.Post, post.Method);
             Assert.Equal("https://api.gateio.ws/api/v4/futures/usdt/orders", post.RequestUri.ToString());
             Assert.Contains("\"contract\":\"BTC_USDT\"", body);
+            Assert.Contains("\"size\":-3,", body);
             Assert.Contains("\"price\":\"30000\"", body);
             Assert.Contains("\"tif\":\"gtc\"", body);
             var postTime = post.Headers.GetValues("Timestamp").Single();
