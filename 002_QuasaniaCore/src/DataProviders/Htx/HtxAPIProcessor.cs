@@ -172,8 +172,7 @@ public class HtxAPIProcessor : IAPIProcessor
             case EndpointSecurityType.ApiKey:
             case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Delete);
-                // Unlike the other verbs, this branch sends a PUT to the signed DELETE URI.
-                responseMessage = await RequestClient.PutRequest(uri);
+                responseMessage = await RequestClient.DeleteRequest(uri);
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
