@@ -119,7 +119,7 @@ public partial class HtxClient : CommonClient
                 orderBook = amt;
             }
 
-            _depthLock = new object();
+            Interlocked.CompareExchange(ref _depthLock, new object(), null);
 
             // Only the first subscriber for a symbol opens a depth socket. Later subscribers share
             // it through the callback list.
