@@ -69,8 +69,8 @@ namespace Quasania.Core.DataProviders.Htx
             {
                 Data = new List<HtxInstrument>()
             };
-            // Any failure ends the build here, and the list holds only what was added before it. A
-            // fetch failure therefore yields a short or empty list and no error.
+            // Any failure ends the build here and is passed on to the caller, so a short or empty
+            // list is never returned as if it were complete.
             try
             {
                 var futureInstruments = await GetInstrumentsInfoFuture(MarketType.Future);
@@ -141,7 +141,7 @@ namespace Quasania.Core.DataProviders.Htx
             }
             catch
             {
-
+                throw;
             }
             return result;
         }
