@@ -117,10 +117,8 @@ namespace Quasania.Core.DataProviders.Htx
                 Data = new List<object>(),
             };
 
-            // If either request fails, or returns null, the exception is caught and whatever was
-            // added so far is returned. A failed spot call yields an empty list. A failed swap
-            // call yields only the spot tickers. The caller cannot tell a partial result from a
-            // full one.
+            // If either request fails, or returns null, the exception is passed on to the caller
+            // so that a partial list is never returned as if it were complete.
             try
             {
                 var response1 = await this.GetTickersSpot();
@@ -134,7 +132,7 @@ namespace Quasania.Core.DataProviders.Htx
                     result.Data.Add(item);
                 }
             }
-            catch (Exception ex){ }
+            catch (Exception){ throw; }
             return result;
         }
         public async Task<BaseCollectionResponse<HtxFuturesTickerInfo>?> GetTickersFutures()
