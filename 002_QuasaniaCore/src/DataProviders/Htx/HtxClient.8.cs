@@ -71,14 +71,14 @@ namespace Quasania.Core.DataProviders.Htx
                     foreach (var order in spotOrders.Data)
                     {
                         // The lookup is keyed by the order's AccountId. When it maps to "btcusdt",
-                        // that order is cancelled with the extra flag and the loop stops, so later
-                        // orders in the list are not visited.
+                        // that order is cancelled with the extra flag and the loop moves on to the
+                        // next order in the list.
                         if (_instrumentsHandled.TryGetValue(order.AccountId, out var contractCode) &&
                             contractCode.Equals("btcusdt", StringComparison.OrdinalIgnoreCase))
                         {
                             await CancelSpotOrder(order, true);
 
-                            break;
+                            continue;
                         }
 
                         await CancelSpotOrder(order);
@@ -91,13 +91,13 @@ namespace Quasania.Core.DataProviders.Htx
                     foreach (var order in spotStopOrders.Data)
                     {
                         // Same rule as the spot loop above: a "btcusdt" match cancels that stop
-                        // order with the flag and ends the loop.
+                        // order with the flag and the loop moves on to the next order.
                         if (_instrumentsHandled.TryGetValue(order.AccountId, out var contractCode) &&
                             contractCode.Equals("btcusdt", StringComparison.OrdinalIgnoreCase))
                         {
                             await CancelSpotStopOrder(order, true);
 
-                            break;
+                            continue;
                         }
 
                         await CancelSpotStopOrder(order);
