@@ -43,9 +43,9 @@ public partial class HtxClient : CommonClient
                 {
                     Order = order
                 };
-                // CancelOrder is not awaited, so the cancel request may still be in flight while
-                // the replacement is built and sent.
-                CancelOrder(cancelRequest);
+                // CancelOrder is awaited, so the cancel request has finished before the
+                // replacement is built and sent.
+                await CancelOrder(cancelRequest);
                 // Listeners drop the old order by its Guid before the copy gets a new one, so both
                 // never appear under the same id.
                 OrderRemoved?.Invoke(this, order.Guid);
@@ -259,9 +259,8 @@ public partial class HtxClient : CommonClient
             futureOrder.QuoteQuantity = (double)(spotOrder.Amount * spotOrder.Price);
         }
 
-        // Add throws if the Guid is already present, so a second update for the same client order
-        // id fails here instead of replacing the entry.
-        _orderCollection.Add(futureOrder.Guid, futureOrder);
+        // A second update for the same client order id replaces the existing entry.
+        _orderCollection[futureOrder.Guid] = futureOrder;
 
         OrderStatusChanged?.Invoke(this, new OrderStatusChangedResponse
         {
