@@ -119,7 +119,7 @@ public partial class KucoinClient : CommonClient {
             if (value.OrderId != null)
             {
                 // If no tracked order has this Sid, the message is ignored.
-                order = _orderCollection.Values.FirstOrDefault(holder => holder.Sid.Equals(value.OrderId));
+                order = _orderCollection.Values.FirstOrDefault(holder => value.OrderId.Equals(holder.Sid));
             }
 
             if (order != null)
@@ -339,7 +339,7 @@ public partial class KucoinClient : CommonClient {
                 // Quantity is floored to a whole multiple of the contract multiplier. For example,
                 // 1.37 with multiplier 0.1 becomes 13 × 0.1 = 1.3. Anything below one multiplier
                 // becomes 0. The order is updated so that it shows what was sent.
-                double quantity = (Math.Floor(order.Quantity / (double)order.Instrument.Multiplier))* (double)order.Instrument.Multiplier;
+                double quantity = (double)((Math.Floor((decimal)order.Quantity / (decimal)order.Instrument.Multiplier))* (decimal)order.Instrument.Multiplier);
                 request.Qty = quantity;
                 order.Quantity = (double)quantity;
                 order.QuoteQuantity = order.Quantity * GetOrderPrice(order);
@@ -349,7 +349,7 @@ public partial class KucoinClient : CommonClient {
                 // In quote-quantity mode, the quote value is converted and then floored the same
                 // way.
                 double quoteValue = GetQuoteValue(order, instrumentType);
-                double quantity = (Math.Floor(quoteValue / (double)order.Instrument.Multiplier)) * (double)order.Instrument.Multiplier;
+                double quantity = (double)((Math.Floor((decimal)quoteValue / (decimal)order.Instrument.Multiplier)) * (decimal)order.Instrument.Multiplier);
                 request.Qty = quantity;
                 order.Quantity = quantity;
                 order.QuoteQuantity = order.Quantity * GetOrderPrice(order);
