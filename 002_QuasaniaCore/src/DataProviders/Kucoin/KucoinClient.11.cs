@@ -61,13 +61,15 @@ public partial class KucoinClient : CommonClient
                 concurrentDictionary2 = _spotOrderBooks;
             }
 
-            // The lock object, update count and price dictionaries are replaced or cleared on
-            // every call, including calls for a symbol already subscribed, so state shared with a
-            // running subscription is reset too.
-            this._depthLock = new object();
-            this.UpdateCount = 0;
-            this.DictBidPrices.Clear();
-            this.DictAskPrices.Clear();
+            // The lock object is created once, and the update count and price dictionaries are
+            // cleared only while no depth subscription is running.
+            Interlocked.CompareExchange(ref this._depthLock, new object(), null);
+            if (_depthSpotSubscriptions.IsEmpty && _depthFuturesSubscriptions.IsEmpty)
+            {
+                this.UpdateCount = 0;
+                this.DictBidPrices.Clear();
+                this.DictAskPrices.Clear();
+            }
             double multiplier = 1;
             // Only futures need the contract multiplier; spot keeps 1, so sizes pass through
             // unchanged.
@@ -89,13 +91,14 @@ public partial class KucoinClient : CommonClient
 
             // The first listener for a symbol opens the socket; later listeners only join the
             // callback list.
-            if (!identifierGuids.ContainsKey(symbol))
+            List<Action<string, OrderBookResult, int?>> newCallback = new List<Action<string, OrderBookResult, int?>>() { callback };
+            bool isFirstListener;
+            lock (_depthLock)
             {
-                List<Action<string, OrderBookResult, int?>> newCallback = new List<Action<string, OrderBookResult, int?>>() { callback };
-                lock (_depthLock)
-                {
-                    concurrentDictionary.TryAdd(symbol, newCallback);
-                }
+                isFirstListener = !identifierGuids.ContainsKey(symbol) && concurrentDictionary.TryAdd(symbol, newCallback);
+            }
+            if (isFirstListener)
+            {
                 // A public token is fetched before each new socket connection because the connect
                 // call needs it.
                 var publicToken = await this._apiProcessor.ProcessPostRequest<BulletPrivateResponse>(KucoinEndpoints.WebSocket.GetPublicToken(marketType), (int)KucoinAPIVersion.Default);
@@ -107,8 +110,8 @@ public partial class KucoinClient : CommonClient
                     publicToken,
                     multiplier
                     );
-                // The identifier is stored only after connecting, so two concurrent first calls
-                // for one symbol can both open sockets.
+                // The identifier is stored only after connecting; the callback list added above
+                // keeps a concurrent first call for one symbol from opening a second socket.
                 identifierGuids.TryAdd(symbol, identifier);
             }
             else if (concurrentDictionary.TryGetValue(depthRequest.Symbol, out var list))
