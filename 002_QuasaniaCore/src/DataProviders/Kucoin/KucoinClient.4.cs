@@ -98,8 +98,8 @@ namespace Quasania.Core.DataProviders.Kucoin
                     int scale = BitConverter.GetBytes(decimal.GetBits((decimal)newOrder.Instrument.MinLotSize.Value)[3])[2];
                     // Market buys report spent funds rather than size, so quantity is derived from
                     // funds over stop price and floored to the lot precision so it never rounds up
-                    // past what the funds cover. A zero stop price makes the division infinite.
-                    newOrder.Quantity = Math.Floor((kuOrder.Funds / stopPrice) * Math.Pow(10, scale)) / Math.Pow(10, scale);
+                    // past what the funds cover. A zero stop price keeps the reported size.
+                    newOrder.Quantity = stopPrice > 0 ? Math.Floor((kuOrder.Funds / stopPrice) * Math.Pow(10, scale)) / Math.Pow(10, scale) : kuOrder.Size;
                 }
                 else
                 {
@@ -164,12 +164,9 @@ namespace Quasania.Core.DataProviders.Kucoin
             newOrder.Sid = kuOrder.Id;
             newOrder.OrderInitDate = DateTimeOffset.FromUnixTimeMilliseconds(kuOrder.CreatedAt).DateTime;
             double price = 0d;
-            // Quantity is set only when a price is present, so orders without one keep the default
-            // quantity and a zero quote quantity.
-            if (!string.IsNullOrEmpty(kuOrder.Price))
-            {
-                newOrder.Quantity = size;
-            }
+            // Quantity is taken from the parsed size; orders without a price keep a zero quote
+            // quantity.
+            newOrder.Quantity = size;
 
             // This parse runs even when Price is null or empty; TryParse then fails and leaves
             // price at zero.
