@@ -21,9 +21,8 @@ public partial class KucoinClient : CommonClient
     {
         var result = new InstrumentsResponse();
         result.Instruments = new List<KucoinInstrument>();
-        // Any failure, on either call, is swallowed, so callers get whatever instruments were
-        // added before it, possibly none. If the futures call fails, spot instruments are never
-        // requested.
+        // Any failure, on either call, is rethrown to the caller. If the futures call fails, spot
+        // instruments are never requested.
         try
         {
             var instrumentFutures = await GetExchangeInfo(KucoinMarketType.FuturesPerpetual);
@@ -37,7 +36,7 @@ public partial class KucoinClient : CommonClient
         }
         catch
         {
-            // ignored
+            throw;
         }
 
         return result;
