@@ -392,9 +392,8 @@ public partial class KucoinClient : CommonClient
             .Take(book.Levels)
             .Select(kv => kv.Value)
             .ToList();
-        // Asks are taken lowest-first so the N best survive Take; reversing then inserts them
-        // highest to lowest, matching the ask order the book receives from the initial snapshot
-        // (ascending then TakeLast).
+        // Asks are taken lowest-first so the N best survive Take, the same levels the initial
+        // snapshot keeps (ascending then Take); reversing then inserts them highest to lowest.
         topAsks.Reverse();
         // Insert asks first
         foreach (var ask in topAsks)
@@ -509,10 +508,10 @@ public partial class KucoinClient : CommonClient
             PriceLevel level = new PriceLevel(bid.Price, bid.Size, DateTime.Now);
             DictBidPrices.Add(bid.Price, level);
         }
-        // TakeLast on an ascending sort keeps the highest ask prices, not the best (lowest) ones,
-        // so this snapshot can differ from what ReworkOrderBook later builds from the same
-        // dictionary. With asks 10,11,...,40 and 20 levels this keeps 21..40.
-        foreach(var pair in DictAskPrices.OrderBy(k => k.Key).TakeLast(orderBook.Levels))
+        // Take on an ascending sort keeps the best (lowest) ask prices, the same levels
+        // ReworkOrderBook later builds from the dictionary. With asks 10,11,...,40 and 20 levels
+        // this keeps 10..29.
+        foreach(var pair in DictAskPrices.OrderBy(k => k.Key).Take(orderBook.Levels))
         {
             orderBook.Insert(MarketDataType.Ask, pair.Value.Price, pair.Value.Size);
         }
