@@ -139,13 +139,13 @@ namespace Quasania.Core.DataProviders.Kucoin
                 return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/contracts/{symbol}"), EndpointSecurityType.None, false);
             }
             /// <summary>
-            /// The query string from the request is appended straight after the path.
+            /// The query string from the request is appended after a '?'.
             /// </summary>
             public static EndpointData CandleSticks(IRequest request)
             {
                 var req = GetUrlQueryParams(request);
 
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/orderbook/level1{req}"), EndpointSecurityType.None, false);
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/market/orderbook/level1?{req}"), EndpointSecurityType.None, false);
             }
             /// <summary>
             /// isTestMode is not used in building the address; only the market type matters.
@@ -392,9 +392,9 @@ namespace Quasania.Core.DataProviders.Kucoin
                     if (orderType == OrderType.StopMarket || orderType == OrderType.StopLimit)
                         return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/hf/orders/orderId/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
 
-                    // The plain spot order cancel carries no symbol, unlike the stop-order branch
+                    // The plain spot order cancel carries the symbol, like the stop-order branch
                     // above.
-                    return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/hf/orders/{orderId}"), EndpointSecurityType.Private, false, null, type.ToString());
+                    return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/hf/orders/{orderId}?symbol={symbol}"), EndpointSecurityType.Private, false, null, type.ToString());
                 }
 
                 return new EndpointData(new Uri($"{_apiFutureUrl}{_apiUrl}/v1/orders/{orderId}"), EndpointSecurityType.Private, false, null, type.ToString()); ;
@@ -420,7 +420,7 @@ namespace Quasania.Core.DataProviders.Kucoin
 
             public static EndpointData ModifySpotOrder()
             {
-                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/hf/orders/margin"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
+                return new EndpointData(new Uri($"{_apiSpotUrl}{_apiUrl}/v1/hf/orders/alter"), EndpointSecurityType.Private, false, null, KucoinMarketType.Spot.ToString());
             }
 
             /// <summary>
