@@ -26,8 +26,8 @@ namespace Quasania.Core.DataProviders.Okx.Converter
                     {
                         Price = double.Parse((string) arrayItem[0]!, CultureInfo.InvariantCulture), // NOSONAR
                         Size = double.Parse((string) arrayItem[1]!, CultureInfo.InvariantCulture), // NOSONAR
-                        Liquidity = arrayItem.Count > 4 ? int.Parse((string)arrayItem[4]!, CultureInfo.InvariantCulture) : 0, // NOSONAR
-                        OrderCount = arrayItem.Count > 13 ? int.Parse((string)arrayItem[13]!, CultureInfo.InvariantCulture) : 0 // NOSONAR
+                        Liquidity = arrayItem.Count > 2 ? int.Parse((string)arrayItem[2]!, CultureInfo.InvariantCulture) : 0, // NOSONAR
+                        OrderCount = arrayItem.Count > 3 ? int.Parse((string)arrayItem[3]!, CultureInfo.InvariantCulture) : 0 // NOSONAR
                     });
                 }
             }
