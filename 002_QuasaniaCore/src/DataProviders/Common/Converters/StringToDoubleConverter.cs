@@ -20,7 +20,7 @@ namespace Quasania.Core.DataProviders.Common.Converters
 
 
             // Trimming makes a whitespace-only value count as empty.
-            string? valueAsString = reader.Value.ToString()?.Trim();
+            string? valueAsString = Convert.ToString(reader.Value, CultureInfo.InvariantCulture)?.Trim();
 
             // Empty strings yield null
             if (string.IsNullOrEmpty(valueAsString))
@@ -29,7 +29,7 @@ namespace Quasania.Core.DataProviders.Common.Converters
             }
 
             // Try parsing using standard conversion first (assuming '.' DecimalSeparator input)
-            if (double.TryParse(valueAsString, NumberStyles.Any, CultureInfo.InvariantCulture, out double result))
+            if (double.TryParse(valueAsString, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double result))
             {
                 return result; // Return parsed double
             }
@@ -42,7 +42,7 @@ namespace Quasania.Core.DataProviders.Common.Converters
 
             // If parsing with culture failed, try replacing common variations (e.g. ".") with ","
             valueAsString = valueAsString.Replace('.', ',');
-            if (double.TryParse(valueAsString, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+            if (double.TryParse(valueAsString, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
             {
                 return result;
             }
