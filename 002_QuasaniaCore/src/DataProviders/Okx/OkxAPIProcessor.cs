@@ -366,12 +366,28 @@ namespace Quasania.Core.DataProviders.Okx
                 switch (endpoint.SecurityType)
                 {
                     case EndpointSecurityType.None:
+                        response = await _requestClient.PutRequest(endpoint.Uri, content).ConfigureAwait(false);
+                        break;
+
                     case EndpointSecurityType.ApiKey:
-                        response = await _requestClient.PutRequest(endpoint.Uri).ConfigureAwait(false);
+                    case EndpointSecurityType.Private:
+
+                        var timestamp = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+
+                        var body = "";
+                        if (content != null)
+                        {
+                            body = await content.ReadAsStringAsync().ConfigureAwait(false);
+                        }
+
+                        var headers = this.GenerateSignArguments(endpoint.Uri, "PUT", body, timestamp, endpoint.MarketType);
+
+                        response = await _requestClient.PutRequest(endpoint.Uri, content, headers).ConfigureAwait(false);
+
                         break;
 
                     case EndpointSecurityType.Signed:
-                        response = await _requestClient.SignedPostRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow).ConfigureAwait(false);
+                        response = await _requestClient.SignedPutRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow).ConfigureAwait(false);
                         break;
 
                     default:
