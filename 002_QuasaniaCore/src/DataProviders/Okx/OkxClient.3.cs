@@ -60,14 +60,13 @@ namespace Quasania.Core.DataProviders.Okx
         double RoundToStep(double value, double stepSize)
         {
             double decimals = GetDecimalsFromStep(stepSize);               // Calculate decimal places from step size
-            // The remainder is taken against the unit from GetDecimalsFromStep, not against
-            // stepSize itself. For step 0.05 the unit is 0.01, so 1.237 rounds to 1.24, not to a
-            // multiple of 0.05.
-            double remainder = value % decimals;                        // Remainder when dividing by step size
+            // The remainder is taken against stepSize itself, so for step 0.05 the value 1.237
+            // rounds to 1.25, a multiple of 0.05.
+            double remainder = value % stepSize;                        // Remainder when dividing by step size
             if (remainder == 0) return value;                           // If already a multiple of step size, return value
 
             double floorValue = value - remainder;                      // Round down to the nearest step
-            double ceilingValue = floorValue + decimals;                   // Round up to the next step
+            double ceilingValue = floorValue + stepSize;                   // Round up to the next step
 
             // Return the closest value
             return (remainder < ceilingValue - value) ? floorValue : ceilingValue;
@@ -84,9 +83,9 @@ namespace Quasania.Core.DataProviders.Okx
             // custom format drops trailing zeros, so 0.0010 counts as 3 decimals.
             string stepStr = stepSize.ToString("0.###################", System.Globalization.CultureInfo.InvariantCulture);
             
-            // A step with no fractional part, such as 1 or 5, yields a unit of 10, so values round
-            // to tens.
-            if (!stepStr.Contains(Separators.Dot)) return 10;
+            // A step with no fractional part, such as 1 or 5, yields a unit of 1, so values round
+            // to whole numbers.
+            if (!stepStr.Contains(Separators.Dot)) return 1;
             
             int precision = stepStr.Split(SeparatorsChars.Dot)[1].Length; // Count decimals
             // For example, "0.001" has 3 decimals, giving 10^-3 = 0.001.
