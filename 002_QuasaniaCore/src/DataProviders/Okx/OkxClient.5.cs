@@ -90,15 +90,15 @@ public partial class OkxClient : CommonClient
     /// <returns></returns>
     public async Task<IResponse?> GetRecalculatedInstrumentsInfo()
     {
-        // Failures are swallowed, so the caller always gets a response. It may be empty or hold
-        // only the spot instruments if fetching swaps fails. An exception is never propagated.
+        // Any failure is passed on to the caller, so a partial list is never handed back as
+        // complete.
         var fullData = new BaseCollectionResponse<OkxInstrument> { Data = [] };
         try
         {
             var spotData = await GetInstrumentsInfo(MarketType.SPOT);
             var spotSinglePrice = await GetTickers(MarketType.SPOT);
             // A null instrument or ticker response throws here. The catch below then ends the
-            // whole enrichment, and spot instruments already added are kept.
+            // whole enrichment and is passed on.
             foreach (var spot in spotData!.Data)
             {
                 // This is a linear scan per instrument, so the cost grows with instruments times
@@ -126,6 +126,7 @@ public partial class OkxClient : CommonClient
         }
         catch
         {
+            throw;
         }
 
         return fullData;
