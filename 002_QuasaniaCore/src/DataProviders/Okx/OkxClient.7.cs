@@ -172,7 +172,7 @@ public partial class OkxClient : CommonClient
                             newOrder.LimitPrice =  orderData.Price.GetValueOrDefault();
                             newOrder.OrderState = OrderState.New;
                             newOrder.Sid = orderData.OrderId;
-                            _orderCollection.Add(newOrder.Guid, newOrder);
+                            _orderCollection[newOrder.Guid] = newOrder;
                             OrderStatusChanged?.Invoke(this, new OrderStatusChangedResponse() { Order = newOrder });
                         }
 
