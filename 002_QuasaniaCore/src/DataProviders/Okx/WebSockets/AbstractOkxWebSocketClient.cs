@@ -27,6 +27,10 @@ public class AbstractOkxWebSocketClient
     protected readonly OkxClient OkxClient;
     private Timer? pingTimer;
     private readonly Dictionary<Guid, Timer> _reconnectTimers = new Dictionary<Guid, Timer>();
+    private readonly Dictionary<Guid, Timer> _pingTimers = new Dictionary<Guid, Timer>();
+    private readonly HashSet<Guid> _pendingReconnects = new HashSet<Guid>();
+    private readonly HashSet<Guid> _loginSockets = new HashSet<Guid>();
+    private readonly Dictionary<Guid, List<string>> _subscribeRequests = new Dictionary<Guid, List<string>>();
     
     private const int MaxReconnectDelayInSeconds = 3;
     private const int ReconnectDelayInMilliseconds = 1000;
@@ -104,6 +108,7 @@ public class AbstractOkxWebSocketClient
 
             var jsonRequest = JsonConvert.SerializeObject(request);
 
+            RememberSubscribe(websocketId, jsonRequest);
             socket.Send(jsonRequest);
             LogController.Print("OKX Zone, SubscribeToDepth Request: " + symbol);
             
@@ -132,6 +137,7 @@ public class AbstractOkxWebSocketClient
 
             var jsonRequest = JsonConvert.SerializeObject(request);
                     
+            RememberSubscribe(websocketId, jsonRequest);
             socket.Send(jsonRequest);
         }
     }
@@ -212,6 +218,7 @@ public class AbstractOkxWebSocketClient
        
         socket.Send(JsonConvert.SerializeObject(request));
         
+        RememberSubscribe(websocketId, JsonConvert.SerializeObject(request));
       LogController.Print($"Sent Request to SubscribeToPrivateChannel: {channel} " +
                                  $"| Type: {instType} " +
                                  $"| WS ID: {websocketId}");
@@ -240,6 +247,7 @@ public class AbstractOkxWebSocketClient
        
         socket.Send(JsonConvert.SerializeObject(request));
         
+        RememberSubscribe(websocketId, JsonConvert.SerializeObject(request));
         LogController.Print($"Sent Request to SubscribeToAlgoOrderChannel: {channel} " +
                              $"| Type: {instType} " +
                              $"| WS ID: {websocketId}");
@@ -248,6 +256,11 @@ public class AbstractOkxWebSocketClient
     {
         if (!ActiveWebSockets.TryGetValue(websocketId, out var socket))
             throw new Exception($"WebSocket with ID {websocketId} not found");
+        
+        lock (_loginSockets)
+        {
+            _loginSockets.Add(websocketId);
+        }
         
         // Any failure while building or sending the login frame is swallowed, so the subscribe
         // call that follows still runs even if the login was never sent.
@@ -345,6 +358,7 @@ public class AbstractOkxWebSocketClient
                 SymbolInfo = info,
                 Message = "Connected successfully"
             });
+            ResendSubscriptions(websocket);
             StartPing(websocket);
         };
 
@@ -441,13 +455,13 @@ public class AbstractOkxWebSocketClient
                 SymbolInfo = info,
                 Message = "Connection Error"
             });
-            StopPing();
+            StopPing(websocket.Id);
             TryReconnect(websocket);
         };
 
         websocket.OnClose += (sender, e) =>
         {
-            StopPing();
+            StopPing(websocket.Id);
             LogController.Print($"WebSocket closed for Id: {websocket.Id}, Reason: {e.Reason}, Code: {e.Code}");
             messageHandler.ConnectionStatusHandler?.Invoke(new OkxConnectionStatusResponse()
             {
@@ -462,7 +476,7 @@ public class AbstractOkxWebSocketClient
                 TryReconnect(websocket);
             }
 
-            StopPing();
+            StopPing(websocket.Id);
         };
         
         websocket.Log.Output = (d, _) =>
@@ -499,8 +513,8 @@ public class AbstractOkxWebSocketClient
     }
 
     /// <summary>
-    /// Removing the Id first makes a second call for the same Id throw "not found". A reconnect
-    /// continuation that is still pending can reach this path after the Id is gone.
+    /// Removing the Id first makes a second call for the same Id throw "not found". Reconnect
+    /// paths check ActiveWebSockets before calling.
     /// </summary>
     public void CloseWebSocketInstance(Guid id, bool fromError = false)
     {
@@ -513,6 +527,11 @@ public class AbstractOkxWebSocketClient
             if (!fromError)
             {
                 websocket.Close(CloseStatusCode.Normal);
+            }
+            var algoId = ReverseGuid(id);
+            if (!fromError && ActiveWebSockets.ContainsKey(algoId))
+            {
+                CloseWebSocketInstance(algoId);
             }
             if (_reconnectTimers.TryGetValue(id, out var reconnectTimer))
             {
@@ -588,8 +607,8 @@ public class AbstractOkxWebSocketClient
     }
     
     /// <summary>
-    /// A single pingTimer field is shared by every socket. Each OnOpen replaces it without
-    /// disposing the previous timer, so StopPing only stops the most recently started one.
+    /// Each socket's timer is kept by Id in _pingTimers, and StopPing(Guid) stops only that
+    /// socket's timer. The pingTimer field still holds the most recently started one.
     /// </summary>
     private void StartPing(OkxWebSocket websocket)
     {
@@ -610,11 +629,71 @@ public class AbstractOkxWebSocketClient
                 }
             }
         };
+        lock (_pingTimers)
+        {
+            if (_pingTimers.TryGetValue(websocket.Id, out var previousTimer))
+            {
+                previousTimer.Stop();
+                previousTimer.Dispose();
+            }
+            _pingTimers[websocket.Id] = pingTimer;
+        }
         pingTimer.Start();
     }
     private void StopPing()
     {
         pingTimer?.Stop();
+    }
+    private void StopPing(Guid websocketId)
+    {
+        lock (_pingTimers)
+        {
+            if (_pingTimers.TryGetValue(websocketId, out var timer))
+            {
+                timer.Stop();
+                timer.Dispose();
+                _pingTimers.Remove(websocketId);
+            }
+        }
+    }
+    private void RememberSubscribe(Guid websocketId, string request)
+    {
+        lock (_subscribeRequests)
+        {
+            if (!_subscribeRequests.TryGetValue(websocketId, out var requests))
+            {
+                requests = new List<string>();
+                _subscribeRequests.Add(websocketId, requests);
+            }
+            requests.Add(request);
+        }
+    }
+    private void ResendSubscriptions(OkxWebSocket websocket)
+    {
+        string[] requests;
+        lock (_subscribeRequests)
+        {
+            if (!_subscribeRequests.TryGetValue(websocket.Id, out var list))
+                return;
+            requests = list.ToArray();
+        }
+
+        bool needsLogin;
+        lock (_loginSockets)
+        {
+            needsLogin = _loginSockets.Contains(websocket.Id);
+        }
+
+        if (needsLogin)
+        {
+            LoginToWebSocketUserInfo(websocket);
+            Thread.Sleep(100);
+        }
+
+        foreach (var request in requests)
+        {
+            websocket.Send(request);
+        }
     }
     /// <summary>
     /// Derives the algo-orders socket Id from the orders socket Id by reversing its 16 bytes. The
@@ -629,18 +708,33 @@ public class AbstractOkxWebSocketClient
     }
     
     /// <summary>
-    /// Reconnect budget is counted per socket Id: each call uses one attempt, and OnOpen resets the
+    /// Reconnect budget is counted per socket Id: each scheduled retry uses one attempt, and OnOpen resets the
     /// count to 0. The limit is MaxReconnectDelayInSeconds (3) taken as a count of tries, not a
     /// time, so after 3 failed tries in a row the socket is closed with fromError set, which skips
     /// sending a close frame.
     /// </summary>
     private void TryReconnect(OkxWebSocket websocket)
     {
-        // A socket that never raised OnOpen has no entry here, so a first Connect that fails goes
-        // straight to the else branch and is closed without any retry.
+        // A retry already scheduled for this socket covers this call as well.
+        lock (_pendingReconnects)
+        {
+            if (_pendingReconnects.Contains(websocket.Id))
+                return;
+        }
+
+        // A socket that never raised OnOpen gets an entry here, so a first Connect that fails is
+        // retried like any other.
+        if (!reconnectAttempts.ContainsKey(websocket.Id))
+        {
+            reconnectAttempts.Add(websocket.Id, 0);
+        }
         if (reconnectAttempts.ContainsKey(websocket.Id) && 
             reconnectAttempts[websocket.Id] < MaxReconnectDelayInSeconds)
         {
+            lock (_pendingReconnects)
+            {
+                _pendingReconnects.Add(websocket.Id);
+            }
             reconnectAttempts[websocket.Id]++;
             LogController.Print($"OKX Zone, Reconnect Success" +
                                 $" | Reconnect attempt: {reconnectAttempts[websocket.Id]}" +
@@ -650,11 +744,15 @@ public class AbstractOkxWebSocketClient
             // OnError, OnClose and other sockets' callbacks that touch the same dictionaries.
             Task.Delay(ReconnectDelayInMilliseconds).ContinueWith(_ =>
             {
+                lock (_pendingReconnects)
+                {
+                    _pendingReconnects.Remove(websocket.Id);
+                }
                 try
                 {
-                    // Skipping Connect when the socket is already alive keeps a late retry from
-                    // reconnecting a socket that recovered in the meantime.
-                    if (!websocket.IsAlive)
+                    // Skipping Connect when the socket is already alive or was closed keeps a late
+                    // retry from reconnecting a socket that recovered or was let go meanwhile.
+                    if (!websocket.IsAlive && ActiveWebSockets.ContainsKey(websocket.Id))
                     {
                         websocket.Connect();
                     }
@@ -667,7 +765,8 @@ public class AbstractOkxWebSocketClient
                     // Only a Connect that throws on the final allowed attempt closes the socket
                     // here. Failures that arrive through OnError or OnClose are capped by the else
                     // branch instead.
-                    if (reconnectAttempts[websocket.Id] >= MaxReconnectDelayInSeconds)
+                    if (reconnectAttempts[websocket.Id] >= MaxReconnectDelayInSeconds &&
+                        ActiveWebSockets.ContainsKey(websocket.Id))
                     {
                         LogController.Print($"OKX Zone, stoping websocket");
                         CloseWebSocketInstance(websocket.Id, true);
@@ -678,7 +777,10 @@ public class AbstractOkxWebSocketClient
         else
         {
             LogController.Print($"OKX Zone, Max reconnect attempts");
-            CloseWebSocketInstance(websocket.Id, true);
+            if (ActiveWebSockets.ContainsKey(websocket.Id))
+            {
+                CloseWebSocketInstance(websocket.Id, true);
+            }
         }
     }
 }
