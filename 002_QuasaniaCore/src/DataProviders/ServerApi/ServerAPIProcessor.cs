@@ -55,7 +55,7 @@ public class ServerAPIProcessor : IAPIProcessor
     /// </summary>
     private async Task<y> ReadResponse<y>(HttpResponseMessage response, string endpoint, string cacheKey, string responseType = "json", object[] args = null) where y : class
     {
-        if (response.IsSuccessStatusCode)
+        if (response.IsSuccessStatusCode && !(responseType == "zip" && (int)response.StatusCode == 204))
         {
             if (responseType == "json")
             {
@@ -163,7 +163,7 @@ public class ServerAPIProcessor : IAPIProcessor
                             foreach (var entry in zip.Entries)
                             {
                                 using (var zippedStream = entry.Open())
-                                using (var csvOutFile = File.OpenWrite(Path.Combine(folderPath, entry.Name)))
+                                using (var csvOutFile = File.Create(Path.Combine(folderPath, entry.Name)))
                                     zippedStream.CopyTo(csvOutFile);
                             }
                         }
@@ -182,8 +182,10 @@ public class ServerAPIProcessor : IAPIProcessor
                 obj.Error = "Unsupported object, please use candles response";
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            obj.Result = false;
+            obj.Error = e.Message;
         }
         finally
         {
