@@ -17,6 +17,7 @@ namespace Quasania.Tests
         {
             Assert.Equal(0.12, 0.1234.RoundToMinLotSize(0.01), 10);
             Assert.Equal(0.13, 0.125.RoundToMinLotSize(0.01), 10);
+            Assert.Equal(0.000015, 0.000015.RoundToMinLotSize(0.000015), 12);
             Assert.Equal(0, (-3.0).RoundToMinLotSize(0.01));
             Assert.Equal(0.1234, 0.1234.RoundToMinLotSize(0));
         }

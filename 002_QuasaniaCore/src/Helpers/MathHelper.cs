@@ -22,8 +22,13 @@ public static class MathHelper
 			return value;
 		}
 
-		// For negative values the remainder is negative, so lowerTick lies above value and the
-		// comparison below behaves differently from the positive case.
+		// For negative values the remainder is negative, so it is shifted by one tick to keep
+		// lowerTick below value as in the positive case.
+		if (remainder < 0)
+		{
+			remainder += tickSize;
+		}
+
 		var lowerTick = value - remainder;
 		var upperTick = lowerTick + tickSize;
 
@@ -115,14 +120,15 @@ public static class MathHelper
 			// Обработка экспоненциальной формы (например, 1E-05)
 			if (numberStr.Contains('E') || numberStr.Contains('e'))
 			{
-				// "1E-05" splits into "1" and "-05"; the exponent's magnitude is the place count.
-				// A mantissa like "1.5E-05" would need 6, but this returns 5.
+				// "1E-05" splits into "1" and "-05"; the exponent's magnitude plus the mantissa's
+				// places is the place count, so "1.5E-05" gives 6.
 				var parts = numberStr.ToUpper().Split('E', StringSplitOptions.None);
 				if (parts.Length == 2 && parts[1].StartsWith("-"))
 				{
 					if (int.TryParse(parts[1], out var exponent))
 					{
-						return Math.Abs(exponent);
+						var mantissaDot = parts[0].IndexOf('.');
+						return Math.Abs(exponent) + (mantissaDot == -1 ? 0 : parts[0].Length - mantissaDot - 1);
 					}
 				}
 			}
@@ -158,6 +164,17 @@ public static class MathHelper
 		// Преобразуем число в строку
 		// Используйте CultureInfo.InvariantCulture для консистентного формата с точками
 		var numberStr = number.ToString(CultureInfo.InvariantCulture);
+
+		// Small numbers print in exponent form (e.g. "1E-05"), so the weight comes from the exponent
+		var expIndex = numberStr.IndexOf('E');
+		if (expIndex != -1 && numberStr[expIndex + 1] == '-')
+		{
+			var mantissa = numberStr.Substring(0, expIndex);
+			var mantissaDot = mantissa.IndexOf('.');
+			var mantissaPlaces = mantissaDot == -1 ? 0 : mantissa.Length - mantissaDot - 1;
+			var exponent = int.Parse(numberStr.Substring(expIndex + 1), CultureInfo.InvariantCulture);
+			return Math.Pow(10, exponent - mantissaPlaces);
+		}
 
 		// Проверка на наличие десятичной части
 		if (!numberStr.Contains("."))
