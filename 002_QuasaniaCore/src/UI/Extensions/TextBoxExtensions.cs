@@ -65,6 +65,11 @@ namespace Quasania.Core.UI.Extensions
                     textBox.Text = GetPlaceholder(textBox);
                     textBox.Foreground = new SolidColorBrush(Colors.Gray);
                 }
+                else if (textBox.Text != GetPlaceholder(textBox)
+                    && textBox.Foreground is SolidColorBrush brush && brush.Color == Colors.Gray)
+                {
+                    textBox.Foreground = ThemeManager.Instance.GetBrush("FOREGROUND");
+                }
             }
         }
 
