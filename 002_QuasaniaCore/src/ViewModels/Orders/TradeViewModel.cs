@@ -240,12 +240,12 @@ public class TradeViewModel : INotifyPropertyChanged
         double priceStep;
         // Parsing failure is not reported: ValueFormat then stays null and the prices fall back to
         // the general "G" format. A null Instrument or null PriceIncrements throws here.
-        bool isSuccess = double.TryParse(_trade.Instrument.PriceIncrements.Replace(".", ","), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out priceStep);
+        bool isSuccess = double.TryParse(_trade.Instrument.PriceIncrements.Replace(",", "."), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out priceStep);
         if (isSuccess)
         {
-            // Builds "n" followed by one '0' for each count returned by GetDecimalCount, so a
-            // count of 3 gives "n000" and a count of 0 gives "n".
-            ValueFormat = "n" + (new string(' ', DoubleHelper.GetDecimalCount(priceStep))).Replace(' ', '0');
+            // Builds "n" followed by the count returned by GetDecimalCount, so a
+            // count of 3 gives "n3" and a count of 0 gives "n0".
+            ValueFormat = "n" + DoubleHelper.GetDecimalCount(priceStep);
         }
     }
 
