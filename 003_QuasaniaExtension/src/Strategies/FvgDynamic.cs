@@ -78,6 +78,7 @@ namespace Quasania.Extension.Strategies
         private Order _entryOrder;
         private Order _tpOrder, _slOrder;
         private string _ocoGroup;
+        private Fvg _posFvg; // gap that produced the open position
 
         // For drawing lines
         private double _tpPricePlot = double.NaN;
@@ -878,24 +879,25 @@ namespace Quasania.Extension.Strategies
         {
             if (order.Name == EnterLongName)
             {
-                _inPosition = true; _posSide = 1;
+                _inPosition = true; _posSide = 1; _posFvg = _fvg;
                 CancelWorkingEntry();
                 PlaceBrackets(+1, order.FillPrice);
             }
             else if (order.Name == EnterShortName)
             {
-                _inPosition = true; _posSide = -1;
+                _inPosition = true; _posSide = -1; _posFvg = _fvg;
                 CancelWorkingEntry();
                 PlaceBrackets(-1, order.FillPrice);
             }
             else if (order.Name == TargetLongName || order.Name == StopLongName ||
                      order.Name == TargetShortName || order.Name == StopShortName)
             {
-                // Any exit fill closes the gap too, so the same gap is never re-traded after a
-                // round trip.
+                // An exit fill closes the gap that produced the position too, so the same gap is
+                // never re-traded after a round trip.
                 _inPosition = false; _posSide = 0;
                 CancelExits();
-                DeactivateFvg();
+                if (_posFvg == _fvg) DeactivateFvg();
+                _posFvg = null;
             }
         }
         #endregion
