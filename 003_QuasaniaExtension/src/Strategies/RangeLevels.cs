@@ -446,7 +446,7 @@ namespace Quasania.Extension.Strategies
         /// </summary>
         private bool IsInsideBar(int barsAgo)
         {
-            return IsInsideSession(DateTime[barsAgo]);
+            return IsInsideSessionOpenExclusive(DateTime[barsAgo]);
         }
         private static bool IsSessionStart(bool inside0, bool inside1) => inside0 && !inside1;
 
