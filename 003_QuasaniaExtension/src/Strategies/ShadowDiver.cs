@@ -277,6 +277,11 @@ namespace Quasania.Extension.Strategies
 
         private void PlaceStopMarketEntryOrder(bool isLong, double price)
         {
+            if (_entryOrderPlaced && _entryOrder != null)
+            {
+                CancelOrder(_entryOrder);
+                _entryOrderPlacedCount = 0;
+            }
             if (isLong)
             {
                 _entryOrder = SubmitOrder(0, OrderAction.Buy, OrderType.StopMarket, PosSize, 0, price, "", EnterLongName);
