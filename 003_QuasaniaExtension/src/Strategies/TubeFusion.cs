@@ -696,10 +696,9 @@ namespace Quasania.Extension.Strategies
 
         private void HandleEntriesAndExits()
         {
-            // When Backtest is off, real-time bars return here before any order or position
-            // handling. The Backtest setting says the opposite, so check it against this line
-            // before relying on either.
-            if (State == State.Realtime && !Backtest) return;
+            // When Backtest is off, historical bars return here before any order or position
+            // handling. This matches the description of the Backtest setting.
+            if (State == State.Historical && !Backtest) return;
 
             // 1) Manage open position
             if (_inPosition && _posQty > 0 && _posSide != 0)
