@@ -896,9 +896,11 @@ namespace Xceed.Wpf.Toolkit
         }
         else
         {
-          // The bits for the full list are set without clearing first, so dates dropped by the
-          // Reset stay marked.
-          if( UpdateSelectedBitArray() )
+          // The bits are cleared first and then set for the full list, so dates dropped by the
+          // Reset are unmarked.
+          var reset = ResetSelectedBitArray();
+          var update = UpdateSelectedBitArray();
+          if( reset || update )
             OnSelectionChanged();
         }
       }
@@ -937,7 +939,9 @@ namespace Xceed.Wpf.Toolkit
         }
         else
         {
-          if( UpdateDraggingBitArray() )
+          var reset = ResetDraggingBitArray();
+          var update = UpdateDraggingBitArray();
+          if( reset || update )
             OnDraggingChanged();
         }
       }
