@@ -172,6 +172,7 @@ namespace Xceed.Wpf.Toolkit
         {
             if( oldValue != null )
             {
+                RemoveHandlers( oldValue );
                 oldValue.Loaded -= Button_Loaded;
                 oldValue.Unloaded -= Button_Unloaded;
             }
@@ -199,11 +200,12 @@ namespace Xceed.Wpf.Toolkit
         /// </summary>
         private void InitHandlers( CalendarDayButton button )
         {
-            // There is no null check on the result, so the button must sit inside a Calendar when
-            // this runs.
+            // Outside a Calendar, or with no CalendarConfig attached, nothing is wired.
             Calendar calendar = TreeHelper.FindParent<Calendar>( button );
 
-            _calendarConfig = calendar.GetValue( CalendarConfig.ConfigObjectProperty ) as CalendarConfig;
+            _calendarConfig = ( calendar != null ) ? calendar.GetValue( CalendarConfig.ConfigObjectProperty ) as CalendarConfig : null;
+            if( _calendarConfig == null )
+                return;
             if( _calendarConfig != null )
             {
                 _calendarConfig.SelectionChanged += CalendarConfig_SelectionChanged;
