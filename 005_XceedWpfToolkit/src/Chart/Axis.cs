@@ -1237,12 +1237,14 @@ namespace Xceed.Wpf.Toolkit.Chart
 
                         // Two ticks with the same label text mean the labels are too coarse for
                         // the step, so TicksCount drops by one and the whole pass repeats.
-                        // SetTickCountInternal does nothing once the user has set TicksCount, so
-                        // the loop ends only if a later pass finds no duplicate.
+                        // SetTickCountInternal does nothing once the user has set TicksCount; the
+                        // duplicate tick is then skipped and no new pass is started.
                         if( titles.Contains( title ) && TicksCount > 0 )
                         {
-                            recalculate = true;
+                            int previousTicksCount = TicksCount;
                             SetTickCountInternal( TicksCount - 1 );
+                            if( TicksCount != previousTicksCount )
+                                recalculate = true;
                         }
                         else
                         {
