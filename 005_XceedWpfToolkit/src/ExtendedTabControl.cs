@@ -698,6 +698,7 @@ namespace Xceed.Wpf.Toolkit
 
                 if( tabItemsWidth > scrollViewerActualWidth )
                 {
+                  indexAlignedToTheLeftmostVisibleTab = i;
                   hasReachedViewportWidth = true;
                   break;
                 }
@@ -843,11 +844,6 @@ namespace Xceed.Wpf.Toolkit
 
                 tabItem.Visibility = Visibility.Visible;
               }
-
-              // Reaching index 0 means the loop broke on the first tab or all fit; in both cases
-              // the method returns without saving the layout.
-              if( index == 0 )
-                return;
 
               while( index >= 0 )
               {
