@@ -65,9 +65,8 @@ namespace Xceed.Wpf.Toolkit
         // short way between the same two points.
         bool isLargeArc = sweepAngle > 180;
 
-        // A closed small slice begins at the center, so a line first runs out to the rim. A closed
-        // large slice begins on the rim, and closing the figure joins the chord instead.
-        if( !isLargeArc && IsClosed )
+        // A closed slice begins at the center, so a line first runs out to the rim.
+        if( IsClosed )
         {
           segments.Add( new LineSegment( startPoint, true ) );
         }
@@ -79,9 +78,9 @@ namespace Xceed.Wpf.Toolkit
         arcSeg.SweepDirection = SweepDirection;
         segments.Add( arcSeg );
 
-        // The figure starts at the center only for a closed slice of 180 degrees or less.
+        // The figure starts at the center for a closed slice.
         // Otherwise it starts at the first arc point.
-        return new PathGeometry( new PathFigureCollection { new PathFigure( isLargeArc ? startPoint : IsClosed ? _rect.Center() : startPoint, segments, IsClosed ) } );
+        return new PathGeometry( new PathFigureCollection { new PathFigure( IsClosed ? _rect.Center() : startPoint, segments, IsClosed ) } );
       }
     }
 
