@@ -509,7 +509,7 @@ namespace Xceed.Wpf.Toolkit
         {
             // Zero duration, so applying a template or loading shows the right colour without
             // visible animation.
-            SetForeground(this.IsSelected ? this.GetMaterialForeground() : _defaultForeground, 0);
+            SetForeground(this.IsSelected ? this.GetMaterialForeground() : (_defaultForeground ?? this.Foreground), 0);
         }
 
         private void SetForeground(Brush newForeground, double animationDuration)
