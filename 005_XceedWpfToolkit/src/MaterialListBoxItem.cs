@@ -368,7 +368,7 @@ namespace Xceed.Wpf.Toolkit
     private void MaterialListBoxItem_Loaded( object sender, RoutedEventArgs e )
     {
       // Items selected before loading show the ripple at once, without animating.
-      if( IsSelected )
+      if( IsSelected && GetIsInkEffectActive() )
         StartEllipseAnimation( 0 );
     }
 
