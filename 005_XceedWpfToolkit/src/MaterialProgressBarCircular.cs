@@ -68,7 +68,10 @@ namespace Xceed.Wpf.Toolkit
     /// </summary>
     protected virtual void OnIndeterminateRotationSpeedRatioChanged( double oldValue, double newValue )
     {
-      AnimateIndeterminateProgressBarRotation();
+      if( this.IsIndeterminate )
+      {
+        AnimateIndeterminateProgressBarRotation();
+      }
     }
 
     public double Thickness
