@@ -29,18 +29,17 @@ namespace Xceed.Wpf.Toolkit
     #region CheckMarkBrush
 
     /// <summary>
-    /// This wrapper reads and writes MaterialCheckBox.CheckMarkBrushProperty, not the
-    /// CheckMarkBrushProperty registered below.
+    /// This wrapper reads and writes the CheckMarkBrushProperty registered below.
     /// </summary>
     public Brush CheckMarkBrush
     {
       get
       {
-        return ( Brush )GetValue( MaterialCheckBox.CheckMarkBrushProperty );
+        return ( Brush )GetValue( CheckMarkBrushProperty );
       }
       set
       {
-        SetValue( MaterialCheckBox.CheckMarkBrushProperty, value );
+        SetValue( CheckMarkBrushProperty, value );
       }
     }
 
