@@ -1638,6 +1638,7 @@ namespace Xceed.Wpf.Toolkit
             // This clear also drops dateStart, which was added above, because dateStart is on the
             // far side of the blackout day.
             this.DraggingDates.Clear();
+            range.Clear();
             partialyInRange = false;
           }
 
