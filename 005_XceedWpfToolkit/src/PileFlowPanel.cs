@@ -446,12 +446,11 @@ namespace Xceed.Wpf.Toolkit
                     AddChild( visualAdded as FrameworkElement );
                 }
 
-                // Here m_selectedItem is assumed to be non-null once a ScrollViewer owns the
-                // panel.
                 if( bChanged && m_scrollViewer != null )
                 {
                     m_extentWidth = ItemsCount;
-                    m_iDesiredIndex = this.InternalChildren.IndexOf( m_selectedItem.Element );
+                    if( m_selectedItem != null )
+                        m_iDesiredIndex = this.InternalChildren.IndexOf( m_selectedItem.Element );
                     InvalidateScroll();
                 }
             }
@@ -520,12 +519,15 @@ namespace Xceed.Wpf.Toolkit
         {
             if( childRemoved != null )
             {
+                m_htItemByChild.Remove( childRemoved );
+                childRemoved.PreviewMouseDown -= new MouseButtonEventHandler( child_PreviewMouseDown );
+
                 // The hidden lists are searched before the visible ones. If the selection itself
                 // is removed, the nearest left item, or else the nearest right item, takes its
                 // place and every item on that side shifts one step inward.
                 if( !RemoveChildFromSide( m_leftItems, m_leftHiddenItems, childRemoved, 1 )
                     && !RemoveChildFromSide( m_rightItems, m_rightHiddenItems, childRemoved, -1 )
-                    && ( m_selectedItem.Element == childRemoved ) )
+                    && ( m_selectedItem != null && m_selectedItem.Element == childRemoved ) )
                 {
                     if( m_leftItems.Count > 0 )
                     {
@@ -542,6 +544,10 @@ namespace Xceed.Wpf.Toolkit
                         MoveItemList( m_rightItems, 0, -1 );
 
                         m_rightItems.RemoveAt( 0 );
+                    }
+                    else
+                    {
+                        m_selectedItem = null;
                     }
                 }
 
@@ -1065,6 +1071,12 @@ namespace Xceed.Wpf.Toolkit
 
             if( m_selectedItem != null )
                 RaisePileFlowItemActivated();
+
+            if( m_adornerLayer != null && m_adorner != null )
+            {
+                m_adornerLayer.Remove( m_adorner );
+                m_adorner.Child = null;
+            }
 
             m_adornerLayer = AdornerLayer.GetAdornerLayer( this );
 
