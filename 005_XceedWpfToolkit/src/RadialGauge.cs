@@ -81,8 +81,8 @@ using Xceed.Wpf.Toolkit.Core.UIAutomation;
    }
    /// <summary>
    /// Mirrors the markers that have Marker_ValueChanged attached, so they can be detached on Reset.
-   /// Only collection-change events fill it. Markers already in a collection when it is assigned
-   /// are not added here and are not hooked.
+   /// Collection-change events fill it, and so does assigning a collection that already holds
+   /// markers.
    /// </summary>
    private List<Marker> _internalMarkers = new List<Marker>();
    
@@ -537,6 +537,18 @@ using Xceed.Wpf.Toolkit.Core.UIAutomation;
       oldNotify.CollectionChanged -= Markers_CollectionChanged;
      if( newNotify != null )
       newNotify.CollectionChanged += Markers_CollectionChanged;
+     foreach( var marker in _internalMarkers )
+      marker.ValueChanged -= Marker_ValueChanged;
+     _internalMarkers.Clear();
+     var newMarkers = e.NewValue as ObservableCollection<Marker>;
+     if( newMarkers != null )
+     {
+      foreach( Marker marker in newMarkers )
+      {
+       marker.ValueChanged += Marker_ValueChanged;
+       _internalMarkers.Add( marker );
+      }
+     }
      UpdateMarkers();
     } 
  public DataTemplate MarkersTemplate
@@ -1082,7 +1094,7 @@ using Xceed.Wpf.Toolkit.Core.UIAutomation;
     {
      if( _pointer == null )
       return;      if( this.Maximum - this.Minimum == 0 )
-      throw new InvalidOperationException( "Maximum and minmum shouln't be equal." );
+      return;
      double dir = ( this.SweepDirection == SweepDirection.Clockwise ) ? 1 : -1;
      // The fraction of the range in 0..1. ActualValue passes through coercion, so it stays in
      // range apart from easing overshoot. BackEase and ElasticEase can take it briefly past the
@@ -1133,9 +1145,7 @@ using Xceed.Wpf.Toolkit.Core.UIAutomation;
       // the Markers collection and come back once the range covers them again.
       if( marker.Value < this.Minimum || marker.Value > this.Maximum )
        continue;
-      // When Minimum equals Maximum this divides by zero. A marker on that single value then gets
-      // a NaN angle.
-      double val = ( marker.Value - this.Minimum ) / valuesDiff;
+      double val = valuesDiff != 0 ? ( marker.Value - this.Minimum ) / valuesDiff : 0;
       marker.Angle = this.StartAngle + totalDegrees * val * dir;
       marker.Position = GetPosition( marker.Angle, this.MarkerOffset );
       marker.ContentTemplate = this.MarkersTemplate;
