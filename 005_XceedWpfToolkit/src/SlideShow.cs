@@ -613,6 +613,11 @@ namespace Xceed.Wpf.Toolkit
 
       // The storyboard resolves PART_PresentationArea by name within the scope of the presentation
       // area itself.
+      if( _presentationArea == null )
+      {
+        StoryboardCompleted();
+        return;
+      }
       sb.Begin( _presentationArea );
     }
 
