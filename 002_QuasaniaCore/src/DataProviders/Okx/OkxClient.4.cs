@@ -152,8 +152,8 @@ namespace Quasania.Core.DataProviders.Okx
                         var fctSize = instr.CtVal;
 
                         var min = order.Instrument.MinLotSize.GetValueOrDefault();
-                        var size = order.Quantity / fctSize;
-                        okxRequest.NewSize = Math.Floor(size / min) * min;
+                        var size = (decimal)order.Quantity / (decimal)fctSize;
+                        okxRequest.NewSize = (double)(Math.Floor(size / (decimal)min) * (decimal)min);
                     }
 
                     // Stop market, stop limit and trailing stop orders are amended through the algo

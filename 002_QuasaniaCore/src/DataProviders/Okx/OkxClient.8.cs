@@ -62,8 +62,8 @@ public partial class OkxClient : CommonClient
             {
                 // Converts base quantity into contracts and rounds down to whole lot steps, e.g.
                 // 1.37 / ctVal 0.1 = 13.7 contracts, lot 1 gives 13.
-                var size = order.Quantity / ctVal;
-                request.Size = Math.Floor(size / minLotSize) * minLotSize;
+                var size = (decimal)order.Quantity / (decimal)ctVal;
+                request.Size = (double)(Math.Floor(size / (decimal)minLotSize) * (decimal)minLotSize);
                 // Writes the rounded contract count back as base quantity (13 * 0.1 = 1.3), so the
                 // order reflects what is actually sent.
                 order.Quantity = request.Size.Value * ctVal;
