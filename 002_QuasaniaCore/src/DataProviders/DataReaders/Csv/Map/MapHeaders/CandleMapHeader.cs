@@ -52,12 +52,12 @@ namespace Quasania.Core.DataProviders.DataReaders.Csv.Map.MapHeaders
             Map(_ => _.High).Index(21, -1).TypeConverter<NullableDoubleConverter>();
             Map(_ => _.Low).Index(22, -1).TypeConverter<NullableDoubleConverter>();
             Map(_ => _.Close).Index(19, -1).TypeConverter<NullableDoubleConverter>();
-            Map(_ => _.Volume).Index(26, -1).TypeConverter<NullableIntConverter>();
+            Map(_ => _.Volume).Index(26, -1).TypeConverter<NullableDoubleConverter>();
             Map(_ => _.VWAP).Index(27, -1).TypeConverter<NullableDoubleConverter>();
             Map(_ => _.BidVolume).Index(25, -1).TypeConverter<NullableIntConverter>();
             Map(_ => _.AskVolume).Index(54, -1).TypeConverter<NullableIntConverter>();
             Map(_ => _.ImpVolatility).Index(83, -1).TypeConverter<NullableDoubleConverter>();
-            Map(_ => _.OpenInterest).Index(61, -1).TypeConverter<NullableLongConverter>();
+            Map(_ => _.OpenInterest).Index(61, -1).TypeConverter<NullableDoubleConverter>();
         }
     }
 }
