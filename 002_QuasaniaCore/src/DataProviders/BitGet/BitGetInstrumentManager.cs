@@ -176,8 +176,9 @@ namespace Quasania.Core.DataProviders.BitGet
                 }
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.Dispatcher.InvokeAsync(() => Message = ex.Message);
             }
             finally
             {

@@ -182,8 +182,9 @@ namespace Quasania.Core.DataProviders.BitStamp
                 IsAddEnable = true;
                 IsAddAllEnable = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.Dispatcher.InvokeAsync(() => Message = ex.Message);
             }
             finally
             {
