@@ -47,7 +47,7 @@ public partial class BitGetClient : CommonClient
                 orderBooks = amt;
             }
 
-            _depthLock = new();
+            Interlocked.CompareExchange(ref _depthLock, new object(), null);
             // The first subscriber for a symbol opens one socket. Later subscribers share that
             // socket through the callback list.
             if (!depthSubscriptions.ContainsKey(depthRequest.Symbol))

@@ -700,9 +700,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                     onMarketOrderBook = mSpotOrderBooks;
                 }
 
-                // Assigning a new lock object here breaks mutual exclusion with any thread still
-                // holding the previous one.
-                _depthLock = new object();
+                Interlocked.CompareExchange(ref _depthLock, new object(), null);
                 var depth = await GetDepth(depthRequest.Symbol);
 
                 if (depth != null)

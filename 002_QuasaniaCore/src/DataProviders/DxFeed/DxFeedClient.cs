@@ -503,7 +503,7 @@ public class DxFeedClient : CommonClient, IDataProviderClient
             // callback list. Later requests for the same symbol only add their callback.
             if (!_priceLevels.ContainsKey(symbol))
             {
-                _depthLock = new object();
+                Interlocked.CompareExchange(ref _depthLock, new object(), null);
                 lock (_depthLock)
                 {
                     _depthCallbacks.TryAdd(symbol, cbList);

@@ -458,9 +458,7 @@ namespace Quasania.Core.DataProviders.Okx
                     _selectedCallbacks = _depthSpotCallbacks;
                     _selectedOrderBooks = amt;
                 }
-                // A new lock object is created on every call, so this lock only serializes work
-                // done within the same call and does not exclude a concurrent subscribe call.
-                _depthLock = new();
+                Interlocked.CompareExchange(ref _depthLock, new object(), null);
                 // The shared bid and ask price dictionaries are emptied on every subscribe,
                 // including subscribes for a symbol that already has a live socket.
                 DictBidPrices.Clear();
