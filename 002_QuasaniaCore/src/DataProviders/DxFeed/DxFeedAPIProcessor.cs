@@ -473,7 +473,7 @@ namespace Quasania.Core.DataProviders.DxFeed
           break;
 
         case EndpointSecurityType.ApiKey:
-          response = await RequestClient.PutRequest(endpoint.Uri);
+          response = await RequestClient.PutRequest(endpoint.Uri, content);
           break;
 
         default:

@@ -252,16 +252,15 @@ public class HtxAPIProcessor : IAPIProcessor
              switch (endpoint.SecurityType)
         {
             case EndpointSecurityType.None:
-                httpResponseMessage = await RequestClient.PutRequest(endpoint.Uri);
+                httpResponseMessage = await RequestClient.PutRequest(endpoint.Uri, content);
                 break;
             case EndpointSecurityType.Signed:
-                // Unlike the other verbs, this branch uses SignedPostRequest.
-                httpResponseMessage = await RequestClient.SignedPostRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
+                httpResponseMessage = await RequestClient.SignedPutRequest(endpoint.Uri, _apiKey, _secretKey, endpoint.Uri.Query, receiveWindow);
                 break;
             case EndpointSecurityType.ApiKey:
             case EndpointSecurityType.Parameters:
                 var uri = CreateUriForRequest(endpoint, HttpMethod.Put);
-                httpResponseMessage = await RequestClient.PutRequest(uri);
+                httpResponseMessage = await RequestClient.PutRequest(uri, content);
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
