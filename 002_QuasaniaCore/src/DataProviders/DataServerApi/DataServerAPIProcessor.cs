@@ -209,8 +209,10 @@ namespace Quasania.Core.DataProviders.DataServerApi
                 }
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                response.Result = false;
+                response.Error = e.Message;
             }
             finally
             {
