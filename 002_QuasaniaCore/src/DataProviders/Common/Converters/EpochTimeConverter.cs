@@ -20,8 +20,12 @@ namespace Quasania.Core.DataProviders.Common.Converters
                 return;
             }
 
-            // Fractional milliseconds are dropped; for example 1.9 ms after epoch writes 1.
-            writer.WriteRawValue(Math.Floor(((DateTime)value - Epoch).TotalMilliseconds).ToString());
+            // Local values are converted to UTC first. Fractional milliseconds are dropped; for
+            // example 1.9 ms after epoch writes 1.
+            var dateTime = (DateTime)value;
+            if (dateTime.Kind == DateTimeKind.Local)
+                dateTime = dateTime.ToUniversalTime();
+            writer.WriteRawValue(Math.Floor((dateTime - Epoch).TotalMilliseconds).ToString());
         }
 
         public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
