@@ -216,7 +216,7 @@ namespace Quasania.Core.DataProviders.Htx
                         Position = pos,
                     });
 
-                    County++;
+                    _boundPositionCount++;
 
                     // Auto subscribe to live candles if the trader has a position
                     DataSeriesParamsEmpty param = new DataSeriesParamsEmpty()

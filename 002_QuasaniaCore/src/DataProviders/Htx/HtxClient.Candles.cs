@@ -102,7 +102,7 @@ namespace Quasania.Core.DataProviders.Htx
             // Every subscriber gets the same candle list. InvokeAsync only queues each callback on
             // the UI thread and does not wait, so the lock covers enumerating the subscriber list,
             // not running the callbacks.
-            lock (semaphoreSlim)
+            lock (lockRepoObject)
             {
                 foreach (var itemSubscribed in subscribers)
                 {
@@ -173,7 +173,7 @@ namespace Quasania.Core.DataProviders.Htx
 
         /// <summary>
         /// Rebuilds SubAccounts from scratch on every call. The SpotMargin entry exists only when
-        /// the configuration enables spot margin, which is why Disconnect clears it only under ccj.
+        /// the configuration enables spot margin, which is why Disconnect clears it only under _connectSpotMargin.
         /// </summary>
         public override void Configure(ClientConfiguration clientConfiguration)
         {
@@ -193,7 +193,7 @@ namespace Quasania.Core.DataProviders.Htx
 
             if (clientConfiguration is HtxClientConfiguration htxClientConfiguration)
             {
-                ccj = htxClientConfiguration.ConnectSpotMargin;
+                _connectSpotMargin = htxClientConfiguration.ConnectSpotMargin;
                 if (htxClientConfiguration.ConnectSpotMargin)
                     SubAccounts.Add(Constants.SpotMargin, new SubAccount() { Name = Constants.SpotMargin });
             }
@@ -216,13 +216,13 @@ namespace Quasania.Core.DataProviders.Htx
 
             SubAccounts[Constants.Cash].Clear();
             SubAccounts[Constants.PositionsCategory].Clear();
-            if (ccj)
+            if (_connectSpotMargin)
                 SubAccounts[Constants.SpotMargin].Clear();
 
             UnsubcribeMarketDataWebSockets();
-            if (cci != null && IsPrivate)
+            if (_webSocketClient != null && IsPrivate)
             {
-                cci.Dispose();
+                _webSocketClient.Dispose();
             }
         }
 
@@ -266,7 +266,7 @@ namespace Quasania.Core.DataProviders.Htx
             if (request is HtxSpotWsKlineRequest spotRequest)
             {
                 CreateWebSocketClient();
-                klines = await cci.RequestSpotKlinesAsync(spotRequest);
+                klines = await _webSocketClient.RequestSpotKlinesAsync(spotRequest);
                 symbol = spotRequest.Symbol;
             }
             else if (request is HtxSwapKlineRequest swapRequest)

@@ -20,9 +20,7 @@ using TimeInForce = Quasania.Core.DataProviders.Common.Enums.TimeInForce;
 namespace Quasania.Core.DataProviders.Htx;
 
 /// <summary>
-/// The fields and methods that the other pieces call and that none of them declares. Obfuscated
-/// names stay as the pieces call them; a name that stands for a member another piece declares
-/// under another name points at that member.
+/// The fields and methods that the other pieces call and that none of them declares.
 /// </summary>
 public partial class HtxClient
 {
@@ -40,51 +38,27 @@ public partial class HtxClient
     private const string SellLimit = "sell-limit";
 
     /// <summary>Whether the spot-margin account is connected (the configuration's ConnectSpotMargin).</summary>
-    private bool ccj;
+    private bool _connectSpotMargin;
 
     /// <summary>Whether Connect switches the futures positions to dual-side mode; nothing sets it.</summary>
     private bool _switchPositionMode;
 
     /// <summary>How many pushed positions were bound.</summary>
-    private int County;
+    private int _boundPositionCount;
 
     private UserDataWebSocketMessages _userDataMessages;
 
     /// <summary>Contract codes by account id; nothing fills it.</summary>
     private readonly ConcurrentDictionary<long, string> _instrumentsHandled = new();
 
-    /// <summary>The earliest date a candle request asks for.</summary>
-    private static DateTime cck => _epochTime;
-
     /// <summary>The client's socket manager: market data and user data sockets alike.</summary>
-    private DisposableHtxWebSocketClient cci
+    private DisposableHtxWebSocketClient _webSocketClient
     {
         get => _htxPrivateSocketClient;
         set => _htxPrivateSocketClient = value;
     }
 
-    private DisposableHtxWebSocketClient _webSocketClient
-    {
-        get => cci;
-        set => cci = value;
-    }
-
-    /// <summary>Depth requests by their callback.</summary>
-    private ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> amr => _depthCallbacks;
-
-    /// <summary>The futures depth books that DepthMessageHandler keeps.</summary>
-    private ConcurrentDictionary<string, OrderBook> ams => _depthFuturesOrderBooks;
-
-    /// <summary>The spot depth books that DepthMessageHandler keeps.</summary>
-    private ConcurrentDictionary<string, OrderBook> amt => _depthSpotOrderBooks;
-
-    /// <summary>The handlers of the market data sockets.</summary>
-    private UserDataWebSocketMessages amu => _htxMessages;
-
-    /// <summary>The lock that the live callback lists are changed under (CommonClient).</summary>
-    private object semaphoreSlim => lockRepoObject;
-
-    public bool IsMarginTradingEnabled => ccj;
+    public bool IsMarginTradingEnabled => _connectSpotMargin;
 
     #endregion
 
@@ -150,7 +124,7 @@ public partial class HtxClient
             });
             (orderId, error) = (response?.Data?.OrderId ?? response?.Data?.ClientOrderId, response?.Status == "error" ? response.ErrorMessage : null);
         }
-        else if ((order.IsMargin || options?.Margin == true) && ccj)
+        else if ((order.IsMargin || options?.Margin == true) && _connectSpotMargin)
         {
             var response = await PlaceMarginOrder(new HtxCreateMarginOrderRequest
             {
@@ -395,22 +369,22 @@ public partial class HtxClient
         return accounts?.Data?.FirstOrDefault(a => a.ContractCode == instrument.Symbol)?.LeverRate ?? 1;
     }
 
-    /// <summary>The trade handler that the subscription closure p calls.</summary>
-    private void ana(HtxTradeUpdate ws, List<Action<string, IEnumerable<ICandle>>> subscribers, string channelKey, Instrument instrument)
+    /// <summary>The trade handler that a TradeSubscription calls.</summary>
+    private void HandleTradeUpdate(HtxTradeUpdate ws, List<Action<string, IEnumerable<ICandle>>> subscribers, string channelKey, Instrument instrument)
     {
         ProcessTickWebsocket(ws, subscribers, channelKey, instrument);
     }
 
     /// <summary>
     /// A trades subscription: the client, the live callbacks, the channel key and the instrument
-    /// whose trades aos hands on.
+    /// whose trades OnTradeUpdate hands on.
     /// </summary>
-    private sealed partial class p
+    private sealed partial class TradeSubscription
     {
-        internal HtxClient kg;
-        internal List<Action<string, IEnumerable<ICandle>>> aor;
-        internal string aoh;
-        internal Instrument aoo;
+        internal HtxClient client;
+        internal List<Action<string, IEnumerable<ICandle>>> subscribers;
+        internal string channelKey;
+        internal Instrument instrument;
     }
 
     #endregion

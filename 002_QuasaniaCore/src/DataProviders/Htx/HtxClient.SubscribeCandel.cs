@@ -4,12 +4,12 @@ namespace Quasania.Core.DataProviders.Htx;
 
 public partial class HtxClient
 {
-    private sealed partial class p
+    private sealed partial class TradeSubscription
     {
-        internal void aos(HtxTradeUpdate a)
+        internal void OnTradeUpdate(HtxTradeUpdate update)
         {
             // Forwards the trade update unchanged together with the three fields.
-            kg.ana(a, aor, aoh, aoo);
+            client.HandleTradeUpdate(update, subscribers, channelKey, instrument);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Quasania.Core.DataProviders.Htx;
 
 public partial class HtxClient : CommonClient
 {
-    private static readonly DateTime _epochTime = new DateTime(2003, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    private static readonly DateTime _earliestCandleDate = new DateTime(2003, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     public async Task<BaseCollectionResponse<RepayResult>> RepayLoanRequest(HtxRepayLoanRequest request)
     {
@@ -93,12 +93,12 @@ public partial class HtxClient : CommonClient
             // When no minimum lot size is given, 0.1 is passed to the depth socket.
             var minLotSize = depthRequest.MinLotSize ?? 0.1;
 
-            if (cci == null)
-                cci = new DisposableHtxWebSocketClient(this);
+            if (_webSocketClient == null)
+                _webSocketClient = new DisposableHtxWebSocketClient(this);
 
             // The request is stored under its callback, and UnSubscribeFromDepth removes it by
             // that same callback. The same delegate instance must be passed to both methods.
-            amr.TryAdd(depthCallback, request);
+            _depthCallbacks.TryAdd(depthCallback, request);
 
             ConcurrentDictionary<string, Guid> subscriptions;
             ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> callbacks;
@@ -110,13 +110,13 @@ public partial class HtxClient : CommonClient
             {
                 subscriptions = _depthFuturesSubscriptions;
                 callbacks = _depthFuturesCallbacks;
-                orderBook = ams;
+                orderBook = _depthFuturesOrderBooks;
             }
             else
             {
                 subscriptions = _depthSpotSubscriptions;
                 callbacks = _depthSpotCallbacks;
-                orderBook = amt;
+                orderBook = _depthSpotOrderBooks;
             }
 
             Interlocked.CompareExchange(ref _depthLock, new object(), null);
@@ -132,7 +132,7 @@ public partial class HtxClient : CommonClient
 
                 // The returned guid identifies the socket. It is kept per symbol so the last
                 // unsubscribe can close exactly this connection.
-                var guid = cci.ConnectToDepthWebSocket(amu.DepthMessageHandler, symbol, marketType, IsTestMode, minLotSize);
+                var guid = _webSocketClient.ConnectToDepthWebSocket(_htxMessages.DepthMessageHandler, symbol, marketType, IsTestMode, minLotSize);
 
                 subscriptions.TryAdd(symbol, guid);
             }
@@ -174,20 +174,20 @@ public partial class HtxClient : CommonClient
             {
                 subscriptions = _depthFuturesSubscriptions;
                 callbacks = _depthFuturesCallbacks;
-                orderBook = ams;
+                orderBook = _depthFuturesOrderBooks;
             }
             else
             {
                 subscriptions = _depthSpotSubscriptions;
                 callbacks = _depthSpotCallbacks;
-                orderBook = amt;
+                orderBook = _depthSpotOrderBooks;
             }
 
             if (callbacks.ContainsKey(depthRequest.Symbol))
             {
                 if (callbacks.TryGetValue(depthRequest.Symbol, out var list))
                 {
-                    amr.TryRemove(depthCallback, out _);
+                    _depthCallbacks.TryRemove(depthCallback, out _);
 
                     // While other callbacks remain, only this one is detached and the socket stays
                     // open.
@@ -204,7 +204,7 @@ public partial class HtxClient : CommonClient
                         {
                             subscriptions.TryRemove(depthRequest.Symbol, out var guid);
 
-                            cci.CloseWebSocketInstance(guid, false);
+                            _webSocketClient.CloseWebSocketInstance(guid, false);
                         }
 
                         if (orderBook.ContainsKey(depthRequest.Symbol))
@@ -220,7 +220,7 @@ public partial class HtxClient : CommonClient
 
     protected override void CloseWebSocketInstance(Guid guid)
     {
-        cci.CloseWebSocketInstance(guid, false);
+        _webSocketClient.CloseWebSocketInstance(guid, false);
     }
 
     #endregion Orderbook
@@ -241,7 +241,7 @@ public partial class HtxClient : CommonClient
         var marketType = (MarketType)GetProviderMarketType(instrument.Type.ToUpper());
 
         // Each trade batch becomes one-trade candles for every callback in the shared list.
-        return cci.ConnectToTradesWebSocket(new p { kg = this, aor = liveCallbackList, aoh = symbol, aoo = instrument }.aos,
+        return _webSocketClient.ConnectToTradesWebSocket(new TradeSubscription { client = this, subscribers = liveCallbackList, channelKey = symbol, instrument = instrument }.OnTradeUpdate,
         marketType,
         IsTestMode,
         new SymbolInfo { MarketType = marketType.ToString(), Symbol = symbol });
@@ -253,8 +253,8 @@ public partial class HtxClient : CommonClient
     /// </summary>
     protected override void CreateWebSocketClient()
     {
-        if (cci == null)
-            cci = new DisposableHtxWebSocketClient(this);
+        if (_webSocketClient == null)
+            _webSocketClient = new DisposableHtxWebSocketClient(this);
     }
 
     #endregion RealTime

@@ -37,13 +37,13 @@ namespace Quasania.Core.DataProviders.Htx
         private bool _subscribedToBalanceAndPositionWebsocket;
         private readonly ConcurrentDictionary<long, string> _accountMappings =  new();
         /// <summary>
-        /// Clamps a requested date so that it is never earlier than cck. Later dates pass through
+        /// Clamps a requested date so that it is never earlier than _earliestCandleDate. Later dates pass through
         /// unchanged.
         /// </summary>
         private static DateTime EnforceMinDate(DateTime date)
         {
-            if (date < cck)
-                return cck;
+            if (date < _earliestCandleDate)
+                return _earliestCandleDate;
 
             return date;
         }
