@@ -13,9 +13,8 @@ using Quasania.Model.Model;
 namespace Quasania.Core.DataProviders.Kucoin;
 
 /// <summary>
-/// Members that the other pieces call and none of them declared: the passphrase, the short names
-/// under which pieces reach the websocket client, the depth caches and the user-data socket, and
-/// the requests and conversions they call.
+/// Members that the other pieces call and none of them declared: the passphrase, the user-data
+/// socket, the depth update count, and the requests and conversions they call.
 /// </summary>
 public partial class KucoinClient : CommonClient
 {
@@ -24,7 +23,7 @@ public partial class KucoinClient : CommonClient
     /// <summary>
     /// The API passphrase of the KuCoin configuration.
     /// </summary>
-    private string aml;
+    private string _passphrase;
 
     /// <summary>
     /// The id of the user-data socket that ConnectToUserDataWebSocket opened.
@@ -40,41 +39,7 @@ public partial class KucoinClient : CommonClient
 
     #endregion
 
-    #region Other names of fields
-
-    /// <summary>
-    /// The websocket client.
-    /// </summary>
-    private DisposableKucoinWebSocketClient bal
-    {
-        get => _webSocketClient;
-        set => _webSocketClient = value;
-    }
-
-    /// <summary>
-    /// The id of the user-data socket.
-    /// </summary>
-    private Guid baq => _dataWebSocketConnection;
-
-    /// <summary>
-    /// The last sequence of the spot book.
-    /// </summary>
-    private long bap => _spotOrderBookSequenceId;
-
-    /// <summary>
-    /// The depth requests by their callbacks.
-    /// </summary>
-    private ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> amr => _subscriptionRequestsByDepthCallback;
-
-    /// <summary>
-    /// The futures books by symbol.
-    /// </summary>
-    private ConcurrentDictionary<string, OrderBook> ams => _futuresOrderBooks;
-
-    /// <summary>
-    /// The spot books by symbol.
-    /// </summary>
-    private ConcurrentDictionary<string, OrderBook> amt => _spotOrderBooks;
+    #region Depth
 
     /// <summary>
     /// Book updates since the depth subscription started; a new subscription resets it.

@@ -47,16 +47,16 @@ public partial class KucoinClient : CommonClient
         UnsubcribeMarketDataWebSockets();
         // The user-data socket exists only for private sessions. The order is unsubscribe, then
         // close, then dispose the client.
-        if (bal != null && IsPrivate)
+        if (_webSocketClient != null && IsPrivate)
         {
             // Unsubscribe from the user data WebSocket
-            bal.UnsubsribeUserDataWebSocket(baq);
+            _webSocketClient.UnsubsribeUserDataWebSocket(_dataWebSocketConnection);
 
             // Close the user data WebSocket
-            bal.CloseWebSocketInstance(baq, true);
+            _webSocketClient.CloseWebSocketInstance(_dataWebSocketConnection, true);
 
             // Dispose the WebSocket client
-            bal.Dispose();
+            _webSocketClient.Dispose();
         }
     }
 
@@ -226,20 +226,20 @@ public partial class KucoinClient : CommonClient
             {
                 _depthSubscriptions = _depthFuturesSubscriptions;
                 _depthCallbacks = _depthFuturesCallbacks;
-                _d = ams;
+                _d = _futuresOrderBooks;
             }
             else
             {
                 _depthSubscriptions = _depthSpotSubscriptions;
                 _depthCallbacks = _depthSpotCallbacks;
-                _d = amt;
+                _d = _spotOrderBooks;
             }
 
             // Only the given callback is removed while others remain. When it is the last one, the
             // socket is closed and the order book and callback list are dropped.
             if (_depthCallbacks.ContainsKey(depthDataRequest.Symbol) && _depthCallbacks.TryGetValue(depthDataRequest.Symbol, out var callbacks))
             {
-                amr.TryRemove(depthCallback, out var reqOutValue);
+                _subscriptionRequestsByDepthCallback.TryRemove(depthCallback, out var reqOutValue);
                 // The check is on the list count, not on whether this delegate is in the list, so
                 // a delegate that was never registered can still close the socket when it is
                 // alone.
@@ -253,7 +253,7 @@ public partial class KucoinClient : CommonClient
                     if (_depthSubscriptions.ContainsKey(depthDataRequest.Symbol))
                     {
                         _depthSubscriptions.TryRemove(depthDataRequest.Symbol, out var guid);
-                        bal.CloseWebSocketInstance(guid, true);
+                        _webSocketClient.CloseWebSocketInstance(guid, true);
                     }
 
                     if (_d.ContainsKey(depthDataRequest.Symbol))
@@ -272,7 +272,7 @@ public partial class KucoinClient : CommonClient
 
     protected override void CloseWebSocketInstance(Guid guid)
     {
-        bal.CloseWebSocketInstance(guid, true);
+        _webSocketClient.CloseWebSocketInstance(guid, true);
     }
 
     protected override Guid ConnectToTradesWebSocket(Instrument instrument,
@@ -288,15 +288,15 @@ public partial class KucoinClient : CommonClient
         {
             ProcessTrade(logResponse, liveCallbackList, symbol, instrument);
         }));
-        return bal.ConnectToTradesWebSocket(kucoinWebSocketMessageHandler, providerMarketType, symbol, IsTestMode, bulletPublicResponse);
+        return _webSocketClient.ConnectToTradesWebSocket(kucoinWebSocketMessageHandler, providerMarketType, symbol, IsTestMode, bulletPublicResponse);
     }
 
     protected override void CreateWebSocketClient()
     {
         // Created once and reused until Disconnect disposes it.
-        if (bal == null)
+        if (_webSocketClient == null)
         {
-            bal = new DisposableKucoinWebSocketClient(this);
+            _webSocketClient = new DisposableKucoinWebSocketClient(this);
         }
     }
 
@@ -329,6 +329,6 @@ public partial class KucoinClient : CommonClient
     /// <summary>
     /// True for book entries at or after the stored sequence number.
     /// </summary>
-    private bool Predicate(KucoinBookOrderInfo bookOrderInfo) => bookOrderInfo.Sequence >= bap;
-    private bool SecondPredicate(KucoinBookOrderInfo bookOrderInfo) => bookOrderInfo.Sequence >= bap;
+    private bool Predicate(KucoinBookOrderInfo bookOrderInfo) => bookOrderInfo.Sequence >= _spotOrderBookSequenceId;
+    private bool SecondPredicate(KucoinBookOrderInfo bookOrderInfo) => bookOrderInfo.Sequence >= _spotOrderBookSequenceId;
 }

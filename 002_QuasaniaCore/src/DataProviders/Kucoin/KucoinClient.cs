@@ -561,15 +561,15 @@ public partial class KucoinClient : CommonClient
         ServerName = configuration.ServerName;
         IsTestMode = configuration.IsTestMode;
         // The passphrase is set only by the exchange-specific configuration; otherwise the
-        // previous value of aml is passed to the processor.
+        // previous value of _passphrase is passed to the processor.
         if  (configuration is KucoinClientConfiguration cfg)
         {
-            aml = cfg.Passphrase;
+            _passphrase = cfg.Passphrase;
         }
 
         // A new processor is created on every Configure, so its request client and cache time must
         // be set again after it, in this order.
-        _apiProcessor = new KucoinAPIProcessor(_apiKey, _secretKey, aml, new APICacheManager());
+        _apiProcessor = new KucoinAPIProcessor(_apiKey, _secretKey, _passphrase, new APICacheManager());
         _apiProcessor.SetCacheTime(configuration.CacheTime);
         _apiProcessor.RequestClient = _requestClient;
     }
