@@ -39,14 +39,14 @@ namespace Quasania.Core.DataProviders.Okx
                 _positionCollection = new Dictionary<string, Position>();
 
                 // The socket client is created on the first login only and reused on later logins.
-                _ws ??= new DisposableOkxWebSocketClient(this);
+                _webSocketClient ??= new DisposableOkxWebSocketClient(this);
 
                 // Without an API key no private streams are opened and the position mode is left
                 // alone, yet login still reports success.
                 if (!string.IsNullOrEmpty(_apiKey))
                 {
                     // The orders socket's id is kept for Disconnect.
-                    amv = (await ConnectToUserDataWebsockets())[0];
+                    _connectionId = (await ConnectToUserDataWebsockets())[0];
                     await SetPositionModeAsync();
                 }
 
@@ -89,11 +89,11 @@ namespace Quasania.Core.DataProviders.Okx
                 PositionMessageHandler = new WebSocketMessageHandler<OkxPositionWebsocketResponse>(OkxMessage_PositionProcess)
             };
 
-            var wsGuid = _ws.ConnectToOrdersDataWebSocket(wm, requestUriString);
+            var wsGuid = _webSocketClient.ConnectToOrdersDataWebSocket(wm, requestUriString);
 
             resultList.Add(wsGuid);
 
-            wsGuid = _ws.ConnectToAccountDataWebSocket(wm, requestUriString);
+            wsGuid = _webSocketClient.ConnectToAccountDataWebSocket(wm, requestUriString);
 
             resultList.Add(wsGuid);
 
@@ -104,7 +104,7 @@ namespace Quasania.Core.DataProviders.Okx
                 OrdersMessageHandler = new WebSocketMessageHandler<OkxOrderResponse>(OkxMessage_OrderProcess)
             };
 
-            wsGuid = _ws.ConnectToAlgoOrderWebSocket(wmAlgo, requestUriString);
+            wsGuid = _webSocketClient.ConnectToAlgoOrderWebSocket(wmAlgo, requestUriString);
             resultList.Add(wsGuid);
 
             // The algo stream id is kept so that stream can be addressed on its own later.

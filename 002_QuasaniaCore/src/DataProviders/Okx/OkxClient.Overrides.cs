@@ -252,14 +252,14 @@ namespace Quasania.Core.DataProviders.Okx
             ServerName = clientConfiguration.ServerName;
             IsTestMode = clientConfiguration.IsTestMode;
             // The passphrase is only read from an exchange-specific configuration; with a plain
-            // configuration aml keeps its earlier value.
+            // configuration _passphrase keeps its earlier value.
             if (clientConfiguration is OkxClientConfiguration okxClientConfiguration)
             {
-                aml = okxClientConfiguration.Passphrase;
+                _passphrase = okxClientConfiguration.Passphrase;
             }
             // A new processor and cache manager replace any earlier ones on each call, so cached
             // results from a previous configuration are not reused.
-            _apiProcessor = new OkxAPIProcessor(_apiKey, _secretKey, aml, new APICacheManager());
+            _apiProcessor = new OkxAPIProcessor(_apiKey, _secretKey, _passphrase, new APICacheManager());
             _apiProcessor.SetCacheTime(clientConfiguration.CacheTime);
             _apiProcessor.RequestClient = _requestClient;
         }
@@ -292,13 +292,13 @@ namespace Quasania.Core.DataProviders.Okx
                 subAccount.Clear();
             }
             UnsubcribeMarketDataWebSockets();
-            // The user data socket is only torn down for private clients; amq is disposed but not
+            // The user data socket is only torn down for private clients; _webSocketClient is disposed but not
             // set to null.
-            if (amq != null && IsPrivate)
+            if (_webSocketClient != null && IsPrivate)
             {
-                amq.UnsubscribeUserDataWebSocket(amv);
-                amq.CloseWebSocketInstance(amv, false);
-                amq.Dispose();
+                _webSocketClient.UnsubscribeUserDataWebSocket(_connectionId);
+                _webSocketClient.CloseWebSocketInstance(_connectionId, false);
+                _webSocketClient.Dispose();
             }
         }
 
@@ -440,9 +440,9 @@ namespace Quasania.Core.DataProviders.Okx
                 var depth = depthDataRequest.Levels;
                 // The socket client is created lazily and shared by depth, trade and user data
                 // subscriptions.
-                amq ??= new(this);
+                _webSocketClient ??= new(this);
                 //We use a dictionary so multiple subscribers can receive the same callback
-                amr.TryAdd(depthCallback, request);
+                _depthCallbacks.TryAdd(depthCallback, request);
                 ConcurrentDictionary<string, Guid> _selectedSubscriptions;
                 ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> _selectedCallbacks;
                 ConcurrentDictionary<string, OrderBook> _selectedOrderBooks;
@@ -450,13 +450,13 @@ namespace Quasania.Core.DataProviders.Okx
                 {
                     _selectedSubscriptions = _depthFuturesSubscriptions;
                     _selectedCallbacks = _depthFuturesCallbacks;
-                    _selectedOrderBooks = ams;
+                    _selectedOrderBooks = _futureOrderBooks;
                 }
                 else
                 {
                     _selectedSubscriptions = _depthSpotSubscriptions;
                     _selectedCallbacks = _depthSpotCallbacks;
-                    _selectedOrderBooks = amt;
+                    _selectedOrderBooks = _spotOrderBooks;
                 }
                 Interlocked.CompareExchange(ref _depthLock, new object(), null);
                 // The shared bid and ask price dictionaries are emptied on every subscribe,
@@ -473,8 +473,8 @@ namespace Quasania.Core.DataProviders.Okx
                     {
                         _selectedCallbacks.TryAdd(symbol, list);
                     }
-                    // amu holds the client's handlers, DepthMessageHandler among them.
-                    var guid = amq.ConnectToDepthWebSocket(amu, symbol, IsTestMode, marketType);
+                    // _userDataMessages holds the client's handlers, DepthMessageHandler among them.
+                    var guid = _webSocketClient.ConnectToDepthWebSocket(_userDataMessages, symbol, IsTestMode, marketType);
                     _selectedSubscriptions.TryAdd(symbol, guid);
                 }
                 else
@@ -518,19 +518,19 @@ namespace Quasania.Core.DataProviders.Okx
                 {
                     _selectedSubscriptions = _depthFuturesSubscriptions;
                     _selectedCallbacks = _depthFuturesCallbacks;
-                    _selectedOrderBooks = ams;
+                    _selectedOrderBooks = _futureOrderBooks;
                 }
                 else
                 {
                     _selectedSubscriptions = _depthSpotSubscriptions;
                     _selectedCallbacks = _depthSpotCallbacks;
-                    _selectedOrderBooks = amt;
+                    _selectedOrderBooks = _spotOrderBooks;
                 }
                 // Unsubscribing a symbol with no callback list does nothing, not even removing the
-                // callback from amr.
+                // callback from _depthCallbacks.
                 if (_selectedCallbacks.ContainsKey(depthDataRequest.Symbol) && _selectedCallbacks.TryGetValue(depthDataRequest.Symbol, out List<Action<string, OrderBookResult, int?>> callbacks))
                 {
-                    amr.TryRemove(depthCallback, out _);
+                    _depthCallbacks.TryRemove(depthCallback, out _);
                     // While other subscribers remain, only this callback is removed and the socket
                     // stays open.
                     if (callbacks.Count > 1)
@@ -545,7 +545,7 @@ namespace Quasania.Core.DataProviders.Okx
                         if (_selectedSubscriptions.ContainsKey(depthDataRequest.Symbol))
                         {
                             _selectedSubscriptions.TryRemove(depthDataRequest.Symbol, out var existingGuid);
-                            amq.CloseWebSocketInstance(existingGuid, false);
+                            _webSocketClient.CloseWebSocketInstance(existingGuid, false);
                         }
                         if (_selectedOrderBooks.ContainsKey(depthDataRequest.Symbol))
                         {
@@ -568,7 +568,7 @@ namespace Quasania.Core.DataProviders.Okx
         /// <param name="guid">The unique identifier.</param>
         protected override void CloseWebSocketInstance(Guid guid)
         {
-            amq.CloseWebSocketInstance(guid, false);
+            _webSocketClient.CloseWebSocketInstance(guid, false);
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace Quasania.Core.DataProviders.Okx
             // The symbol is captured in the handler so every trade message on this socket is
             // reported for that symbol with one-second periods; the last trade's price is kept as
             // the instrument's last price.
-            return amq.ConnectToTradesWebSocket(new WebSocketMessageHandler<OkxTradeResponse>(data =>
+            return _webSocketClient.ConnectToTradesWebSocket(new WebSocketMessageHandler<OkxTradeResponse>(data =>
             {
                 SetLastPrice(instrument, data.Data.Last().Price);
                 SendTradePacketsInFuture(data, liveCallbackList, symbol);
@@ -595,7 +595,7 @@ namespace Quasania.Core.DataProviders.Okx
         /// </summary>
         protected override void CreateWebSocketClient()
         {
-            amq ??= new(this);
+            _webSocketClient ??= new(this);
         }
     }
 }

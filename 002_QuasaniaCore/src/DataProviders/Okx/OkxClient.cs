@@ -58,18 +58,6 @@ public partial class OkxClient : CommonClient
     /// </summary>
     private Guid _algoOrderGuid;
 
-    // The other pieces name the fields above by these names: the passphrase, the socket client
-    // (amq and _ws), the depth requests, the futures and spot depth books, the handlers that the
-    // depth sockets report to, and the id of the user-data socket that Disconnect closes.
-    private string aml { get => _passphrase; set => _passphrase = value; }
-    private DisposableOkxWebSocketClient amq { get => _webSocketClient; set => _webSocketClient = value; }
-    private DisposableOkxWebSocketClient _ws { get => _webSocketClient; set => _webSocketClient = value; }
-    private ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> amr => _depthCallbacks;
-    private ConcurrentDictionary<string, OrderBook> ams => _futureOrderBooks;
-    private ConcurrentDictionary<string, OrderBook> amt => _spotOrderBooks;
-    private UserDataWebSocketMessages amu => _userDataMessages;
-    private Guid amv { get => _connectionId; set => _connectionId = value; }
-
 
 
 
