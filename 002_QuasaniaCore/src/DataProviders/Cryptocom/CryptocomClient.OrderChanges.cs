@@ -200,9 +200,9 @@ public partial class CryptocomClient : CommonClient
                 _orderCollection = new Dictionary<string, Order>();
                 _positionCollection = new Dictionary<string, Position>();
                 _assetCollection = new Dictionary<string, Asset>();
-                if (cvt == null) {
+                if (_webSocketClient == null) {
                     var cryptocomWebSocketClient = new DisposableCryptocomWebSocketClient(this);
-                    cvt = cryptocomWebSocketClient;
+                    _webSocketClient = cryptocomWebSocketClient;
                 }
                 // Without an API key the user-data socket and the sign-in of the user-API socket,
                 // which creates the orders, are skipped and the connect still reports success.
@@ -223,7 +223,7 @@ public partial class CryptocomClient : CommonClient
     private async Task<Guid> ConnectToUserDataWebSocket()
     {
         return await Task.Run(async () => {
-            return baq = await cvt.ConnectToUserDataWebSocket(_privateSupportedWebSocketMessages, IsTestMode);
+            return _userDataSocketId = await _webSocketClient.ConnectToUserDataWebSocket(_privateSupportedWebSocketMessages, IsTestMode);
         });
     }
 

@@ -215,9 +215,9 @@ namespace Quasania.Core.DataProviders.Cryptocom
 			var depthRequest = req as DepthDataRequest;
 			if (depthRequest != null)
 			{
-                if (cvt == null)
+                if (_webSocketClient == null)
                 {
-                    cvt = new DisposableCryptocomWebSocketClient(this);
+                    _webSocketClient = new DisposableCryptocomWebSocketClient(this);
                 }
 
                 // Callbacks are keyed by delegate, so registering the same callback again keeps
@@ -252,7 +252,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
 					{
 						callbackRelation.TryAdd(depthRequest.Symbol, callbacksList);
 					}
-					var guid = this.cvt.ConnectToDepthWebSocket(_privateSupportedWebSocketMessages, depthRequest.MarketType, depthRequest.Symbol, this.IsTestMode, depthRequest.Levels);
+					var guid = this._webSocketClient.ConnectToDepthWebSocket(_privateSupportedWebSocketMessages, depthRequest.MarketType, depthRequest.Symbol, this.IsTestMode, depthRequest.Levels);
 					dependenceRelation.TryAdd(depthRequest.Symbol, guid);
 				}
 				else

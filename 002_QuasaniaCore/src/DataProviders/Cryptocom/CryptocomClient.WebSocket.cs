@@ -32,14 +32,14 @@ namespace Quasania.Core.DataProviders.Cryptocom
         /// </summary>
         public async Task<BaseApiResponse<CreateOrderResponse>> CreateOrder(CreateOrderRequest request, bool isAdvanced)
         {
-            return await cvt.CreateOrderWebSocketRequestAsync(baq, request, isAdvanced);
+            return await _webSocketClient.CreateOrderWebSocketRequestAsync(_userDataSocketId, request, isAdvanced);
         }
         /// <summary>
         /// Amend, Order
         /// </summary>
         public async Task<BaseApiResponse<CreateOrderResponse>> AmendOrder(ModifyOrderRequest request, bool isAdvanced)
         {
-            return await cvt.AmendOrderWebSocketRequestAsync(baq, request, isAdvanced);
+            return await _webSocketClient.AmendOrderWebSocketRequestAsync(_userDataSocketId, request, isAdvanced);
         }
 
         #endregion Orders
@@ -103,10 +103,10 @@ namespace Quasania.Core.DataProviders.Cryptocom
 
             // The shared socket client is closed and disposed only for a private connection. A
             // public-only client is left in place.
-            if (cvt != null && IsPrivate == true)
+            if (_webSocketClient != null && IsPrivate == true)
             {
-                cvt.CloseWebSocketInstance(baq, fromError: false);
-                cvt.Dispose();
+                _webSocketClient.CloseWebSocketInstance(_userDataSocketId, fromError: false);
+                _webSocketClient.Dispose();
             }
         }
 
@@ -159,7 +159,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
             {
                 UpdateLivePriceData(response, liveCallbackList, instrument);
             });
-            var guid = cvt.ConnectToTradesWebSocket(onMessage, marketType, new SymbolInfo() { MarketType = marketType.ToString(), Symbol = instrument.Symbol }, IsTestMode);
+            var guid = _webSocketClient.ConnectToTradesWebSocket(onMessage, marketType, new SymbolInfo() { MarketType = marketType.ToString(), Symbol = instrument.Symbol }, IsTestMode);
             return guid;
         }
 
@@ -198,15 +198,15 @@ namespace Quasania.Core.DataProviders.Cryptocom
         /// </summary>
         protected override void CreateWebSocketClient()
         {
-            if (cvt == null)
+            if (_webSocketClient == null)
             {
-                cvt = new DisposableCryptocomWebSocketClient(this);
+                _webSocketClient = new DisposableCryptocomWebSocketClient(this);
             }
         }
 
         protected override void CloseWebSocketInstance(Guid guid)
         {
-            cvt.CloseWebSocketInstance(guid, fromError: false);
+            _webSocketClient.CloseWebSocketInstance(guid, fromError: false);
         }
         #endregion WebSocket
 
@@ -220,7 +220,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
         {
             if (response.Code == "10000")
             {
-                await cvt.EnableCancelOnDisconnect(baq);
+                await _webSocketClient.EnableCancelOnDisconnect(_userDataSocketId);
             }
         }
 
@@ -291,26 +291,26 @@ namespace Quasania.Core.DataProviders.Cryptocom
 
                 // The futures and spot checks run in that order. If a name appears in both sets,
                 // the spot book and spot callbacks are the ones used.
-                if (cvv.Contains(response.Result.InstrumentName))
+                if (_futuresPairs.Contains(response.Result.InstrumentName))
                 {
-                    cvw = ams;
+                    _currentOrderBooks = futuresOrderBooks;
                     depthDataCallbackList = _depthFuturesCallbacks[response.Result.InstrumentName];
                 }
-                if (cvu.Contains(response.Result.InstrumentName))
+                if (_spotPairs.Contains(response.Result.InstrumentName))
                 {
-                    cvw = amt;
+                    _currentOrderBooks = spotOrderbooks;
                     depthDataCallbackList = _depthSpotCallbacks[response.Result.InstrumentName];
                 }
 
                 // A book is created and stored the first time a snapshot arrives for the
                 // instrument. Later snapshots reuse the stored book.
-                if (!cvw.ContainsKey(response.Result.InstrumentName))
+                if (!_currentOrderBooks.ContainsKey(response.Result.InstrumentName))
                 {
                     depthBook = new OrderBook();
-                    cvw.TryAdd(response.Result.InstrumentName, depthBook);
+                    _currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
                 }
                 else
-                    depthBook = cvw[response.Result.InstrumentName];
+                    depthBook = _currentOrderBooks[response.Result.InstrumentName];
 
                 foreach (var item in response.Result.Data.SelectMany(x => x.Asks))
                 {
@@ -378,26 +378,26 @@ namespace Quasania.Core.DataProviders.Cryptocom
             {
                 var depthDataCallbackList = new List<Action<string, OrderBookResult, int?>>();
 
-                var depthBook = cvw[response.Result.InstrumentName];
+                var depthBook = _currentOrderBooks[response.Result.InstrumentName];
 
-                if (cvv.Contains(response.Result.InstrumentName))
+                if (_futuresPairs.Contains(response.Result.InstrumentName))
                 {
-                    cvw = ams;
+                    _currentOrderBooks = futuresOrderBooks;
                     depthDataCallbackList = _depthFuturesCallbacks[response.Result.InstrumentName];
                 }
-                if (cvu.Contains(response.Result.InstrumentName))
+                if (_spotPairs.Contains(response.Result.InstrumentName))
                 {
-                    cvw = amt;
+                    _currentOrderBooks = spotOrderbooks;
                     depthDataCallbackList = _depthSpotCallbacks[response.Result.InstrumentName];
                 }
 
-                if (!cvw.ContainsKey(response.Result.InstrumentName))
+                if (!_currentOrderBooks.ContainsKey(response.Result.InstrumentName))
                 {
                     depthBook = new OrderBook();
-                    cvw.TryAdd(response.Result.InstrumentName, depthBook);
+                    _currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
                 }
                 else
-                    depthBook = cvw[response.Result.InstrumentName];
+                    depthBook = _currentOrderBooks[response.Result.InstrumentName];
 
                 foreach (var item in response.Result.Data.SelectMany(x => x.Update.Asks ?? new List<List<string>>()))
                 {

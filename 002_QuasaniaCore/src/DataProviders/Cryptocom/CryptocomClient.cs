@@ -59,16 +59,11 @@ public partial class CryptocomClient : CommonClient
     // The exchange's own processor: the pieces call its request helpers besides IAPIProcessor.
     private new APIProcessor _apiProcessor;
 
-    // The market-data and private sockets of the pieces (one client; baq is the private
-    // socket's id) and the order books of the depth streams: ams futures, amt spot, cvw the one
-    // a message is applied to; cvv and cvu are the futures and spot symbols.
-    private DisposableCryptocomWebSocketClient cvt;
-    private Guid baq;
-    private ConcurrentDictionary<string, OrderBook> cvw;
-    private ConcurrentDictionary<string, OrderBook> ams => futuresOrderBooks;
-    private ConcurrentDictionary<string, OrderBook> amt => spotOrderbooks;
-    private List<string> cvv => _futuresPairs;
-    private List<string> cvu => _spotPairs;
+    // The market-data and private sockets (one client), the private socket's id, and the order
+    // books a depth message is applied to.
+    private DisposableCryptocomWebSocketClient _webSocketClient;
+    private Guid _userDataSocketId;
+    private ConcurrentDictionary<string, OrderBook> _currentOrderBooks;
     private List<string> _spotPairs = new List<string>();
     private List<string> _futuresPairs = new List<string>();
 
@@ -286,13 +281,13 @@ public partial class CryptocomClient : CommonClient
         {
             subscriptions = _depthFuturesSubscriptions;
             callbacks = _depthFuturesCallbacks;
-            orderBooks = ams;
+            orderBooks = futuresOrderBooks;
         }
         else
         {
             subscriptions = _depthSpotSubscriptions;
             callbacks = _depthSpotCallbacks;
-            orderBooks = amt;
+            orderBooks = spotOrderbooks;
         }
 
         if (callbacks.ContainsKey(depthDataRequest.Symbol) && callbacks.TryGetValue(depthDataRequest.Symbol, out var symbolCallbacks))
@@ -312,7 +307,7 @@ public partial class CryptocomClient : CommonClient
             if (subscriptions.ContainsKey(depthDataRequest.Symbol))
             {
                 subscriptions.TryRemove(depthDataRequest.Symbol, out var subscriptionId);
-                cvt.CloseWebSocketInstance(subscriptionId, false);
+                _webSocketClient.CloseWebSocketInstance(subscriptionId, false);
             }
 
             if (orderBooks.ContainsKey(depthDataRequest.Symbol))
