@@ -185,14 +185,14 @@ namespace Quasania.Core.DataProviders.GateIo
                             {
                                 double price = 0;
                                 double stoppPrice = order.StopPrice;
-                                // For market buys the reported amount is divided by dlv before it
+                                // For market buys the reported amount is divided by _lastSpotPrice before it
                                 // is stored as quantity; sells and all other order types keep the
                                 // amount as sent.
                                 if (order.OrderType == OrderType.Market)
                                 {
                                     if (order.OrderAction == OrderAction.Buy)
                                     {
-                                        order.Quantity = item.Amount / dlv;
+                                        order.Quantity = item.Amount / _lastSpotPrice;
                                     }
                                     else
                                     {
@@ -763,11 +763,11 @@ namespace Quasania.Core.DataProviders.GateIo
         private void ResubscribeSpotOrderBook(string a, int b)
         {
             var rr = _depthSpotSubscriptions[a];
-            dqf.UnSubscribe(rr, GateIoChannels.spot_order_book_update, new List<string> { a, b.ToString(), "1000ms" });
+            _disposableWebSocketClient.UnSubscribe(rr, GateIoChannels.spot_order_book_update, new List<string> { a, b.ToString(), "1000ms" });
             // The short pause puts a gap between the unsubscribe and the new subscribe on the same
             // connection.
             System.Threading.Thread.Sleep(50);
-            dqf.Subscribe(rr, GateIoChannels.spot_order_book_update, new List<string> { a, "20ms" }, false, false);
+            _disposableWebSocketClient.Subscribe(rr, GateIoChannels.spot_order_book_update, new List<string> { a, "20ms" }, false, false);
         }
         #endregion
         private async Task LoadMarginAccountsAsync()

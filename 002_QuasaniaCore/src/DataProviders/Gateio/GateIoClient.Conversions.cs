@@ -325,10 +325,10 @@ namespace Quasania.Core.DataProviders.GateIo
         }
 
         /// <summary>
-        /// True when the update's first id is more than one past dqg.Id. With dqg.Id = 100, a first
+        /// True when the update's first id is more than one past _orderBook.Id. With _orderBook.Id = 100, a first
         /// id of 101 gives false and 102 gives true.
         /// </summary>
         private bool IsOrderBookFirstUpdate(SpotOrderBookUpdateResponse updateResponse) =>
-            updateResponse.FirstUpdateOrderBookId > dqg.Id + 1;
+            updateResponse.FirstUpdateOrderBookId > _orderBook.Id + 1;
     }
 }

@@ -334,12 +334,12 @@ public partial class GateIoClient : CommonClient
                 .DateTime
                 .ToLocalTime(), result4, result2, result3, result,
                 result5, true, false, true));
-        // dlv keeps the previous value only when no candle was built; here one candle is always
+        // _lastSpotPrice keeps the previous value only when no candle was built; here one candle is always
         // added, so it takes the close price.
-        dlv = (
+        _lastSpotPrice = (
             candles.LastOrDefault() != null)
             ? candles.Last().C
-            : dlv;
+            : _lastSpotPrice;
         // The latest trade price per symbol is stored for later lookup, overwriting any earlier
         // value.
         _spotLastPrices.AddOrUpdate(symbol, result,
@@ -347,7 +347,7 @@ public partial class GateIoClient : CommonClient
 
         // Callbacks are posted to the UI dispatcher because chart subscribers run on the WPF
         // thread; BeginInvoke does not wait for them.
-        lock (hmf)
+        lock (_liveCandleLock)
         {
             foreach (var item in callbacks)
             {
@@ -420,7 +420,7 @@ public partial class GateIoClient : CommonClient
                 (string k, double v) => num);
         }
 
-        lock (hmf)
+        lock (_liveCandleLock)
         {
             foreach (var item in callbacks)
             {
@@ -544,7 +544,7 @@ public partial class GateIoClient : CommonClient
     {
         // Incremental updates are only queued here; they are applied elsewhere against the
         // snapshot.
-        dqk.Enqueue(response.Result);
+        _messageQueue.Enqueue(response.Result);
     }
 
     private void HandleDepthSpotLegacySnapshot(
@@ -656,7 +656,7 @@ public partial class GateIoClient : CommonClient
             // Short pause before subscribing; it blocks the calling thread for 50 ms.
             Thread.Sleep(50);
             // Parameters are the pair, depth 30 and a 100ms push interval.
-            dqf.Subscribe(guid,
+            _disposableWebSocketClient.Subscribe(guid,
                 GateIoChannels.spot_order_book_update,
                 new List<string>
                 {

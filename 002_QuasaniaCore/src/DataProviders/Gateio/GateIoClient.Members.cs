@@ -61,10 +61,10 @@ namespace Quasania.Core.DataProviders.GateIo
         private GateIoRestClientManager _restClientManagerValue;
 
         /// <summary>The last spot trade price.</summary>
-        private double dlv;
+        private double _lastSpotPrice;
 
         /// <summary>Serialises the live candle callbacks.</summary>
-        private readonly object hmf = new object();
+        private readonly object _liveCandleLock = new object();
 
         /// <summary>The spot depth books by symbol.</summary>
         private readonly ConcurrentDictionary<string, OrderBook> amt = new ConcurrentDictionary<string, OrderBook>();
@@ -83,8 +83,6 @@ namespace Quasania.Core.DataProviders.GateIo
         #region The same fields under the names the pieces give them
 
         private GateIoRestClientManager _restClientManager => _restClientManagerValue ??= CreateRestClientManager();
-
-        private DisposableGateIoWebSocketClient dqf => _disposableWebSocketClient;
 
         private DisposableGateIoWebSocketClient _depthSocket
         {
@@ -110,15 +108,11 @@ namespace Quasania.Core.DataProviders.GateIo
 
         private ConcurrentDictionary<string, OrderBook> DepthFutureSnapshots => ams;
 
-        private ConcurrentQueue<SpotOrderBookUpdateResponse> dqk => _messageQueue;
-
         private ConcurrentQueue<SpotOrderBookUpdateResponse> _depthUpdateQueue => _messageQueue;
 
         private List<SpotOrderBookUpdateResponse> _depthUpdates => _last10Bids;
 
         private System.Threading.SemaphoreSlim _depthSemaphore => _spotReplayLock;
-
-        private BaseSpotOrderBookResponse dqg => _orderBook;
 
         private BaseSpotOrderBookResponse _depthSnapshot
         {
