@@ -65,7 +65,7 @@ public partial class BitGetClient : CommonClient
         candles.Add(new Candle(new DateTimeOffset(response.Data[0].TimeStamp).LocalDateTime, response.Data[0].Price, response.Data[0].Price, response.Data[0].Price, response.Data[0].Price, response.Data[0].Size, true, false, true));
         // Holds the close of the newest candle; the list always has one item here, so it is always
         // updated.
-        dlv = candles.LastOrDefault() != null ? candles.Last().C : dlv;
+        _lastCandleClose = candles.LastOrDefault() != null ? candles.Last().C : _lastCandleClose;
         // Market type is compared case-insensitively; anything not matching the future constant
         // updates the spot price map.
         if (instrument.Type.ToUpper() == Constants.FUTURE.ToUpper())

@@ -24,11 +24,11 @@ public partial class BitGetClient : CommonClient
             // The depth socket client is created lazily by the first depth subscription and reused
             // by later ones. UnSubscribeFromDepth relies on it existing once a subscription is
             // recorded.
-            efa ??= new(this, _secretKey, _apiKey, aml);
+            _marketDataClient ??= new(this, _secretKey, _apiKey, _passphrase);
 
             // Each callback is recorded once with its request. A callback already present keeps
             // its first request.
-            amr.TryAdd(callback, request);
+            _lastInstrumentOrderBookSubscriptions.TryAdd(callback, request);
 
             ConcurrentDictionary<string, Guid> depthSubscriptions;
             ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>> depthCallbacks;
@@ -38,13 +38,13 @@ public partial class BitGetClient : CommonClient
             {
                 depthSubscriptions = _depthFuturesSubscriptions;
                 depthCallbacks = _depthFuturesCallbacks;
-                orderBooks = ams;
+                orderBooks = _futureDepthOrderBooks;
             }
             else
             {
                 depthSubscriptions = _depthSpotSubscriptions;
                 depthCallbacks = _depthSpotCallbacks;
-                orderBooks = amt;
+                orderBooks = _spotDepthOrderBooks;
             }
 
             Interlocked.CompareExchange(ref _depthLock, new object(), null);
@@ -62,7 +62,7 @@ public partial class BitGetClient : CommonClient
 
                 // The returned id is needed later to close this exact socket on the last
                 // unsubscribe.
-                Guid guid = efa.ConnectToDepthWebSocket(amu,
+                Guid guid = _marketDataClient.ConnectToDepthWebSocket(_UserDataMessagesHandler,
                     depthRequest.MarketType == MarketType.Spot ? PortType.SpotDepth : PortType.FuturesDepth,
                     depthRequest.Symbol,
                     IsTestMode,
@@ -116,13 +116,13 @@ public partial class BitGetClient : CommonClient
             {
                 depthSubscriptions = _depthFuturesSubscriptions;
                 depthCallbacks = _depthFuturesCallbacks;
-                orderBooks = ams;
+                orderBooks = _futureDepthOrderBooks;
             }
             else
             {
                 depthSubscriptions = _depthSpotSubscriptions;
                 depthCallbacks = _depthSpotCallbacks;
-                orderBooks = amt;
+                orderBooks = _spotDepthOrderBooks;
             }
 
             // An unknown symbol or market type is a no-op.
@@ -136,7 +136,7 @@ public partial class BitGetClient : CommonClient
                 return;
             }
             
-            amr.TryRemove(callback, out _);
+            _lastInstrumentOrderBookSubscriptions.TryRemove(callback, out _);
             
             // With other listeners still on the symbol, only this callback is dropped and the
             // socket stays open. The socket, cached book and callback list are torn down only when
@@ -153,7 +153,7 @@ public partial class BitGetClient : CommonClient
                 depthSubscriptions.TryRemove(depthRequest.Symbol, out var subscription);
                 // This closes the shared socket for the symbol. It runs only once no other
                 // callback remains.
-                efa!.CloseWebSocketInstance(subscription, false);
+                _marketDataClient!.CloseWebSocketInstance(subscription, false);
             }
 
             if (orderBooks.ContainsKey(depthRequest.Symbol))

@@ -45,17 +45,17 @@ namespace Quasania.Core.DataProviders.BitGet
         /// <summary>
         /// The API passphrase; Configure sets it from a BitGet configuration.
         /// </summary>
-        private string aml;
+        private string _passphrase;
 
         /// <summary>
         /// The public trade and depth sockets.
         /// </summary>
-        private DisposableBitGetWebSocketClient efa;
+        private DisposableBitGetWebSocketClient _marketDataClient;
 
         /// <summary>
         /// The close of the newest live candle.
         /// </summary>
-        private double dlv;
+        private double _lastCandleClose;
 
         private readonly object _candleLock = new object();
 
@@ -63,22 +63,6 @@ namespace Quasania.Core.DataProviders.BitGet
         /// The id of the user data socket that RefetchBitgetOrders opens.
         /// </summary>
         private Guid _userDataWsResult;
-
-        /// <summary>
-        /// Spot and futures order books by symbol.
-        /// </summary>
-        private ConcurrentDictionary<string, OrderBook> amt => _spotDepthOrderBooks;
-        private ConcurrentDictionary<string, OrderBook> ams => _futureDepthOrderBooks;
-
-        /// <summary>
-        /// Each depth callback with the request it subscribed.
-        /// </summary>
-        private ConcurrentDictionary<Action<string, OrderBookResult, int?>, IRequest> amr => _lastInstrumentOrderBookSubscriptions;
-
-        /// <summary>
-        /// The handlers of the messages of every socket.
-        /// </summary>
-        private UserDataWebSocketMessages amu => _UserDataMessagesHandler;
 
         private static string DecimalSeparator => CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 

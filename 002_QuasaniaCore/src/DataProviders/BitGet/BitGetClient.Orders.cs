@@ -109,7 +109,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 // keys it was first built with.
                 if (_UserDataClient == null)
                 {
-                    _UserDataClient = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, aml);
+                    _UserDataClient = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, _passphrase);
                 }
                 // Without an API key there is nothing to sign, so the stream is not opened. The
                 // method still reports success.

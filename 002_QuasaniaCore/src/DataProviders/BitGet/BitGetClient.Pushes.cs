@@ -293,7 +293,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 var responses = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook orderBook;
-                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? amt: ams;
+                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? _spotDepthOrderBooks: _futureDepthOrderBooks;
                 responses = responseItem.Arguments.InstType == BitGetProductType.SPOT? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
                 // The first message for an instrument creates its book. Later messages update the
                 // same cached instance.
@@ -383,7 +383,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 var responses = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook orderBook;
-                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? amt: ams;
+                var depthCache = responseItem.Arguments.InstType == BitGetProductType.SPOT? _spotDepthOrderBooks: _futureDepthOrderBooks;
                 responses = responseItem.Arguments.InstType == BitGetProductType.SPOT? _depthSpotCallbacks[responseItem.Arguments.InstrumentId]: _depthFuturesCallbacks[responseItem.Arguments.InstrumentId];
                 if (!depthCache.ContainsKey(responseItem.Arguments.InstrumentId))
                 {
@@ -472,13 +472,13 @@ namespace Quasania.Core.DataProviders.BitGet
             ConnectionId = clientConfiguration.ConnectionId;
 
             // The passphrase only comes from a BitGet configuration. For other configuration
-            // types, aml keeps whatever value it had before.
+            // types, _passphrase keeps whatever value it had before.
             if (clientConfiguration is BitGetClientConfiguration bitGetClientConfiguration)
             {
-                aml = bitGetClientConfiguration.Passphrase;
+                _passphrase = bitGetClientConfiguration.Passphrase;
             }
 
-            _apiProcessor = new BitGetApiProcessor(_apiKey, _secretKey, new APICacheManager(), aml);
+            _apiProcessor = new BitGetApiProcessor(_apiKey, _secretKey, new APICacheManager(), _passphrase);
             _apiProcessor.SetCacheTime(clientConfiguration.CacheTime);
             _apiProcessor.RequestClient = new RequestClient();
         }
@@ -512,7 +512,7 @@ namespace Quasania.Core.DataProviders.BitGet
             var marketType = (BitGetMarketType)GetProviderMarketType(instrument.Type.ToUpper());
             // Spot instruments use the spot endpoint. Every other market type uses the USDT
             // futures endpoint.
-            return efa.ConnectToTradesWebSocket(
+            return _marketDataClient.ConnectToTradesWebSocket(
                 new WebSocketMessageHandler<BitGetResponse<TradeResponseItem>>((response) =>
                 {
                     ProcessTradeResponse(response, liveCallbackList, instrument);
@@ -538,15 +538,15 @@ namespace Quasania.Core.DataProviders.BitGet
         {
             // The socket client is created once and then reused, so keys set by a later Configure
             // do not reach an existing instance.
-            if (this.efa == null)
+            if (this._marketDataClient == null)
             {
-                efa = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, aml);
+                _marketDataClient = new DisposableBitGetWebSocketClient(this, _secretKey, _apiKey, _passphrase);
             }
         }
 
         protected override void CloseWebSocketInstance(Guid guid)
         {
-            efa.CloseWebSocketInstance(guid);
+            _marketDataClient.CloseWebSocketInstance(guid);
         }
 
         public async override Task ChangeOrder(IRequest request)

@@ -21,7 +21,7 @@ using Quasania.Core.ViewModels.DataSeries;
 namespace Quasania.Core.DataProviders.BitGet
 {
     // The sub-account names below come from the terminal's AccountType.
-    using Extensions = Quasania.Core.Enums;
+    using CoreEnums = Quasania.Core.Enums;
 
     public partial class BitGetClient : CommonClient
     {
@@ -62,11 +62,11 @@ namespace Quasania.Core.DataProviders.BitGet
                 Configure(configuration);
             }
             SubAccounts = new Dictionary<string, Market.SubAccount>(){
-                { Extensions.AccountType.Swap.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Swap.Description()}},
-                { Extensions.AccountType.Futures.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Futures.Description()}},
-                { Extensions.AccountType.Options.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Options.Description()}},
-                { Extensions.AccountType.Spot.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Spot.Description()}},
-                { Extensions.AccountType.Cross.Description(), new Market.SubAccount(){Name = Extensions.AccountType.Cross.Description()}}
+                { CoreEnums.AccountType.Swap.Description(), new Market.SubAccount(){Name = CoreEnums.AccountType.Swap.Description()}},
+                { CoreEnums.AccountType.Futures.Description(), new Market.SubAccount(){Name = CoreEnums.AccountType.Futures.Description()}},
+                { CoreEnums.AccountType.Options.Description(), new Market.SubAccount(){Name = CoreEnums.AccountType.Options.Description()}},
+                { CoreEnums.AccountType.Spot.Description(), new Market.SubAccount(){Name = CoreEnums.AccountType.Spot.Description()}},
+                { CoreEnums.AccountType.Cross.Description(), new Market.SubAccount(){Name = CoreEnums.AccountType.Cross.Description()}}
             };
         }
 
@@ -86,7 +86,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         Market.Asset asset;
                         // The indexer throws KeyNotFoundException if the sub-account key is
                         // absent. The per-item catch then drops that item silently.
-                        if (!SubAccounts[Extensions.AccountType.Cross.Description()].ContainsAsset(item.Coin))
+                        if (!SubAccounts[CoreEnums.AccountType.Cross.Description()].ContainsAsset(item.Coin))
                         {
                             if (item.Available == 0)
                             {
@@ -95,12 +95,12 @@ namespace Quasania.Core.DataProviders.BitGet
                             asset = new Market.Asset();
                             asset.AssetName = item.Coin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Cross.Description();
-                            SubAccounts[Extensions.AccountType.Cross.Description()].AddAsset(asset);
+                            asset.SubAccount = CoreEnums.AccountType.Cross.Description();
+                            SubAccounts[CoreEnums.AccountType.Cross.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Cross.Description()].GetAsset(item.Coin);
+                            asset = SubAccounts[CoreEnums.AccountType.Cross.Description()].GetAsset(item.Coin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
@@ -354,17 +354,17 @@ namespace Quasania.Core.DataProviders.BitGet
                     try
                     {
                         Market.Asset asset;
-                        if (!SubAccounts[Extensions.AccountType.Futures.Description()].ContainsAsset(item.MarginCoin))
+                        if (!SubAccounts[CoreEnums.AccountType.Futures.Description()].ContainsAsset(item.MarginCoin))
                         {
                             asset = new Market.Asset();
                             asset.AssetName = item.MarginCoin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Futures.Description();
-                            SubAccounts[Extensions.AccountType.Futures.Description()].AddAsset(asset);
+                            asset.SubAccount = CoreEnums.AccountType.Futures.Description();
+                            SubAccounts[CoreEnums.AccountType.Futures.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Futures.Description()].GetAsset(item.MarginCoin);
+                            asset = SubAccounts[CoreEnums.AccountType.Futures.Description()].GetAsset(item.MarginCoin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
@@ -399,7 +399,7 @@ namespace Quasania.Core.DataProviders.BitGet
                     try
                     {
                         Market.Asset asset;
-                        if (!SubAccounts[Extensions.AccountType.Spot.Description()].ContainsAsset(item.Coin))
+                        if (!SubAccounts[CoreEnums.AccountType.Spot.Description()].ContainsAsset(item.Coin))
                         {
                             if (item.Available == 0)
                             {
@@ -408,12 +408,12 @@ namespace Quasania.Core.DataProviders.BitGet
                             asset = new Market.Asset();
                             asset.AssetName = item.Coin;
                             asset.Balance = item.Available;
-                            asset.SubAccount = Extensions.AccountType.Spot.Description();
-                            SubAccounts[Extensions.AccountType.Spot.Description()].AddAsset(asset);
+                            asset.SubAccount = CoreEnums.AccountType.Spot.Description();
+                            SubAccounts[CoreEnums.AccountType.Spot.Description()].AddAsset(asset);
                         }
                         else
                         {
-                            asset = SubAccounts[Extensions.AccountType.Spot.Description()].GetAsset(item.Coin);
+                            asset = SubAccounts[CoreEnums.AccountType.Spot.Description()].GetAsset(item.Coin);
                             asset.Balance = item.Available;
                         }
                         AssetChanged?.Invoke(this, new AssetChangedResponse()
