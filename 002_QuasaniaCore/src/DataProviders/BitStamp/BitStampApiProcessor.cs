@@ -22,12 +22,12 @@ namespace Quasania.Core.DataProviders.BitStamp
     {
         private readonly string apiKey;
         private readonly string secretKey;
-        const string dll = "X-Auth";
-        const string dlm = "X-Auth-Signature";
-        const string dln = "X-Auth-Nonce";
-        const string dlo = "X-Auth-Timestamp";
-        const string dlp = "X-Auth-Version";
-        const string dlq = "Content-Type";
+        const string XAuthHeader = "X-Auth";
+        const string XAuthSignatureHeader = "X-Auth-Signature";
+        const string XAuthNonceHeader = "X-Auth-Nonce";
+        const string XAuthTimestampHeader = "X-Auth-Timestamp";
+        const string XAuthVersionHeader = "X-Auth-Version";
+        const string ContentTypeHeader = "Content-Type";
         private readonly bool cachingEnabled;
         private readonly IAPICacheManager apiCacheManager;
         private TimeSpan cacheTimeSpan;
@@ -94,11 +94,11 @@ namespace Quasania.Core.DataProviders.BitStamp
                 case EndpointSecurityType.Signed:
                 {
                     var response = await RequestClient.GetRequest(endpoint.Uri, new Dictionary<string, string> {
-                        { dll, "BITSTAMP " + apiKey },
-                        { dlm, args[0].ToString() },
-                        { dln, args[1].ToString() },
-                        { dlo, args[2].ToString() },
-                        { dlp, "v2" }
+                        { XAuthHeader, "BITSTAMP " + apiKey },
+                        { XAuthSignatureHeader, args[0].ToString() },
+                        { XAuthNonceHeader, args[1].ToString() },
+                        { XAuthTimestampHeader, args[2].ToString() },
+                        { XAuthVersionHeader, "v2" }
                     }).ConfigureAwait(false);
                     item2 = await ProcessResponse<T>(response, endpoint.ToString(), Key).ConfigureAwait(false);
                     break;
@@ -140,11 +140,11 @@ namespace Quasania.Core.DataProviders.BitStamp
                 case EndpointSecurityType.Signed:
                 {
                     var response = await RequestClient.DeleteRequest(endpoint.Uri, new Dictionary<string, string> {
-                        { dll, "BITSTAMP " + apiKey },
-                        { dlm, args[0].ToString() },
-                        { dln, args[1].ToString() },
-                        { dlo, args[2].ToString() },
-                        { dlp, "v2" }
+                        { XAuthHeader, "BITSTAMP " + apiKey },
+                        { XAuthSignatureHeader, args[0].ToString() },
+                        { XAuthNonceHeader, args[1].ToString() },
+                        { XAuthTimestampHeader, args[2].ToString() },
+                        { XAuthVersionHeader, "v2" }
                     }).ConfigureAwait(false);
 
                     item2 = await ProcessResponse<T>(response, endpoint.ToString(), Key).ConfigureAwait(false);
@@ -175,23 +175,23 @@ namespace Quasania.Core.DataProviders.BitStamp
             var headers = endpoint.SecurityType is EndpointSecurityType.None or EndpointSecurityType.ApiKey
                 ? new Dictionary<string, string>()
                 : new Dictionary<string, string> {
-                { dll, "BITSTAMP " + apiKey },
-                { dlm, args[0].ToString() },
-                { dln, args[1].ToString() },
-                { dlo, args[2].ToString() },
-                { dlp, "v2" },
+                { XAuthHeader, "BITSTAMP " + apiKey },
+                { XAuthSignatureHeader, args[0].ToString() },
+                { XAuthNonceHeader, args[1].ToString() },
+                { XAuthTimestampHeader, args[2].ToString() },
+                { XAuthVersionHeader, "v2" },
             };
 
             // Any URI that contains "buy" gets a form-encoded Content-Type, whatever type the
             // content declares. The check is a plain substring match on the whole URI.
             if (endpoint.Uri.ToString().Contains("buy"))
             {
-                headers.Add(dlq, "application/x-www-form-urlencoded");
+                headers.Add(ContentTypeHeader, "application/x-www-form-urlencoded");
             } else if (content != null)
             {
                 // Copies the Content-Type from the content's own headers. Non-null content must
                 // therefore carry a ContentType here, or this throws.
-                headers.Add(dlq, content.Headers.ContentType.ToString());
+                headers.Add(ContentTypeHeader, content.Headers.ContentType.ToString());
 
             }
 
@@ -252,11 +252,11 @@ namespace Quasania.Core.DataProviders.BitStamp
                     // Signed PUT follows the same rule: args[0..2] must hold the signature, nonce
                     // and timestamp.
                     var response = await RequestClient.PutRequest(endpoint.Uri, content, new Dictionary<string, string> {
-                        { dll, "BITSTAMP " + apiKey },
-                        { dlm, args[0].ToString() },
-                        { dln, args[1].ToString() },
-                        { dlo, args[2].ToString() },
-                        { dlp, "v2" }
+                        { XAuthHeader, "BITSTAMP " + apiKey },
+                        { XAuthSignatureHeader, args[0].ToString() },
+                        { XAuthNonceHeader, args[1].ToString() },
+                        { XAuthTimestampHeader, args[2].ToString() },
+                        { XAuthVersionHeader, "v2" }
                     }).ConfigureAwait(false);
 
                     item2 = await ProcessResponse<T>(response, endpoint.ToString(), Key).ConfigureAwait(false);
@@ -301,11 +301,11 @@ namespace Quasania.Core.DataProviders.BitStamp
                     // Signed PATCH follows the same rule: args[0..2] must hold the signature,
                     // nonce and timestamp.
                     var response = await RequestClient.PatchRequest(endpoint.Uri, new Dictionary<string, string> {
-                        { dll, "BITSTAMP " + apiKey },
-                        { dlm, args[0].ToString() },
-                        { dln, args[1].ToString() },
-                        { dlo, args[2].ToString() },
-                        { dlp, "v2" }
+                        { XAuthHeader, "BITSTAMP " + apiKey },
+                        { XAuthSignatureHeader, args[0].ToString() },
+                        { XAuthNonceHeader, args[1].ToString() },
+                        { XAuthTimestampHeader, args[2].ToString() },
+                        { XAuthVersionHeader, "v2" }
                     }, content).ConfigureAwait(false);
 
                     item2 = await ProcessResponse<T>(response, endpoint.ToString(), Key).ConfigureAwait(false);
