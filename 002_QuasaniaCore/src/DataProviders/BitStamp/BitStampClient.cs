@@ -184,7 +184,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                     if (order != null)
                     {
                         var dummy1 = 0.0;
-                        var dummy2 = 0.0;
+                        var dummy2 = order.StopPrice;
 
                         // Every branch assigns the same Amount, so type and side do not change the
                         // result.
