@@ -183,8 +183,8 @@ namespace Quasania.Core.DataProviders.BitStamp
 
                     if (order != null)
                     {
-                        var dummy1 = 0.0;
-                        var dummy2 = order.StopPrice;
+                        var fillPrice = 0.0;
+                        var stopPrice = order.StopPrice;
 
                         // Every branch assigns the same Amount, so type and side do not change the
                         // result.
@@ -221,7 +221,7 @@ namespace Quasania.Core.DataProviders.BitStamp
                         if (order.OrderState == OrderState.Filled)
                         {
                             order.OrderFillDate = DateTime.Parse(orderMessage.DateTime);
-                            order.FillPrice = dummy1;
+                            order.FillPrice = fillPrice;
                         }
                         else
                         {
@@ -239,7 +239,7 @@ namespace Quasania.Core.DataProviders.BitStamp
 
                             if (order.OrderType == OrderType.Stop)
                             {
-                                order.StopPrice = dummy2;
+                                order.StopPrice = stopPrice;
                             }
                         }
 
