@@ -133,9 +133,6 @@ namespace Xceed.Wpf.Toolkit
             // Child may be set before the template is applied, and OnContentChanged skips that
             // case because the holder is still null, so the current Child is copied in here.
             this.m_ContentHolder.Content = this.Child;
-            {
-                object gee = this.m_ContentHolder.Content;
-            }
             // The reflection is resized only when the content holder changes size, not when Child
             // changes, so a new child of the same size keeps the old reflection size.
             this.m_ContentHolder.SizeChanged += new SizeChangedEventHandler( m_ContentHolder_SizeChanged );

@@ -132,23 +132,23 @@ namespace Quasania.Core.DataProviders.DxFeed
         }
         else if (type == typeof(HistoricalDataResponse))
         {
-          Candle[] des = CsvDataReader<Candle, CandleMapHeader>.Read(tmpCsv, true, ",");
+          Candle[] candles = CsvDataReader<Candle, CandleMapHeader>.Read(tmpCsv, true, ",");
 
           // A single row whose volume and all four prices are empty counts as "no data", so the
           // caller gets an empty candle list instead of one blank candle.
-          if (des.Length == 1)
+          if (candles.Length == 1)
           {
-            if (!des[0].Volume.HasValue)
+            if (!candles[0].Volume.HasValue)
             {
-              if (!des[0].Open.HasValue)
+              if (!candles[0].Open.HasValue)
               {
-                if (!des[0].High.HasValue)
+                if (!candles[0].High.HasValue)
                 {
-                  if (!des[0].Low.HasValue)
+                  if (!candles[0].Low.HasValue)
                   {
-                    if (!des[0].Close.HasValue)
+                    if (!candles[0].Close.HasValue)
                     {
-                      des = new Candle[] { };
+                      candles = new Candle[] { };
                     }
                   }
                 }
@@ -160,7 +160,7 @@ namespace Quasania.Core.DataProviders.DxFeed
           {
             Candles = new()
           };
-          resp.Candles.AddRange(des);
+          resp.Candles.AddRange(candles);
           result = resp as T;
         }
         

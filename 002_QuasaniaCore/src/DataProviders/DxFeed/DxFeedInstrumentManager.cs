@@ -106,7 +106,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                     findRequest.Symbol = $"{Instrument}";
                 }
 
-                var instruments = (await provider.FindInstruments(findRequest)).ToList().ConvertAll(cvts => (Models.DxFeedInstrument)cvts);
+                var instruments = (await provider.FindInstruments(findRequest)).ToList().ConvertAll(instrument => (Models.DxFeedInstrument)instrument);
 
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
@@ -126,7 +126,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                 {
                     var productRequest = new FindInstrumentsRequest() {Type = "FUTURE"};
                     var products = (await provider.FindInstruments(productRequest)).ToList()
-                        .ConvertAll(cvts => (Models.DxFeedInstrument) cvts);
+                        .ConvertAll(instrument => (Models.DxFeedInstrument) instrument);
                     // Several instruments can share a product; the first one's multiplier wins for
                     // the whole group. ToDictionary throws if a product key is null, so a null
                     // Product on any returned future fails the whole search.
@@ -205,7 +205,7 @@ namespace Quasania.Core.DataProviders.DxFeed
                     };
 
                     var instruments = (await provider.FindInstruments(request)).ToList()
-                        .ConvertAll(cvts => (Models.DxFeedInstrument)cvts)
+                        .ConvertAll(instrument => (Models.DxFeedInstrument)instrument)
                         .ToList();
 
                     Instruments.Clear();

@@ -52,7 +52,7 @@ namespace Quasania.Core.DataProviders.Gate
         {
             // Each call builds a new list, so callers may modify it without affecting later calls;
             // Value is minutes for TimeFrame and a count or size for the other types.
-            var dtf = new List<DataSeriesValue>()
+            return new List<DataSeriesValue>()
             {
                 new DataSeriesValue() { Value = 1, Type = DataSeriesType.TimeFrame, Name = "PeriodMinute1" },
                 new DataSeriesValue() { Value = 5, Type = DataSeriesType.TimeFrame, Name = "PeriodMinute5" },
@@ -65,8 +65,6 @@ namespace Quasania.Core.DataProviders.Gate
                 new DataSeriesValue() { Value = 1, Type = DataSeriesType.Renko, Name = "Renko 1" },
                 new DataSeriesValue() { Value = 1000, Type = DataSeriesType.VolumeBar, Name = "Volume 1000" },
             };
-
-            return dtf;
         }
 
         public override async Task<bool> Connect()

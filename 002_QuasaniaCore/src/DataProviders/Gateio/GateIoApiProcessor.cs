@@ -359,8 +359,7 @@ public class GateIoApiProcessor : IAPIProcessor
 
     private GateIoException CreateException(HttpStatusCode code, GateIoError baseResponse, string requestData)
     {
-        var rex = new GateIoException(requestData, new GateIoError() { });
-        return rex;
+        return new GateIoException(requestData, new GateIoError() { });
     }
 
     /// <summary>
