@@ -668,7 +668,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 {
                     MarketType = BitGetMarketType.Spot,
                     Symbol = dataSeriesParams.Instrument.Symbol,
-                    Limit = 50
+                    Limit = AppConstants.OrderBookLevels
                 };
             }
             // Here the product type is sent in lower case, while the candle request uses upper
@@ -678,7 +678,7 @@ namespace Quasania.Core.DataProviders.BitGet
                 MarketType = BitGetMarketType.Futures,
                 Symbol = dataSeriesParams.Instrument.Symbol,
                 ProductType = "usdt-futures",
-                Limit = 50
+                Limit = AppConstants.OrderBookLevels
             };
         }
     }

@@ -45,8 +45,8 @@ namespace Quasania.Core.DataProviders.BitGet
             var request = new SubmitSpotOrderRequest
             {
                 Symbol = order.Instrument.Symbol,
-                Side = (BitGetOrderSide)(order.OrderAction == OrderAction.Buy ? 0 : 1),
-                OrderType = (BitGetOrderType)(order.OrderType == OrderType.Limit ? 0 : 1),
+                Side = order.OrderAction == OrderAction.Buy ? BitGetOrderSide.buy : BitGetOrderSide.sell,
+                OrderType = order.OrderType == OrderType.Limit ? BitGetOrderType.limit : BitGetOrderType.market,
                 Force = tradingOpts != null ? GetForce(tradingOpts.TimeInForce, tradingOpts.PostOnly) : GetForce(order.TimeInForce, false),
                 Size = Convert.ToDouble(Convert.ToDecimal(CalculateSize(order))),
                 ClientOid = order.Guid,
@@ -97,12 +97,12 @@ namespace Quasania.Core.DataProviders.BitGet
                     ? order.LimitPrice
                     : (double?)null,
                 TriggerPrice = order.StopPrice,
-                Side = (BitGetOrderSide)((order.OrderAction == OrderAction.Buy)
-                    ? 0
-                    : 1),
-                OrderType = (BitGetOrderType)(order.OrderType == OrderType.StopLimit ? 0 : 1),
+                Side = order.OrderAction == OrderAction.Buy
+                    ? BitGetOrderSide.buy
+                    : BitGetOrderSide.sell,
+                OrderType = order.OrderType == OrderType.StopLimit ? BitGetOrderType.limit : BitGetOrderType.market,
                 ClientOid = order.Guid,
-                ReduceOnly = (BitGetReduceOnly)(tradingOpts?.ReduceOnly == true ? 0 : 1)
+                ReduceOnly = tradingOpts?.ReduceOnly == true ? BitGetReduceOnly.YES : BitGetReduceOnly.NO
             };
 
             if (order.QntType == QuantityType.QuoteCurrency)
@@ -168,8 +168,8 @@ namespace Quasania.Core.DataProviders.BitGet
                         ? null
                         : Convert.ToDouble(Convert.ToDecimal(GetBaseValue(order, order.Instrument.Type))),
                 Price = order.OrderType == OrderType.Limit ? order.LimitPrice : (double?)null,
-                Side = (BitGetOrderSide)(order.OrderAction == OrderAction.Buy ? 0 : 1),
-                OrderType = (BitGetOrderType)(order.OrderType == OrderType.Limit ? 0 : 1),
+                Side = order.OrderAction == OrderAction.Buy ? BitGetOrderSide.buy : BitGetOrderSide.sell,
+                OrderType = order.OrderType == OrderType.Limit ? BitGetOrderType.limit : BitGetOrderType.market,
                 ClientOid = order.Guid,                
                 Force = tradingOpts != null ? GetForce(tradingOpts.TimeInForce, tradingOpts.PostOnly) : GetForce(order.TimeInForce, false),
 

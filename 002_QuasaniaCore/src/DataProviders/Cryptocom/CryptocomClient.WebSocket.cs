@@ -84,7 +84,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 request.MarketType = CryptocomMarketType.FUTURES;
             }
             // Depth is always requested at 50 price levels.
-            request.Levels = 50;
+            request.Levels = AppConstants.OrderBookLevels;
 
             return request;
         }

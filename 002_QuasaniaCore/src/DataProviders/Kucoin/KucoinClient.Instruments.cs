@@ -126,7 +126,7 @@ public partial class KucoinClient : CommonClient
 
         var orderBook = new OrderBook
         {
-            Levels = 400
+            Levels = Global.SnapshotLimit
         };
 
         if (marketType == KucoinMarketType.FuturesPerpetual)
