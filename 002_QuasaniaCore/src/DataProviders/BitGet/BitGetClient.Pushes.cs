@@ -564,7 +564,7 @@ namespace Quasania.Core.DataProviders.BitGet
 
             // Read through the account request, as GetMargin does; the futures orders are sent in
             // crossed margin, so the crossed leverage is theirs. A failed read (a spot pair has no
-            // futures account) gives 0, as before.
+            // futures account) gives 0.
             try
             {
                 var result = await GetAccount(new AccountRequest
