@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Quasania.Core.DataProviders.Common.Converters;
@@ -25,8 +23,8 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Request
         /// <summary>
         /// 交易size(正數為做多，負數為做空)
         /// </summary>
-        [JsonProperty("size"), JsonConverter(typeof(WholeNumberConverter))]
-        public double Size { get; set; }
+        [JsonProperty("size")]
+        public long Size { get; set; }
 
         /// <summary>
         /// 顯示的數量，做多的數量(0表示不冰山)
@@ -75,22 +73,5 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Request
         /// </summary>
         [JsonProperty("stp_act", NullValueHandling = NullValueHandling.Ignore)]
         public string StpAction { get; set; }
-
-        private class WholeNumberConverter : JsonConverter
-        {
-            public override bool CanConvert(Type objectType) => objectType == typeof(double);
-
-            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
-                => Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture);
-
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-            {
-                var d = (double)value;
-                if (d == Math.Floor(d) && d > long.MinValue && d < long.MaxValue)
-                    writer.WriteValue((long)d);
-                else
-                    writer.WriteValue(d);
-            }
-        }
     }
 }

@@ -35,7 +35,7 @@ namespace Quasania.Core.DataProviders.GateIo.Models.Request
     }
 
     /// <summary>
-    /// Size is an int here, unlike the double used in CreateFutureOrderRequest. A zero size closes
+    /// Size is an int here, unlike the long used in CreateFutureOrderRequest. A zero size closes
     /// the whole position when triggered. A zero price means market price.
     /// </summary>
     public class InitialModel
