@@ -54,6 +54,8 @@ namespace Quasania.Core.CustomProperties.Editors
             if (_strategy.DataSeriesSeriesParams != null)
             {
                 model.Instrument = _strategy.DataSeriesSeriesParams.Instrument;
+                model.DataSeriesType = _strategy.DataSeriesSeriesParams.DataSeriesType;
+                model.DataSeriesValue = _strategy.DataSeriesSeriesParams.DataSeriesValue;
 
                 if (model.Instrument != null)
                 {
