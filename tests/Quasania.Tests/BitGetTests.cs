@@ -176,6 +176,25 @@ namespace Quasania.Tests
         }
 
         [Fact]
+        public void Orders_AStopLimitBuyInBaseIsSentAsItsWholeQuoteValue()
+        {
+            var (_, client) = Connect(new Exchange(_ => (HttpStatusCode.OK, "{}")));
+            var order = new Order
+            {
+                Instrument = new Instrument { Symbol = "BTCUSDT", Type = "SPOT", MinLotSize = 0.01 },
+                OrderAction = OrderAction.Buy,
+                OrderType = OrderType.StopLimit,
+                QntType = QntType.BaseCurrency,
+                Quantity = 2,
+                StopPrice = 100
+            };
+
+            var size = typeof(BitGetClient).GetMethod("CalculateSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(client, new object[] { order });
+
+            Assert.Equal(200d, size);
+        }
+
+        [Fact]
         public async Task Leverage_ChangeIsPostedForTheUsdtFuturesProduct()
         {
             var exchange = new Exchange(_ => (HttpStatusCode.OK, "{\"code\":\"00000\",\"data\":{\"symbol\":\"ETHUSDT\",\"marginCoin\":\"USDT\"}}"));
@@ -188,6 +207,15 @@ namespace Quasania.Tests
             Assert.Equal("https://api.bitget.com/api/v2/mix/account/set-leverage", request.Uri.AbsoluteUri);
             var body = JsonConvert.DeserializeObject<Dictionary<string, object>>(request.Body);
             Assert.Equal(("ETHUSDT", "USDT-FUTURES", "USDT", "10"), ((string)body["symbol"], (string)body["productType"], (string)body["marginCoin"], (string)body["leverage"]));
+        }
+
+        [Fact]
+        public async Task Margin_IsTheAvailableBalanceOfTheFuturesAccount()
+        {
+            var exchange = new Exchange(_ => (HttpStatusCode.OK, "{\"code\":\"00000\",\"data\":{\"marginCoin\":\"USDT\",\"available\":\"250.5\",\"isolatedLongLever\":\"20\"}}"));
+            var (_, client) = Connect(exchange);
+
+            Assert.Equal(250.5, await client.GetMargin(new Instrument { Symbol = "ETHUSDT", Type = "FUTURE" }));
         }
 
         [Fact]

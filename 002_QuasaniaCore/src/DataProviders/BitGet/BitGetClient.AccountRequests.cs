@@ -123,7 +123,7 @@ public partial class BitGetClient : CommonClient
             // through to the spot balance.
             if (response.Code == "00000" && response.Data != null)
             {
-                return response.Data.IsolatedLongLever;
+                return response.Data.Available;
             }
         }
         catch { }

@@ -843,7 +843,7 @@ namespace Quasania.Core.DataProviders.Common
                 var checkBase = order.Quantity * price;
 
                 double val = MathHelper.RoundToMinLotSize(checkBase, order.Instrument.MinLotSize ?? 0);
-                if (val * price > order.QuoteQuantity)
+                if (val > checkBase)
                 {
                     val -= order.Instrument.MinLotSize ?? 0;
                 }
