@@ -96,17 +96,17 @@ public class CommonTradingOptions : ITradingOptions, INotifyPropertyChanged, IEd
             {
                 _postOnly = value;
 
-                // Turning post-only on forces good-till-specified-time and enables the selector;
-                // turning it off only disables the selector and leaves the last chosen value in
-                // place.
+                // Turning post-only on forces good-till-specified-time and disables the selector;
+                // turning it off only enables the selector again and leaves the last chosen value
+                // in place.
                 if (_postOnly)
                 {
                     TimeInForce = TimeInForce.GoodTillSpecifiedTime;
-                    TimeInForceEnabled = true;
+                    TimeInForceEnabled = false;
                 }
                 else
                 {
-                    TimeInForceEnabled = false;
+                    TimeInForceEnabled = true;
                 }
                 OnPropertyChanged(n.gtx(60016));
             }
