@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -14,6 +15,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Quasania.Core.DataProviders;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.WebSockets;
 using Quasania.Core.DataProviders.Cryptocom;
 using Quasania.Core.DataProviders.Cryptocom.Enums;
@@ -129,6 +131,11 @@ namespace Quasania.Tests
             var ticker = tickers.Result.Tickers.Single();
             Assert.Equal(("BTCUSD-PERP", "30150.4", "14245.5551"), (ticker.Symbol, ticker.LatestPrice, ticker.Volume24h));
 
+            var push = JsonConvert.DeserializeObject<CryptocomWebSocketResponse>(
+                "{\"id\":-1,\"method\":\"subscribe\",\"code\":0,\"result\":{\"instrument_name\":\"BTC_USDT\",\"subscription\":\"candlestick.1D.BTC_USDT\",\"channel\":\"candlestick\",\"interval\":\"1D\","
+                + "\"data\":[{\"o\":\"26949.89\",\"h\":\"26957.64\",\"l\":\"26946.37\",\"c\":\"26955.5\",\"v\":\"0.0341\",\"t\":1700000000000}]}}");
+            Assert.Equal(("BTC_USDT", "1D", 26955.5), (push.Result.InstrumentName, push.Result.Interval, ((IHistoricalCandle)push.Result.Data.Single()).Close));
+
             var positions = JsonConvert.DeserializeObject<BaseApiResponse<BaseCollectionResponse<CryptocomPosition>>>(
                 "{\"id\":1,\"method\":\"private/get-positions\",\"code\":0,\"result\":{\"data\":[{\"instrument_name\":\"BTCUSD-PERP\",\"quantity\":\"-0.5\",\"cost\":\"15000\"}]}}");
             var position = positions.Result.Data.Single();
@@ -175,6 +182,52 @@ namespace Quasania.Tests
             var order = orders.Result.Data.Single();
             Assert.Equal((OrderStatus.Filled, CryptocomOrderSide.Buy, CryptocomOrderType.LIMIT, "QCL_1a2b3c4", "0.0100", 1613575617173L),
                 (order.Status, order.Side, order.OrderType, order.ClientOrderId, order.CumulativeQuantity, order.CreateTime));
+        }
+
+        [Fact]
+        public void Pushes_ABookUpdateBeforeItsSnapshotAndAnOpenOrdersQuantityReachTheClient()
+        {
+            var client = ClientsWithoutWpf.Create<CryptocomClient>();
+            OrderBookResult book = null;
+            typeof(CryptocomClient).GetField("_spotPairs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(client, new List<string> { "ETH_USDT" });
+            var callbacks = (ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>>)typeof(CommonClient)
+                .GetField("_depthSpotCallbacks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            callbacks["ETH_USDT"] = new List<Action<string, OrderBookResult, int?>> { (_, result, _) => book = result };
+
+            // The first book message of the instrument is an update: it starts the book.
+            Invoke(client, "UpdateIncrementBooks", JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<CryptocomBookUpdateResponse>>>(
+                "{\"id\":-1,\"method\":\"subscribe\",\"code\":0,\"result\":{\"instrument_name\":\"ETH_USDT\",\"subscription\":\"book.ETH_USDT.10\","
+                + "\"channel\":\"book.update\",\"depth\":10,\"data\":[{\"update\":{\"asks\":[[\"2000.5\",\"1.5\",\"1\"]]},\"t\":1654780033796,\"u\":2,\"pu\":1}]}}"));
+            Assert.True(book.IsIncrement);
+            Assert.Equal(new KeyValuePair<double, double>(2000.5, 1.5), book.Snapshot.Asks.Single());
+
+            // An open limit order with nothing filled yet keeps its requested quantity.
+            var order = new Order { Guid = "QCL_1a2b3c4", OrderType = OrderType.Limit };
+            ((Dictionary<string, Order>)typeof(CommonClient).GetField("_orderCollection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client)).Add(order.Guid, order);
+            client.OrderStatusChanged += (_, _) => { };
+            Invoke(client, "ProcessOpenOrdersResponse", JsonConvert.DeserializeObject<CryptocomResponse<CryptocomInstrumentResultBase<OpenOrder>>>(
+                "{\"id\":-1,\"method\":\"subscribe\",\"code\":0,\"result\":{\"instrument_name\":\"BTC_USDT\",\"subscription\":\"user.order.BTC_USDT\",\"channel\":\"user.order\","
+                + "\"data\":[{\"order_id\":\"19848525\",\"client_oid\":\"QCL_1a2b3c4\",\"order_type\":\"LIMIT\",\"side\":\"BUY\",\"quantity\":\"0.0100\","
+                + "\"limit_price\":\"50000.0\",\"cumulative_quantity\":\"\",\"status\":\"ACTIVE\",\"create_time\":1613575617173,\"update_time\":1613575617180}]}}"));
+            Assert.Equal((0.01, 50000.0, OrderState.Submitted), (order.Quantity, order.LimitPrice, order.OrderState));
+        }
+
+        [Fact]
+        public async Task OrderHistory_IsAskedUnderTheHistoryMethodAndTestModeOrdersGoToTheTestHost()
+        {
+            var client = ConfiguredClient();
+            var exchange = new RecordingHandler("{\"id\":1,\"method\":\"private/get-order-history\",\"code\":0,\"result\":{\"data\":[]}}");
+            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+
+            await (Task)typeof(CryptocomClient).GetMethod("GetOrdersHistory", BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes).Invoke(client, null);
+
+            var (uri, body) = exchange.Requests.Single();
+            Assert.Equal("https://api.crypto.com/exchange/v1/private/get-order-history", uri.AbsoluteUri);
+            Assert.Equal("private/get-order-history", (string)JObject.Parse(body)["method"]);
+
+            Assert.Equal("https://uat-api.3ona.co/exchange/v1/private/create-order", CryptocomEndpoints.CreateOrder(null, true).Uri.AbsoluteUri);
+            Assert.Equal("https://api.crypto.com/exchange/v1/private/create-order", CryptocomEndpoints.CreateOrder(null).Uri.AbsoluteUri);
         }
 
         [Fact]
@@ -229,6 +282,11 @@ namespace Quasania.Tests
             var client = (CryptocomClient)RuntimeHelpers.GetUninitializedObject(typeof(CryptocomClient));
             client.Configure(new ClientConfiguration { ApiKey = ApiKey, SecretKey = Secret });
             return client;
+        }
+
+        private static void Invoke(CryptocomClient client, string handler, object message)
+        {
+            typeof(CryptocomClient).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(client, new[] { message });
         }
 
         private static string Hmac(string text)

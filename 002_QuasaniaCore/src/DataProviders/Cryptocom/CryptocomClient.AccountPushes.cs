@@ -141,7 +141,7 @@ public partial class CryptocomClient : CommonClient
                         size = s;
                     }
 
-                    if (!string.IsNullOrEmpty(item.CumulativeQuantity) && double.TryParse(item.Quantity, NumberStyles.Float, CultureInfo.InvariantCulture, out double q))
+                    if (!string.IsNullOrEmpty(item.Quantity) && double.TryParse(item.Quantity, NumberStyles.Float, CultureInfo.InvariantCulture, out double q))
                     {
                         quantity = q;
                     }

@@ -86,7 +86,7 @@ public partial class CryptocomClient : CommonClient
         {
             var now = DateTimeOffset.UtcNow;
             var end = now.ToUnixTimeMilliseconds();
-            var req = new BaseApiRequest<OrdersHistoryRequest>(1, CryptocomEndpoints.OpenOrdersMethodName, end,
+            var req = new BaseApiRequest<OrdersHistoryRequest>(1, CryptocomEndpoints.OrdersHistoryMethodName, end,
                 _apiKey, new OrdersHistoryRequest());
             await GetOrdersHistory(req);
         }

@@ -85,10 +85,9 @@ public partial class CryptocomClient : CommonClient
                 order.Quantity = GetQuoteValue(order, order.Instrument.Type);
                 order.QuoteQuantity = order.Quantity * GetOrderPrice(order);
             }
-            // "n8" under the invariant culture gives eight decimals with comma group separators,
-            // and the dot is then turned into a comma. For example, 1234.5 becomes
-            // "1,234,50000000".
-            request2.NewQuantity = $"{order.Quantity.ToString("n8", CultureInfo.InvariantCulture).Replace('.', ',')}";
+            // "F8" under the invariant culture gives eight decimals without group separators, and
+            // the dot is then turned into a comma. For example, 1234.5 becomes "1234,50000000".
+            request2.NewQuantity = $"{order.Quantity.ToString("F8", CultureInfo.InvariantCulture).Replace('.', ',')}";
             // Tag picks the request shape (IsAdvancedOrder); an order without a Tag, as the order
             // window makes it, is a plain one. A plain order is re-keyed under a new client id
             // before the amend is sent, so the collection holds it under the new Guid while the

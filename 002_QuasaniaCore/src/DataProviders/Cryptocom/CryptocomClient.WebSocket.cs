@@ -378,7 +378,7 @@ namespace Quasania.Core.DataProviders.Cryptocom
             {
                 var depthDataCallbackList = new List<Action<string, OrderBookResult, int?>>();
 
-                var depthBook = _currentOrderBooks[response.Result.InstrumentName];
+                OrderBook depthBook = null;
 
                 if (_futuresPairs.Contains(response.Result.InstrumentName))
                 {

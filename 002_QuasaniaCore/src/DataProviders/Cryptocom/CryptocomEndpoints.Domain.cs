@@ -20,6 +20,8 @@ public partial class CryptocomEndpoints
     // root they are joined to.
     private const string MainHttpAuthApiEndpoint = "https://api.crypto.com/exchange/v1";
     private const string TestHttpApiEndpoint = "https://uat-api.3ona.co/exchange/v1/public";
+    // The test host's version root, which the test-mode order methods are joined to.
+    private const string TestHttpAuthApiEndpoint = "https://uat-api.3ona.co/exchange/v1";
 
     /// <summary>
     /// Public endpoints ignore both the request and testMode and always use the main public host,
@@ -63,7 +65,7 @@ public partial class CryptocomEndpoints
     {
         if (testMode)
         {
-            return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{CreateOrdersMethodName}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri($@"{TestHttpAuthApiEndpoint}/{CreateOrdersMethodName}"), EndpointSecurityType.None);
         }
         return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{CreateOrdersMethodName}"), EndpointSecurityType.None);
     }
@@ -72,7 +74,7 @@ public partial class CryptocomEndpoints
     {
         if (testMode)
         {
-            return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{CreateOrdersAdvancedMethodName}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri($@"{TestHttpAuthApiEndpoint}/{CreateOrdersAdvancedMethodName}"), EndpointSecurityType.None);
         }
         return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{CreateOrdersAdvancedMethodName}"), EndpointSecurityType.None);
     }
@@ -81,7 +83,7 @@ public partial class CryptocomEndpoints
     {
         if (testMode)
         {
-            return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{AmendOrdersMethodName}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri($@"{TestHttpAuthApiEndpoint}/{AmendOrdersMethodName}"), EndpointSecurityType.None);
         }
         return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{AmendOrdersMethodName}"), EndpointSecurityType.None);
     }
@@ -90,7 +92,7 @@ public partial class CryptocomEndpoints
     {
         if (testMode)
         {
-            return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{AmendOrdersAdvancedMethodName}"), EndpointSecurityType.None);
+            return new EndpointData(new Uri($@"{TestHttpAuthApiEndpoint}/{AmendOrdersAdvancedMethodName}"), EndpointSecurityType.None);
         }
         return new EndpointData(new Uri($@"{MainHttpAuthApiEndpoint}/{AmendOrdersAdvancedMethodName}"), EndpointSecurityType.None);
     }

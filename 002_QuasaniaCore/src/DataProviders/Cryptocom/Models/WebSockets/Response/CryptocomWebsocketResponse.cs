@@ -5,7 +5,7 @@ using Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response;
 namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response
 {
     /// <summary>
-    /// Top-level envelope whose result is typed as a candlestick response; other result shapes go
+    /// Top-level envelope whose result is typed as a candlestick result; other result shapes go
     /// through CryptocomResponse&lt;T&gt;.
     /// </summary>
     [DataContract]
@@ -21,6 +21,6 @@ namespace Quasania.Core.DataProviders.Cryptocom.Models.WebSockets.Response
         [JsonProperty(PropertyName = "code")]
         public int? Code { get; set; }
         [JsonProperty(PropertyName = "result")]
-        public CryptocomKlineResponse? Result { get; set; }
+        public CryptocomKlineResultModel? Result { get; set; }
     }
 }
