@@ -261,9 +261,8 @@ public partial class GateIoClient : CommonClient
               if (futureOrder.Price.HasValue)
                    order.LimitPrice = futureOrder.Price.Value; 
               
-              // Add throws if the Guid is already present, so a repeated report for the same order
-              // fails here before any event is raised.
-              _orderCollection.Add(order.Guid, order);
+              // A repeated report for the same order replaces the one stored under its Guid.
+              _orderCollection[order.Guid] = order;
 
               // Invoke is called without a null check, so at least one subscriber must be
               // attached.
@@ -315,7 +314,7 @@ public partial class GateIoClient : CommonClient
               // Both limit and stop prices are set from the initial order's price.
               order.StopPrice = futureOrder.Initial.Price;
               
-              _orderCollection.Add(order.Guid, order);
+              _orderCollection[order.Guid] = order;
 
               OrderStatusChanged.Invoke(this, new OrderStatusChangedResponse
               {
