@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -11,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Kucoin;
 using Quasania.Core.DataProviders.Kucoin.Enums;
@@ -271,6 +273,32 @@ namespace Quasania.Tests
             Assert.Equal((-3d, 62000.5m), (position.CurrentQty, position.AvgEntryPrice));
 
             Assert.Equal(5, received.Count);
+        }
+
+        [Fact]
+        public void DepthMessages_ReachEveryCallbackOfTheirSymbolAndEachSymbolsBook()
+        {
+            ClientsWithoutWpf.UseLogWithoutWpf();
+            var client = ClientsWithoutWpf.Create<KucoinClient>();
+            // The price levels and the 15 ms throttle as the client's field initializers set them.
+            client.DictAskPrices = new Dictionary<double, PriceLevel>();
+            client.DictBidPrices = new Dictionary<double, PriceLevel>();
+            typeof(KucoinClient).GetField("_minProcessInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client, TimeSpan.FromMilliseconds(15));
+            var callbacks = (ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>>)typeof(CommonClient)
+                .GetField("_depthSpotCallbacks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            var served = new List<string>();
+            callbacks["BTC-USDT"] = new List<Action<string, OrderBookResult, int?>> { (symbol, _, _) => served.Add(symbol), (symbol, _, _) => served.Add(symbol) };
+            callbacks["ETH-USDT"] = new List<Action<string, OrderBookResult, int?>> { (symbol, _, _) => served.Add(symbol) };
+            var handler = typeof(KucoinClient).GetMethod("KucoinWebSocketDepthHandler", BindingFlags.NonPublic | BindingFlags.Instance);
+            var handlers = new UserDataWebSocketMessages { DepthMessageHandler = a => handler.Invoke(client, new object[] { a }) };
+
+            foreach (var symbol in new[] { "BTC-USDT", "ETH-USDT" })
+            {
+                Handle(handlers, 1, "{\"type\":\"message\",\"topic\":\"/market/level2:" + symbol + "\",\"subject\":\"trade.l2update\",\"data\":{\"changes\":"
+                                    + "{\"asks\":[[\"18906\",\"0.00331\",\"14103845\"]],\"bids\":[]},\"sequenceEnd\":14103845,\"sequenceStart\":14103845,\"symbol\":\"" + symbol + "\"}}");
+            }
+
+            Assert.Equal(new[] { "BTC-USDT", "BTC-USDT", "ETH-USDT" }, served);
         }
 
         #region Helpers

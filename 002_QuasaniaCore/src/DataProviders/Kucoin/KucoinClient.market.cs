@@ -42,8 +42,8 @@ namespace Quasania.Core.DataProviders.Kucoin
 
         private readonly ConcurrentDictionary<string, string> _subAccountsById = new ConcurrentDictionary<string, string>();
 
-        // Performance optimization - time-based throttling
-        private DateTime _lastProcessTime = DateTime.MinValue;
+        // Performance optimization - time-based throttling, one last send time per symbol
+        private readonly Dictionary<string, DateTime> _lastProcessTime = new Dictionary<string, DateTime>();
         private readonly TimeSpan _minProcessInterval = TimeSpan.FromMilliseconds(15);
 
         /// <summary>
@@ -138,16 +138,15 @@ namespace Quasania.Core.DataProviders.Kucoin
             {
                 var callbacks = response.Category == KucoinMarketType.Future ? _depthFuturesCallbacks[response.Symbol] : _depthSpotCallbacks[response.Symbol];
 
+                // The 15 ms throttle keeps one timestamp per symbol, read once per message, so a
+                // message that passes it reaches every callback of its symbol.
+                var currentTime = DateTime.UtcNow;
+                var lastProcessTime = _lastProcessTime.GetValueOrDefault(response.Symbol, DateTime.MinValue);
                 foreach (var callback in callbacks)
                 {
-                    // The 15 ms throttle uses one timestamp shared by every symbol, market and
-                    // callback. If a spot and a futures message arrive 10 ms apart, the second
-                    // sends nothing. Within one message, usually only the first callback passes,
-                    // because the timestamp is reset before the next callback is checked.
-                    var currentTime = DateTime.UtcNow;
-                    if (currentTime - _lastProcessTime > _minProcessInterval)
+                    if (currentTime - lastProcessTime > _minProcessInterval)
                     {
-                        _lastProcessTime = currentTime;
+                        _lastProcessTime[response.Symbol] = currentTime;
 
                         //  CLONE THE ORDER BOOK BEFORE SENDING TO UI
                         var orderBookToSend = CloneOrderBook(response.Category == KucoinMarketType.Future ? _futuresOrderBooks[response.Symbol] : _spotOrderBooks[response.Symbol]);
