@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -189,7 +190,7 @@ namespace Quasania.Tests
                 StopPrice = 100
             };
 
-            var size = typeof(BitGetClient).GetMethod("CalculateSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(client, new object[] { order });
+            var size = typeof(BitGetClient).GetMethod("CalculateSize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { order });
 
             Assert.Equal(200d, size);
         }

@@ -141,7 +141,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                 // The 15 ms throttle keeps one timestamp per symbol, read once per message, so a
                 // message that passes it reaches every callback of its symbol.
                 var currentTime = DateTime.UtcNow;
-                var lastProcessTime = _lastProcessTime.GetValueOrDefault(response.Symbol, DateTime.MinValue);
+                var lastProcessTime = _lastProcessTime.GetValueOrDefault(response.Symbol);
                 foreach (var callback in callbacks)
                 {
                     if (currentTime - lastProcessTime > _minProcessInterval)
