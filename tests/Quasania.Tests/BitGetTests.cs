@@ -18,6 +18,7 @@ using Quasania.Core.DataProviders.BitGet.Models;
 using Quasania.Core.DataProviders.BitGet.WebSockets.Response;
 using Quasania.Core.DataProviders.Common;
 using Quasania.Core.DataProviders.Common.Request;
+using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Interfaces;
 using Quasania.Core.Enums;
 using Quasania.Core.Interfaces;
@@ -271,6 +272,34 @@ namespace Quasania.Tests
                 "/api/v2/spot/public/symbols", "/api/v2/mix/market/contracts",
                 "/api/v2/spot/account/assets", "/api/v2/mix/account/accounts", "/api/v2/margin/crossed/account/assets"
             }, paths);
+        }
+
+        /// <summary>
+        /// The spot orders read at connect: a market order is a stop market order only when a
+        /// price trigger placed it, as its client id marks.
+        /// </summary>
+        [Fact]
+        public async Task OrdersReadAtConnect_ASpotMarketOrderIsAStopOnlyWhenATriggerPlacedIt()
+        {
+            ClientsWithoutWpf.UseLogWithoutWpf();
+            using var database = new SettingsDatabaseWithConnection(new Instrument { Symbol = "BTCUSDT", Type = "SPOT" });
+            static string Market(string clientOid) => "{\"symbol\":\"BTCUSDT\",\"clientOid\":\"" + clientOid + "\",\"orderType\":\"market\",\"side\":\"buy\"," +
+                                                       "\"status\":\"live\",\"priceAvg\":\"42000\",\"size\":\"1\",\"basePrice\":\"42000\",\"cTime\":\"1700000000000\"}";
+            var exchange = new Exchange(request => (HttpStatusCode.OK, request.Uri.AbsolutePath switch
+            {
+                "/api/v2/spot/trade/open-orders" => "{\"code\":\"00000\",\"data\":[" + Market("QCL_manual") + "," + Market("QCL_isolated_priceTriggerOrder") + "]}",
+                "/api/v2/spot/trade/current-plan-order" => "{\"code\":\"00000\",\"data\":{\"orderList\":[]}}",
+                "/api/v2/mix/order/orders-pending" or "/api/v2/mix/order/orders-plan-pending" => "{\"code\":\"00000\",\"data\":{}}",
+                _ => "{\"code\":\"00000\",\"data\":[]}"
+            }));
+            var (_, client) = Connect(exchange);
+            client.ConnectionId = database.ConnectionId;
+            var orders = new List<Order>();
+            client.OrderStatusChanged = (_, e) => orders.Add(((OrderStatusChangedResponse)e).Order);
+
+            await client.TransactionsGetAsync(new List<string>());
+
+            Assert.Equal(new[] { OrderType.Market, OrderType.StopMarket }, orders.Select(a => a.OrderType));
         }
 
         /// <summary>

@@ -140,12 +140,15 @@ public partial class BitGetClient : CommonClient
             
             // With other listeners still on the symbol, only this callback is dropped and the
             // socket stays open. The socket, cached book and callback list are torn down only when
-            // this was the last one.
-            if (callbacks.Count > 1)
+            // this was the last one. The list is changed under _depthLock, as the pushes read it.
+            lock (_depthLock)
             {
-                callbacks.Remove(callback);
+                if (callbacks.Count > 1)
+                {
+                    callbacks.Remove(callback);
 
-                return;
+                    return;
+                }
             }
 
             if (depthSubscriptions.ContainsKey(depthRequest.Symbol))
@@ -165,7 +168,10 @@ public partial class BitGetClient : CommonClient
 
             if (depthCallbacks.TryRemove(depthRequest.Symbol, out List<Action<string, OrderBookResult, int?>>? actions))
             {
-                actions.Remove(callback);
+                lock (_depthLock)
+                {
+                    actions.Remove(callback);
+                }
             }
         }
     }

@@ -256,7 +256,9 @@ namespace Quasania.Core.DataProviders.BitGet
             if (item.OrderType == BitGetOrderType.market)
             {
                 order.OrderType = OrderType.Market;
-                if (item is not null)
+                // Only a market order that a price trigger placed (its client id carries the
+                // marker that TransactionsGetAsync syncs it by) is a stop market order.
+                if (item.ClientOid.Contains("isolated_priceTriggerOrder"))
                 {
                     order.OrderType = OrderType.StopMarket;
                     order.StopPrice = item.PriceAvg;
