@@ -530,7 +530,7 @@ namespace Quasania.Core.DataProviders.BitStamp
             candles.Add(candle);
 
             // _lastPrice is shared by all symbols, so it holds the price of whichever trade
-            // arrived last. SendBuyMarketOrderToBroker multiplies by it.
+            // arrived last; SendBuyMarketOrderToBroker reads the symbol's own last price.
             _lastPrice = candles.LastOrDefault() != null ? candles.Last().C : _lastPrice;
 
             _spotLastPrices.AddOrUpdate(symbol, a.Data.Price, (id, lastPrice) => a.Data.Price);
@@ -954,16 +954,16 @@ namespace Quasania.Core.DataProviders.BitStamp
         }
 
         /// <summary>
-        /// The amount is in quote currency. Share quantities are converted with _lastPrice, e.g.
-        /// 0.5 × 60000 = 30000. If no trade has arrived yet, _lastPrice is 0 and the amount sent is
-        /// 0.
+        /// The amount is in quote currency. Share quantities are converted with the last trade
+        /// price of the order's symbol, e.g. 0.5 × 60000 = 30000. If no trade of that symbol has
+        /// arrived yet, the price is 0 and the amount sent is 0.
         /// </summary>
         private async Task<BitStampOpenOrdersResponseItem> SendBuyMarketOrderToBroker(Order o)
         {
             var orderRequest = new BitStampInstantOrderRequest
             {
                 Amount = Convert.ToDouble(Convert.ToDecimal(o.QntType == QntType.Shares
-                    ? o.Quantity * _lastPrice
+                    ? o.Quantity * _spotLastPrices.GetValueOrDefault(o.Instrument.Symbol)
                     : o.QuoteQuantity)),
                 ClientOrderId = o.Guid,
             };
