@@ -111,8 +111,8 @@ public partial class CryptocomClient : CommonClient
                 if (changeOrderRequest.Order.OrderType == OrderType.StopLimit)
                 {
                     // On this path a StopLimit sends its stop as the reference price with a price
-                    // of "0", while a StopMarket sends its limit price as both price and reference
-                    // price.
+                    // of "0", while a StopMarket sends its limit price as the price and its stop
+                    // as the reference price.
                     request2.NewRefPrice = changeOrderRequest.Order.StopPrice.ToString().Replace('.', ',');
                     request2.NewPrice = "0";
                 }
@@ -120,7 +120,7 @@ public partial class CryptocomClient : CommonClient
                 if (changeOrderRequest.Order.OrderType == OrderType.StopMarket)
                 {
                     request2.NewPrice = changeOrderRequest.Order.LimitPrice.ToString().Replace('.', ',');
-                    request2.NewRefPrice = changeOrderRequest.Order.LimitPrice.ToString().Replace('.', ',');
+                    request2.NewRefPrice = changeOrderRequest.Order.StopPrice.ToString().Replace('.', ',');
                 }
                 if (changeOrderRequest.Order.OrderType == OrderType.Limit)
                     request2.NewPrice = changeOrderRequest.Order.LimitPrice.ToString().Replace('.', ',');
@@ -174,13 +174,20 @@ public partial class CryptocomClient : CommonClient
         var clientOrderId = changeOrderRequest.Order.Guid;
         var newOrder = (Order) changeOrderRequest.Order.Clone();
         var advanced = IsAdvancedOrder(changeOrderRequest.Order);
-        // The cancel response is not checked. The removal is raised and the copy is placed even if
-        // the cancel failed.
-        await CancelOrderInternal(new BaseApiRequest<CancelOrderRequest>(1, CryptocomEndpoints.CancelOrderMethodName, nonce, _apiKey,
+        // A refused cancel is raised with the exchange message, so no removal is reported and no
+        // copy is placed.
+        var response = await CancelOrderInternal(new BaseApiRequest<CancelOrderRequest>(1, CryptocomEndpoints.CancelOrderMethodName, nonce, _apiKey,
             new CancelOrderRequest
             {
                 ClientOrderId = clientOrderId
             }), advanced);
+        if (response.Code != 0)
+        {
+            throw new QuasaniaException(Resources.SRTradingError, new QuasaniaError
+            {
+                Message = response.Message
+            });
+        }
         OrderRemoved?.Invoke(this, changeOrderRequest.Order.Guid);
         // The copy gets a fresh Guid and Placed state so it is tracked apart from the cancelled
         // order.

@@ -259,12 +259,12 @@ namespace Quasania.Core.DataProviders.Cryptocom.Internal
             {
                 case EndpointSecurityType.None:
                 case EndpointSecurityType.Private:
-                    response = await _requestClient.PutRequest(data.Uri);
+                    response = await _requestClient.PutRequest(data.Uri, requestContentData);
                     break;
                 case EndpointSecurityType.Trade:
-                    // Signed put calls go through the signed post request with the same key,
+                    // Signed put calls go through the signed put request with the same key,
                     // secret, query and timeout as ProcessPostRequest.
-                    response = await _requestClient.SignedPostRequest(data.Uri,
+                    response = await _requestClient.SignedPutRequest(data.Uri,
                                                                       _key,
                                                                       _secret,
                                                                       data.Uri.Query,
