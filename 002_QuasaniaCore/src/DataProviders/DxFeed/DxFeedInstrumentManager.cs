@@ -136,11 +136,11 @@ namespace Quasania.Core.DataProviders.DxFeed
                 }
                 foreach (var item in filteredInstruments)
                 {
-                    // The lookup key is the instrument's Symbol, matched against Product keys; a
-                    // future whose symbol is not a product name keeps its own multiplier.
-                    if (_connection.ProductMultipliers.ContainsKey(item.Symbol))
+                    // The lookup key is the instrument's Product, as the multipliers are keyed; a
+                    // future whose product is not listed keeps its own multiplier.
+                    if (_connection.ProductMultipliers.ContainsKey(item.Product))
                     {
-                        item.Multiplier = _connection.ProductMultipliers[item.Symbol];
+                        item.Multiplier = _connection.ProductMultipliers[item.Product];
                     }
                 }
 
