@@ -71,8 +71,9 @@ namespace Quasania.Core.DataProviders.Htx
                         updatedOrder.OrderInitDate = DateTimeOffset.FromUnixTimeMilliseconds(response.Data.TradeTime ?? response.Data.TradeTime ?? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()).DateTime;
                         updatedOrder.Quantity = response.Data.OrderSize;
                         // Type is dereferenced without a null check here and in the deletion case;
-                        // a null Type throws and is swallowed, so no event is raised.
-                        if (response.Data.Type.Contains("-limit"))
+                        // a null Type throws and is swallowed, so no event is raised. A
+                        // trigger-limit creation goes to its own branches below.
+                        if (response.Data.Type.Contains("-limit") && !response.Data.Type.Contains("trigger-limit"))
                         {
                             if (response.Data.Type.Contains("-maker")||response.Data.Type.Contains("-fok"))
                             {

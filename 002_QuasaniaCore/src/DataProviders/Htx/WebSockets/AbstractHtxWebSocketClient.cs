@@ -105,18 +105,17 @@ public class AbstractHtxWebSocketClient
         var webSocketId = Guid.NewGuid();
         if (type == MarketType.Future)
         {
+            // The onConnected callback subscribes again after every reconnect, as the trade
+            // sockets do.
             ConnectToWebSocket(HtxEndpoints.WebSocket.GetPublicStream().Uri, webSocketId, webSocketMessages,
-                type, minLotSize);
+                type, minLotSize, onConnected: id => SubscribeToDepth(id, symbol));
             LogController.Print($"{nameof(ConnectToDepthWebSocket)} {webSocketId.ToString()}", true);
-
-            // There is no onConnected callback here, so after a reconnect the depth subscription
-            // is not sent again.
             SubscribeToDepth(webSocketId, symbol);
         }
         else
         {
             ConnectToWebSocket(HtxEndpoints.WebSocket.GetSpotPublicStream().Uri, webSocketId, webSocketMessages,
-                type);
+                type, onConnected: id => SubscribeToDepth(id, symbol));
             LogController.Print($"{nameof(ConnectToDepthWebSocket)} {webSocketId.ToString()}", true);
             SubscribeToDepth(webSocketId, symbol);
         }
