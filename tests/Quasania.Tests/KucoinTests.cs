@@ -141,7 +141,8 @@ namespace Quasania.Tests
 
         /// <summary>
         /// The orders read at connect are matched to the stored instruments of their market: the
-        /// spot orders to the SPOT row, the futures orders to the FUTURE row.
+        /// spot orders to the SPOT row, the futures orders to the FUTURE row. A done spot order
+        /// that was cancelled is read as cancelled, not filled.
         /// </summary>
         [Fact]
         public async Task OrdersReadAtConnect_GetTheStoredInstrumentOfTheirMarket()
@@ -151,7 +152,8 @@ namespace Quasania.Tests
             var handler = new Exchange(request => Answer(HttpStatusCode.OK, request.RequestUri.PathAndQuery switch
             {
                 var path when path.StartsWith("/api/v1/orders?status=done") => Orders(
-                    "{\"id\":\"s1\",\"symbol\":\"BTC-USDT\",\"type\":\"limit\",\"side\":\"buy\",\"price\":\"42000.5\",\"size\":0.5,\"clientOid\":\"QCL_S\",\"status\":\"done\"}"),
+                    "{\"id\":\"s1\",\"symbol\":\"BTC-USDT\",\"type\":\"limit\",\"side\":\"buy\",\"price\":\"42000.5\",\"size\":0.5,\"clientOid\":\"QCL_S\",\"status\":\"done\"}," +
+                    "{\"id\":\"s2\",\"symbol\":\"BTC-USDT\",\"type\":\"limit\",\"side\":\"buy\",\"price\":\"41000\",\"size\":0.5,\"clientOid\":\"QCL_C\",\"status\":\"done\",\"cancelExist\":true}"),
                 var path when path.StartsWith("/api/v1/orders?status=active") => Orders(
                     "{\"id\":\"f1\",\"symbol\":\"XBTUSDTM\",\"type\":\"limit\",\"side\":\"sell\",\"price\":\"43000\",\"size\":2,\"clientOid\":\"QCL_F\",\"isActive\":true}"),
                 var path when path.StartsWith("/api/v1/positions") => "{\"code\":\"200000\",\"data\":[]}",
@@ -168,8 +170,9 @@ namespace Quasania.Tests
 
             await client.InitAccount();
 
-            Assert.Equal(new[] { ("QCL_S", "BTC-USDT", Constants.SPOT), ("QCL_F", "XBTUSDTM", Constants.FUTURE) },
-                orders.Select(a => (a.Guid, a.Instrument.Symbol, a.Instrument.Type)));
+            Assert.Equal(new[] { ("QCL_S", "BTC-USDT", Constants.SPOT, OrderState.Filled), ("QCL_C", "BTC-USDT", Constants.SPOT, OrderState.Cancelled),
+                    ("QCL_F", "XBTUSDTM", Constants.FUTURE, OrderState.Open) },
+                orders.Select(a => (a.Guid, a.Instrument.Symbol, a.Instrument.Type, a.OrderState)));
         }
 
         [Fact]

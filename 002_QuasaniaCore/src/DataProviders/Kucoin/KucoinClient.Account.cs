@@ -272,8 +272,8 @@ public partial class KucoinClient : CommonClient {
     }
 
     /// <summary>
-    /// Also async void. Any failure, including an unknown instrument, is swallowed by the catch
-    /// below.
+    /// Also async void. Any failure is swallowed by the catch below; an unknown instrument
+    /// registers no position.
     /// </summary>
     private async void OnPositionResponse(KucoinPrivateWebsocketResponse<KucoinPositionResponse> data) {
         var response = data.Data;
@@ -285,6 +285,11 @@ public partial class KucoinClient : CommonClient {
                 _positionCollection.Add(response.Symbol, position);
 
                 position.Instrument = await GetNativeInstrument(response.Symbol, Constants.FUTURE);
+                // An unknown instrument leaves no position behind, so a later update creates it.
+                if (position.Instrument == null) {
+                    _positionCollection.Remove(response.Symbol);
+                    return;
+                }
                 // A missing multiplier falls back to 1 here, so the quantity equals the contract
                 // count.
                 position.Quantity = response.CurrentQty * (position.Instrument.Multiplier ?? 1);

@@ -222,8 +222,12 @@ public partial class KucoinClient : CommonClient
 
     private OrderState GetOrderState(OrderSpot orderResponse)
     {  
-        // Status "done" is mapped to Filled, although a cancelled spot order may also report done;
-        // other statuses become Unknown.
+        // A cancelled spot order also reports done, so cancellation is checked first, as for the
+        // other order reports; then "done" is mapped to Filled, other statuses become Unknown.
+        if (orderResponse.CancelExist)
+        {
+            return OrderState.Cancelled;
+        }
         if (orderResponse.Status == "done")
         {
             return OrderState.Filled;

@@ -50,4 +50,7 @@ public class OrderSpot
 
     [JsonProperty("status")]
     public string Status { get; set; }
+
+    [JsonProperty("cancelExist")]
+    public bool CancelExist { get; set; }
 }
