@@ -168,6 +168,26 @@ namespace Quasania.Tests
             Assert.Equal(DateTimeOffset.FromUnixTimeMilliseconds(1700000000000).UtcDateTime, trade.Time);
         }
 
+        /// <summary>
+        /// A pushed balance reaches every currency after one that is not tracked and has nothing
+        /// available, and the account change is raised.
+        /// </summary>
+        [Fact]
+        public void AccountPush_UpdatesTheCurrenciesAfterAnEmptyUntrackedOneAndTheAccount()
+        {
+            var client = Client(new AnsweringHandler("{}"));
+            client.SubAccounts = new Dictionary<string, SubAccount> { { "GLOBAL", new SubAccount { Name = "GLOBAL" } } };
+            var accounts = new List<AccountChangedResponse>();
+            client.AccountChanged = (_, e) => accounts.Add((AccountChangedResponse)e);
+            var push = JsonConvert.DeserializeObject<OkxAccountResponse>("{\"arg\":{\"channel\":\"account\"},\"data\":[{\"totalEq\":\"1050.5\",\"upl\":\"-2.5\"," +
+                "\"details\":[{\"ccy\":\"ETH\",\"availBal\":\"0\"},{\"ccy\":\"USDT\",\"availBal\":\"1000\"}]}]}");
+
+            typeof(OkxClient).GetMethod("AccountMessageHandler", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { push });
+
+            Assert.Equal(1000d, client.SubAccounts["GLOBAL"].GetAsset("USDT").Balance);
+            Assert.Equal((1050.5, -2.5), (accounts.Single().Realized, accounts.Single().Unrealized));
+        }
+
         [Fact]
         public async Task Candles_AskTheIntervalOfTheSeriesSizeAndKeepTheExchangeErrorText()
         {

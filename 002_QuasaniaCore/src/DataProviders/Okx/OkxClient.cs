@@ -213,8 +213,8 @@ public partial class OkxClient : CommonClient
                 if (!SubAccounts["GLOBAL"].ContainsAsset(detail.Currency))
                 {
                     // A currency not yet tracked is only added once it has a non-zero available
-                    // balance.
-                    if (detail.AvailableBalance == 0) return;
+                    // balance; the other currencies of the message are still read.
+                    if (detail.AvailableBalance == 0) continue;
 
                     asset = new Asset()
                     {
