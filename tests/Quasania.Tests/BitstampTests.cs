@@ -222,7 +222,7 @@ namespace Quasania.Tests
         }
 
         [Fact]
-        public async Task SubmitOrder_SendsACashOrderSignedOverTheContentTypeSent()
+        public async Task SubmitOrder_SendsACashOrderSignedOverTheContentTypeSentAndABuyInSharesAtItsPairsLastTrade()
         {
             var exchange = new Exchange(_ => "{\"id\":\"1\",\"type\":\"1\",\"price\":\"42000.5\",\"amount\":\"0.5\",\"currency_pair\":\"BTC/USD\",\"client_order_id\":\"QCL_1\"}");
             var client = Client(exchange);
@@ -245,37 +245,19 @@ namespace Quasania.Tests
             var signed = "BITSTAMP key-1POST/api/v2/sell/instant/btcusd/" + contentType + Header("X-Auth-Nonce") + Header("X-Auth-Timestamp") + "v2" + body;
             using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("secret-1"));
             Assert.Equal(Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(signed))), Header("X-Auth-Signature"));
-        }
 
-        /// <summary>
-        /// A market buy in shares goes out as its quote amount at the last trade of its own
-        /// symbol, though another symbol traded after it (the prices as the trade stream keeps
-        /// them; its handler dispatches to WPF).
-        /// </summary>
-        [Fact]
-        public async Task SubmitOrder_AMarketBuyInSharesIsPricedAtItsOwnSymbolsLastTrade()
-        {
-            var exchange = new Exchange(_ => "{\"id\":\"1\",\"type\":\"0\",\"price\":\"42000\",\"amount\":\"0.5\",\"currency_pair\":\"BTC/USD\",\"client_order_id\":\"QCL_1\"}");
-            var client = Client(exchange);
+            // A market buy in shares goes out as its quote amount at the last trade of its own
+            // pair, though another pair traded after it (the prices as the trade stream keeps
+            // them; its handler dispatches to WPF).
             typeof(BitStampClient).GetField("_lastPrice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client, 2000d);
             var lastPrices = (ConcurrentDictionary<string, double>)typeof(CommonClient).GetField("_spotLastPrices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
             lastPrices["btcusd"] = 42000;
             lastPrices["ethusd"] = 2000;
-            var order = new Order
-            {
-                Guid = "QCL_1",
-                Instrument = new Instrument { Symbol = "btcusd", Type = "Cash", ProviderData = ProviderData() },
-                OrderAction = OrderAction.Buy,
-                OrderType = OrderType.Market,
-                QntType = QntType.Shares,
-                Quantity = 0.5
-            };
-
+            (order.Guid, order.OrderAction) = ("QCL_2", OrderAction.Buy);
             await client.SubmitOrder(new SubmitOrderRequest { Order = order });
-
-            var (request, _, body) = Assert.Single(exchange.Requests);
-            Assert.Equal("https://www.bitstamp.net/api/v2/buy/instant/btcusd/", request.RequestUri.AbsoluteUri);
-            Assert.Contains("amount=21000", body);
+            var (buy, _, buyBody) = exchange.Requests[1];
+            Assert.Equal("https://www.bitstamp.net/api/v2/buy/instant/btcusd/", buy.RequestUri.AbsoluteUri);
+            Assert.Contains("amount=21000", buyBody);
         }
 
         /// <summary>
