@@ -217,8 +217,7 @@ namespace Quasania.Tests
         {
             var client = ConfiguredClient();
             var exchange = new RecordingHandler("{\"id\":1,\"method\":\"private/get-order-history\",\"code\":0,\"result\":{\"data\":[]}}");
-            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
-            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+            SendThrough(client, new RequestClient(new HttpClient(exchange)));
 
             await (Task)typeof(CryptocomClient).GetMethod("GetOrdersHistory", BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes).Invoke(client, null);
 
@@ -243,8 +242,7 @@ namespace Quasania.Tests
         {
             var client = ConfiguredClient();
             var exchange = new RecordingHandler("{\"id\":1,\"method\":\"private/cancel-order\",\"code\":0}");
-            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
-            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+            SendThrough(client, new RequestClient(new HttpClient(exchange)));
 
             // As the order window makes it: a client order id, no Tag; Sid from the order channel.
             var order = new Order { Guid = client.GetOrderId(), Sid = "19848525" };
@@ -262,8 +260,7 @@ namespace Quasania.Tests
         {
             var client = ConfiguredClient();
             var exchange = new RecordingHandler("{\"id\":-1,\"method\":\"public/get-tickers\",\"code\":0,\"result\":{\"data\":[{\"i\":\"BTCUSD-PERP\",\"a\":\"30150.4\",\"v\":\"1\"}]}}");
-            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
-            processor.GetType().GetProperty("RequestClient").SetValue(processor, new RequestClient(new HttpClient(exchange)));
+            SendThrough(client, new RequestClient(new HttpClient(exchange)));
 
             // The spot and futures answers are kept for a while; reading again must not add them up.
             for (var read = 0; read < 3; read++)
@@ -282,6 +279,13 @@ namespace Quasania.Tests
             var client = (CryptocomClient)RuntimeHelpers.GetUninitializedObject(typeof(CryptocomClient));
             client.Configure(new ClientConfiguration { ApiKey = ApiKey, SecretKey = Secret });
             return client;
+        }
+
+        /// <summary>The client's processor sends through the given request client.</summary>
+        private static void SendThrough(CryptocomClient client, RequestClient requestClient)
+        {
+            var processor = typeof(CryptocomClient).GetField("_apiProcessor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            processor.GetType().GetProperty("RequestClient").SetValue(processor, requestClient);
         }
 
         private static void Invoke(CryptocomClient client, string handler, object message)
