@@ -53,10 +53,10 @@ namespace Quasania.Tests
             Assert.Equal("USDT", balance.currency);
             Assert.Equal(12.5, balance.available);
             var (get, _) = exchange.Requests[0];
-            Assert.Equal("https://api.gateio.ws/api/v4/futures/USDT/accounts", get.RequestUri.ToString());
+            Assert.Equal("https://api.gateio.ws/api/v4/futures/usdt/accounts", get.RequestUri.ToString());
             Assert.Equal(Key, get.Headers.GetValues("KEY").Single());
             var getTime = get.Headers.GetValues("Timestamp").Single();
-            Assert.Equal(Sign("GET", "/api/v4/futures/USDT/accounts", "", "", getTime), get.Headers.GetValues("SIGN").Single());
+            Assert.Equal(Sign("GET", "/api/v4/futures/usdt/accounts", "", "", getTime), get.Headers.GetValues("SIGN").Single());
 
             var order = await client.CreateFutureOrders(new CreateFutureOrderRequest
             {
@@ -192,7 +192,16 @@ namespace Quasania.Tests
             OnMessage(client, "OnSpotOrdersUpdate", OrderMessage("filled"));
             Assert.Equal(OrderState.Filled, order.OrderState);
             Assert.Equal(new DateTime(2020, 11, 12, 10, 5, 6), order.OrderFillDate);
+            Assert.Equal(10000.5, order.FillPrice);
             Assert.Equal(2, changed.Count);
+
+            // A filled futures.orders entry takes the fill price it reports.
+            order.Guid = "t-fut";
+            SetField(client, typeof(CommonClient), "_orderCollection", new Dictionary<string, Order> { [order.Guid] = order });
+            OnMessage(client, "OnFuturesOrdersUpdate", JsonConvert.DeserializeObject<GateIoWebSocketResponse<List<FutureOrderResponse>>>(
+                "{\"channel\":\"futures.orders\",\"event\":\"update\",\"result\":[{\"id\":7,\"text\":\"t-fut\",\"size\":2,\"fill_price\":30000.5,\"status\":\"finished\",\"finish_as\":\"filled\",\"finish_time\":1605175506}]}"));
+            Assert.Equal(OrderState.Filled, order.OrderState);
+            Assert.Equal(30000.5, order.FillPrice);
 
             // A spot.order_book message goes to the pair's depth callbacks as a new book.
             var books = new List<OrderBookResult>();
@@ -241,8 +250,8 @@ namespace Quasania.Tests
 
             var (change, _) = exchange.Requests[0];
             Assert.Equal(HttpMethod.Post, change.Method);
-            Assert.Equal("https://api.gateio.ws/api/v4/futures/USDT/positions/BTC_USDT/leverage?leverage=10&cross_leverage_limit=0", change.RequestUri.ToString());
-            Assert.Equal("https://api.gateio.ws/api/v4/futures/USDT/positions/BTC_USDT", exchange.Requests[1].Request.RequestUri.ToString());
+            Assert.Equal("https://api.gateio.ws/api/v4/futures/usdt/positions/BTC_USDT/leverage?leverage=10&cross_leverage_limit=0", change.RequestUri.ToString());
+            Assert.Equal("https://api.gateio.ws/api/v4/futures/usdt/positions/BTC_USDT", exchange.Requests[1].Request.RequestUri.ToString());
         }
 
         #region Helpers
@@ -251,7 +260,7 @@ namespace Quasania.Tests
         {
             return JsonConvert.DeserializeObject<GateIoWebSocketResponse<List<SpotOrderResponse>>>(
                 "{\"time\":1605175506,\"channel\":\"spot.orders\",\"event\":\"update\",\"result\":[{\"id\":\"12345\",\"text\":\"t-abc\"," +
-                "\"update_time\":\"1605175506\",\"currency_pair\":\"BTC_USDT\",\"amount\":\"1.5\",\"price\":\"10001\",\"finish_as\":\"" + finishAs + "\"}]}");
+                "\"update_time\":\"1605175506\",\"currency_pair\":\"BTC_USDT\",\"amount\":\"1.5\",\"price\":\"10001\",\"avg_deal_price\":\"10000.5\",\"finish_as\":\"" + finishAs + "\"}]}");
         }
 
         /// <summary>A client joined as the connection does, its REST answers written by the test.</summary>

@@ -173,7 +173,7 @@ namespace Quasania.Core.DataProviders.GateIo
                 e.Uri.AbsolutePath,
                 unixTimestampInSeconds,
                 e.Uri.Query,
-                body: null);
+                body: amendruPrice);
 
             var content = new StringContent(JsonConvert.SerializeObject(amendruPrice), Encoding.UTF8, "application/json");
 

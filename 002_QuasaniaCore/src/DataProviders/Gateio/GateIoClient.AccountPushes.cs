@@ -183,7 +183,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
                             if (order != null)
                             {
-                                double price = 0;
+                                double price = item.AvgDealPrice;
                                 double stoppPrice = order.StopPrice;
                                 // For market buys the reported amount is divided by _lastSpotPrice before it
                                 // is stored as quantity; sells and all other order types keep the
@@ -211,8 +211,6 @@ namespace Quasania.Core.DataProviders.GateIo
                                     // UpdateTime is read as Unix seconds here, while the
                                     // conditional handler reads FillTime as Unix milliseconds.
                                     order.OrderFillDate = DateTimeOffset.FromUnixTimeSeconds(item.UpdateTime).DateTime;
-                                    // price is never assigned in this method, so a filled order
-                                    // always gets a FillPrice of 0.
                                     order.FillPrice = price;
 
                                 }
@@ -401,7 +399,7 @@ namespace Quasania.Core.DataProviders.GateIo
 
                             if (order != null)
                             {
-                                double price = 0;
+                                double price = item.FillPrice;
                                 double stoppPrice = order.StopPrice;
 
                                 order.OrderAction = value.Size > 0? OrderAction.Buy : OrderAction.Sell;

@@ -125,14 +125,14 @@ namespace Quasania.Core.DataProviders.GateIo
             if (res.Put.Type == GateIo.Enums.SpotOrderType.Market)
             {
                 order.OrderType = Core.Enums.OrderType.Market;
-                order.OrderType = Core.Enums.OrderType.StopLimit;
+                order.OrderType = Core.Enums.OrderType.StopMarket;
                 order.LimitPrice = res.Trigger.Price;
                 order.StopPrice = res.Trigger.Price;
             }
             if (res.Put.Type == GateIo.Enums.SpotOrderType.Limit)
             {
                 order.OrderType = Core.Enums.OrderType.Limit;
-                order.OrderType = Core.Enums.OrderType.StopMarket;
+                order.OrderType = Core.Enums.OrderType.StopLimit;
                 order.LimitPrice = res.Trigger.Price;
                 order.StopPrice = res.Trigger.Price;
             }
@@ -233,7 +233,7 @@ namespace Quasania.Core.DataProviders.GateIo
                 }
 
 
-                foreach (var item in bookResponseGL.Asks)
+                foreach (var item in bookresponse.Asks)
                 {
                     // An empty or unparsable price or amount stays 0 and is still inserted.
                     double price = 0, amount = 0;
@@ -249,7 +249,7 @@ namespace Quasania.Core.DataProviders.GateIo
                     }
                     book.Insert(MarketDataType.MarketDataOfferRow, price, amount);
                 }
-                foreach (var item in bookResponseGL.Bids)
+                foreach (var item in bookresponse.Bids)
                 {
                     double price = 0, amount = 0;
                     if (!string.IsNullOrEmpty(item[0]))

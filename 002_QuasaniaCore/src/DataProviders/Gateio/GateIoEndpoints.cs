@@ -255,7 +255,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri(REST_BASE_URL + "/futures/USDT/accounts"),
+                Uri = new Uri(REST_BASE_URL + "/futures/usdt/accounts"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = System.Net.Http.HttpMethod.Get
             };
@@ -275,7 +275,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri(REST_BASE_URL + "/futures/USDT/accounts"),
+                Uri = new Uri(REST_BASE_URL + "/futures/usdt/accounts"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = System.Net.Http.HttpMethod.Get
             };
@@ -303,7 +303,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri($"{REST_BASE_URL}/futures/USDT/positions/{contract}/leverage?leverage={leverage}&cross_leverage_limit=0"),
+                Uri = new Uri($"{REST_BASE_URL}/futures/usdt/positions/{contract}/leverage?leverage={leverage}&cross_leverage_limit=0"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = HttpMethod.Post
             };
@@ -313,7 +313,7 @@ namespace Quasania.Core.DataProviders.Gateio
         {
             return new EndpointData
             {
-                Uri = new Uri($"{REST_BASE_URL}/futures/USDT/positions/{contract}"),
+                Uri = new Uri($"{REST_BASE_URL}/futures/usdt/positions/{contract}"),
                 SecurityType = EndpointSecurityType.SignRequest,
                 HttpMethod = HttpMethod.Get
             };

@@ -30,6 +30,10 @@ namespace Quasania.Core.DataProviders.GateIo.Websockets.Response
         [JsonConverter(typeof(StringToDoubleConverter))]
         public double Price { get; set; }
 
+        [JsonProperty("avg_deal_price")]
+        [JsonConverter(typeof(StringToDoubleConverter))]
+        public double AvgDealPrice { get; set; }
+
         [JsonProperty("finish_as")]
         [JsonConverter(typeof(StringEnumConverter))]
         public SpotOrderFinishAsStatus FinishAs { get; set; }
