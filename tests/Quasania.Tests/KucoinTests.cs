@@ -279,6 +279,20 @@ namespace Quasania.Tests
         }
 
         [Fact]
+        public void WalletPush_AMarginEventOfAnUnlistedAccountReachesTheMarginAccount()
+        {
+            var client = ClientsWithoutWpf.Create<KucoinClient>();
+            client.SubAccounts = new Dictionary<string, SubAccount> { ["Margin"] = new SubAccount { Name = "Margin" } };
+            var handler = typeof(KucoinClient).GetMethod("KucoinWebSocketWalletSpotHandler", BindingFlags.NonPublic | BindingFlags.Instance);
+            var handlers = new UserDataWebSocketMessages { WalletSpotMessageHandler = a => handler.Invoke(client, new object[] { a }) };
+
+            Handle(handlers, 1, "{\"type\":\"message\",\"topic\":\"/account/balance\",\"subject\":\"account.balance\"," +
+                                "\"data\":{\"accountId\":\"unlisted\",\"currency\":\"USDT\",\"total\":\"7\",\"available\":\"7\"," +
+                                "\"hold\":\"0\",\"relationEvent\":\"margin.hold\",\"time\":\"1545743136994\"}}");
+            Assert.Equal(7, client.SubAccounts["Margin"].GetAsset("USDT").Balance);
+        }
+
+        [Fact]
         public void DepthMessages_ReachEveryCallbackOfTheirSymbolAndEachSymbolsBook()
         {
             ClientsWithoutWpf.UseLogWithoutWpf();

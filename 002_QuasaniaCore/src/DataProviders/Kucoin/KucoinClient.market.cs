@@ -211,7 +211,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                 var balance = response.Data;
                 // The message is dropped when its account id is unknown and its relation event
                 // does not mention margin. When the account id is unknown but the event mentions
-                // margin, accountType stays null and neither branch below runs.
+                // margin, accountType stays null and the margin branch below takes it.
                 if (!_subAccountsById.TryGetValue(balance.AccountId, out var accountType) && !balance.RelationEvent.Contains(Constants.Kucoin.AccountTypes.Margin))
                 {
                     return;
@@ -241,7 +241,7 @@ namespace Quasania.Core.DataProviders.Kucoin
                     asset.Balance = balance.Available.GetValueOrDefault();
                     AssetChanged?.Invoke(this, new AssetChangedResponse { Asset = asset });
                 }
-                else if (accountType?.Contains(Constants.Kucoin.AccountTypes.Margin) == true)
+                else if (accountType == null || accountType.Contains(Constants.Kucoin.AccountTypes.Margin))
                 {
                     if (!SubAccounts[Constants.Kucoin.Subaccounts.Margin.DataProviderID].ContainsAsset(balance.Currency))
                     {
