@@ -178,7 +178,7 @@ namespace Quasania.Tests
         }
 
         [Fact]
-        public void Orders_AStopLimitBuyInBaseIsSentAsItsWholeQuoteValue()
+        public void Orders_ABuySizedInQuoteTakesTheWholeQuoteValueOfItsBaseQuantity()
         {
             var (_, client) = Connect(new Exchange(_ => (HttpStatusCode.OK, "{}")));
             var order = new Order
@@ -194,6 +194,11 @@ namespace Quasania.Tests
             var size = typeof(BitGetClient).GetMethod("CalculateSize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { order });
 
             Assert.Equal(200d, size);
+
+            // A margin market buy, which is sent as a quote size, too; a market order is priced at its limit price.
+            order.OrderType = OrderType.Market;
+            order.LimitPrice = 100;
+            Assert.Equal(200d, typeof(BitGetClient).GetMethod("GetMarketOrderQuoteSize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { order, "SPOT" }));
         }
 
         [Fact]
@@ -242,6 +247,21 @@ namespace Quasania.Tests
             Assert.Equal(("QCL_9", BitGetOrderStatus.PartiallyFilled, BitGetOrderSide.buy, BitGetOrderType.limit, BitGetTimeInForce.Normal),
                 (item.ClientOid, item.Status, item.Side, item.OrderType, item.Force));
             Assert.Equal(0.5, item.Size);
+        }
+
+        [Fact]
+        public void CrossMarginPush_AFilledOrderTakesTheFillPriceItReports()
+        {
+            var client = ClientsWithoutWpf.Create<BitGetClient>();
+            var order = new Order { Guid = "QCL_X", OrderType = OrderType.Market };
+            typeof(CommonClient).GetField("_orderCollection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client, new Dictionary<string, Order> { [order.Guid] = order });
+            client.OrderStatusChanged = (_, _) => { };
+            var push = JsonConvert.DeserializeObject<BitGetResponse<MarginCrossOrderResponseItem>>("{\"action\":\"snapshot\",\"arg\":{\"instType\":\"MARGIN\",\"channel\":\"orders-crossed\",\"instId\":\"BTCUSDT\"}," +
+                "\"data\":[{\"orderId\":\"11\",\"clientOid\":\"QCL_X\",\"orderType\":\"market\",\"side\":\"buy\",\"baseSize\":\"0.5\",\"fillPrice\":\"36000.5\",\"status\":\"filled\",\"uTime\":\"1700000000\",\"feeDetail\":[]}],\"ts\":1700000000001}");
+
+            typeof(BitGetClient).GetMethod("OnMarginCrossOrdersMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { push });
+
+            Assert.Equal((OrderState.Filled, 36000.5), (order.OrderState, order.FillPrice));
         }
 
         /// <summary>

@@ -190,14 +190,14 @@ public partial class BitGetClient : CommonClient
 
     double GetMarketOrderQuoteSize(Order order, string symbol)
     {
-        // This is the inverse of GetMarketOrderSize: a base quantity passes through unchanged, and
-        // any other type is converted.
+        // This is the inverse of GetMarketOrderSize: a base quantity is converted to quote, and a
+        // quote quantity passes through unchanged.
         if (order.QntType == QuantityType.BaseCurrency)
         {
-            return order.Quantity;
+            return GetQuoteFromBaseValue(order, symbol);
         }
 
-        return GetQuoteValue(order, symbol);
+        return order.QuoteQuantity;
     }
 
     static bool CompareDoubleDecimals(double num1, double num2, double maxTolerance = 1e-9)

@@ -151,7 +151,7 @@ namespace Quasania.Core.DataProviders.BitGet
                         }
                         if (order != null)
                         {
-                            var fillPrice = 0.0;
+                            var fillPrice = item.FillPrice;
                             var orderPrice = 0.0;
                             order.OrderAction = item.Side == BitGetOrderSide.buy ? OrderAction.Buy : OrderAction.Sell;
                             // For limit orders the quantity follows the order side. Buys take the
