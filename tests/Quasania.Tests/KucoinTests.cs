@@ -279,6 +279,24 @@ namespace Quasania.Tests
         }
 
         [Fact]
+        public async Task OrderPush_AMarketOrderStaysAMarketOrder()
+        {
+            var client = ClientsWithoutWpf.Create<KucoinClient>();
+            var order = new Order { Guid = "QCL_M", Instrument = new Instrument { Symbol = "BTC-USDT", Type = Constants.SPOT, Multiplier = 1 }, OrderType = OrderType.Market };
+            typeof(CommonClient).GetField("_orderCollection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client, new Dictionary<string, Order> { [order.Guid] = order });
+            var changed = new TaskCompletionSource<Order>();
+            client.OrderStatusChanged = (_, e) => changed.TrySetResult(((OrderStatusChangedResponse)e).Order);
+            var handler = typeof(KucoinClient).GetMethod("OnOrderResponse", BindingFlags.NonPublic | BindingFlags.Instance);
+            var handlers = new UserDataWebSocketMessages { OrdersMessageHandler = a => handler.Invoke(client, new object[] { a }) };
+
+            Handle(handlers, 1, "{\"type\":\"message\",\"topic\":\"/spotMarket/tradeOrders\",\"subject\":\"orderChange\",\"channelType\":\"private\"," +
+                                "\"data\":{\"orderId\":\"m1\",\"symbol\":\"BTC-USDT\",\"type\":\"open\",\"status\":\"open\",\"side\":\"buy\",\"orderType\":\"market\"," +
+                                "\"size\":\"0.5\",\"filledSize\":\"0\",\"remainSize\":\"0.5\",\"clientOid\":\"QCL_M\",\"orderTime\":1545914149935808589,\"ts\":1545914149935808589}}");
+
+            Assert.Equal(OrderType.Market, (await changed.Task.WaitAsync(TimeSpan.FromSeconds(5))).OrderType);
+        }
+
+        [Fact]
         public void WalletPush_AMarginEventOfAnUnlistedAccountReachesTheMarginAccount()
         {
             var client = ClientsWithoutWpf.Create<KucoinClient>();

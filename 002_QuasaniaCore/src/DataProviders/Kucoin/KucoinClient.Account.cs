@@ -258,8 +258,10 @@ public partial class KucoinClient : CommonClient {
                         order.StopPrice = 0;
                     }
 
-                    if (data.Data.OrderType == KucoinOrderType.Limit || data.Data.OrderType == KucoinOrderType.Market) {
+                    if (data.Data.OrderType == KucoinOrderType.Limit) {
                         order.OrderType = OrderType.Limit;
+                    } else if (data.Data.OrderType == KucoinOrderType.Market) {
+                        order.OrderType = OrderType.Market;
                     } else if (data.Data.OrderType == KucoinOrderType.Stop) {
                         order.OrderType = OrderType.StopMarket;
                     }
