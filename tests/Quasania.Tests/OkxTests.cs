@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -12,6 +13,7 @@ using System.Web;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Quasania.Core.DataProviders.Common;
+using Quasania.Core.DataProviders.Common.OrderBooks;
 using Quasania.Core.DataProviders.Common.Request;
 using Quasania.Core.DataProviders.Common.Response;
 using Quasania.Core.DataProviders.Enums;
@@ -186,6 +188,29 @@ namespace Quasania.Tests
 
             Assert.Equal(1000d, client.SubAccounts["GLOBAL"].GetAsset("USDT").Balance);
             Assert.Equal((1050.5, -2.5), (accounts.Single().Realized, accounts.Single().Unrealized));
+        }
+
+        [Fact]
+        public void DepthSnapshot_ReplacesTheLevelsOfTheBookBeforeIt()
+        {
+            var client = ClientsWithoutWpf.Create<OkxClient>();
+            client.DictAskPrices = new Dictionary<double, PriceLevel>();
+            client.DictBidPrices = new Dictionary<double, PriceLevel>();
+            var book = new OrderBook { Levels = 5 };
+            ((ConcurrentDictionary<string, OrderBook>)typeof(OkxClient).GetField("_spotOrderBooks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client))["BTC-USDT"] = book;
+            ((ConcurrentDictionary<string, List<Action<string, OrderBookResult, int?>>>)typeof(CommonClient).GetField("_depthSpotCallbacks", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(client))["BTC-USDT"] = new List<Action<string, OrderBookResult, int?>>();
+
+            foreach (var ask in new[] { "37001.5", "37002" })
+            {
+                var snapshot = JsonConvert.DeserializeObject<OkxDepthResponse>("{\"arg\":{\"channel\":\"books5\",\"instId\":\"BTC-USDT\"},\"action\":\"snapshot\"," +
+                    "\"data\":[{\"asks\":[[\"" + ask + "\",\"0.5\",\"0\",\"3\"]],\"bids\":[[\"36999\",\"1.2\",\"0\",\"4\"]],\"ts\":\"1700000000000\",\"seqId\":123}]}");
+                snapshot.Arg.MarketType = Quasania.Core.DataProviders.Okx.Enums.MarketType.Spot;
+                typeof(OkxClient).GetMethod("DepthMessageHandler", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, new object[] { snapshot });
+            }
+
+            Assert.Equal(new[] { 37002d }, client.DictAskPrices.Keys);
+            Assert.Equal(new[] { 37002d }, book.Asks.Select(a => a.Key));
         }
 
         [Fact]

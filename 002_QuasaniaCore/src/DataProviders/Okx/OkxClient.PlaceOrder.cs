@@ -224,19 +224,20 @@ public partial class OkxClient : CommonClient
         }
 
         // 无法全部立即成交就撤销（FOK 订单）
-        if (commonTradingOptions.TimeInForce == TimeInForce.FillOrKill)
+        if (request.OrderType != "conditional" && commonTradingOptions.TimeInForce == TimeInForce.FillOrKill)
         {
-            // Time-in-force and post-only replace the order type chosen above, including for
-            // conditional orders. FOK takes precedence over IOC, and IOC over PostOnly.
+            // Time-in-force and post-only replace the order type chosen above, but not that of a
+            // conditional order, which the algo endpoint needs. FOK takes precedence over IOC, and
+            // IOC over PostOnly.
             request.OrderType = "fok";
         }
         // 立即成交并取消剩余（IOC 订单），立即成交的数量按照实际撮合的合约张数或交易币种数量计算
-        else if (commonTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel)
+        else if (request.OrderType != "conditional" && commonTradingOptions.TimeInForce == TimeInForce.ImmediateOrCancel)
         {
             request.OrderType = "ioc";
         }
         // 只能以订单簿卖1价格或更低的价格成交，或以订单簿买1价格或更高的价格成交
-        else if (commonTradingOptions.PostOnly)
+        else if (request.OrderType != "conditional" && commonTradingOptions.PostOnly)
         {
             request.OrderType = "post_only";
         }

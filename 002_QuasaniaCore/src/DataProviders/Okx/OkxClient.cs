@@ -296,7 +296,11 @@ public partial class OkxClient : CommonClient
         {
             var data = response.Data.FirstOrDefault();
             // Levels are written into the client-wide DictAskPrices and DictBidPrices, keyed by
-            // price alone, not into a per-instrument store.
+            // price alone, not into a per-instrument store. A snapshot replaces what they and the
+            // book held before it, such as the levels of a book from before a reconnect.
+            DictAskPrices.Clear();
+            DictBidPrices.Clear();
+            localOrderBook.Clear();
             foreach (OkxOrderBookLevel bestAsk in data.Asks)
             {
                 UpdatePriceLevel(bestAsk, true);
