@@ -288,29 +288,31 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 var depthDataCallbackList = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook depthBook = null;
+                // Each message picks its own map, as the spot and futures sockets run at once.
+                ConcurrentDictionary<string, OrderBook> currentOrderBooks = null;
 
                 // The futures and spot checks run in that order. If a name appears in both sets,
                 // the spot book and spot callbacks are the ones used.
                 if (_futuresPairs.Contains(response.Result.InstrumentName))
                 {
-                    _currentOrderBooks = futuresOrderBooks;
+                    currentOrderBooks = futuresOrderBooks;
                     depthDataCallbackList = _depthFuturesCallbacks[response.Result.InstrumentName];
                 }
                 if (_spotPairs.Contains(response.Result.InstrumentName))
                 {
-                    _currentOrderBooks = spotOrderbooks;
+                    currentOrderBooks = spotOrderbooks;
                     depthDataCallbackList = _depthSpotCallbacks[response.Result.InstrumentName];
                 }
 
                 // A book is created and stored the first time a snapshot arrives for the
                 // instrument. Later snapshots reuse the stored book.
-                if (!_currentOrderBooks.ContainsKey(response.Result.InstrumentName))
+                if (!currentOrderBooks.ContainsKey(response.Result.InstrumentName))
                 {
                     depthBook = new OrderBook();
-                    _currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
+                    currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
                 }
                 else
-                    depthBook = _currentOrderBooks[response.Result.InstrumentName];
+                    depthBook = currentOrderBooks[response.Result.InstrumentName];
 
                 foreach (var item in response.Result.Data.SelectMany(x => x.Asks))
                 {
@@ -379,25 +381,27 @@ namespace Quasania.Core.DataProviders.Cryptocom
                 var depthDataCallbackList = new List<Action<string, OrderBookResult, int?>>();
 
                 OrderBook depthBook = null;
+                // Each message picks its own map, as the spot and futures sockets run at once.
+                ConcurrentDictionary<string, OrderBook> currentOrderBooks = null;
 
                 if (_futuresPairs.Contains(response.Result.InstrumentName))
                 {
-                    _currentOrderBooks = futuresOrderBooks;
+                    currentOrderBooks = futuresOrderBooks;
                     depthDataCallbackList = _depthFuturesCallbacks[response.Result.InstrumentName];
                 }
                 if (_spotPairs.Contains(response.Result.InstrumentName))
                 {
-                    _currentOrderBooks = spotOrderbooks;
+                    currentOrderBooks = spotOrderbooks;
                     depthDataCallbackList = _depthSpotCallbacks[response.Result.InstrumentName];
                 }
 
-                if (!_currentOrderBooks.ContainsKey(response.Result.InstrumentName))
+                if (!currentOrderBooks.ContainsKey(response.Result.InstrumentName))
                 {
                     depthBook = new OrderBook();
-                    _currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
+                    currentOrderBooks.TryAdd(response.Result.InstrumentName, depthBook);
                 }
                 else
-                    depthBook = _currentOrderBooks[response.Result.InstrumentName];
+                    depthBook = currentOrderBooks[response.Result.InstrumentName];
 
                 foreach (var item in response.Result.Data.SelectMany(x => x.Update.Asks ?? new List<List<string>>()))
                 {
